@@ -1,0 +1,12 @@
+namespace PrireRa.CopterControllers
+{
+    using System.Runtime.Versioning;
+
+
+
+    public enum SpeedType
+    {
+        SpeedSlow,
+        SpeedFast
+    }
+}

@@ -1,0 +1,15 @@
+namespace PrireRa.Copters
+{
+    using System.Runtime.Versioning;
+
+
+
+    public enum ApType
+    {
+        None = 0,
+        Unknown = 1,
+        QuadRotor = 2,
+        FixedWing = 3,
+        Helicopter = 4
+    }
+}

@@ -1,0 +1,41 @@
+namespace PrireRa.Copters
+{
+    using System.Runtime.Versioning;
+
+
+
+    public enum CameraCommand : byte
+    {
+        GetCameraStatus,
+        StartRecord,
+        StopRecord,
+        PhotoShoot,
+        GetVideoResolution,
+        SetVideoResolution,
+        GetDigitalZoom,
+        SetDigitalZoom,
+        GetCameraTime,
+        SetCameraTime,
+        GetVersion,
+        GetISO = 12,
+        SetISO,
+        GetPhotoCaptureMode = 16,
+        SetPhotoCaptureMode,
+        GetPhotoSize,
+        SetPhotoSize,
+        GetPhotoQuality,
+        SetPhotoQuality,
+        GetPhotoStamp,
+        SetPhotoStamp,
+        GetSystemType,
+        SetSystemType,
+        SetFormat,
+        DefaultSetting,
+        GetDualStream,
+        SetDualStream,
+        GetWiFiStatus,
+        SetWiFiStatus,
+        GetPowerStatus,
+        GetPhotoVideoMode = 34
+    }
+}

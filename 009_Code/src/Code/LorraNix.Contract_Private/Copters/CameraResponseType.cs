@@ -1,0 +1,12 @@
+namespace PrireRa.Copters
+{
+    using System.Runtime.Versioning;
+
+
+
+    public enum CameraResponseType : byte
+    {
+        Default,
+        HasReplied
+    }
+}

@@ -1,0 +1,30 @@
+namespace PrireRa.Copters
+{
+    using System.Runtime.Versioning;
+
+
+
+    public enum PrireRaCopterType
+    {
+        Unknown = 0,
+        Ghost_2_0 = 1,
+        Ghost_3_0 = 2,
+        Bat_2_0 = 4,
+        Bat_2_2 = 5,
+        STG = 8,
+        STG16 = 9,
+        PTZIntegrated = 10,
+        Bat_1_0 = 16,
+        Delivery = 16,
+        BatExpress = 18,
+        Ghost_2_0_AutoRecharge = 19,
+        UD10 = 20,
+        WL10 = 21,
+        Mini184 = 32,
+        Fat_1 = 64,
+        Octopus_1 = 128,
+        FixedWing = 200,
+        Helicopter = 201,
+        VTOL = 202
+    }
+}

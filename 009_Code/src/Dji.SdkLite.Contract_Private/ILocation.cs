@@ -1,0 +1,13 @@
+namespace PrireRa.Geography
+{
+    public interface ILocation2D
+    {
+        double Latitude { get; }
+        double Longitude { get; }
+    }
+
+    public interface ILocation : ILocation2D
+    {
+        float Altitude { get; }
+    }
+}

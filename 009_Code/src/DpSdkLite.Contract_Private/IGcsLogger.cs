@@ -1,0 +1,7 @@
+namespace PrireRa.Models
+{
+    public interface ILogger
+    {
+        void WriteLine(string content);
+    }
+}

@@ -1,0 +1,12 @@
+using PrireRa.Copters;
+
+namespace PrireRa.Messaging
+{
+    public class CopterAttitudeChangedMessage : CopterMessageBase
+    {
+        public CopterAttitudeChangedMessage(ICopter copter)
+            : base(copter)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using PrireRa.Copters;
+
+namespace PrireRa.Messaging
+{
+    public class FileTransModeReceivedMessage : CopterMessageBase
+    {
+        public FileTransModeReceivedMessage(ICopter copter) : base(copter)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GalreNix
+{
+    public enum WIN32_WndMessage_Ext
+    {
+        Screenshot = 0x406,
+    }
+}

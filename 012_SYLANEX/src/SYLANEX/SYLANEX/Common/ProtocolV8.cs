@@ -1,0 +1,42 @@
+namespace GalreNix
+{
+    enum AERIAL_PHOTO_ACTIONTYPE
+    {
+        TAKE_PHTOTO = 0x0A0C,
+        START_RECORD = 0x0A0B,
+        STOP_RECORD = 0x0A0A,
+    }
+
+   public enum IPAC_DEV_COMMAND
+    {
+        IPAC_DEV_GET_DEVICECFG = 100,		
+        IPAC_DEV_SET_DEVICECFG = 101,		
+        IPAC_DEV_GET_NETCFG = 102,           
+        IPAC_DEV_SET_NETCFG = 103,           
+        IPAC_DEV_GET_CODERCFG = 104,	
+        IPAC_DEV_SET_CODERCFG = 105,		
+        IPAC_DEV_GET_CODER1CFG = 106,		
+        IPAC_DEV_SET_CODER1CFG = 107,		
+        IPAC_DEV_GET_VIDEOCFG = 108,		
+        IPAC_DEV_SET_VIDEOCFG = 109,		
+        IPAC_DEV_GET_VIDEO1CFG = 110,		
+        IPAC_DEV_GET_VIDEO2CFG = 111,		
+        IPAC_DEV_GET_AUDIOCFG = 112,		
+        IPAC_DEV_SET_AUDIOCFG = 113,		
+        IPAC_DEV_GET_SYSCFG = 114,		
+        IPAC_DEV_SET_SYSCFG = 115,		
+        IPAC_DEV_SET_TIMECFG = 116,		
+        IPAC_DEV_GET_TIMECFG = 117,		
+        IPAC_DEV_SET_OSDCFG = 120,		
+        IPAC_DEV_GET_OSDCFG = 121,		
+        IPAC_DEV_GET_RECORDTYPE = 122,		
+        IPAC_DEV_SET_RECORDTYPE = 123,		
+        IPAC_DEV_GET_RECORDCFG = 124,		
+        IPAC_DEV_SET_RECORDCFG = 125,		
+
+        IPAC_DEV_GET_IDCFG = 140,
+	    IPAC_DEV_SET_IDCFG = 141,
+        IPAC_DEV_GET_CONFIGURECFG = 142,	
+        IPAC_DEV_SET_CONFIGURECFG = 143,	
+    };
+}

@@ -1,0 +1,6 @@
+namespace InfraredCameraPlayer
+{
+    internal abstract class HttpAPICamera : CameraBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace PrireRa.CommercialServices.Models
+{
+    public abstract class CollectionFlightActionBase : FlightActionBase
+    {
+        protected CollectionFlightActionBase()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json.Linq;
+using System;
+
+namespace PrireRa.CommercialServices.Models
+{
+    public class SetHeadFlightAction : GoToFlightAction
+    {
+        public SetHeadFlightAction()
+        {
+            this.Type = FlightActionType.SetHead;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PrireRa.CommercialServices.Models
+{
+    public enum ConnectType
+    {
+        Fake,
+        SerialPort,
+        Socket,
+        Tcp,
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Globalization;
+using System.Windows;
+
+using PrireRa.IndustryToolDesktop.ViewModel;
+using PrireRa.IndustryToolDesktop.Views;
+
+namespace PrireRa.IndustryToolDesktop.Converters
+{
+    public class IsBallCameraControlThenVisibleConverter : OneWayValueConverter
+    {
+
+        public override object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (value is BallCameraControlViewModel)
+            {
+                return Visibility.Visible;
+            }
+
+            return Visibility.Hidden;
+        }
+    }
+}

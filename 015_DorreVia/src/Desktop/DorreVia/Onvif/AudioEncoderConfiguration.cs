@@ -1,0 +1,144 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace PrireRa.IndustryToolDesktop.Onvif
+{
+	[XmlType(Namespace = "http://www.onvif.org/ver10/schema")]
+	[GeneratedCode("System.Xml", "4.7.3056.0")]
+	[Serializable]
+	[DebuggerStepThrough]
+	[DesignerCategory("code")]
+	public class AudioEncoderConfiguration : ConfigurationEntity
+	{
+		private AudioEncoding encodingField;
+
+		private int bitrateField;
+
+		private int sampleRateField;
+
+		private MulticastConfiguration multicastField;
+
+		private string sessionTimeoutField;
+
+		private XmlElement[] anyField;
+
+		private XmlAttribute[] anyAttrField;
+
+		[XmlElement(Order = 0)]
+		public AudioEncoding Encoding
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return encodingField;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				encodingField = value;
+				this.RaisePropertyChanged("Encoding");
+			}
+		}
+
+		[XmlElement(Order = 1)]
+		public int Bitrate
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return bitrateField;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				bitrateField = value;
+				this.RaisePropertyChanged("Bitrate");
+			}
+		}
+
+		[XmlElement(Order = 2)]
+		public int SampleRate
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return sampleRateField;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				sampleRateField = value;
+				this.RaisePropertyChanged("SampleRate");
+			}
+		}
+
+		[XmlElement(Order = 3)]
+		public MulticastConfiguration Multicast
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return multicastField;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				multicastField = value;
+				this.RaisePropertyChanged("Multicast");
+			}
+		}
+
+		[XmlElement(DataType = "duration", Order = 4)]
+		public string SessionTimeout
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return sessionTimeoutField;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				sessionTimeoutField = value;
+				this.RaisePropertyChanged("SessionTimeout");
+			}
+		}
+
+		[XmlAnyElement(Order = 5)]
+		public XmlElement[] Any
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return anyField;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				anyField = value;
+				this.RaisePropertyChanged("Any");
+			}
+		}
+
+		[XmlAnyAttribute]
+		public XmlAttribute[] AnyAttr
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return anyAttrField;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				anyAttrField = value;
+				this.RaisePropertyChanged("AnyAttr");
+			}
+		}
+	}
+}

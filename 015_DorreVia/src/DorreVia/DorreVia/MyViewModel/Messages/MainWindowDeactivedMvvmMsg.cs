@@ -1,0 +1,6 @@
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    internal class MainWindowDeactivedMvvmMsg
+    {
+    }
+}

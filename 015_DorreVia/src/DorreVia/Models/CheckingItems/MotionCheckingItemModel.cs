@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+using System.Threading;
+using PrireRa.Copter.ClientSdk.Controller;
+using PrireRa.Copter.AP.Controller;
+using GalaSoft.MvvmLight.Messaging;
+
+namespace PrireRa.IndustryToolDesktop.Models
+{
+    internal class SensorCheckingItermModel: MainCheckingItemModelBase
+    {
+        public override async Task DoWork(CancellationTokenSource cts)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using PrireRa.IndustryToolDesktop.Helpers;
+using System.Windows.Controls;
+using System.Windows;
+
+namespace PrireRa.IndustryToolDesktop.Views.ActionParamViews
+{
+    public partial class DoChangeSpeedActionParamView : UserControl
+    {
+        public DoChangeSpeedActionParamView()
+        {
+            this.InitializeComponent();
+        }
+
+        private void TextBox_GotFocus(object sender, RoutedEventArgs e)
+        {
+            //显示小键盘
+            TapTipHelper.ShowVirtualKeyBoard();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using PrireRa.IndustryToolDesktop.Helpers;
+using System.Windows.Controls;
+using System.Windows;
+
+namespace PrireRa.IndustryToolDesktop.Views.ActionParamViews
+{
+    public partial class DoLandStartActionParamView : UserControl
+    {
+        public DoLandStartActionParamView()
+        {
+            this.InitializeComponent();
+        }
+
+        private void TextBox_GotFocus(object sender, RoutedEventArgs e)
+        {
+            //显示小键盘
+            TapTipHelper.ShowVirtualKeyBoard();
+        }
+
+        private void TextBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using PrireRa.IndustryToolDesktop.Views;
+
+namespace PrireRa.IndustryToolDesktop.Converters
+{
+    class BooleanInverseConverter : BooleanConverter<bool>
+    {
+        public BooleanInverseConverter() : base(false, true) { }
+    }
+
+}

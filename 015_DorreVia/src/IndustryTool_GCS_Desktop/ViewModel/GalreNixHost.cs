@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using PrireRa.ImageControl;
+
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+	internal class GalreNixHost : ProcessPlayHostBase
+	{
+		public enum WIN32_WndMessage_Ext
+		{
+			Screenshot = 0x406
+		}
+
+		public void ScreenShot()
+		{
+			if (_processContextCurr != null && _processContextCurr.HWnd != IntPtr.Zero)
+			{
+				PostMessage(_processContextCurr.HWnd, 0x406, IntPtr.Zero, IntPtr.Zero);
+			}
+		}
+
+		public override void StopZoomIn()
+		{
+		}
+
+		public override void StopZoomOut()
+		{
+		}
+
+		public override void ZoomIn()
+		{
+		}
+
+		public override void ZoomOut()
+		{
+		}
+
+		protected override string AddArguments(string url, string desiredWinName, IntPtr parenthWnd)
+		{
+			try
+			{
+				Uri uri = new Uri(url);
+				string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYLANEXPlayWhd.exe");
+				if (uri.Scheme.ToLower() == "rtsp")
+				{
+					string num = "200";
+					string num2 = "150";
+					return string.Format("{0} {1} {2} {3} {4} {5} {6} {7}", new object[8]
+					{
+						"rtspuri", desiredWinName, num, num2, "--WindowLayoutFlavour=custom_windows_suffix", parenthWnd, url, text
+					});
+				}
+			}
+			catch (Exception)
+			{
+				return string.Empty;
+			}
+			return string.Empty;
+		}
+
+		protected override bool AnalyzeFrameDataString(string content, string url, out bool bHasGotFrame)
+		{
+			bHasGotFrame = false;
+			if (string.IsNullOrEmpty(content))
+			{
+				return false;
+			}
+			return TryParseAsGotFrame(content, out bHasGotFrame);
+		}
+
+		private bool TryParseAsGotFrame(string content, out bool bHasGotFrame)
+		{
+			bHasGotFrame = false;
+			string[] array = content.Split('=');
+			if (array.Length > 3)
+			{
+				if (array[1].EndsWith(" Hz"))
+				{
+					int result = 0;
+					if (!int.TryParse(array[1].Replace(" Hz", string.Empty), out result))
+					{
+						return false;
+					}
+				}
+				else
+				{
+					return false;
+				}
+				if (array[3].EndsWith(" kb/s"))
+				{
+					int result2 = 0;
+					if (!int.TryParse(array[3].Replace("(null) (avg=", string.Empty).Replace(" kb/s", string.Empty), out result2))
+					{
+						return false;
+					}
+					if (result2 > 0)
+					{
+						bHasGotFrame = true;
+					}
+					return true;
+				}
+				return false;
+			}
+			return false;
+		}
+	}
+}

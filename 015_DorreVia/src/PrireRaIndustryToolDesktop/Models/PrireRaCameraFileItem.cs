@@ -1,0 +1,60 @@
+using System;
+using GalaSoft.MvvmLight;
+
+namespace PrireRa.IndustryToolDesktop.Models
+{
+    public class PrireRaCameraFileItem : ObservableObject
+    {
+        private bool _IsExisted;
+        private float _DownloadPercent;
+        private bool _IsSelected;
+        private byte[] _Thumbnail;
+        private bool _IsDownloading;
+
+        public string Name { get; set; }
+
+        public long Size { get; set; }
+
+        public DateTime Date { get; set; }
+
+        public int Duration { get; set; }
+
+        public string Folder { get; set; }
+
+        public int PageIndex { get; set; }
+
+        public bool IsVideo { get; set; }
+
+        public PrireRaCameraFileItem ItemThumbnailRef { get; set; }
+
+        public bool IsExisted
+        {
+            get => _IsExisted;
+            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69244), ref _IsExisted, value);
+        }
+
+        public float DownloadPercent
+        {
+            get => _DownloadPercent;
+            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69266), ref _DownloadPercent, value);
+        }
+
+        public bool IsSelected
+        {
+            get => _IsSelected;
+            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(45638), ref _IsSelected, value);
+        }
+
+        public byte[] Thumbnail
+        {
+            get => _Thumbnail;
+            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69300), ref _Thumbnail, value);
+        }
+
+        public bool IsDownloading
+        {
+            get => _IsDownloading;
+            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69322), ref _IsDownloading, value);
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using PrireRa.ImageControl;
+
+namespace PrireRa.IndustryToolDesktop.Models
+{
+    class FFPlayPlayerHost : ProcessPlayHostBase
+    {
+        private DateTime _prevCheckFdTime = default(DateTime);
+        private long _fd;
+
+        #region 处理缩放操作
+
+        public override void StopZoomIn()
+        {
+        }
+
+        public override void StopZoomOut()
+        {
+        }
+
+        public override void ZoomIn()
+        {
+        }
+
+        public override void ZoomOut()
+        {
+        }
+
+        #endregion
+
+        #region 实现基类抽象方法
+
+        protected override string AddArguments(string url, string desiredWinName, nint parenthWnd)
+        {
+            try
+            {
+                var url2Read = new Uri(url);
+                var uriScheme = url2Read.Scheme.ToLower();
+                if (uriScheme == "rtsp" || uriScheme == "udp")
+                {
+                    return fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69352) + url +
+                           fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69362) + desiredWinName +
+                           fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69430);
+                }
+
+                return string.Empty;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+        }
+
+        protected override bool AnalyzeFrameDataString(string content, string url, out bool bHasGotFrame)
+        {
+            var timeSpan = DateTime.Now - _prevCheckFdTime;
+            bHasGotFrame = false;
+
+            if (!string.IsNullOrEmpty(content))
+            {
+                var textArray5 = content.Split('=');
+                if (textArray5.Length <= 3)
+                {
+                    return false;
+                }
+
+                if (textArray5[1].EndsWith(" kb/s"))
+                {
+                    if (!int.TryParse(textArray5[1].Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50768), string.Empty),
+                            out var num21))
+                    {
+                        return false;
+                    }
+                }
+                else
+                {
+                    return false;
+                }
+
+                if (textArray5[3].EndsWith(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50776)))
+                {
+                    if (!int.TryParse(
+                            textArray5[3].Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50784), string.Empty)
+                                .Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50776), string.Empty),
+                            out var num22))
+                    {
+                        return false;
+                    }
+
+                    if (num22 > 0)
+                    {
+                        bHasGotFrame = true;
+                    }
+                    else if (
+                        long.TryParse(
+                            textArray5[1].Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50768), string.Empty)
+                                .Trim(), out var num23))
+                    {
+                        if (timeSpan.TotalSeconds <= 3.0 || _fd != num23)
+                        {
+                            bHasGotFrame = true;
+                            if (_fd != num23)
+                            {
+                                _fd = num23;
+                                _prevCheckFdTime = DateTime.Now;
+                            }
+                        }
+                    }
+
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+
+            return false;
+        }
+
+        #endregion
+    }
+}

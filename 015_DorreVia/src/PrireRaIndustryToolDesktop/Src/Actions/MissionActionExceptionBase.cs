@@ -1,0 +1,23 @@
+using System;
+using PrireRa.CommercialServices.Contract.ZiDingYiRenWu_Models;
+
+namespace PrireRa.IndustryToolDesktop.Actions
+{
+    /// <summary>
+    /// 任务动作异常的基类
+    /// </summary>
+    public class MissionActionExceptionBase : Exception
+    {
+        /// <param name="msg"></param>
+        public MissionActionExceptionBase(string msg) : base(msg)
+        {
+
+        }
+
+        public MissionActionExceptionBase()
+            : base()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,44 @@
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+	internal enum SUB_COMMAND
+	{
+		GET_DEVICE_INFO = 1,
+		GET_DEVICE_NET_ADDR = 2,
+
+		GET_DEVICE_TIME = 9,
+		SET_DEVICE_TIME = 137,
+
+		CONTROL = 0x31,
+		GET_DEVICE_STATUS = 85,
+		GET_SD_INFO = 89,
+		REALPLAY_CONTROL = 112,
+		AERIAL_PHOTO = 129,
+		PTZ_CONTROL = 0x31
+	}
+
+	public enum Result
+	{
+		Succeeded,
+		Timeout,
+		Failed,
+		Repeat,
+		ErrorFromCamera,
+		UnknownFromCamera
+	}
+
+	public enum SDState
+	{
+		Unknown,
+		None,
+		NotFull,
+		Full
+	}
+
+	public enum SDCardStatus
+	{
+		None,
+		Inserted,
+		Loaded,
+		InsertedAndLoaded
+	}
+}

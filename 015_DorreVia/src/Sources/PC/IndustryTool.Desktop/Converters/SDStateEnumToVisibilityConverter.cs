@@ -1,0 +1,9 @@
+using PrireRa.IndustryToolDesktop.ViewModel;
+using PrireRa.IndustryToolDesktop.Views;
+
+namespace PrireRa.IndustryToolDesktop.Converters
+{
+    class SDStateEnumToVisibilityConverter : EnumToVisibilityConverterBase<SDState>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace PrireRa.IndustryToolDesktop.Models
+{
+    public class RepairableWarningInfo
+	{
+        public RepairableWarningType Type { get; set; }
+	}
+}

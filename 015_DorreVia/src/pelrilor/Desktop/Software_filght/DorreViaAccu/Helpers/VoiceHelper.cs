@@ -1,0 +1,405 @@
+using System;
+using System.Runtime.CompilerServices;
+using PrireRa.Copters;
+using PrireRa.Geography;
+using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.Models;
+using log4net;
+
+namespace PrireRa.IndustryToolDesktop.Helpers
+{
+    public static class VoiceHelper
+    {
+        #region 成员字段声明区
+
+        /// <summary>
+        /// 语音播报故障管理的时间
+        /// </summary>
+        private static DateTime _preVoiceFailSafeTime;
+
+        /// <summary>
+        /// 语音播报正常飞行信息的时间
+        /// </summary>
+        private static DateTime _preVoiceNormalReport;
+
+        /// <summary>
+        /// 上一次语音播报飞行器连接断开的时间
+        /// </summary>
+        private static DateTime _preVoiceDisconnected;
+
+        private static DateTime _preVoiceBMSError;
+
+        private static DateTime _preFlashError;
+
+        private static DateTime _preTimeToRtlError;
+
+        private static DateTime _preTimeToLandError;
+
+        /// <summary>
+        /// 正常播报需要更新一次信息
+        /// </summary>
+        private static bool _isNormalReportIncludeVolit = true;
+
+        /// <summary>
+        /// 限定震动过强错误的发布最高频率
+        /// </summary>
+        private static int _vibErrorSecCount;
+
+        /// <summary>
+        /// 限定输出误差过大错误的发布最高频率
+        /// </summary>
+        private static int _outputDiffHighSecCount;
+
+        #endregion 
+
+        #region 静态属性声明区
+
+        private static readonly VoiceSpeaker gsk = new VoiceSpeaker();
+
+        #endregion 
+
+        #region 静态属性实现区
+
+        public static VoiceSpeaker Speaker
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return gsk; }
+        }
+
+        #endregion 
+
+        #region 静态方法声明区
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceBMSError(this CopterModel copterModel, string content)
+        {
+            if (!(copterModel?.Copter is CopterImplSharedPart) || copterModel.IsDisabledVoice)
+            {
+                return;
+            }
+            var nowTime = DateTime.Now;
+            if ((nowTime - _preVoiceBMSError).TotalSeconds > 8)
+            {
+                _preVoiceBMSError = nowTime;
+                if (!string.IsNullOrEmpty(content))
+                {
+                    Speaker.Speak(content, VoicePriority.Normal);
+                }
+            }
+        }
+
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceDisconnected(this CopterModel copterModel)
+        {
+            if (false == copterModel.IsDisabledVoice)
+            {
+                var nowTime = DateTime.Now;
+                if ((nowTime - _preVoiceDisconnected).TotalSeconds > 8)
+                {
+                    _preVoiceDisconnected = nowTime;
+                    Speaker.Speak(App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86300)), VoicePriority.Low);
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceCommandModeNeedAltitudeThan(this CopterModel copterModel, int alt)
+        {
+            if (false == copterModel.IsDisabledVoice)
+            {
+                Speaker.Speak(
+                    string.Format(App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86332)), alt),
+                    VoicePriority.High);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceStatusTextError(this CopterModel copterModel, string text)
+        {
+            if (copterModel == null || copterModel.Copter == null || copterModel.IsDisabledVoice)
+            {
+                return;
+            }
+            var nowTime = DateTime.Now;
+            if ((nowTime - _preFlashError).TotalSeconds <= 8)
+            {
+                return;
+            }
+            _preFlashError = nowTime;
+            var priority = VoicePriority.Normal;
+            string msg = text;
+            if (!string.IsNullOrEmpty(text))
+            {
+                var parts = text.Split('|');
+                if (parts.Length > 1)
+                {
+                    var rand = new Random(DateTime.Now.Second);
+                    msg = parts[rand.Next(0, parts.Length)];
+                }
+
+                Speaker.Speak(msg, priority);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceNormalReport(this CopterModel copterModel, bool bAtOnce = false)
+        {
+            if (copterModel == null || copterModel.Copter == null || copterModel.IsDisabledVoice)
+            {
+                return;
+            }
+            var nowTime = DateTime.Now;
+            if (!bAtOnce)
+            {
+                if ((nowTime - _preVoiceNormalReport).TotalSeconds <= 10)
+                {
+                    return;
+                }
+            }
+
+            if (bAtOnce)
+            {
+                _isNormalReportIncludeVolit = true;
+            }
+
+            _preVoiceNormalReport = nowTime;
+
+            var priority = VoicePriority.Lowest;
+
+            var msg = string.Format(
+                App.LangMgr.GetResource(
+                    _isNormalReportIncludeVolit ? fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86392) : fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86364)), 
+                ((ILocation) copterModel.Copter)
+                .Altitude.ToString(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86418)), ((ICopterStatus) copterModel.Copter)
+                .PowerBattery.BatteryPer, 
+                ((ICopterStatus) copterModel.Copter)
+                .PowerBattery.Voltage); 
+            Speaker.Speak(msg, priority);
+
+            _isNormalReportIncludeVolit = !_isNormalReportIncludeVolit;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceModeChanged(this CopterModel copterModel)
+        {
+            if (copterModel == null || copterModel.Copter == null || copterModel.IsDisabledVoice)
+            {
+                return;
+            }
+            var priority = VoicePriority.Normal;
+
+            var prefixMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86428));
+
+            string modeMsg;
+            switch (copterModel.Copter.Mode)
+            {
+                case FlightMode.HangPutPointMode:
+                case FlightMode.XY_Pointing:
+                case FlightMode.XY_Optface:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86456));
+                    break;
+                case FlightMode.VSpeedControl:
+                case FlightMode.XY_VSpeed:
+                case FlightMode.XY_VPoint:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86496));
+                    break;
+                case FlightMode.HOLD_ALT_Mode:
+                case FlightMode.XY_HoldAlt:
+                case FlightMode.XY_HoldAltPointsMode:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86530));
+                    break;
+                case FlightMode.PhotoMode:
+                case FlightMode.PT_Move:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86568));
+                    break;
+                case FlightMode.OverLookMode:
+                case FlightMode.GimbalOverlook:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86602));
+                    break;
+                case FlightMode.AG_Rotate:
+                case FlightMode.AG_HoldAlt:
+                case FlightMode.XY_HoldAltPointsMode1:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86640));
+                    break;
+                case FlightMode.USERMode:
+                case FlightMode.AG_Leader:
+                case FlightMode.XY_Leader:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86672));
+                    break;
+                case FlightMode.AG_Move:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86716));
+                    break;
+                case FlightMode.AG_Water:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86756));
+                    break;
+                case FlightMode.Standby: 
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86796));
+                    break;
+                case FlightMode.HangLandReady:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86838));
+                    break;
+                case FlightMode.LandReady:
+                case FlightMode.Landing:
+                case FlightMode.HangPutLanding:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86880));
+                    break;
+                case FlightMode.auto_power_off:
+                    modeMsg = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86918);
+                    break;
+                case FlightMode.HangLoadReady:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86942));
+                    break;
+                case FlightMode.HangLoading:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86982));
+                    break;
+                case FlightMode.HangLoadReadyError:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87018));
+                    break;
+                case FlightMode.HangLoadReadyOk:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87058));
+                    break;
+                case FlightMode.HangLoadLifting:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87092));
+                    break;
+                case FlightMode.HangLoadLiftingOk:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87138));
+                    break;
+                case FlightMode.HangLoadReadyBreak:
+                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87182));
+                    break;
+                default:
+                    modeMsg = copterModel.Copter.Mode.ToString();
+                    break;
+            }
+            var msg = prefixMsg + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(5850) + modeMsg;
+            Speaker.Speak(msg, priority);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceFailSafeErrorIfNeeded(this CopterModel copterModel)
+        {
+            if (copterModel == null)
+            {
+                return;
+            }
+            var copter = copterModel.Copter as CopterImplSharedPart;
+            if (copter == null || copterModel.IsDisabledVoice)
+            {
+                return;
+            }
+
+            var nowTime = DateTime.Now;
+            if (copter.FailSafe)
+            {
+                if ((nowTime - _preVoiceFailSafeTime).TotalSeconds > 8)
+                {
+                    _preVoiceFailSafeTime = nowTime;
+                    var priority = VoicePriority.Normal;
+
+                    var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87224));
+                    Speaker.Speak(msg, priority);
+                }
+            }
+            if (((int)copter.FailSafeType & 8192) != 0)
+            {
+                _vibErrorSecCount++;
+                if (_vibErrorSecCount >= 5.5)
+                {
+                    var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87260));
+                    if (!string.IsNullOrEmpty(msg))
+                    {
+                        Speaker.Speak(msg, VoicePriority.High);
+                        _vibErrorSecCount = 0;
+                    }
+                }
+            }
+            else
+            {
+                _vibErrorSecCount = 0;
+            }
+            if (((int)copter.FailSafeType & 32768) != 0)
+            {
+                _outputDiffHighSecCount++;
+                if (_outputDiffHighSecCount >= 3.5)
+                {
+                    var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87298));
+                    if (!string.IsNullOrEmpty(msg))
+                    {
+                        Speaker.Speak(msg, VoicePriority.High);
+                        _outputDiffHighSecCount = 0;
+                    }
+                }
+            }
+            else
+            {
+                _outputDiffHighSecCount = 0;
+            }
+
+            if (((int)copter.FailSafeType & 128) != 0)
+            {
+                var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87348));
+                if (!string.IsNullOrEmpty(msg))
+                {
+                    Speaker.Speak(msg, VoicePriority.High);
+                    copterModel.UpdateWarningTexts(msg);
+                }
+            }
+            if (((int)copter.FailSafeType & 16) != 0)
+            {
+                var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87386));
+                if (!string.IsNullOrEmpty(msg))
+                {
+                    if ((nowTime - _preTimeToRtlError).TotalSeconds > 3)
+                    {
+                        _preTimeToRtlError = nowTime;
+                        Speaker.Speak(msg, VoicePriority.High);
+                    }
+                    copterModel.UpdateWarningTexts(msg);
+                }
+            }
+            if (((int)copter.FailSafeType & 32) != 0)
+            {
+                var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87432));
+                if (!string.IsNullOrEmpty(msg))
+                {
+                    if ((nowTime - _preTimeToLandError).TotalSeconds > 3)
+                    {
+                        _preTimeToLandError = nowTime;
+                        Speaker.Speak(msg, VoicePriority.High);
+                    }
+                    copterModel.UpdateWarningTexts(msg);
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceUnlockReport(this CopterModel copterModel)
+        {
+            if (copterModel == null || copterModel.IsDisabledVoice || copterModel.Copter == null)
+            {
+                return;
+            }
+            var copter = copterModel.Copter as CopterImplSharedPart;
+            string msg = null;
+            switch (copter.ArmState)
+            {
+                case ArmStateType.Locked:
+                    msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87476));
+                    break;
+                case ArmStateType.ReadyToUnlock:
+                    msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87510));
+                    break;
+                case ArmStateType.Unlocked:
+                    msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87542));
+                    break;
+            }
+            if (!string.IsNullOrEmpty(msg))
+            {
+                Speaker.Speak(msg, VoicePriority.High);
+            }
+        }
+
+        #endregion
+    }
+}

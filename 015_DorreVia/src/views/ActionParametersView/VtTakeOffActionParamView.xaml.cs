@@ -1,0 +1,26 @@
+using System.Windows.Controls;
+using PrireRa.IndustryToolDesktop.Helpers;
+
+namespace PrireRa.IndustryToolDesktop.Views.ActionParamViews
+{
+    /// <summary>
+    /// VtTakeOffActionParamView.xaml 的交互逻辑
+    /// </summary>
+    public partial class VtTakeOffActionParamView : UserControl
+    {
+        public VtTakeOffActionParamView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// 获取到文本框网络的焦点,弹出软键盘
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void TextBox_GotFocus(object sender, System.Windows.RoutedEventArgs e)
+        {
+            TapTipHelper.ShowVirtualKeyBoard();
+        }
+    }
+}

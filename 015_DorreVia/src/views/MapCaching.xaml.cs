@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+namespace PrireRa.IndustryToolDesktop.Views
+{
+    /// <summary>
+    /// MapCaching.xaml 的交互逻辑
+    /// </summary>
+    public partial class MapCachingView : UserControl
+    {
+        public MapCachingView()
+        {
+            InitializeComponent();
+        }
+    }
+}
