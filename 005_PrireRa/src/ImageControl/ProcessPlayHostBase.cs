@@ -317,6 +317,10 @@ namespace PrireRa.ImageControl
         /// </summary>
         private int _timeoutSecondsMax = 10;
         /// <summary>
+        /// 参数分隔符
+        /// </summary>
+        public const string DefaultArgumentsSplitter = "|";
+        /// <summary>
         /// 动态链接库父窗口句柄
         /// </summary>
         private IntPtr _hParentWnd;
@@ -417,7 +421,9 @@ namespace PrireRa.ImageControl
             var processContext = new ProcessContext()
             {
                 Cts = new CancellationTokenSource(),
-                WindowName = desiredWindowName
+                WindowName = desiredWindowName,
+                HWndParent = _hParentWnd,
+                URL = url
             };
             processContext.TimeoutReached += Process_TimeoutReached;
 

@@ -125,13 +125,13 @@ namespace PrireRa.ImageControl
                 switch (s)
                 {
                     case "rtsp":
-                        return @"-im=TCPEmbedded -fd=1 -tn=" + desiredWinName + @"-rt=" + url;
+                        return @"-im=TCPEmbedded -fd=1 -tn=" + desiredWinName + @" -rt=" + url;
                     case "rtmp":
-                        return @"-im=TCPEmbedded -fd=1 -tn=" + desiredWinName + @"-rt=" + url;
+                        return @"-im=TCPEmbedded -fd=1 -tn=" + desiredWinName + @" -rt=" + url;
                     case "viasys":
                         return @"-im=TCPEmbedded -fd=1 -tn=" + desiredWinName + @"";
                     default:
-                        return @"-im=TCPEmbedded -fd=1 -tn=" + desiredWinName + @"-rt=" + url;
+                        return @"-im=TCPEmbedded -fd=1 -tn=" + desiredWinName + @" -rt=" + url;
                 }
             }
             catch (Exception)

@@ -2,6 +2,6 @@ namespace GalreNix
 {
     public enum WIN32_WndMessage_Ext
     {
-        Screenshot = 0x406,
+        Screenshot = 0x408,
     }
 }

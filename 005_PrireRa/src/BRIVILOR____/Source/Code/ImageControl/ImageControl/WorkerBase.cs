@@ -205,13 +205,13 @@ namespace PrireRa.ImageControl
         {
             string strWindowWidth;
             int iWindowWidth;
-            if (map.TryGetValue("ImgWidth", out strWindowWidth) && strWindowWidth != null && int.TryParse(strWindowWidth, out iWindowWidth))
+            if (map.TryGetValue("x", out strWindowWidth) && strWindowWidth != null && int.TryParse(strWindowWidth, out iWindowWidth))
             {
                 form.Width = iWindowWidth;
             }
             string strWindowHeight;
             int iWindowHeight;
-            if (map.TryGetValue("ImgHeight", out strWindowHeight) && strWindowHeight != null && int.TryParse(strWindowHeight, out iWindowHeight))
+            if (map.TryGetValue("y", out strWindowHeight) && strWindowHeight != null && int.TryParse(strWindowHeight, out iWindowHeight))
             {
                 form.Height = iWindowHeight;
             }
@@ -228,7 +228,7 @@ namespace PrireRa.ImageControl
         protected virtual void SetWindowTitleIfNeed(Dictionary<string, string> map, Form form)
         {
             string strWindowName;
-            if (map.TryGetValue("basewindow_name", out strWindowName))
+            if (map.TryGetValue(ProtocolContact.BasicArgumentDefines.WindowName, out strWindowName))
             {
                 form.Text = strWindowName ?? string.Empty;
             }
