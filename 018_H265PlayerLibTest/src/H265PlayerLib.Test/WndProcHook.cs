@@ -1,7 +1,7 @@
 using System;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
-using PrireRa.ImageControl.ProtocolContact;
+using static PrireRa.ImageControl.ProtocolContact;
 using H265PlayerLib;
 
 namespace RtmpRtspH265Player {

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using PrireRa.ImageControl;
-using PrireRa.ImageControl.ProtocolContact;
+using static PrireRa.ImageControl.ProtocolContact;
 using H265PlayerLib;
 
 namespace RtmpRtspH265Player {
@@ -48,6 +48,7 @@ namespace RtmpRtspH265Player {
         }
 
         protected override void WinForm_FormClosing(object sender, FormClosingEventArgs e) {
+            base.WinForm_FormClosing(sender, e);
         }
 
         protected override void WinForm_ReceivedWndMsg(object sender, WnProcEventArgs e) {

@@ -1,6 +1,6 @@
 using PrireRa.ImageControl;
-using PrireRa.ImageControl.ProtocolContact;
-using HVTNetInterface;
+using static PrireRa.ImageControl.ProtocolContact;
+using static InfraredCameraPlayer.HVTNetInterface;
 using System;
 using System.Drawing;
 using System.Threading.Tasks;
@@ -110,6 +110,7 @@ namespace InfraredCameraPlayer
 
         protected override void WinForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            base.WinForm_FormClosing(sender, e);
         }
         #endregion
 

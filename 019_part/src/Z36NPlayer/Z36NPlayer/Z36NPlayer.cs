@@ -4,8 +4,8 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using static GsfPlayInterop;
-using static NetLibInterop;
+using static Z36NPlayer.GsfPlayInterop;
+using static Z36NPlayer.NetLibInterop;
 
 namespace Z36NPlayer
 {
@@ -287,7 +287,7 @@ namespace Z36NPlayer
         /// </summary>
         private void OnPreviewPlayDataCallback(ref NET_DEV_MEDIA_FRAME inFrame, IntPtr userParam)
         {
-            if (inFrame.Hdr.Type != (byte)NET_DEV_FRAME_TYPE.NET_DEV_FRAME_AUDIO)
+            if (inFrame.Hdr.Type != (byte)NET_DEV_MEDIA_FRAMETYPE.NET_DEV_MEDIA_FRAME_TYPE_A)
             {
                 var gsfHdrSize = System.Runtime.InteropServices.Marshal.SizeOf(typeof(GsfFrameHead));
                 var bytes = new Byte[4096 * 128];

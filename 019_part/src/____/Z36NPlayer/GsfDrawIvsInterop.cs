@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using NetLibInterop;
+using static Z36NPlayer.NetLibInterop;
 
 namespace Z36NPlayer
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using NetLibInterop;
+using static Z36NPlayer.NetLibInterop;
 
 namespace Z36NPlayer
 {
@@ -123,11 +123,11 @@ namespace Z36NPlayer
             gsfFrame.Head = new byte[8];
             
             byte[] Head;
-            if ((int)NET_DEV_MEDIA_HDR_TYPE.NET_DEV_FRAME_I_TYPE == pInFrame.Hdr.Type ||
-                (int)NET_DEV_MEDIA_HDR_TYPE.NET_DEV_FRAME_P_TYPE == pInFrame.Hdr.Type)
+            if ((int)NET_DEV_MEDIA_FRAMETYPE.NET_DEV_MEDIA_FRAME_TYPE_I == pInFrame.Hdr.Type ||
+                (int)NET_DEV_MEDIA_FRAMETYPE.NET_DEV_MEDIA_FRAME_TYPE_P == pInFrame.Hdr.Type)
             {
                 //帧类型
-                gsfFrame.FrameType = (byte)((int)NET_DEV_MEDIA_HDR_TYPE.NET_DEV_FRAME_I_TYPE == pInFrame.Hdr.Type ? 'I' : 'P');
+                gsfFrame.FrameType = (byte)((int)NET_DEV_MEDIA_FRAMETYPE.NET_DEV_MEDIA_FRAME_TYPE_I == pInFrame.Hdr.Type ? 'I' : 'P');
                 //编码类型
                 switch ((NET_DEV_MEDIA_ENCODETYPE)pInFrame.Hdr.EncodeType)
                 {
@@ -137,7 +137,7 @@ namespace Z36NPlayer
                     case NET_DEV_MEDIA_ENCODETYPE.NET_DEV_MEDIA_ENC_TYPE_MPEG4:
                         gsfFrame.EncodeType = GsfVideoH264FFMPEG;
                         break;
-                    case NET_DEV_MEDIA_ENCODETYPE.NET_DEV_MEDIA_ENC_TYPE_MJPEG:
+                    case NET_DEV_MEDIA_ENCODETYPE.NET_DEV_MEDIA_ENC_TYPE_JPEG:
                     default:
                         gsfFrame.EncodeType = GsfVideoEncodeH264;
                         break;
