@@ -16,7 +16,7 @@ namespace DorreVia.Tests.Players
             {
                 Assert.Equal("ReplayOpenCamera True", run.WaitLine("ReplayOpenCamera"));
                 Assert.Equal(320, run.Form.Width);
-                run.WaitFrameLine();
+                run.WaitFrameLine("2");
 
                 run.Post(Screenshot);
                 var first = run.WaitLine("ReplyScreenshot 1 ").Substring("ReplyScreenshot 1 ".Length);

@@ -15,7 +15,7 @@ namespace DorreVia.Tests.Players
             {
                 Assert.Equal("ReplayOpenCamera True", run.WaitLine("ReplayOpenCamera"));
                 Assert.Equal("ReportColorIDAndRecordingStatus 3 0", run.WaitLine("ReportColorIDAndRecordingStatus"));
-                Assert.Contains("vq= 900KB", run.WaitFrameLine());
+                run.WaitFrameLine("900KB");
 
                 run.Post(SetColorBoardID, 5);
                 run.WaitLine("ReplySetColorBardID");

@@ -82,8 +82,8 @@ namespace DorreVia.Tests.Players
         /// <summary> waits for a printed line starting with the prefix and returns it </summary>
         public string WaitLine(string prefix, int skip = 0) => Wait(() => Lines.Where(l => l.StartsWith(prefix)).Skip(skip).FirstOrDefault());
 
-        /// <summary> waits for a frame status line of WorkerBase with vq &gt; 0 KB </summary>
-        public string WaitFrameLine() => Wait(() => Lines.FirstOrDefault(l => l.Contains(" M - V: ") && !l.Contains("vq= 0KB")));
+        /// <summary> waits for a frame status line of WorkerBase whose vq= value starts so (players of earlier tests may still print theirs) </summary>
+        public string WaitFrameLine(string vq) => Wait(() => Lines.FirstOrDefault(l => l.Contains(" M - V: ") && l.Contains(" vq= " + vq)));
 
         /// <summary> posts a message to the player's window through the window system's queue (Mono's XplatUI) </summary>
         public void Post(int msg, int wParam = 0, int lParam = 0)
