@@ -1,0 +1,6 @@
+namespace GeoUtility.GeoSystem.Base
+{
+    internal class Transformation
+    {
+    }
+}
