@@ -1,0 +1,249 @@
+// Stand-in for the PrireRa drone cloud, which this project can't have: the sign-in service (OIDC discovery,
+// jwks, password-grant token endpoint), the copter gateway (heartbeat, control), copter status, user
+// management (control claims) and the version service. It answers from its own state: the clients, users,
+// copters and software versions it is started with (or a small seeded set), the tokens it issued and the
+// copters each user controls. Not the real service: no signed tokens, no real copters.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace CloudServer
+{
+    public class CopterState
+    {
+        public string Uuid;
+        public double Latitude, Longitude, Altitude;
+        public string User;
+        public int Level = 0xFFFE; // OperationLevel.Idle
+        public bool Heartbeat;
+    }
+
+    public class Server : IDisposable
+    {
+        const int Idle = 0xFFFE, NoError = 0, Unauthorized = 5001, NotFound = 5003, HeartbeatAlready = 5004, HigherOrEqual = 5040;
+        static readonly string[] Scopes = { "user_management", "copter_gateway", "copter_sender", "copter_status", "user_heartbeat" };
+
+        public readonly Dictionary<string, string> Clients = new Dictionary<string, string> { ["xgcs"] = "secret" };
+        public readonly Dictionary<string, string> Users = new Dictionary<string, string> { ["pilot"] = "pilot123", ["observer"] = "observer123" };
+        public readonly Dictionary<string, CopterState> Copters = new[]
+        {
+            new CopterState { Uuid = "copter-001", Latitude = 39.9042, Longitude = 116.4074, Altitude = 50 },
+            new CopterState { Uuid = "copter-002", Latitude = 31.2304, Longitude = 121.4737, Altitude = 0 },
+        }.ToDictionary(c => c.Uuid);
+        public readonly Dictionary<string, string> Versions = new Dictionary<string, string> { ["DorreVia"] = "1.2.0.0" };
+
+        readonly Dictionary<string, (string User, string[] Scopes)> _tokens = new Dictionary<string, (string, string[])>();
+        readonly HttpListener _listener = new HttpListener();
+        readonly object _lock = new object();
+        public string Root { get; }
+
+        public Server(int port)
+        {
+            Root = $"http://127.0.0.1:{port}";
+            _listener.Prefixes.Add(Root + "/");
+        }
+
+        public Server Start()
+        {
+            _listener.Start();
+            _listener.BeginGetContext(OnContext, null);
+            return this;
+        }
+
+        public void Dispose() => _listener.Close();
+
+        static void Main(string[] args)
+        {
+            using var server = new Server(int.Parse(args[0]));
+            foreach (var arg in args.Skip(1)) // user=name:password  client=id:secret  copter=uuid:lat:lng  soft=name:version
+            {
+                var kv = arg.Split(new[] { '=' }, 2);
+                var v = kv[1].Split(':');
+                if (kv[0] == "user") server.Users[v[0]] = v[1];
+                else if (kv[0] == "client") server.Clients[v[0]] = v[1];
+                else if (kv[0] == "soft") server.Versions[v[0]] = v[1];
+                else if (kv[0] == "copter") server.Copters[v[0]] = new CopterState { Uuid = v[0], Latitude = double.Parse(v[1]), Longitude = double.Parse(v[2]) };
+            }
+            server.Start();
+            Console.WriteLine($"Cloud stand-in on {server.Root} (authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, versions {server.Root}/version/latest); Enter stops it.");
+            Console.ReadLine();
+        }
+
+        void OnContext(IAsyncResult ar)
+        {
+            HttpListenerContext ctx;
+            try
+            {
+                ctx = _listener.EndGetContext(ar);
+                _listener.BeginGetContext(OnContext, null);
+            }
+            catch (Exception)
+            {
+                return; // listener closed
+            }
+            int status = 200;
+            object reply;
+            try
+            {
+                lock (_lock) reply = Handle(ctx.Request, ref status);
+            }
+            catch (Exception e)
+            {
+                status = 400;
+                reply = new { error = "invalid_request", error_description = e.Message };
+            }
+            var body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = "application/json; charset=utf-8";
+            ctx.Response.OutputStream.Write(body, 0, body.Length);
+            ctx.Response.Close();
+        }
+
+        object Handle(HttpListenerRequest req, ref int status)
+        {
+            var path = req.Url.AbsolutePath.TrimEnd('/');
+            var body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
+            switch (path)
+            {
+                case "/.well-known/openid-configuration":
+                    return new
+                    {
+                        issuer = Root,
+                        jwks_uri = Root + "/.well-known/openid-configuration/jwks",
+                        token_endpoint = Root + "/connect/token",
+                        grant_types_supported = new[] { "password" },
+                        scopes_supported = Scopes,
+                    };
+                case "/.well-known/openid-configuration/jwks":
+                    return new { keys = new object[0] };
+                case "/connect/token":
+                    return Token(req, body, ref status);
+                case "/version/latest":
+                    var soft = req.QueryString["soft"];
+                    if (soft == null || !Versions.TryGetValue(soft, out var version))
+                    {
+                        status = 404;
+                        return null;
+                    }
+                    return new { Name = soft, Version = version, Url = $"{Root}/version/download/{soft}", Description = $"{soft} {version}" };
+            }
+
+            var scope = path.StartsWith("/gateway/") ? "copter_gateway" : path.StartsWith("/status/") ? "copter_status" : path.StartsWith("/user/") ? "user_management" : null;
+            if (scope == null)
+            {
+                status = 404;
+                return null;
+            }
+            var auth = req.Headers["Authorization"] ?? "";
+            if (!auth.StartsWith("Bearer ") || !_tokens.TryGetValue(auth.Substring(7), out var token) || !token.Scopes.Contains(scope))
+            {
+                status = 401;
+                return null;
+            }
+            var data = JObject.Parse(body)["data"] as JObject;
+            var uuids = data?["copterUuids"]?.Values<string>().ToList() ?? new List<string>();
+            switch (path)
+            {
+                case "/gateway/heartbeat":
+                case "/gateway/stopheartbeat":
+                case "/gateway/clearallmissions":
+                    Copters.TryGetValue((string) data["copterUuid"], out var copter);
+                    var code = copter == null ? NotFound : copter.User != token.User ? Unauthorized
+                        : path == "/gateway/heartbeat" && copter.Heartbeat ? HeartbeatAlready : NoError;
+                    if (code == NoError && path != "/gateway/clearallmissions")
+                        copter.Heartbeat = path == "/gateway/heartbeat";
+                    return Reply(code, null);
+                case "/gateway/applycontrol":
+                    var level = (int) data["operationLevel"];
+                    return Reply(NoError, new
+                    {
+                        result = uuids.Select(id =>
+                        {
+                            if (!Copters.TryGetValue(id, out var c))
+                                return Result(id, new { Item1 = NotFound, Item2 = 0 });
+                            if (c.User != null && c.User != token.User && c.Level <= level)
+                                return Result(id, new { Item1 = HigherOrEqual, Item2 = 0 });
+                            c.User = token.User;
+                            c.Level = level;
+                            return Result(id, new { Item1 = NoError, Item2 = 1 });
+                        }).ToList()
+                    });
+                case "/gateway/giveupcontrol":
+                    return Reply(NoError, new
+                    {
+                        result = uuids.Select(id =>
+                        {
+                            if (!Copters.TryGetValue(id, out var c))
+                                return Result(id, NotFound);
+                            if (c.User != token.User)
+                                return Result(id, Unauthorized);
+                            c.User = null;
+                            c.Level = Idle;
+                            c.Heartbeat = false;
+                            return Result(id, NoError);
+                        }).ToList()
+                    });
+                case "/status/getstatus":
+                    return Reply(NoError, new
+                    {
+                        copters = Copters.Values.Where(c => uuids.Count == 0 || uuids.Contains(c.Uuid)).Select(c => new
+                        {
+                            copterUuid = c.Uuid,
+                            attitude = new { heading = 0, pitch = 0f, roll = 0f, yaw = 0f },
+                            battery = new { batteryCurrent = 0, batteryRemaining = 100, batteryTemperature = 25, batteryVoltage = 50.4f },
+                            connectionInfo = new { clientIpAddress = "127.0.0.1", clientPort = 0, isConnected = c.Heartbeat },
+                            controlInformation = new { operationLevel = c.Level, userId = c.User, userName = c.User },
+                            position = new { altitude = c.Altitude, elevation = 0.0, flightDistance2D = 0, latitude = c.Latitude, longitude = c.Longitude },
+                        }).ToList()
+                    });
+                case "/user/getcoptercontrols":
+                    return Reply(NoError, Copters.Values.Where(c => c.User == token.User).Select(c => new
+                    {
+                        type = "copter_control",
+                        value = c.Uuid,
+                        properties = new Dictionary<string, string> { ["uuid_of_device"] = c.Uuid, ["control_level"] = c.Level.ToString() },
+                    }).ToList());
+            }
+            status = 404;
+            return null;
+        }
+
+        object Token(HttpListenerRequest req, string body, ref int status)
+        {
+            var form = body.Split('&').Select(p => p.Split(new[] { '=' }, 2))
+                .ToDictionary(p => Unescape(p[0]), p => p.Length > 1 ? Unescape(p[1]) : "");
+            var basic = (req.Headers["Authorization"] ?? "").Split(' ');
+            var client = basic.Length == 2 && basic[0] == "Basic"
+                ? Encoding.UTF8.GetString(Convert.FromBase64String(basic[1])).Split(':').Select(Unescape).ToArray()
+                : new[] { form.TryGetValue("client_id", out var id) ? id : "", form.TryGetValue("client_secret", out var s) ? s : "" };
+            status = 400;
+            if (!Clients.TryGetValue(client[0], out var secret) || secret != client[1])
+            {
+                status = 401;
+                return new { error = "invalid_client" };
+            }
+            if (form["grant_type"] != "password")
+                return new { error = "unsupported_grant_type" };
+            if (!Users.TryGetValue(form["username"], out var password) || password != form["password"])
+                return new { error = "invalid_grant" };
+            var scopes = (form.TryGetValue("scope", out var sc) ? sc : "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (scopes.Any(x => !Scopes.Contains(x)))
+                return new { error = "invalid_scope" };
+            status = 200;
+            var accessToken = Guid.NewGuid().ToString("N");
+            _tokens[accessToken] = (form["username"], scopes);
+            return new { access_token = accessToken, token_type = "Bearer", expires_in = 3600, scope = string.Join(" ", scopes) };
+        }
+
+        static string Unescape(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
+
+        static object Reply(int errorCode, object data) => new { errorCode, errorMessage = (string) null, data };
+
+        static object Result(string copterUuid, object operationResult) => new { copterUuid, operationResult };
+    }
+}
