@@ -1,6 +1,4 @@
 using System;
-using PrireRa.Annotations;
-using Windows.UI.Text;
 using System.Runtime.CompilerServices;
 
 namespace PrireRa.Models

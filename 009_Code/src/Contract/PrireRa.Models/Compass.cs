@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using PrireRa.Helpers;
-using ProtectionRuntime = eKuS7MbFL8LqLnX6Gr.ekBUWa6FD92LbYK26j;
 
 namespace PrireRa.Models
 {
@@ -12,7 +11,6 @@ namespace PrireRa.Models
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Compass()
         {
-            ProtectionRuntime.K03H0CdxIbtH9();
         }
         #endregion
     }

@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using PrireRa.Helpers;
-using ProtectionRuntime = eKuS7MbFL8LqLnX6Gr.ekBUWa6FD92LbYK26j;
-using ProtectedStrings = eRU6lxQTm5EVxiLl0l.eYYFwynypDVTSOkkgJ;
 
 namespace PrireRa.Models
 {
@@ -31,7 +29,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _PropellerSpeed; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3052), ref _PropellerSpeed, value); }
+            set { this.Set(nameof(PropellerSpeed), ref _PropellerSpeed, value); }
         }
 
         /// <summary>
@@ -42,7 +40,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _EngineSpeed; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3026), ref _EngineSpeed, value); }
+            set { this.Set(nameof(EngineSpeed), ref _EngineSpeed, value); }
         }
 
         /// <summary>
@@ -53,7 +51,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _OilPressure; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3000), ref _OilPressure, value); }
+            set { this.Set(nameof(OilPressure), ref _OilPressure, value); }
         }
 
         /// <summary>
@@ -64,7 +62,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _FuelPressure; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(2972), ref _FuelPressure, value); }
+            set { this.Set(nameof(FuelPressure), ref _FuelPressure, value); }
         }
 
         /// <summary>
@@ -75,7 +73,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _OilTemp; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(2954), ref _OilTemp, value); }
+            set { this.Set(nameof(OilTemp), ref _OilTemp, value); }
         }
 
         /// <summary>
@@ -86,7 +84,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _WaterTemp; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(2932), ref _WaterTemp, value); }
+            set { this.Set(nameof(WaterTemp), ref _WaterTemp, value); }
         }
 
         /// <summary>
@@ -97,7 +95,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _FuelQty; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(2914), ref _FuelQty, value); }
+            set { this.Set(nameof(FuelQty), ref _FuelQty, value); }
         }
 
         /// <summary>
@@ -108,7 +106,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AirPressure; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(2888), ref _AirPressure, value); }
+            set { this.Set(nameof(AirPressure), ref _AirPressure, value); }
         }
 
         /// <summary>
@@ -119,7 +117,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Voltage; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(2870), ref _Voltage, value); }
+            set { this.Set(nameof(Voltage), ref _Voltage, value); }
         }
 
         #endregion
@@ -129,7 +127,6 @@ namespace PrireRa.Models
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Engine()
         {
-            ProtectionRuntime.K03H0CdxIbtH9();
         }
 
         #endregion

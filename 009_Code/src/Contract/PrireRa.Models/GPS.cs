@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
 using PrireRa.Copters;
 using PrireRa.Helpers;
-using ProtectionRuntime = eKuS7MbFL8LqLnX6Gr.ekBUWa6FD92LbYK26j;
-using ProtectedStrings = eRU6lxQTm5EVxiLl0l.eYYFwynypDVTSOkkgJ;
 
 namespace PrireRa.Models
 {
@@ -31,7 +29,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Elevation; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3084), ref _Elevation, value); }
+            set { this.Set(nameof(Elevation), ref _Elevation, value); }
         }
 
         /// <summary>
@@ -42,7 +40,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _GpsHdop; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3106), ref _GpsHdop, value); }
+            set { this.Set(nameof(GpsHdop), ref _GpsHdop, value); }
         }
 
         /// <summary>
@@ -53,7 +51,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _GpsFixType; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3124), ref _GpsFixType, value); }
+            set { this.Set(nameof(GpsFixType), ref _GpsFixType, value); }
         }
 
         /// <summary>
@@ -64,7 +62,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _SatCount; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3148), ref _SatCount, value); }
+            set { this.Set(nameof(SatCount), ref _SatCount, value); }
         }
 
         /// <summary>
@@ -75,7 +73,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _HorizontalAccuracy; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3168), ref _HorizontalAccuracy, value); }
+            set { this.Set(nameof(HorizontalAccuracy), ref _HorizontalAccuracy, value); }
         }
 
 
@@ -87,7 +85,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _VerticalAccuracy; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3208), ref _VerticalAccuracy, value); }
+            set { this.Set(nameof(VerticalAccuracy), ref _VerticalAccuracy, value); }
         }
 
         /// <summary>
@@ -98,7 +96,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _CNOValue1; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3244), ref _CNOValue1, value); }
+            set { this.Set(nameof(CNOValue1), ref _CNOValue1, value); }
         }
 
         /// <summary>
@@ -109,7 +107,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _CNOValue2; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3266), ref _CNOValue2, value); }
+            set { this.Set(nameof(CNOValue2), ref _CNOValue2, value); }
         }
 
         /// <summary>
@@ -120,7 +118,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _CNOValue3; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3288), ref _CNOValue3, value); }
+            set { this.Set(nameof(CNOValue3), ref _CNOValue3, value); }
         }
 
         #endregion
@@ -130,7 +128,6 @@ namespace PrireRa.Models
         [MethodImpl(MethodImplOptions.NoInlining)]
         public GPS()
         {
-            ProtectionRuntime.K03H0CdxIbtH9();
         }
 
         #endregion

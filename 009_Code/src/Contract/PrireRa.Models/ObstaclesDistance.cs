@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using PrireRa.Helpers;
-using ProtectionRuntime = eKuS7MbFL8LqLnX6Gr.ekBUWa6FD92LbYK26j;
 
 namespace PrireRa.Models
 {
@@ -67,7 +66,6 @@ namespace PrireRa.Models
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ObstaclesDistance()
         {
-            ProtectionRuntime.K03H0CdxIbtH9();
         }
 
         #endregion

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using PrireRa.Helpers;
-using ProtectionRuntime = eKuS7MbFL8LqLnX6Gr.ekBUWa6FD92LbYK26j;
-using ProtectedStrings = eRU6lxQTm5EVxiLl0l.eYYFwynypDVTSOkkgJ;
 
 namespace PrireRa.Models
 {
@@ -39,7 +37,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Index; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3310), ref _Index, value); }
+            set { this.Set(nameof(Index), ref _Index, value); }
         }
 
         /// <summary>
@@ -50,7 +48,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _InputVoltage; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3324), ref _InputVoltage, value); }
+            set { this.Set(nameof(InputVoltage), ref _InputVoltage, value); }
         }
 
         /// <summary>
@@ -61,7 +59,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _OutputVoltage; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3352), ref _OutputVoltage, value); }
+            set { this.Set(nameof(OutputVoltage), ref _OutputVoltage, value); }
         }
 
         /// <summary>
@@ -72,7 +70,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Current; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3382), ref _Current, value); }
+            set { this.Set(nameof(Current), ref _Current, value); }
         }
 
         /// <summary>
@@ -83,7 +81,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Temperature; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3400), ref _Temperature, value); }
+            set { this.Set(nameof(Temperature), ref _Temperature, value); }
         }
 
         /// <summary>
@@ -96,7 +94,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (this.Set(ProtectedStrings.e9XcxCWl0(3426), ref _State, value))
+                if (this.Set(nameof(State), ref _State, value))
                 {
                     // 格式化报警
                     AlmUIV = FixAlarmLeveType((BMSAlarmLevelType)(byte)GetBitValueHelper.GetBitsAsInt(_State, 0, true));
@@ -115,7 +113,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AlmOT; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3440), ref _AlmOT, value); }
+            set { this.Set(nameof(AlmOT), ref _AlmOT, value); }
         }
 
         /// <summary>
@@ -126,7 +124,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AlmOC; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3454), ref _AlmOC, value); }
+            set { this.Set(nameof(AlmOC), ref _AlmOC, value); }
         }
 
         /// <summary>
@@ -137,7 +135,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AlmUOV; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3468), ref _AlmUOV, value); }
+            set { this.Set(nameof(AlmUOV), ref _AlmUOV, value); }
         }
 
         /// <summary>
@@ -148,7 +146,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AlmUIV; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.Set(ProtectedStrings.e9XcxCWl0(3484), ref _AlmUIV, value); }
+            set { this.Set(nameof(AlmUIV), ref _AlmUIV, value); }
         }
 
 
@@ -180,7 +178,6 @@ namespace PrireRa.Models
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PCU()
         {
-            ProtectionRuntime.K03H0CdxIbtH9();
             //初始默认等级值（不报警）
             _AlmUIV = BMSAlarmLevelType.NoAlarm;
             _AlmUOV = BMSAlarmLevelType.NoAlarm;

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using PrireRa.Resources;
 
 namespace PrireRa.Models
 {

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using PrireRa.Resources;
 using PrireRa.Models;
 
 

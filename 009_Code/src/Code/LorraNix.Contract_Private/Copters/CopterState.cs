@@ -39,6 +39,8 @@ namespace PrireRa.Copters
         VerticalClimb = 108,
         HorizontalClimb = 109,
         Panorama = 110,
-        AvatarGpsForce = 111
+        AvatarGpsForce = 111,
+        QHoverAvatar = 112,
+        VtolFwHoverAvatar = 113
     }
 }

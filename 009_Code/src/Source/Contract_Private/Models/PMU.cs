@@ -5,7 +5,6 @@ using System.Text;
 
 // ReSharper disable RedundantUsingDirective
 using PrireRa.Helpers;
-using Windows.ApplicationModel.Resources.Core;
 using System.Runtime.CompilerServices;
 // ReSharper restore RedundantUsingDirective
 

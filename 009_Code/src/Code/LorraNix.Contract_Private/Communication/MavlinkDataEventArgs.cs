@@ -1,0 +1,8 @@
+namespace PrireRa.Communication
+{
+    using System;
+
+    public class MavlinkDataEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace PrireRa.Copters
+{
+    using System;
+
+    public class DataStreamReceivedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace PrireRa.Copters
+{
+    using System;
+    using System.ComponentModel;
+
+    public interface ICopter : ICopterActions, ICopterStatus, ICopterEvents, ICopterCommunication, INotifyPropertyChanged, IDisposable
+    {
+    }
+}

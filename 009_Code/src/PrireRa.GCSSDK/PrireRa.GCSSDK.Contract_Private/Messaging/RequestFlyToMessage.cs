@@ -1,0 +1,6 @@
+namespace PrireRa.Messaging
+{
+    public class RequestFlyToMessage
+    {
+    }
+}
