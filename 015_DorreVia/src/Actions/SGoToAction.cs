@@ -7,12 +7,12 @@ namespace PrireRa.IndustryToolDesktop.Actions
 	{
 		public SGoToAction()
 		{
-			base.ActionType = FlightActionType.goto_specified_point_users_defined;
+			base.ActionType = FlightActionType.SGoTo;
 		}
 
 		public override bool CheckIfMatchedFlightActionType(FlightActionType type)
 		{
-			return type == FlightActionType.goto_specified_point_users_defined;
+			return type == FlightActionType.SGoTo;
 		}
 
 		public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -32,7 +32,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
 		public override FlightActionType ReturnMatchedFlightActionType()
 		{
-			return FlightActionType.goto_specified_point_users_defined;
+			return FlightActionType.SGoTo;
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                Set(nameof(_HasBmsError), ref _HasBmsError, value);
+                Set(nameof(HasBmsError), ref _HasBmsError, value);
             }
         }
 
@@ -28,7 +28,7 @@ namespace PrireRa.Models
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                Set(nameof(_BMSVersion), ref _BMSVersion, value);
+                Set(nameof(BMSVersion), ref _BMSVersion, value);
             }
         }
 

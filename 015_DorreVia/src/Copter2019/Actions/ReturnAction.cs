@@ -14,7 +14,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
 		public ReturnAction()
 		{
-			base.ActionType = FlightActionType.return_to_home;
+			base.ActionType = FlightActionType.Return;
 		}
 
 		public override async Task<WorkResult> DoWork(ICopter copter, IMissionAction nextMissionOrAction, CancellationTokenSource cancelToken)
@@ -49,7 +49,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
 		public override bool CheckIfMatchedFlightActionType(FlightActionType type)
 		{
-			return type == FlightActionType.return_to_home;
+			return type == FlightActionType.Return;
 		}
 
 		public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -69,7 +69,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
 		public override FlightActionType ReturnMatchedFlightActionType()
 		{
-			return FlightActionType.return_to_home;
+			return FlightActionType.Return;
 		}
 
 		protected virtual void Copter_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -11,12 +11,12 @@ namespace PrireRa.IndustryToolDesktop.Actions
     {
         public CircleAction() : base()
         {
-            ActionType = FlightActionType.绕圆飞行;
+            ActionType = FlightActionType.Circle;
         }
 
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.绕圆飞行;
+            return type == FlightActionType.Circle;
         }
 
         public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -36,7 +36,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.绕圆飞行;
+            return FlightActionType.Circle;
         }
 
         public override void SetValueByFlightAction(FlightActionBase flightAction, IMissionOnMap mission)

@@ -17,7 +17,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public CircleAngleAction(MissionExCollectionBase collection)
         {
-            ActionType = FlightActionType.扇形飞行;
+            ActionType = FlightActionType.CircleAngle;
             _collcetion = collection;
         }
 
@@ -65,7 +65,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.扇形飞行;
+            return type == FlightActionType.CircleAngle;
         }
 
         public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -85,7 +85,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.扇形飞行;
+            return FlightActionType.CircleAngle;
         }
 
         public override async Task<WorkResult> DoWork(ICopter copter, IMissionAction nextMissionOrAction,

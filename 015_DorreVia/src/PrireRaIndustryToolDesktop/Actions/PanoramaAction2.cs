@@ -39,7 +39,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.KeepCall;
+            return type == FlightActionType.Panorama;
         }
 
         public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -55,7 +55,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.KeepCall;
+            return FlightActionType.Panorama;
         }
 
         public override FlightActionBase ReturnNewMatchedFlightAction()

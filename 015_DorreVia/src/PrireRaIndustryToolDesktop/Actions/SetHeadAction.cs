@@ -10,13 +10,13 @@ namespace PrireRa.IndustryToolDesktop.Actions
     {
         public SetHeadAction() : base()
         {
-            ActionType = FlightActionType.大疆云台旋转;
+            ActionType = FlightActionType.SetHead;
         }
 
 
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.大疆云台旋转;
+            return type == FlightActionType.SetHead;
         }
 
         public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -38,7 +38,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.大疆云台旋转;
+            return FlightActionType.SetHead;
         }
 
         public override void SetValueByFlightAction(FlightActionBase flightAction, IMissionOnMap mission)

@@ -26,6 +26,17 @@ namespace PrireRa.Copters
         DO_SET_SERVO = 183,
         MAV_CMD_DO_SET_HEAD = 186,
         DO_LAND_START = 189,
-        MAV_CMD_DO_SET_CAM_TRIGG_DIST = 206
+        MAV_CMD_DO_SET_CAM_TRIGG_DIST = 206,
+        // 界面代码使用的别名
+        Takeoff = TakeOff,
+        ReturnToHome = ReturnToLaunch,
+        GotoWayPoint = Waypoint,
+        DoJump = DO_JUMP,
+        DoChangeSpeed = DO_CHANGE_SPEED,
+        DoGoToAssignedLand = DO_LAND_START,
+        DJIXiaoZhi = MAV_CMD_DO_SET_HEAD,
+        StopVideoAndTakePhotoNow = MAV_CMD_DO_TAKE_PICTURE,
+        扇形飞行 = CircleAngle,
+        VtLand = VTOL_LAND
     }
 }

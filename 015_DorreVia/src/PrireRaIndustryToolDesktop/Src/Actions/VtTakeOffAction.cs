@@ -11,7 +11,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
     {
         public VtTakeOffAction()
         {
-            this.ActionType = FlightActionType.VtTakeoff;
+            this.ActionType = FlightActionType.VtTakeOff;
         }
 
         #region 重写任务动作公用方法
@@ -21,7 +21,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
         /// </summary>
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.VtTakeoff;
+            return type == FlightActionType.VtTakeOff;
         }
         /// <summary>
         /// 检查指定的飞控命令类型是否匹配
@@ -39,7 +39,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
         /// <returns></returns>
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.VtTakeoff;
+            return FlightActionType.VtTakeOff;
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
         /// </summary>
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.ParkingHovering;
+            return type == FlightActionType.Wait;
         }
         /// <summary>
         /// 检查指定的飞控命令类型是否匹配
@@ -92,7 +92,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
         /// <returns></returns>
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.ParkingHovering;
+            return FlightActionType.Wait;
         }
 
         #endregion

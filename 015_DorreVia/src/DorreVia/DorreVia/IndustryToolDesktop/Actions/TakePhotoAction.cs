@@ -9,7 +9,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public TakePhotoAction()
         {
-            ActionType = FlightActionType.TakePhotoNow;
+            ActionType = FlightActionType.TakePhoto;
         }
 
         #endregion Constructors
@@ -18,7 +18,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.TakePhotoNow;
+            return type == FlightActionType.TakePhoto;
         }
 
         public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -33,7 +33,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.TakePhotoNow;
+            return FlightActionType.TakePhoto;
         }
 
         public override FlightCommand? ReturnMatchedFlightCommandType()

@@ -11,7 +11,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public ThrowAction()
         {
-            ActionType = FlightActionType.ThrowAction;
+            ActionType = FlightActionType.Throw;
         }
 
         #endregion Constructors
@@ -25,7 +25,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {
-            return type == FlightActionType.ThrowAction;
+            return type == FlightActionType.Throw;
         }
 
         public override bool CheckIfMatchedFlightCommand(FlightCommand command)
@@ -40,7 +40,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public override FlightActionType ReturnMatchedFlightActionType()
         {
-            return FlightActionType.ThrowAction;
+            return FlightActionType.Throw;
         }
 
         #endregion Methods
