@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {
+    using FlightMode = PrireRa.Copters.FlightMode;
     public class LandAction : WaypointActionBase, INoFlightRoutDrawingAction
     {
         public LandAction()

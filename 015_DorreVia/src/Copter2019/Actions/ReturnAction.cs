@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {
+	using FlightMode = PrireRa.Copters.FlightMode;
 	public class ReturnAction : WaypointActionBase, INoFlightRoutDrawingAction
 	{
 		protected IMissionAction _nextMissionAction;

@@ -19,6 +19,7 @@ using System.Windows.Input;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
+    using Configuration = System.Configuration.Configuration;
     public class ConnectionViewModel2 : ViewModelBase
     {
         private readonly SynchronizationContext _uiContext;

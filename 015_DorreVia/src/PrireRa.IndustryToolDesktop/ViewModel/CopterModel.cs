@@ -29,6 +29,8 @@ using LoadDevice = PrireRa.Copters.EHCopter.LoadDevice;
 
 namespace PrireRa.IndustryToolDesktop.Models
 {
+    using Copter = PrireRa.CommercialServices.Models.Copter;
+    using FlightMode = PrireRa.Copters.FlightMode;
     public class CopterModel : ObservableObject, IEFContext<Copter>
     {
         public const int FIRMWARE_VERSION_3_1_9 = 12553;

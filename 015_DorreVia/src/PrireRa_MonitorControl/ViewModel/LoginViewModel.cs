@@ -12,6 +12,7 @@ using PrireRa.IndustryToolDesktop.Views;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
+	using Configuration = System.Configuration.Configuration;
 	public class LoginViewModel: ViewModelBase
 	{
 		private string _Username;

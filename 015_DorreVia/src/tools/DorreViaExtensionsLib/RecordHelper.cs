@@ -6,6 +6,7 @@ using System.Threading;
 
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
+	using Copter = PrireRa.CommercialServices.Models.Copter;
 	public static class RecordHelper
 	{
 		private static readonly ConcurrentDictionary<Copter, string> CopterMaps = new ConcurrentDictionary<Copter, string>();

@@ -19,6 +19,7 @@ using System;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
+    using FlightMode = PrireRa.Copters.FlightMode;
     public class TestSimpleActionModel : SimpleWaypointActionViewModelBase
     {
         #region Fields

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
+    using Configuration = System.Configuration.Configuration;
     public static class ConfigHelper
     {
         /// <summary>

@@ -17,6 +17,8 @@ using System.Threading.Tasks;
 
 namespace PrireRa.IndustryToolDesktop.Managers
 {
+    using Copter = PrireRa.CommercialServices.Models.Copter;
+    using FlightMode = PrireRa.Copters.FlightMode;
     internal class SQLiteDataBaseProvider : IDataProvider
     {
         private readonly SynchronizationContext _uiContext;
@@ -122,7 +124,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
             wayPoint.Name = subItem.Name;
             wayPoint.Latitude = subItem.Latitude;
             wayPoint.Longitude = subItem.Longitude;
-            wayPoint.Options = WaypointOptions.IsFavorite;
+            wayPoint.Options = WaypointOptions.Favorite;
             wayPoint.Altitude = subItem.Altitude;
             wayPoint.CreationDateTime = wayPoint.UpdateDateTime = DateTime.Now;
             await _client.AddWaypointAsync(wayPoint);
@@ -198,7 +200,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
             }
             else if (((ICopterCommunication)copterModel.Copter).Connection is UdpConnectionBase)
             {
-                copter.ConnectType = ConnectType.Udp;
+                copter.ConnectType = ConnectType.Socket;
             }
             else if (((ICopterCommunication)copterModel.Copter).Connection is TcpConnection)
             {
@@ -248,7 +250,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     connection = new SerialPortConnection(copterModel.ConnectParam, 115200);
                     copterModel.Copter = new EHCopter2(connection, true, true);
                     break;
-                case ConnectType.Udp:
+                case ConnectType.Socket:
                 case ConnectType.Tcp:
                     if (string.IsNullOrEmpty(copterModel.ConnectParam))
                         return null;
@@ -257,7 +259,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                         var strArray = copterModel.ConnectParam.Split(':');
                         var host = strArray[0];
                         int.TryParse(strArray[1], out var port);
-                        if (copter.ConnectType == ConnectType.Udp)
+                        if (copter.ConnectType == ConnectType.Socket)
                         {
                             connection = new UdpConnection(host, port);
                         }

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {
+    using FlightMode = PrireRa.Copters.FlightMode;
     public class TakeOffAction : WaypointActionBase, INoFlightRoutDrawingAction
     {
         #region Fields

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace PrireRa.IndustryToolDesktop.Managers
 {
+    using Copter = PrireRa.CommercialServices.Models.Copter;
     internal partial class SQLiteClient: IClient
     {
         ApplicationDbContext _dbContext;
