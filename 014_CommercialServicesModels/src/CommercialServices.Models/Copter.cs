@@ -34,5 +34,10 @@ namespace PrireRa.CommercialServices.Models
         /// 连接参数
         /// </summary>
         public string ConnectParam { get; set; }
+
+        /// <summary>
+        /// 绑定的飞行计划Id
+        /// </summary>
+        public int BindedFlightPlanId { get; set; }
     }
 }
