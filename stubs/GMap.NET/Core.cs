@@ -87,6 +87,7 @@ namespace GMap.NET
         public event Action OnTileCacheStart;
         public event Action OnTileCacheComplete;
 
+        /// <summary>Nothing caches in the background here, so there is nothing to cancel.</summary>
         public void CancelTileCaching() { }
 
         /// <summary>Reads a tile from the cache, else (unless the mode is cache-only) from the provider.</summary>
@@ -112,6 +113,7 @@ namespace GMap.NET
             return new PureImage(data);
         }
 
+        /// <summary>The stand-in has no tile database: it reads no tiles from the file, only reports start and end.</summary>
         public bool ImportFromGMDB(string file)
         {
             OnTileCacheStart?.Invoke();
