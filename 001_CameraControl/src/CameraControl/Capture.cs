@@ -792,7 +792,7 @@ namespace CameraControl
                 }
 
                 // Render the preview 
-                hr = capGraph.RenderStream(PinCategory.Preview, MediaType.Video, capFilter, null, renderer);
+                hr = capGraph.RenderStream(PinCategory.Preview, MediaType.Video, capFilter, grabberFilter, renderer);
 
 
                 DsError.ThrowExceptionForHR(hr);
@@ -821,27 +821,27 @@ namespace CameraControl
             }
             finally
             {
-                if (capFilter != null)
+                if (capFilter != null && Marshal.IsComObject(capFilter))
                 {
                     Marshal.ReleaseComObject(capFilter);
                     capFilter = null;
                 }
-                if (sampGrabber != null)
+                if (sampGrabber != null && Marshal.IsComObject(sampGrabber))
                 {
                     Marshal.ReleaseComObject(sampGrabber);
                     sampGrabber = null;
                 }
-                if (capGraph != null)
+                if (capGraph != null && Marshal.IsComObject(capGraph))
                 {
                     Marshal.ReleaseComObject(capGraph);
                     capGraph = null;
                 }
-                if (compressorFilter != null)
+                if (compressorFilter != null && Marshal.IsComObject(compressorFilter))
                 {
                     Marshal.ReleaseComObject(compressorFilter);
                     compressorFilter = null;
                 }
-                if (audioCompressorFilter != null)
+                if (audioCompressorFilter != null && Marshal.IsComObject(audioCompressorFilter))
                 {
                     Marshal.ReleaseComObject(audioCompressorFilter);
                     audioCompressorFilter = null;
@@ -1019,7 +1019,7 @@ namespace CameraControl
 
         private void CloseGraph()
         {
-            if (m_FilterGraph != null)
+            if (m_FilterGraph != null && Marshal.IsComObject(m_FilterGraph))
             {
                 Marshal.ReleaseComObject(m_FilterGraph);
                 m_FilterGraph = null;
@@ -1162,7 +1162,7 @@ namespace CameraControl
             int bppX = (mWidth * 3);
             // create new bitmap
             var gch = GCHandle.Alloc(savedArray, GCHandleType.Pinned);
-            int ptr = gch.AddrOfPinnedObject().ToInt32();
+            long ptr = gch.AddrOfPinnedObject().ToInt64();
             ptr += ((mStride - 1) * bppX);
             var mMap = new Bitmap(mWidth, mStride, -bppX, PixelFormat.Format24bppRgb, new IntPtr(ptr));
             gch.Free();

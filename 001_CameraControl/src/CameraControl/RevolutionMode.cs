@@ -22,6 +22,6 @@ public class RevolutionMode
 
     public override string ToString()
     {
-        return string.Format(StringTable.Lookup.Get(2142), Width, Height, string.Format(StringTable.Lookup.Get(2174), 1E+07 / Fps));
+        return string.Format("{0} x {1} {2}", Width, Height, string.Format("{0:0.##} fps", Fps));
     }
 }

@@ -62,14 +62,14 @@ public static class DsDeviceHelper
         {
             graphBuilder2 = (ICaptureGraphBuilder2)new CaptureGraphBuilder2();
             filterGraph2 = (IFilterGraph2)new FilterGraph();
-            int num = filterGraph2.AddSourceFilterForMoniker(videoInputdevice.Mon, null, StringTable.Lookup.Get(1816), out sourceFilter);
+            int num = filterGraph2.AddSourceFilterForMoniker(videoInputdevice.Mon, null, "Video Source", out sourceFilter);
             DsError.ThrowExceptionForHR(num);
             num = graphBuilder2.FindInterface(PinCategory.Capture, MediaType.Video, sourceFilter, typeof(IAMStreamConfig).GUID, out comObjIn);
             DsError.ThrowExceptionForHR(num);
             scc = comObjIn as IAMStreamConfig;
             if (scc == null)
             {
-                throw new Exception(StringTable.Lookup.Get(1962));
+                throw new Exception("Failed to get IAMStreamConfig");
             }
             num = scc.GetNumberOfCapabilities(out cnt, out size);
             DsError.ThrowExceptionForHR(num);
@@ -83,7 +83,7 @@ public static class DsDeviceHelper
                 {
                     Width = videoInfoHeader.BmiHeader.Width,
                     Height = videoInfoHeader.BmiHeader.Height,
-                    Fps = videoStreamConfigCaps.MinFrameInterval,
+                    Fps = (float)(1E+07 / videoStreamConfigCaps.MinFrameInterval),
                     Standard = videoStreamConfigCaps.VideoStandard.ToString(),
                     Media = sourceMediaType
                 });
@@ -99,15 +99,15 @@ public static class DsDeviceHelper
             {
                 Marshal.FreeCoTaskMem(vsccPtr);
             }
-            if (graphBuilder2 != null)
+            if (graphBuilder2 != null && Marshal.IsComObject(graphBuilder2))
             {
                 Marshal.FinalReleaseComObject(graphBuilder2);
             }
-            if (filterGraph2 != null)
+            if (filterGraph2 != null && Marshal.IsComObject(filterGraph2))
             {
                 Marshal.FinalReleaseComObject(filterGraph2);
             }
-            if (scc != null)
+            if (scc != null && Marshal.IsComObject(scc))
             {
                 Marshal.FinalReleaseComObject(scc);
             }
