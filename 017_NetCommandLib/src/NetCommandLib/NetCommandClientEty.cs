@@ -1,5 +1,6 @@
 using PrireRa.CopterDispatcher.Net.Protocols;
 using PrireRa.DtuService.Sdk.Client;
+using PrireRa.Communication;
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
