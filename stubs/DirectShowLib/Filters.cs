@@ -238,6 +238,7 @@ namespace DirectShowLib
             for (int i = 0; i < bmi.Width * bmi.Height; i++)
             {
                 Array.Copy(frame, i * 3, pixels, i * 4, 3);
+                pixels[i * 4 + 3] = 255;
             }
             bmi.BitCount = 32;
             bmi.ImageSize = pixels.Length;

@@ -183,7 +183,7 @@ namespace CameraControl
                     {
                         var b = new BitmapInfoHeader();
                         Marshal.PtrToStructure(data, b);
-                        returnImage = new Bitmap(b.Width, b.Height, b.BitCount / 8 * b.Width, PixelFormat.Format32bppRgb, new IntPtr(data.ToInt64() + 40));
+                        returnImage = new Bitmap(new Bitmap(b.Width, b.Height, b.BitCount / 8 * b.Width, PixelFormat.Format32bppRgb, new IntPtr(data.ToInt64() + 40)));
                         returnImage.RotateFlip(RotateFlipType.Rotate180FlipX);
                     }
                 }
