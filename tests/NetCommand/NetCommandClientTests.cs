@@ -56,6 +56,7 @@ namespace DorreVia.Tests.NetCommand
             Assert.Equal(0x2A, request[0]);
             int context = BitConverter.ToInt32(request, 1);
             var other = BitConverter.GetBytes(context + 1);
+            PeerSend(0);
             PeerSend(0x2A, other[0], other[1], other[2], other[3]);
             PeerSend(request);
             var answer = await reply;
