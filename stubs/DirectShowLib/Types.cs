@@ -50,7 +50,7 @@ namespace DirectShowLib
     {
         internal readonly Guid Value;
 
-        public DsGuid(Guid g) { Value = g; }
+        private DsGuid(Guid g) { Value = g; }
 
         public static implicit operator DsGuid(Guid g) => new DsGuid(g);
     }
@@ -58,7 +58,8 @@ namespace DirectShowLib
     [StructLayout(LayoutKind.Sequential)]
     public class DsRect
     {
-        public int left, top, right, bottom;
+        internal int left, top;
+        public int right, bottom;
 
         public DsRect() { }
 
@@ -74,23 +75,23 @@ namespace DirectShowLib
         public Guid subType;
         public Guid formatType;
         public IntPtr formatPtr;
-        public int formatSize;
+        internal int formatSize;
     }
 
     [StructLayout(LayoutKind.Sequential)]
     public class BitmapInfoHeader
     {
-        public int Size = 40;
+        internal int Size = 40;
         public int Width;
         public int Height;
-        public short Planes = 1;
+        internal short Planes = 1;
         public short BitCount;
-        public int Compression;
+        internal int Compression;
         public int ImageSize;
-        public int XPelsPerMeter;
-        public int YPelsPerMeter;
-        public int ClrUsed;
-        public int ClrImportant;
+        internal int XPelsPerMeter;
+        internal int YPelsPerMeter;
+        internal int ClrUsed;
+        internal int ClrImportant;
     }
 
     [StructLayout(LayoutKind.Sequential)]
