@@ -80,11 +80,11 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                             int code = (int)regresult["ResultCode"];
                             JToken body = regresult["Msg"];
                             RegisterErrorCode resultCode = (RegisterErrorCode)((int)body["ResultCode"]);
-                            if (resultCode == RegisterErrorCode.OK)
+                            if (resultCode == RegisterErrorCode.RegisterSucceed)
                             {
                                 string registerConfuseStr = (string)body["ActCode"];
                                 RegisterErrorCode localRegisterResultCode = ParseLicense(registerConfuseStr);
-                                if (localRegisterResultCode == RegisterErrorCode.OK)
+                                if (localRegisterResultCode == RegisterErrorCode.RegisterSucceed)
                                 {
                                     WriteSetting("Register", "EngineeringCode", registerConfuseStr);
                                 }
@@ -154,7 +154,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                     switch (regType)
                     {
                         case RegType.Infinite://终身
-                            return RegisterErrorCode.OK;
+                            return RegisterErrorCode.RegisterSucceed;
                         case RegType.Trial:
                             DateTime runningTime = DateTime.Now;
                             DateTime newRunningTime = DateTime.Now;
@@ -175,7 +175,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                             }
 
                             RegisterErrorCode result = DateTime.TryParse(licenseContent[2], out DateTime oldEndTime) && runningTime <= oldEndTime ?
-                                RegisterErrorCode.OK : RegisterErrorCode.TrailExpires;
+                                RegisterErrorCode.RegisterSucceed : RegisterErrorCode.TrailExpires;
 
                             if (runningTime >= newRunningTime)
                             {
@@ -189,7 +189,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                         case RegType.Expires:
                             int.TryParse(licenseContent[2], out int newExpires);
                             int.TryParse(ReadSetting("Register", "EngineeringCode", "0"), out int lastExpires);
-                            RegisterErrorCode newResult = newExpires == 0 || newExpires < lastExpires ? RegisterErrorCode.Expires : RegisterErrorCode.OK;
+                            RegisterErrorCode newResult = newExpires == 0 || newExpires < lastExpires ? RegisterErrorCode.Expires : RegisterErrorCode.RegisterSucceed;
                             return newResult;
                         case RegType.InvalideLicense:
                             return RegisterErrorCode.Failed;

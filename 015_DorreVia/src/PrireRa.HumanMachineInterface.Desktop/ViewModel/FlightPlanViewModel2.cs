@@ -307,7 +307,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                 {
                                     wayLine = null;
                                 }
-                                if (PrireRaMessageBoxResult.Yes != PrireRaMessageBox.Show(App.LangMgr.GetResource("RT_ConfirmReImportRoute"),
+                                if (MessageBoxResult.Yes != PrireRaMessageBox.Show(App.LangMgr.GetResource("RT_ConfirmReImportRoute"),
                                     "", PrireraMessageBoxButton.OKCancel,
                                     PrireraMessageBoxImage.Information))
                                 {

@@ -329,7 +329,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                                         RunOnUIThread(() =>
                                         {
-                                            if (ErrorCode == RegisterErrorCode.Success)
+                                            if (ErrorCode == RegisterErrorCode.RegisterSucceed)
                                             {
                                                 tipString = App.LangMgr.GetResource("SucceedStr");
                                                 PrireRaMessageBox.Show(msg, string.Empty, PrireraMessageBoxButton.Close, PrireraMessageBoxImage.OK, tipString: tipString);

@@ -231,7 +231,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 			{
 				var registered = (bool)values[0];
 				var errCode = (PrireRa.SoftwareRegister.Framework.RegisterErrorCode)values[1];
-				return !registered && errCode != PrireRa.SoftwareRegister.Framework.RegisterErrorCode.Succeed;
+				return !registered && errCode != PrireRa.SoftwareRegister.Framework.RegisterErrorCode.RegisterSucceed;
 
 			}
 			return false;
@@ -333,7 +333,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 			if (value is PrireRa.SoftwareRegister.Framework.RegisterErrorCode)
 			{
 				var errCode = (PrireRa.SoftwareRegister.Framework.RegisterErrorCode)value;
-				if (errCode == PrireRa.SoftwareRegister.Framework.RegisterErrorCode.Succeed)
+				if (errCode == PrireRa.SoftwareRegister.Framework.RegisterErrorCode.RegisterSucceed)
 				{
 					return new System.Windows.Media.Imaging.BitmapImage(new Uri("/PrireRa.IndustryToolDesktop;component/Images/GlyphDone.png", UriKind.RelativeOrAbsolute));
 
@@ -369,7 +369,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 						return App.LangMgr.GetResource("RegisterErr_InfoGetFailed");
 					case PrireRa.SoftwareRegister.Framework.RegisterErrorCode.AuthServeFailed:
 						return App.LangMgr.GetResource("RegisterErr_AuthServeFailed");
-					case PrireRa.SoftwareRegister.Framework.RegisterErrorCode.Succeed:
+					case PrireRa.SoftwareRegister.Framework.RegisterErrorCode.RegisterSucceed:
 						return App.LangMgr.GetResource("BindSuccess");
 					case PrireRa.SoftwareRegister.Framework.RegisterErrorCode.AuthServiceTimeout:
 						return App.LangMgr.GetResource("RegisterErr_AuthServiceTimeout");

@@ -87,6 +87,11 @@ namespace PrireRa.IndustryToolDesktop
             }
         }
 
+        public void ShowErrorMessageBox(string message, Window owner)
+        {
+            Views.PrireRaMessageBox.Show(message, string.Empty, Models.PrireraMessageBoxButton.Close, Models.PrireraMessageBoxImage.Error, owner);
+        }
+
         private bool LoadLanguageXaml(string file)
         {
             ResourceDictionary languageRd = null;
