@@ -21,7 +21,7 @@ namespace PrireRa.IndustryToolDesktop.Views
 
         // Using a DependencyProperty as the backing store for Title.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
-            ColJRzMk5.SZAxuwKJjt("FijpBy1wbkTssX3ZCruayzdssWV"),
+            nameof(Title),
             typeof(string),
             typeof(TitleHeader)
             ,new PropertyMetadata(string.Empty,(s,e)=>

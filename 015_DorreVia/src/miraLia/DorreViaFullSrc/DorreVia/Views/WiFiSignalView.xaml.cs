@@ -28,6 +28,6 @@ namespace PrireRa.IndustryToolDesktop.Views
         }
 
         public static readonly DependencyProperty IsDisconnectedPopupEnabledProperty = DependencyProperty.Register(
-            ColJRzMk5.SZAxuwKJjt("hRXwwdT7gcvWypiMDLahTsMqiKm"), typeof(bool), typeof(WiFiSignalView), new PropertyMetadata(false));
+            nameof(IsDisconnectedPopupEnabled), typeof(bool), typeof(WiFiSignalView), new PropertyMetadata(false));
     }
 }

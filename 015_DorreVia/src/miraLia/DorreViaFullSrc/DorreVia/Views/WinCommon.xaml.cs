@@ -20,7 +20,7 @@ namespace PrireRa.IndustryToolDesktop.Views
         }
 
         public static readonly DependencyProperty ContentProperty = DependencyProperty.Register(
-            ColJRzMk5.SZAxuwKJjt("9Zly870Ris8dFKjUiL"),
+            nameof(Content),
             typeof(object),
             typeof(WinCommon)
             , new PropertyMetadata(null, (s, e) =>
