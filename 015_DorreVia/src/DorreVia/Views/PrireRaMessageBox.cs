@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Media;
 using PrireRa.IndustryToolDesktop.Models;
 
@@ -48,6 +49,7 @@ namespace PrireRa.IndustryToolDesktop.Views
             }
 
             var panel = new StackPanel { Margin = new Thickness(10) };
+            TextElement.SetForeground(panel, Brushes.White);
             var header = string.IsNullOrEmpty(title) ? caption : title;
             if (!string.IsNullOrEmpty(header))
             {
