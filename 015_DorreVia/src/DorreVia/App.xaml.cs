@@ -29,7 +29,13 @@ namespace PrireRa.IndustryToolDesktop
             base.OnStartup(e);
             LangMgr = new MultiLanguageManager(Resources);
             LangMgr.SetCultureByName();
+            StartChain();
         }
+
+        /// <summary>
+        /// 视图模型定位器 → 注册校验(启动窗口) → 主窗口; 见 App.Start.cs
+        /// </summary>
+        partial void StartChain();
     }
 
     public class AppUser
