@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Media;
 
-using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.IndustryToolDesktop.Views;
 
 namespace PrireRa.IndustryToolDesktop.Converters

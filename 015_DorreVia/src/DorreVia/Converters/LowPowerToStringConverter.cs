@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Appcode;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.IndustryToolDesktop.Views;
