@@ -48,10 +48,8 @@ namespace PrireRa.ImageControl
         /// </summary>
         protected override string AddArguments(string url, string desiredWinName, IntPtr parenthWnd)
         {
-            return string.Format("-{0} {1} -{2} {3} -{4} {5} {6}",
-                ProtocolContact.BasicArgumentDefines.WindowName, desiredWinName,
-                ProtocolContact.BasicArgumentDefines.WindowLeft, (int)PlayerSize.Width,
-                ProtocolContact.BasicArgumentDefines.WindowTop, (int)PlayerSize.Height, url);
+            return string.Format("-{0} {1} -x {2} -y {3} {4}",
+                ProtocolContact.BasicArgumentDefines.WindowName, desiredWinName, (int)PlayerSize.Width, (int)PlayerSize.Height, url);
         }
     }
 }
