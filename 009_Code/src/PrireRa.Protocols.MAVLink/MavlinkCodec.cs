@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace PrireRa.Protocols.MAVLink
+{
+    /// <summary>
+    /// MAVLink v1 帧: 0xFE, 长度, 序号, 系统Id, 组件Id, 消息Id, 负载, CRC(X.25, 含 CRC_EXTRA)
+    /// </summary>
+    public class MavlinkPacket
+    {
+        public byte Seq { get; set; }
+        public byte SystemId { get; set; }
+        public byte ComponentId { get; set; }
+        public byte MessageId { get; set; }
+        public byte[] Payload { get; set; }
+
+        /// <summary>
+        /// 读负载(补零到255字节, 以便读取较短的负载)
+        /// </summary>
+        public BinaryReader Reader()
+        {
+            var bs = new byte[255];
+            Buffer.BlockCopy(Payload, 0, bs, 0, Payload.Length);
+            return new BinaryReader(new MemoryStream(bs));
+        }
+    }
+
+    public static class MavlinkCodec
+    {
+        public const byte STX = 0xFE;
+
+        private static readonly Dictionary<byte, byte> CrcExtra = new Dictionary<byte, byte>
+        {
+            { MSG.HEARTBEAT, 50 }, { MSG.SYS_STATUS, 124 }, { MSG.PARAM_REQUEST_READ, 214 },
+            { MSG.PARAM_REQUEST_LIST, 159 }, { MSG.PARAM_VALUE, 220 }, { MSG.PARAM_SET, 168 },
+            { MSG.GPS_RAW_INT, 24 }, { MSG.ATTITUDE, 39 }, { MSG.GLOBAL_POSITION_INT, 104 },
+            { MSG.MISSION_REQUEST, 230 }, { MSG.MISSION_SET_CURRENT, 28 }, { MSG.MISSION_CURRENT, 28 },
+            { MSG.MISSION_REQUEST_LIST, 132 }, { MSG.MISSION_COUNT, 221 }, { MSG.MISSION_ITEM_REACHED, 11 },
+            { MSG.MISSION_ACK, 153 }, { MSG.MISSION_REQUEST_INT, 196 }, { MSG.RC_CHANNELS, 118 },
+            { MSG.REQUEST_DATA_STREAM, 148 }, { MSG.RC_CHANNELS_OVERRIDE, 124 }, { MSG.MISSION_ITEM_INT, 38 },
+            { MSG.VFR_HUD, 20 }, { MSG.COMMAND_LONG, 152 }, { MSG.COMMAND_ACK, 143 },
+            { MSG.LOG_REQUEST_LIST, 128 }, { MSG.LOG_ENTRY, 56 }, { MSG.LOG_REQUEST_DATA, 116 },
+            { MSG.LOG_DATA, 134 }, { MSG.LOG_REQUEST_END, 203 }, { MSG.HOME_POSITION, 104 },
+            { MSG.STATUSTEXT, 83 },
+        };
+
+        public static ushort Crc(byte[] buffer, int offset, int count, ushort crc = 0xFFFF)
+        {
+            for (int i = offset; i < offset + count; i++)
+            {
+                crc = Accumulate(buffer[i], crc);
+            }
+            return crc;
+        }
+
+        private static ushort Accumulate(byte b, ushort crc)
+        {
+            byte tmp = (byte)(b ^ (byte)(crc & 0xFF));
+            tmp ^= (byte)(tmp << 4);
+            return (ushort)((crc >> 8) ^ (tmp << 8) ^ (tmp << 3) ^ (tmp >> 4));
+        }
+
+        public static bool IsKnown(byte msgId) => CrcExtra.ContainsKey(msgId);
+
+        public static byte[] Pack(byte seq, byte systemId, byte componentId, byte msgId, byte[] payload)
+        {
+            var frame = new byte[payload.Length + 8];
+            frame[0] = STX;
+            frame[1] = (byte)payload.Length;
+            frame[2] = seq;
+            frame[3] = systemId;
+            frame[4] = componentId;
+            frame[5] = msgId;
+            Buffer.BlockCopy(payload, 0, frame, 6, payload.Length);
+            ushort crc = Accumulate(CrcExtra[msgId], Crc(frame, 1, payload.Length + 5));
+            frame[payload.Length + 6] = (byte)crc;
+            frame[payload.Length + 7] = (byte)(crc >> 8);
+            return frame;
+        }
+
+        /// <summary>
+        /// 定长字符数组(param_id, text 等)
+        /// </summary>
+        public static byte[] Chars(string text, int length)
+        {
+            var bs = new byte[length];
+            var src = Encoding.ASCII.GetBytes(text ?? string.Empty);
+            Buffer.BlockCopy(src, 0, bs, 0, Math.Min(length, src.Length));
+            return bs;
+        }
+
+        public static string ReadChars(BinaryReader reader, int length)
+        {
+            var s = Encoding.ASCII.GetString(reader.ReadBytes(length));
+            int end = s.IndexOf('\0');
+            return end < 0 ? s : s.Substring(0, end);
+        }
+
+        /// <summary>
+        /// 按线上顺序写字段(小端)
+        /// </summary>
+        public static byte[] Payload(Action<BinaryWriter> write)
+        {
+            using (var ms = new MemoryStream())
+            using (var writer = new BinaryWriter(ms))
+            {
+                write(writer);
+                writer.Flush();
+                return ms.ToArray();
+            }
+        }
+    }
+
+    /// <summary>
+    /// 从字节流中找出完整的帧; 帧可跨多次读取, 校验错的帧丢弃
+    /// </summary>
+    public class MavlinkParser
+    {
+        private readonly List<byte> _buffer = new List<byte>();
+
+        public int DroppedCount { get; private set; }
+
+        public List<MavlinkPacket> Parse(byte[] data, int offset, int count)
+        {
+            var packets = new List<MavlinkPacket>();
+            for (int i = offset; i < offset + count; i++)
+            {
+                _buffer.Add(data[i]);
+            }
+
+            while (true)
+            {
+                int start = _buffer.IndexOf(MavlinkCodec.STX);
+                if (start < 0)
+                {
+                    _buffer.Clear();
+                    break;
+                }
+                _buffer.RemoveRange(0, start);
+                if (_buffer.Count < 8 || _buffer.Count < _buffer[1] + 8)
+                {
+                    break;
+                }
+
+                int len = _buffer[1];
+                var frame = _buffer.GetRange(0, len + 8).ToArray();
+                byte msgId = frame[5];
+                if (MavlinkCodec.IsKnown(msgId))
+                {
+                    var payload = new byte[len];
+                    Buffer.BlockCopy(frame, 6, payload, 0, len);
+                    var check = MavlinkCodec.Pack(frame[2], frame[3], frame[4], msgId, payload);
+                    if (check[len + 6] == frame[len + 6] && check[len + 7] == frame[len + 7])
+                    {
+                        packets.Add(new MavlinkPacket { Seq = frame[2], SystemId = frame[3], ComponentId = frame[4], MessageId = msgId, Payload = payload });
+                        _buffer.RemoveRange(0, len + 8);
+                        continue;
+                    }
+                    DroppedCount++;
+                }
+                // 未知消息或校验错: 跳过此起始字节, 重新同步
+                _buffer.RemoveAt(0);
+            }
+            return packets;
+        }
+    }
+}

@@ -1,0 +1,503 @@
+// Stand-in for the drone (an ArduCopter flight controller) that DorreVia's EHCopter talks to over MAVLink v1:
+// a small simulated quadcopter on a UDP port of 127.0.0.1 (heartbeat, telemetry, commands with ACK,
+// parameters, missions, logs). It answers the last address it heard from.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using PrireRa.Protocols.MAVLink;
+
+namespace MavlinkDrone
+{
+    public class Drone : IDisposable
+    {
+        private const byte SysId = 1, CompId = 1;
+        private const uint STABILIZE = 0, AUTO = 3, GUIDED = 4, LOITER = 5, RTL = 6, LAND = 9;
+        private static readonly uint[] KnownModes = { 0, 2, 3, 4, 5, 6, 7, 9, 16, 17 };
+        private const double MetersPerDegree = 111320;
+
+        private readonly UdpClient _udp;
+        private readonly MavlinkParser _parser = new MavlinkParser();
+        private readonly object _lock = new object();
+        private readonly Timer _timer;
+        private readonly DateTime _boot = DateTime.UtcNow;
+        private IPEndPoint _gcs;
+        private byte _seq;
+        private int _ticks;
+
+        private bool _armed;
+        private uint _mode = STABILIZE;
+        private double _lat, _lon;
+        private readonly double _homeLat, _homeLon;
+        private float _alt, _targetAlt, _climb, _groundSpeed, _heading;
+        private double? _goLat, _goLon;
+        private float _battery = 100;
+        private int _streamRate;
+        private readonly ushort[] _override = new ushort[8];
+
+        private readonly List<string> _paramNames = new List<string>();
+        private readonly Dictionary<string, float> _params = new Dictionary<string, float>();
+        private List<byte[]> _mission = new List<byte[]>();
+        private byte[][] _upload;
+        private ushort _missionCurrent;
+        private readonly List<List<byte>> _logs = new List<List<byte>>();
+        private readonly List<uint> _logTimes = new List<uint>();
+
+        public int Port { get; }
+
+        public Drone(int port, double lat = 22.5431, double lon = 114.0579)
+        {
+            _udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+            Port = ((IPEndPoint)_udp.Client.LocalEndPoint).Port;
+            _lat = _homeLat = lat;
+            _lon = _homeLon = lon;
+            foreach (var p in new[] { "SYSID_THISMAV=1", "SYSID_MYGCS=255", "RTL_ALT=1500", "WPNAV_SPEED=500", "PILOT_SPEED_UP=250", "LAND_SPEED=50", "BATT_CAPACITY=10000", "FENCE_ENABLE=0", "ARMING_CHECK=1" })
+            {
+                var kv = p.Split('=');
+                _paramNames.Add(kv[0]);
+                _params[kv[0]] = float.Parse(kv[1]);
+            }
+            NewLog("boot " + string.Join(" ", _paramNames.Select(n => n + "=" + _params[n])));
+            new Thread(ReceiveLoop) { IsBackground = true }.Start();
+            _timer = new Timer(_ => Tick(), null, 100, 100);
+        }
+
+        public static void Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 14550;
+            var drone = args.Length > 2 ? new Drone(port, double.Parse(args[1]), double.Parse(args[2])) : new Drone(port);
+            Console.WriteLine("MavlinkDrone listening on 127.0.0.1:" + drone.Port);
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        public void Dispose()
+        {
+            _timer.Dispose();
+            _udp.Close();
+        }
+
+        private void ReceiveLoop()
+        {
+            while (true)
+            {
+                byte[] data;
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                try
+                {
+                    data = _udp.Receive(ref from);
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+                catch (SocketException)
+                {
+                    if (_udp.Client == null) return;
+                    continue;
+                }
+                lock (_lock)
+                {
+                    _gcs = from;
+                    foreach (var packet in _parser.Parse(data, 0, data.Length))
+                    {
+                        Handle(packet.MessageId, packet.Reader());
+                    }
+                }
+            }
+        }
+
+        private void Send(byte msgId, Action<BinaryWriter> write)
+        {
+            if (_gcs == null) return;
+            var frame = MavlinkCodec.Pack(_seq++, SysId, CompId, msgId, MavlinkCodec.Payload(write));
+            try
+            {
+                _udp.Send(frame, frame.Length, _gcs);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void Handle(byte msgId, BinaryReader r)
+        {
+            switch (msgId)
+            {
+                case MSG.REQUEST_DATA_STREAM:
+                    ushort rate = r.ReadUInt16();
+                    r.ReadBytes(3);
+                    _streamRate = r.ReadByte() == 1 ? Math.Max((int)rate, 1) : 0;
+                    break;
+                case MSG.COMMAND_LONG:
+                    var p = Enumerable.Range(0, 7).Select(i => r.ReadSingle()).ToArray();
+                    var cmd = (MAV_CMD)r.ReadUInt16();
+                    var result = DoCommand(cmd, p);
+                    Send(MSG.COMMAND_ACK, w => { w.Write((ushort)cmd); w.Write((byte)result); });
+                    break;
+                case MSG.RC_CHANNELS_OVERRIDE:
+                    for (int i = 0; i < 8; i++)
+                    {
+                        ushort v = r.ReadUInt16();
+                        if (v != ushort.MaxValue) _override[i] = v;
+                    }
+                    break;
+                case MSG.PARAM_REQUEST_LIST:
+                    for (int i = 0; i < _paramNames.Count; i++) SendParam(i);
+                    break;
+                case MSG.PARAM_REQUEST_READ:
+                    short index = r.ReadInt16();
+                    r.ReadBytes(2);
+                    string name = MavlinkCodec.ReadChars(r, 16);
+                    int at = index >= 0 ? index : _paramNames.IndexOf(name);
+                    if (at >= 0 && at < _paramNames.Count) SendParam(at);
+                    break;
+                case MSG.PARAM_SET:
+                    float value = r.ReadSingle();
+                    r.ReadBytes(2);
+                    string setName = MavlinkCodec.ReadChars(r, 16);
+                    if (_params.ContainsKey(setName))
+                    {
+                        _params[setName] = value;
+                        SendParam(_paramNames.IndexOf(setName));
+                    }
+                    break;
+                case MSG.MISSION_COUNT:
+                    ushort count = r.ReadUInt16();
+                    _upload = new byte[count][];
+                    RequestNextItem();
+                    break;
+                case MSG.MISSION_ITEM_INT:
+                    ReceiveItem(r);
+                    break;
+                case MSG.MISSION_REQUEST_LIST:
+                    Send(MSG.MISSION_COUNT, w => { w.Write((ushort)_mission.Count); w.Write(PrireraCopter.GcsSystemId); w.Write(PrireraCopter.GcsComponentId); });
+                    break;
+                case MSG.MISSION_REQUEST_INT:
+                case MSG.MISSION_REQUEST:
+                    ushort seq = r.ReadUInt16();
+                    if (seq < _mission.Count) SendItem(seq);
+                    break;
+                case MSG.MISSION_SET_CURRENT:
+                    ushort current = r.ReadUInt16();
+                    if (current < _mission.Count) _missionCurrent = current;
+                    Send(MSG.MISSION_CURRENT, w => w.Write(_missionCurrent));
+                    break;
+                case MSG.LOG_REQUEST_LIST:
+                    for (int i = 0; i < _logs.Count; i++)
+                    {
+                        int id = i + 1;
+                        Send(MSG.LOG_ENTRY, w => { w.Write(_logTimes[id - 1]); w.Write((uint)_logs[id - 1].Count); w.Write((ushort)id); w.Write((ushort)_logs.Count); w.Write((ushort)_logs.Count); });
+                    }
+                    break;
+                case MSG.LOG_REQUEST_DATA:
+                    SendLogData(r.ReadUInt32(), r.ReadUInt32(), r.ReadUInt16());
+                    break;
+            }
+        }
+
+        private MAV_RESULT DoCommand(MAV_CMD cmd, float[] p)
+        {
+            bool onGround = _alt < 0.5f;
+            switch (cmd)
+            {
+                case MAV_CMD.COMPONENT_ARM_DISARM:
+                    if (p[0] == 1)
+                    {
+                        if (!onGround || _battery < 10) return MAV_RESULT.FAILED;
+                        if (!_armed) NewLog("armed");
+                        _armed = true;
+                        Text("Arming motors");
+                        return MAV_RESULT.ACCEPTED;
+                    }
+                    if (!onGround && p[1] != 21196) return MAV_RESULT.DENIED;
+                    Disarm();
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.NAV_TAKEOFF:
+                    if (!_armed || _mode != GUIDED || !onGround) return MAV_RESULT.FAILED;
+                    _targetAlt = p[6];
+                    _goLat = _goLon = null;
+                    Text("Takeoff to " + p[6] + "m");
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.NAV_LAND:
+                    return SetMode(LAND);
+                case MAV_CMD.NAV_RETURN_TO_LAUNCH:
+                    return SetMode(RTL);
+                case MAV_CMD.DO_SET_MODE:
+                    return SetMode((uint)p[1]);
+                case MAV_CMD.MISSION_START:
+                    if (!_armed || _mission.Count < 2) return MAV_RESULT.FAILED;
+                    _missionCurrent = 1;
+                    return SetMode(AUTO);
+                case MAV_CMD.GET_HOME_POSITION:
+                    Send(MSG.HOME_POSITION, w =>
+                    {
+                        w.Write((int)(_homeLat * 1e7)); w.Write((int)(_homeLon * 1e7)); w.Write(50000);
+                        for (int i = 0; i < 10; i++) w.Write(0f);
+                    });
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:
+                    return _armed ? MAV_RESULT.DENIED : MAV_RESULT.ACCEPTED;
+                default:
+                    return MAV_RESULT.UNSUPPORTED;
+            }
+        }
+
+        private MAV_RESULT SetMode(uint mode)
+        {
+            if (!KnownModes.Contains(mode)) return MAV_RESULT.DENIED;
+            if (_mode != mode) Text("Mode " + mode);
+            _mode = mode;
+            if (mode == GUIDED) _targetAlt = _alt;
+            return MAV_RESULT.ACCEPTED;
+        }
+
+        private void Disarm()
+        {
+            if (_armed) Text("Disarming motors");
+            _armed = false;
+            _climb = _groundSpeed = 0;
+        }
+
+        private void Text(string text)
+        {
+            Send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars(text, 50)); });
+        }
+
+        private void SendParam(int index)
+        {
+            string name = _paramNames[index];
+            Send(MSG.PARAM_VALUE, w => { w.Write(_params[name]); w.Write((ushort)_paramNames.Count); w.Write((ushort)index); w.Write(MavlinkCodec.Chars(name, 16)); w.Write((byte)9); });
+        }
+
+        private void RequestNextItem()
+        {
+            int next = Array.FindIndex(_upload, i => i == null);
+            if (next < 0)
+            {
+                _mission = _upload.ToList();
+                _upload = null;
+                _missionCurrent = 0;
+                Send(MSG.MISSION_ACK, w => { w.Write(PrireraCopter.GcsSystemId); w.Write(PrireraCopter.GcsComponentId); w.Write((byte)MAV_MISSION_RESULT.MAV_MISSION_ACCEPTED); });
+                return;
+            }
+            Send(MSG.MISSION_REQUEST_INT, w => { w.Write((ushort)next); w.Write(PrireraCopter.GcsSystemId); w.Write(PrireraCopter.GcsComponentId); });
+        }
+
+        private void ReceiveItem(BinaryReader r)
+        {
+            var payload = r.ReadBytes(37);
+            ushort seq = BitConverter.ToUInt16(payload, 28);
+            if (payload[35] == 2)
+            {
+                // 引导模式飞往点(ArduPilot 的 current=2 约定)
+                bool ok = _mode == GUIDED && _armed;
+                if (ok)
+                {
+                    _goLat = BitConverter.ToInt32(payload, 16) / 1e7;
+                    _goLon = BitConverter.ToInt32(payload, 20) / 1e7;
+                    _targetAlt = BitConverter.ToSingle(payload, 24);
+                }
+                Send(MSG.MISSION_ACK, w => { w.Write(PrireraCopter.GcsSystemId); w.Write(PrireraCopter.GcsComponentId); w.Write((byte)(ok ? 0 : 1)); });
+                return;
+            }
+            if (_upload == null || seq >= _upload.Length) return;
+            _upload[seq] = payload;
+            RequestNextItem();
+        }
+
+        private void SendItem(ushort seq)
+        {
+            var payload = (byte[])_mission[seq].Clone();
+            payload[32] = PrireraCopter.GcsSystemId;
+            payload[33] = PrireraCopter.GcsComponentId;
+            payload[35] = (byte)(seq == _missionCurrent ? 1 : 0);
+            Send(MSG.MISSION_ITEM_INT, w => w.Write(payload));
+        }
+
+        private void NewLog(string header)
+        {
+            _logs.Add(new List<byte>(Encoding.ASCII.GetBytes("MavlinkDrone log " + (_logs.Count + 1) + " " + header + "\n")));
+            _logTimes.Add((uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds);
+        }
+
+        private void SendLogData(uint ofs, uint count, ushort id)
+        {
+            if (id < 1 || id > _logs.Count) return;
+            var log = _logs[id - 1];
+            uint end = (uint)Math.Min((long)log.Count, (long)ofs + count);
+            do
+            {
+                int n = (int)Math.Min(90, end > ofs ? end - ofs : 0);
+                var chunk = new byte[90];
+                log.CopyTo((int)Math.Min(ofs, (uint)log.Count), chunk, 0, n);
+                uint at = ofs;
+                Send(MSG.LOG_DATA, w => { w.Write(at); w.Write(id); w.Write((byte)n); w.Write(chunk); });
+                ofs += (uint)n;
+            } while (ofs < end);
+        }
+
+        private void Tick()
+        {
+            lock (_lock)
+            {
+                _ticks++;
+                Fly(0.1f);
+                if (_armed && _ticks % 10 == 0)
+                {
+                    _logs[_logs.Count - 1].AddRange(Encoding.ASCII.GetBytes(string.Format("{0:F1} {1:F7} {2:F7} {3:F2} {4}\n", (DateTime.UtcNow - _boot).TotalSeconds, _lat, _lon, _alt, _mode)));
+                }
+                if (_ticks % 10 == 0)
+                {
+                    Send(MSG.HEARTBEAT, w =>
+                    {
+                        w.Write(_mode); w.Write((byte)2); w.Write((byte)3);
+                        w.Write((byte)(MAV_MODE_FLAG.CUSTOM_MODE_ENABLED | (_armed ? MAV_MODE_FLAG.SAFETY_ARMED : 0)));
+                        w.Write((byte)(_armed ? 4 : 3)); w.Write((byte)3);
+                    });
+                }
+                if (_streamRate > 0 && _ticks % Math.Max(1, 10 / _streamRate) == 0)
+                {
+                    SendTelemetry();
+                }
+            }
+        }
+
+        private void Fly(float dt)
+        {
+            if (!_armed) return;
+            _battery = Math.Max(0, _battery - dt * 100000f / (_params["BATT_CAPACITY"] * 360f));
+            float up = _params["PILOT_SPEED_UP"] / 100, down = _params["LAND_SPEED"] / 100, speed = _params["WPNAV_SPEED"] / 100;
+            _climb = 0;
+            _groundSpeed = 0;
+            switch (_mode)
+            {
+                case GUIDED:
+                    Climb(_targetAlt, up, dt);
+                    if (_goLat.HasValue && _climb == 0) MoveTo(_goLat.Value, _goLon.Value, speed, dt);
+                    break;
+                case LAND:
+                    Climb(0, down, dt);
+                    break;
+                case RTL:
+                    float rtlAlt = _params["RTL_ALT"] / 100;
+                    if (Distance(_homeLat, _homeLon) > 1)
+                    {
+                        if (_alt < rtlAlt) Climb(rtlAlt, up, dt);
+                        else MoveTo(_homeLat, _homeLon, speed, dt);
+                    }
+                    else
+                    {
+                        Climb(0, down, dt);
+                    }
+                    break;
+                case AUTO:
+                    FlyMission(up, down, speed, dt);
+                    break;
+            }
+            if (_alt <= 0 && (_mode == LAND || _mode == RTL))
+            {
+                Disarm();
+            }
+        }
+
+        private void FlyMission(float up, float down, float speed, float dt)
+        {
+            if (_missionCurrent >= _mission.Count) return;
+            var item = _mission[_missionCurrent];
+            var cmd = (MAV_CMD)BitConverter.ToUInt16(item, 30);
+            double lat = BitConverter.ToInt32(item, 16) / 1e7, lon = BitConverter.ToInt32(item, 20) / 1e7;
+            float z = BitConverter.ToSingle(item, 24);
+            bool reached;
+            switch (cmd)
+            {
+                case MAV_CMD.NAV_TAKEOFF:
+                    reached = Climb(z, up, dt);
+                    break;
+                case MAV_CMD.NAV_WAYPOINT:
+                    reached = Climb(z, up, dt) && MoveTo(lat, lon, speed, dt);
+                    break;
+                case MAV_CMD.NAV_LAND:
+                    reached = Climb(0, down, dt);
+                    break;
+                case MAV_CMD.NAV_RETURN_TO_LAUNCH:
+                    SetMode(RTL);
+                    return;
+                default:
+                    reached = true;
+                    break;
+            }
+            if (reached)
+            {
+                ushort done = _missionCurrent++;
+                Send(MSG.MISSION_ITEM_REACHED, w => w.Write(done));
+                if (cmd == MAV_CMD.NAV_LAND) Disarm();
+            }
+        }
+
+        private bool Climb(float target, float rate, float dt)
+        {
+            float step = Math.Min(Math.Abs(target - _alt), rate * dt);
+            _alt += Math.Sign(target - _alt) * step;
+            _climb = Math.Sign(target - _alt) * rate;
+            return Math.Abs(target - _alt) < 0.01f;
+        }
+
+        private double Distance(double lat, double lon)
+        {
+            double n = (lat - _lat) * MetersPerDegree, e = (lon - _lon) * MetersPerDegree * Math.Cos(_lat * Math.PI / 180);
+            return Math.Sqrt(n * n + e * e);
+        }
+
+        private bool MoveTo(double lat, double lon, float speed, float dt)
+        {
+            double dist = Distance(lat, lon);
+            if (dist < 0.5) return true;
+            double f = Math.Min(1, speed * dt / dist);
+            _heading = (float)((Math.Atan2((lon - _lon) * Math.Cos(_lat * Math.PI / 180), lat - _lat) * 180 / Math.PI + 360) % 360);
+            _lat += (lat - _lat) * f;
+            _lon += (lon - _lon) * f;
+            _groundSpeed = speed;
+            return false;
+        }
+
+        private void SendTelemetry()
+        {
+            uint ms = (uint)(DateTime.UtcNow - _boot).TotalMilliseconds;
+            int lat = (int)(_lat * 1e7), lon = (int)(_lon * 1e7), altMsl = (int)((50 + _alt) * 1000);
+            double yaw = _heading * Math.PI / 180;
+            Send(MSG.SYS_STATUS, w =>
+            {
+                w.Write(0x2Fu); w.Write(0x2Fu); w.Write(0x2Fu); w.Write((ushort)300);
+                w.Write((ushort)(14000 + 2800 * _battery / 100)); w.Write((short)(_armed ? 1500 : 50));
+                for (int i = 0; i < 6; i++) w.Write((ushort)0);
+                w.Write((sbyte)_battery);
+            });
+            Send(MSG.GPS_RAW_INT, w =>
+            {
+                w.Write((ulong)ms * 1000); w.Write(lat); w.Write(lon); w.Write(altMsl);
+                w.Write((ushort)80); w.Write((ushort)120); w.Write((ushort)(_groundSpeed * 100)); w.Write((ushort)(_heading * 100));
+                w.Write((byte)3); w.Write((byte)14);
+            });
+            Send(MSG.ATTITUDE, w => { w.Write(ms); w.Write(0f); w.Write(_groundSpeed > 0 ? -0.1f : 0f); w.Write((float)(yaw > Math.PI ? yaw - 2 * Math.PI : yaw)); w.Write(0f); w.Write(0f); w.Write(0f); });
+            Send(MSG.GLOBAL_POSITION_INT, w =>
+            {
+                double rad = _heading * Math.PI / 180;
+                w.Write(ms); w.Write(lat); w.Write(lon); w.Write(altMsl); w.Write((int)(_alt * 1000));
+                w.Write((short)(_groundSpeed * 100 * Math.Cos(rad))); w.Write((short)(_groundSpeed * 100 * Math.Sin(rad))); w.Write((short)(-_climb * 100));
+                w.Write((ushort)(_heading * 100));
+            });
+            Send(MSG.VFR_HUD, w => { w.Write(_groundSpeed); w.Write(_groundSpeed); w.Write(50 + _alt); w.Write(_climb); w.Write((short)_heading); w.Write((ushort)(_armed ? 50 : 0)); });
+            Send(MSG.RC_CHANNELS, w =>
+            {
+                w.Write(ms);
+                for (int i = 0; i < 18; i++) w.Write((ushort)(i < 8 && _override[i] != 0 ? _override[i] : i == 2 ? 1000 : 1500));
+                w.Write((byte)8); w.Write((byte)255);
+            });
+            Send(MSG.MISSION_CURRENT, w => w.Write(_missionCurrent));
+        }
+    }
+}

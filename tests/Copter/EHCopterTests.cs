@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using MavlinkDrone;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.Protocols.MAVLink;
+using Xunit;
+
+namespace DorreVia.Tests.Copter
+{
+    public class EHCopterTests : IDisposable
+    {
+        private readonly Drone _drone = new Drone(0);
+        private readonly EHCopter _copter;
+
+        public EHCopterTests()
+        {
+            _copter = new EHCopter(new UdpConnection("127.0.0.1", _drone.Port));
+            _copter.ConnectAsync().Wait(5000);
+        }
+
+        public void Dispose()
+        {
+            _copter.DisconnectAsync().Wait(5000);
+            _drone.Dispose();
+        }
+
+        private void WaitFor(Func<bool> condition, int seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, $"timed out: {_copter.State} {_copter.Mode} alt {_copter.Altitude} unlocked {_copter.IsUnlocked}");
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void Connect_over_udp_receives_heartbeat_position_and_battery()
+        {
+            var heartbeats = 0;
+            _copter.HeartbeatReceived += (s, e) => heartbeats++;
+            WaitFor(() => heartbeats > 0 && _copter.Latitude != 0 && _copter.PowerBattery.BatteryPer > 0);
+            Assert.True(_copter.IsAbsolutelyConnected);
+            Assert.Equal(22.5431, _copter.Latitude, 5);
+            Assert.Equal(114.0579, _copter.Longitude, 5);
+            Assert.Equal(CopterState.Locked, _copter.State);
+            Assert.True(_copter.PowerBattery.Voltage > 14);
+        }
+
+        [Fact]
+        public async Task Unlock_take_off_return_and_land_are_acknowledged()
+        {
+            var acks = new List<PrireraCopter.CommandAckEventArgs>();
+            _copter.InternalCopter.ReceivedCommandAck += (s, e) => { lock (acks) acks.Add(e); };
+            WaitFor(() => _copter.HeartbeatCount > 0);
+
+            await _copter.UnlockAsync();
+            Assert.True(await _copter.TakeOffAsync(3));
+            WaitFor(() => _copter.Altitude > 2.9 && _copter.State == CopterState.Guided);
+            await _copter.ReturnToLaunchAsync();
+            WaitFor(() => _copter.Mode == FlightMode.RTL);
+            await _copter.LandAsync();
+            WaitFor(() => _copter.Mode == FlightMode.LAND);
+            WaitFor(() => !_copter.IsUnlocked && _copter.Altitude < 0.1);
+
+            var expected = new[] { MAV_CMD.COMPONENT_ARM_DISARM, MAV_CMD.DO_SET_MODE, MAV_CMD.NAV_TAKEOFF, MAV_CMD.NAV_RETURN_TO_LAUNCH, MAV_CMD.NAV_LAND };
+            Assert.Equal(expected, acks.Select(a => a.Command).ToArray());
+            Assert.All(acks, a => Assert.Equal(MAV_RESULT.ACCEPTED, a.Result));
+        }
+
+        [Fact]
+        public async Task Take_off_is_refused_while_locked()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            Assert.False(await _copter.TakeOffAsync(3));
+            Assert.Equal(CopterState.Locked, _copter.State);
+        }
+
+        [Fact]
+        public async Task Reads_all_parameters_and_sets_one()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            var parameters = new Dictionary<string, float?>();
+            await _copter.GetParamListAsync((name, value) => parameters[name] = value);
+            Assert.Equal(9, parameters.Count);
+            Assert.Equal(1500f, parameters["RTL_ALT"]);
+
+            await _copter.SetParamAsync("RTL_ALT", 2000);
+            Assert.Equal(2000f, await _copter.GetParamAsync("RTL_ALT"));
+            await Assert.ThrowsAsync<TimeoutException>(() => _copter.GetParamAsync("NO_SUCH_PARAM", 200));
+        }
+
+        [Fact]
+        public async Task Writes_a_mission_and_reads_it_back()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            var missions = new List<IMission>
+            {
+                new Mission { Command = FlightCommand.Waypoint, Latitude = 22.5431, Longitude = 114.0579 },
+                new Mission { Command = FlightCommand.TakeOff, Altitude = 20 },
+                new Mission { Command = FlightCommand.Waypoint, Latitude = 22.5441234, Longitude = 114.0591234, Altitude = 30, Param1 = 5 },
+                new Mission { Command = FlightCommand.ReturnToLaunch },
+            };
+            var written = await _copter.WriteMissionListAsync(missions);
+            Assert.Equal(MissionReadWriteResultType.Succeeded, written.Type);
+
+            var read = await _copter.ReadMissionListAsync();
+            Assert.Equal(MissionReadWriteResultType.Succeeded, read.Type);
+            var back = read.Missions.ToList();
+            Assert.Equal(missions.Select(m => m.Command), back.Select(m => m.Command));
+            Assert.Equal(22.5441234, back[2].Latitude, 7);
+            Assert.Equal(114.0591234, back[2].Longitude, 7);
+            Assert.Equal(30f, back[2].Altitude);
+            Assert.Equal(5f, back[2].Param1);
+            Assert.Equal((ushort)3, back[3].Sequence);
+        }
+
+        [Fact]
+        public async Task Reads_the_log_list_and_downloads_a_log()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            await _copter.UnlockAsync();
+            Assert.True(await _copter.TakeOffAsync(2));
+            WaitFor(() => _copter.IsUnlocked && _copter.Altitude > 1.9);
+            await _copter.LandAsync();
+            WaitFor(() => !_copter.IsUnlocked);
+
+            var logs = new List<LogFileListItem>();
+            await _copter.GetLogFileInfoList(new CancellationTokenSource(), item => { logs.Add(item); return Task.FromResult(0); });
+            Assert.Equal(new ushort[] { 1, 2 }, logs.Select(l => l.Id));
+
+            var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var file = await _copter.GetLogFile(logs[1], dir, "log2.bin", false, new CancellationTokenSource());
+            var text = File.ReadAllText(file);
+            Assert.Equal(logs[1].Size, (uint)new FileInfo(file).Length);
+            Assert.StartsWith("MavlinkDrone log 2 armed", text);
+            Assert.True(logs[1].Size > 90, text);
+            Directory.Delete(dir, true);
+        }
+    }
+}
