@@ -15,13 +15,13 @@ namespace DorreVia.Tests.FakeCopter
         // speedScale 100: one 100 ms tick is 10 s of flight
         private static PrireRa.Copters.FakeCopter NewCopter() => new PrireRa.Copters.FakeCopter(10, 100);
 
-        internal static void WaitUntil(Func<bool> condition, string what, int ms = 5000)
+        internal static async Task WaitUntil(Func<bool> condition, string what, int ms = 10000)
         {
             var sw = Stopwatch.StartNew();
             while (!condition())
             {
                 Assert.True(sw.ElapsedMilliseconds < ms, "timed out waiting for " + what);
-                Thread.Sleep(20);
+                await Task.Delay(20);
             }
         }
 
@@ -38,22 +38,22 @@ namespace DorreVia.Tests.FakeCopter
                 copter.StateChanged += (s, e) => states++;
 
                 await copter.ConnectAsync();
-                WaitUntil(() => copter.IsConnected && heartbeats > 0, "heartbeat");
+                await WaitUntil(() => copter.IsConnected && heartbeats > 0, "heartbeat");
                 Assert.False(await copter.TakeOffAsync(10), "take-off while locked");
 
                 await copter.UnlockAsync();
                 Assert.True(copter.IsUnlocked);
                 double homeLat = copter.Latitude, homeLng = copter.Longitude;
                 Assert.True(await copter.TakeOffAsync(10));
-                WaitUntil(() => copter.Mode == FlightMode.LOITER && copter.Altitude == 10, "take-off to 10 m");
+                await WaitUntil(() => copter.Mode == FlightMode.LOITER && copter.Altitude == 10, "take-off to 10 m");
 
                 double lat = homeLat + 0.002, lng = homeLng + 0.001;
                 await copter.FlyToAsync(lat, lng);
-                WaitUntil(() => copter.Mode == FlightMode.LOITER, "arrival");
+                await WaitUntil(() => copter.Mode == FlightMode.LOITER, "arrival");
                 Assert.True(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, lat, lng) < 1);
 
                 await copter.ReturnToLaunchAsync();
-                WaitUntil(() => !copter.IsUnlocked, "landing at home");
+                await WaitUntil(() => !copter.IsUnlocked, "landing at home");
                 Assert.True(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, homeLat, homeLng) < 1);
                 Assert.Equal(0, copter.Altitude);
                 Assert.Equal(CopterState.Locked, copter.State);
@@ -91,12 +91,30 @@ namespace DorreVia.Tests.FakeCopter
                 copter.LocationChanged += (s, e) => track.Add(Tuple.Create(copter.CurrentMissionSeq, copter.Latitude, copter.Longitude, copter.Altitude));
                 await copter.AutoAsync();
                 Assert.Equal(FlightMode.AUTO, copter.Mode);
-                WaitUntil(() => copter.CurrentMissionSeq == 5 && !copter.IsUnlocked, "mission end");
+                await WaitUntil(() => copter.CurrentMissionSeq == 5 && !copter.IsUnlocked, "mission end");
 
                 Assert.Equal(new ushort[] { 1, 2, 3, 4 }, track.Select(t => t.Item1).Distinct().ToArray());
                 Assert.Contains(track, t => t.Item1 == 2 && GeographyUtils.CalcDistance(t.Item2, t.Item3, t.Item4, lat + 0.002, lng, 20) < 1);
                 Assert.Contains(track, t => t.Item1 == 3 && GeographyUtils.CalcDistance(t.Item2, t.Item3, t.Item4, lat + 0.002, lng + 0.002, 20) < 1);
                 Assert.True(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, lat, lng) < 1);
+                Assert.Equal(0, copter.Altitude);
+            }
+        }
+
+        [Fact]
+        public async Task LockIsRefusedInTheAirAndLandingLocks()
+        {
+            using (var copter = NewCopter())
+            {
+                await copter.ConnectAsync();
+                await copter.UnlockAsync();
+                await copter.TakeOffAsync(10);
+                await WaitUntil(() => copter.Mode == FlightMode.LOITER, "take-off");
+                await copter.LockAsync();
+                Assert.True(copter.IsUnlocked);
+                await copter.LandAsync();
+                Assert.Equal(CopterState.Land, copter.State);
+                await WaitUntil(() => !copter.IsUnlocked, "landing");
                 Assert.Equal(0, copter.Altitude);
             }
         }

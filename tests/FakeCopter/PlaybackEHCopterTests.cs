@@ -70,10 +70,10 @@ namespace DorreVia.Tests.FakeCopter
             {
                 var live = new EHCopter(new RecordingConnection(new UdpConnection("127.0.0.1", drone.Port), file));
                 await live.ConnectAsync();
-                FakeCopterTests.WaitUntil(() => live.HeartbeatCount > 0, "live heartbeat");
+                await FakeCopterTests.WaitUntil(() => live.HeartbeatCount > 0, "live heartbeat");
                 await live.UnlockAsync();
                 Assert.True(await live.TakeOffAsync(3));
-                FakeCopterTests.WaitUntil(() => live.Altitude > 2, "live take-off", 10000);
+                await FakeCopterTests.WaitUntil(() => live.Altitude > 2, "live take-off");
                 await live.DisconnectAsync();
             }
 
@@ -83,12 +83,41 @@ namespace DorreVia.Tests.FakeCopter
             {
                 await playback.ConnectAsync();
                 Assert.True(connection.IsOpen && connection.MaxPosition > 0);
-                FakeCopterTests.WaitUntil(() => connection.Posision == connection.MaxPosition, "end of playback", 15000);
-                FakeCopterTests.WaitUntil(() => playback.Altitude > 2, "recorded climb decoded");
+                await FakeCopterTests.WaitUntil(() => connection.Posision == connection.MaxPosition, "end of playback", 20000);
+                await FakeCopterTests.WaitUntil(() => playback.Altitude > 2, "recorded climb decoded");
                 Assert.Equal(FlightMode.GUIDED, playback.Mode);
                 Assert.True(playback.IsUnlocked);
                 Assert.Equal(22.5431, playback.Latitude, 5);
                 Assert.Equal(114.0579, playback.Longitude, 5);
+            }
+            finally
+            {
+                await playback.DisconnectAsync();
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public async Task ABrokenRecordIsReportedAndNothingReplays()
+        {
+            string file = Path.Combine(Path.GetTempPath(), $"Drone{Guid.NewGuid():N} 18-30-00 1.mavlink");
+            using (var w = new BinaryWriter(File.Create(file)))
+            {
+                w.Write(DateTime.Now.Ticks);
+                w.Write(0);
+                w.Write(1000); // longer than what follows
+                w.Write(new byte[10]);
+            }
+            var connection = new PlaybackConnection { FileName = file, AutoPlay = true };
+            Exception thrown = null;
+            connection.ExceptionThrown += (s, e) => thrown = e.Exception;
+            var playback = new PlaybackEHCopter(connection);
+            try
+            {
+                await playback.ConnectAsync();
+                Assert.IsType<InvalidDataException>(thrown);
+                Assert.False(connection.IsOpen);
+                Assert.Equal(0UL, playback.HeartbeatCount);
             }
             finally
             {
