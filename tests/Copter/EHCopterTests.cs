@@ -57,6 +57,8 @@ namespace DorreVia.Tests.Copter
         {
             var acks = new List<PrireraCopter.CommandAckEventArgs>();
             _copter.InternalCopter.ReceivedCommandAck += (s, e) => { lock (acks) acks.Add(e); };
+            var texts = new List<string>();
+            _copter.GotLogData += (s, e) => { lock (texts) texts.Add(_copter.StatusText); };
             WaitFor(() => _copter.HeartbeatCount > 0);
 
             await _copter.UnlockAsync();
@@ -71,6 +73,7 @@ namespace DorreVia.Tests.Copter
             var expected = new[] { MAV_CMD.COMPONENT_ARM_DISARM, MAV_CMD.DO_SET_MODE, MAV_CMD.NAV_TAKEOFF, MAV_CMD.NAV_RETURN_TO_LAUNCH, MAV_CMD.NAV_LAND };
             Assert.Equal(expected, acks.Select(a => a.Command).ToArray());
             Assert.All(acks, a => Assert.Equal(MAV_RESULT.ACCEPTED, a.Result));
+            Assert.Contains("Arming motors", texts);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace PrireRa.Protocols.MAVLink
             { MSG.REQUEST_DATA_STREAM, 148 }, { MSG.RC_CHANNELS_OVERRIDE, 124 }, { MSG.MISSION_ITEM_INT, 38 },
             { MSG.VFR_HUD, 20 }, { MSG.COMMAND_LONG, 152 }, { MSG.COMMAND_ACK, 143 },
             { MSG.LOG_REQUEST_LIST, 128 }, { MSG.LOG_ENTRY, 56 }, { MSG.LOG_REQUEST_DATA, 116 },
-            { MSG.LOG_DATA, 134 }, { MSG.LOG_REQUEST_END, 203 }, { MSG.HOME_POSITION, 104 },
+            { MSG.LOG_DATA, 134 }, { MSG.LOG_REQUEST_END, 203 }, { MSG.GPS_RTCM_DATA, 35 }, { MSG.HOME_POSITION, 104 },
             { MSG.STATUSTEXT, 83 },
         };
 

@@ -34,6 +34,7 @@ namespace PrireRa.Protocols.MAVLink
         public const byte LOG_REQUEST_DATA = 119;
         public const byte LOG_DATA = 120;
         public const byte LOG_REQUEST_END = 122;
+        public const byte GPS_RTCM_DATA = 233;
         public const byte HOME_POSITION = 242;
         public const byte STATUSTEXT = 253;
     }
@@ -54,10 +55,13 @@ namespace PrireRa.Protocols.MAVLink
         DO_PAUSE_CONTINUE = 193,
         DO_DIGICAM_CONTROL = 203,
         DO_MOUNT_CONTROL = 205,
+        PREFLIGHT_CALIBRATION = 241,
         PREFLIGHT_REBOOT_SHUTDOWN = 246,
         MISSION_START = 300,
         COMPONENT_ARM_DISARM = 400,
         GET_HOME_POSITION = 410,
+        AIRFRAME_CONFIGURATION = 2520,
+        ACCELCAL_VEHICLE_POS = 42429,
         /// <summary>
         /// 厂家命令(MAVLink 用户命令区 MAV_CMD_USER_1): 自动充电
         /// </summary>

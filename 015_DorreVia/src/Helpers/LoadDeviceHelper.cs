@@ -1,4 +1,4 @@
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using System.Linq;
 namespace PrireRa.IndustryToolDesktop.Helpers
 {

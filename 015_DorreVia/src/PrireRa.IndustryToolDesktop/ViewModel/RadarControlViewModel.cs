@@ -6,7 +6,7 @@ using System.CodeDom.Compiler;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Runtime.CompilerServices;
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using System.Threading;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel

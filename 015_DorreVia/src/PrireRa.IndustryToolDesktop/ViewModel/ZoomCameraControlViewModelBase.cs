@@ -1,4 +1,4 @@
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using GalaSoft.MvvmLight.Command;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight.Command;
 using System;
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel.BindModels;
 using PrireRa.IndustryToolDesktop.Helpers;

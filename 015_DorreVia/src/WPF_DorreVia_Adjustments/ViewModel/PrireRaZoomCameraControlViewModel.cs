@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using PrireRa.EhCopterDll;
 using GalaSoft.MvvmLight.Command;
 using LoveCherie.Hr;

@@ -76,6 +76,8 @@ namespace PrireRa.Copters
         private ApType _apType;
         private PrireRaCopterType _copterType;
         private ILocation _homeLocation;
+        private ArmStateType _armState;
+        private FailSafeType _failSafeType;
 
         public IConnection Connection { get; set; }
         public virtual string Id => Connection?.SuggestedId;
@@ -130,6 +132,14 @@ namespace PrireRa.Copters
         public PrireRaCopterType CopterType { get => _copterType; set => Set(ref _copterType, value); }
         public InnerMode InnerMode { get => _innerMode; protected set => Set(ref _innerMode, value); }
         public ILocation HomeLocation { get => _homeLocation; protected set => Set(ref _homeLocation, value); }
+        public ArmStateType ArmState { get => _armState; protected set => Set(ref _armState, value); }
+        public FailSafeType FailSafeType { get => _failSafeType; protected set => Set(ref _failSafeType, value); }
+        public bool IsPosValid => IsGpsAccurate;
+
+        /// <summary>
+        /// 油门通道中位值
+        /// </summary>
+        public ushort ChannelTrimValue { get; set; } = 1500;
 
         public FlightMode Mode
         {

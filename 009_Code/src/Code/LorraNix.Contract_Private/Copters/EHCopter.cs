@@ -13,7 +13,7 @@ namespace PrireRa.Copters
     /// <summary>
     /// 通过 MAVLink(ArduPilot) 与飞机通讯的飞机
     /// </summary>
-    public class EHCopter : CopterImplSharedPart
+    public partial class EHCopter : CopterImplSharedPart
     {
         private const int DefaultTimeout = 3000;
         private const int Retries = 3;
@@ -134,6 +134,7 @@ namespace PrireRa.Copters
                     ApType = type == 1 ? ApType.FixedWing : type == 4 ? ApType.Helicopter : ApType.QuadRotor;
                     Mode = (FlightMode)(customMode + (ApType == ApType.FixedWing ? 500 : ApType == ApType.Helicopter ? 600 : 0));
                     IsUnlocked = (baseMode & MAV_MODE_FLAG.SAFETY_ARMED) != 0;
+                    ArmState = IsUnlocked ? ArmStateType.ARM_NORMAL : ArmStateType.DISARMED;
                     State = !IsUnlocked ? CopterState.Locked : Enum.IsDefined(typeof(CopterState), (int)Mode) ? (CopterState)(int)Mode : CopterState.Unknown;
                     IsTakingOff = State == CopterState.TakeOff;
                     HeartbeatCount++;
@@ -202,6 +203,7 @@ namespace PrireRa.Copters
                 case MSG.STATUSTEXT:
                     r.ReadByte();
                     StatusText = MavlinkCodec.ReadChars(r, 50);
+                    OnGotLogData();
                     break;
                 case MSG.HOME_POSITION:
                     HomeLocation = new EHLocation(r.ReadInt32() / 1e7, r.ReadInt32() / 1e7, r.ReadInt32() / 1000f);
@@ -615,7 +617,6 @@ namespace PrireRa.Copters
                         done.TrySetResult(true);
                     }
                 }
-                OnGotLogData();
             };
             InternalCopter.PacketReceived += handler;
             try

@@ -1,6 +1,6 @@
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,5 @@
 using PrireRa.Copters;
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using PrireRa.CopterTask;
 using PrireRa.ImageControl;
 using PrireRa.IndustryToolDesktop.Helpers;

@@ -1,4 +1,4 @@
-using PrireRa.Copters.EHCopter;
+using static PrireRa.Copters.EHCopter;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Views;
 using System;

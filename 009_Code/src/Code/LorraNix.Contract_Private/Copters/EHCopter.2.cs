@@ -1,0 +1,125 @@
+namespace PrireRa.Copters
+{
+    using PrireRa.Protocols.MAVLink;
+    using System;
+    using System.Collections.Generic;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    public partial class EHCopter
+    {
+        /// <summary>
+        /// 机载负载设备
+        /// </summary>
+        public class LoadDevice
+        {
+            public string SNCode { get; set; }
+            public LoadDeviceState State { get; set; }
+            public bool IsTransferred { get; set; }
+            public List<SubFirmware> SubFirmwareVersions { get; } = new List<SubFirmware>();
+        }
+
+        /// <summary>
+        /// 负载从板的固件版本
+        /// </summary>
+        public class SubFirmware
+        {
+            public string FirmwareVersion { get; set; }
+            public string RCVersion { get; set; }
+        }
+
+        public enum LoadDeviceState
+        {
+            Initialized
+        }
+
+        /// <summary>
+        /// 透传消息类型
+        /// </summary>
+        public enum WifiMesgType : byte
+        {
+            SendToCamera
+        }
+
+        /// <summary>
+        /// 摄像机透传回复(没有此厂家协议时不会触发)
+        /// </summary>
+        public event EventHandler<CameraTransReplyEventArgs> CameraTransReplied;
+
+        /// <summary>
+        /// 转发服务器询问飞机Id(没有此厂家协议时不会触发)
+        /// </summary>
+        public event EventHandler<string> ReceivedGettingCopterId;
+
+        /// <summary>
+        /// 向转发服务器请求飞机Id: 没有此厂家协议, 不发送
+        /// </summary>
+        public Task SendCopterIDRequest(string copterId) => Task.FromResult(0);
+
+        /// <summary>
+        /// 读电池版本: 没有此厂家协议, 不发送
+        /// </summary>
+        public Task RequestBatteryVersion() => Task.FromResult(0);
+
+        /// <summary>
+        /// 读负载版本: 没有此厂家协议, 返回 null(未读到)
+        /// </summary>
+        public Task<List<LoadDevice>> GetLoadVersionAsync(int millisecondsTimeout) => Task.FromResult<List<LoadDevice>>(null);
+
+        /// <summary>
+        /// 读 Bootloader 版本: 没有此厂家协议, 返回 null(未读到)
+        /// </summary>
+        public Task<uint?> RequestBootLoaderVersionAsync(int millisecondsTimeout) => Task.FromResult<uint?>(null);
+
+        /// <summary>
+        /// 读 Home 点; 超时返回 null
+        /// </summary>
+        public async Task<IMission> GetHomePositionAsync(int timeoutMilliseconds = DefaultTimeout)
+        {
+            var waiting = InternalCopter.WaitAsync(p => p.MessageId == MSG.HOME_POSITION, timeoutMilliseconds);
+            await InternalCopter.DoCommandAsync(MAV_CMD.GET_HOME_POSITION).ConfigureAwait(false);
+            var reply = await waiting.ConfigureAwait(false);
+            if (reply == null)
+            {
+                return null;
+            }
+            var r = reply.Reader();
+            return new Mission { Latitude = r.ReadInt32() / 1e7, Longitude = r.ReadInt32() / 1e7, Altitude = r.ReadInt32() / 1000f };
+        }
+
+        /// <summary>
+        /// RTK 差分数据(GPS_RTCM_DATA, 每包最多180字节, 分片时 flags 标记)
+        /// </summary>
+        public async Task SendDGPSDataAsync(byte[] data)
+        {
+            int fragments = (data.Length + 179) / 180;
+            for (int i = 0; i < fragments; i++)
+            {
+                int len = Math.Min(180, data.Length - i * 180);
+                var chunk = new byte[180];
+                Buffer.BlockCopy(data, i * 180, chunk, 0, len);
+                byte flags = (byte)((fragments > 1 ? 1 : 0) | (i << 1) | ((_rtcmSeq & 0x1F) << 3));
+                await InternalCopter.SendAsync(MSG.GPS_RTCM_DATA, MavlinkCodec.Payload(w => { w.Write(flags); w.Write((byte)len); w.Write(chunk); })).ConfigureAwait(false);
+            }
+            _rtcmSeq++;
+        }
+
+        private int _rtcmSeq;
+
+        public Task OpenLandGear(CancellationTokenSource cts) => CommandAsync(MAV_CMD.AIRFRAME_CONFIGURATION, -1, 0);
+
+        public Task CloseLandGear(CancellationTokenSource cts) => CommandAsync(MAV_CMD.AIRFRAME_CONFIGURATION, -1, 1);
+
+        public Task PauseGuidedAsync() => CommandAsync(MAV_CMD.DO_PAUSE_CONTINUE, 0);
+
+        public Task ContinueGuidedAsync() => CommandAsync(MAV_CMD.DO_PAUSE_CONTINUE, 1);
+
+        /// <summary>
+        /// 六面校准: 第0步开始加速度计校准, 之后每步告诉飞机已放好; 飞机用状态文字提示下一步
+        /// </summary>
+        public Task DoSixSidedCalibrationAsync(int step)
+        {
+            return step == 0 ? CommandAsync(MAV_CMD.PREFLIGHT_CALIBRATION, 0, 0, 0, 0, 1) : CommandAsync(MAV_CMD.ACCELCAL_VEHICLE_POS, step);
+        }
+    }
+}
