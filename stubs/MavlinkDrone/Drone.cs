@@ -36,7 +36,8 @@ namespace MavlinkDrone
         private float _alt, _targetAlt, _climb, _groundSpeed, _heading;
         private double? _goLat, _goLon;
         private float _battery = 100;
-        private int _streamRate;
+        private int _streamRate, _photos;
+        private bool _recording;
         private readonly ushort[] _override = new ushort[8];
 
         private readonly List<string> _paramNames = new List<string>();
@@ -238,6 +239,16 @@ namespace MavlinkDrone
                         w.Write((int)(_homeLat * 1e7)); w.Write((int)(_homeLon * 1e7)); w.Write(50000);
                         for (int i = 0; i < 10; i++) w.Write(0f);
                     });
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.DO_DIGICAM_CONTROL:
+                    Text("Photo " + ++_photos);
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.VIDEO_START_CAPTURE:
+                case MAV_CMD.VIDEO_STOP_CAPTURE:
+                    bool start = cmd == MAV_CMD.VIDEO_START_CAPTURE;
+                    if (_recording == start) return MAV_RESULT.TEMPORARILY_REJECTED;
+                    _recording = start;
+                    Text(start ? "Video started" : "Video stopped");
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:
                     return _armed ? MAV_RESULT.DENIED : MAV_RESULT.ACCEPTED;

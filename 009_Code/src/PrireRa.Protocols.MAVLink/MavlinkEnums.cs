@@ -60,7 +60,11 @@ namespace PrireRa.Protocols.MAVLink
         MISSION_START = 300,
         COMPONENT_ARM_DISARM = 400,
         GET_HOME_POSITION = 410,
+        VIDEO_START_CAPTURE = 2500,
+        VIDEO_STOP_CAPTURE = 2501,
         AIRFRAME_CONFIGURATION = 2520,
+        DO_START_MAG_CAL = 42424,
+        DO_CANCEL_MAG_CAL = 42426,
         ACCELCAL_VEHICLE_POS = 42429,
         /// <summary>
         /// 厂家命令(MAVLink 用户命令区 MAV_CMD_USER_1): 自动充电

@@ -121,5 +121,47 @@ namespace PrireRa.Copters
         {
             return step == 0 ? CommandAsync(MAV_CMD.PREFLIGHT_CALIBRATION, 0, 0, 0, 0, 1) : CommandAsync(MAV_CMD.ACCELCAL_VEHICLE_POS, step);
         }
+    
+        /// <summary>
+        /// 相机命令: 拍照(DO_DIGICAM_CONTROL), 开始/停止录像(VIDEO_START/STOP_CAPTURE); 其它设置项没有对应的 MAVLink 命令, 不发送
+        /// </summary>
+        public override Task DoCameraAsync(byte seq, CameraCommand command, byte ack = 1, byte length = 2, byte[] data = null)
+        {
+            switch (command)
+            {
+                case CameraCommand.PhotoShoot:
+                    return CameraCommandAsync(NewCameraCommand.Capture);
+                case CameraCommand.StartRecord:
+                    return CameraCommandAsync(NewCameraCommand.StartRecord);
+                case CameraCommand.StopRecord:
+                    return CameraCommandAsync(NewCameraCommand.StopRecord);
+                default:
+                    return Task.FromResult(0);
+            }
+        }
+
+        public override async Task<DoCameraCommandResult> DoNewCameraCommandAsync(byte seq, NewCameraCommand command, byte uvCode = 0)
+        {
+            return await CameraCommandAsync(command).ConfigureAwait(false) == MAV_RESULT.ACCEPTED ? DoCameraCommandResult.Successful : DoCameraCommandResult.Failed;
+        }
+
+        private Task<MAV_RESULT?> CameraCommandAsync(NewCameraCommand command)
+        {
+            switch (command)
+            {
+                case NewCameraCommand.Capture:
+                    return CommandAsync(MAV_CMD.DO_DIGICAM_CONTROL, 0, 0, 0, 0, 1);
+                case NewCameraCommand.StartRecord:
+                    return CommandAsync(MAV_CMD.VIDEO_START_CAPTURE);
+                case NewCameraCommand.StopRecord:
+                    return CommandAsync(MAV_CMD.VIDEO_STOP_CAPTURE);
+                default:
+                    return Task.FromResult<MAV_RESULT?>(null);
+            }
+        }
+
+        public override void StartCalibratingCompass() => _ = CommandAsync(MAV_CMD.DO_START_MAG_CAL);
+
+        public override void StopCalibratingCompass() => _ = CommandAsync(MAV_CMD.DO_CANCEL_MAG_CAL);
     }
 }

@@ -263,7 +263,10 @@ namespace PrireRa.Copters
 
         public override Task FloatAsync() => SetModeAsync(FlightMode.ALT_HOLD);
 
-        public override Task AutoAsync() => SetModeAsync(FlightMode.AUTO);
+        /// <summary>
+        /// 执行航线: 地面上已解锁时发 MISSION_START, 否则切到 AUTO
+        /// </summary>
+        public override Task AutoAsync() => IsUnlocked && OnTheGround ? CommandAsync(MAV_CMD.MISSION_START) : SetModeAsync(FlightMode.AUTO);
 
         public override Task CircleAsync() => SetModeAsync(FlightMode.CIRCLE);
 
