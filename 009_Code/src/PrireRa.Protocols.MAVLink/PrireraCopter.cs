@@ -44,6 +44,7 @@ namespace PrireRa.Protocols.MAVLink
 
         public void Start()
         {
+            Stop();
             _cts = new CancellationTokenSource();
             var token = _cts.Token;
             Task.Run(() => ReadLoopAsync(token));

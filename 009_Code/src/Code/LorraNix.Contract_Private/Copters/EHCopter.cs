@@ -49,6 +49,7 @@ namespace PrireRa.Copters
             InternalCopter.PacketReceived -= InternalCopter_PacketReceived;
             InternalCopter.PacketReceived += InternalCopter_PacketReceived;
             InternalCopter.Start();
+            _cts?.Cancel();
             _cts = new CancellationTokenSource();
             if (_autoSendHeartbeat)
             {
@@ -126,7 +127,11 @@ namespace PrireRa.Copters
                 case MSG.HEARTBEAT:
                     uint customMode = r.ReadUInt32();
                     byte type = r.ReadByte();
-                    r.ReadByte();
+                    if (r.ReadByte() == 8)
+                    {
+                        // autopilot=INVALID: 不是飞控(相机, 云台, 机载电脑…)的心跳
+                        break;
+                    }
                     byte baseMode = r.ReadByte();
                     InternalCopter.TargetSystem = packet.SystemId;
                     InternalCopter.TargetComponent = packet.ComponentId;
@@ -325,7 +330,7 @@ namespace PrireRa.Copters
         public override async Task<float> GetParamAsync(string paramName, int millisecondsTimeout = -1)
         {
             var payload = MavlinkCodec.Payload(w => { w.Write((short)-1); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); w.Write(MavlinkCodec.Chars(paramName, 16)); });
-            for (int i = 0; i < Retries; i++)
+            for (int i = 0; i < (millisecondsTimeout > 0 ? 1 : Retries); i++)
             {
                 var reply = await InternalCopter.RequestAsync(MSG.PARAM_REQUEST_READ, payload, p => IsParam(p, paramName), millisecondsTimeout > 0 ? millisecondsTimeout : DefaultTimeout).ConfigureAwait(false);
                 if (reply != null)
@@ -339,7 +344,7 @@ namespace PrireRa.Copters
         public override async Task SetParamAsync(string paramName, float value, int millisecondsTimeout = -1)
         {
             var payload = MavlinkCodec.Payload(w => { w.Write(value); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); w.Write(MavlinkCodec.Chars(paramName, 16)); w.Write((byte)9); });
-            for (int i = 0; i < Retries; i++)
+            for (int i = 0; i < (millisecondsTimeout > 0 ? 1 : Retries); i++)
             {
                 var reply = await InternalCopter.RequestAsync(MSG.PARAM_SET, payload, p => IsParam(p, paramName), millisecondsTimeout > 0 ? millisecondsTimeout : DefaultTimeout).ConfigureAwait(false);
                 if (reply != null)
