@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using MavlinkDrone;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.Protocols.MAVLink;
+using Xunit;
+
+namespace DorreVia.Tests.Copter
+{
+    /// <summary>
+    /// The copter re-asks for what a lossy link lost.
+    /// </summary>
+    public class LossyLinkTests
+    {
+        /// <summary>
+        /// UDP link that loses the first datagram holding the given message (the drone sends one frame a datagram).
+        /// </summary>
+        private class LosingConnection : IConnection
+        {
+            private readonly UdpConnection _inner;
+            private readonly byte _lose;
+            private bool _lost;
+
+            public LosingConnection(UdpConnection inner, byte lose)
+            {
+                _inner = inner;
+                _lose = lose;
+            }
+
+            public event EventHandler<ExceptionThrownEventArgs> ExceptionThrown;
+            public event EventHandler<MavlinkDataEventArgs> ReceivedMavlinkData;
+            public bool IsRaisedReceivedDataEvent { get; set; }
+            public bool IsOpen => _inner.IsOpen;
+            public string SuggestedId => _inner.SuggestedId;
+            public string SuggestedName => _inner.SuggestedName;
+            public void Close() => _inner.Close();
+            public Task OpenAsync() => _inner.OpenAsync();
+            public Task WriteAsync(byte[] buffer, int offset, int count) => _inner.WriteAsync(buffer, offset, count);
+
+            public async Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken token)
+            {
+                while (true)
+                {
+                    int n = await _inner.ReadAsync(buffer, offset, count, token);
+                    if (_lost || n < 6 || buffer[offset + 5] != _lose)
+                    {
+                        return n;
+                    }
+                    _lost = true;
+                }
+            }
+        }
+
+        private static async Task<EHCopter> ConnectAsync(Drone drone, byte lose)
+        {
+            var copter = new EHCopter(new LosingConnection(new UdpConnection("127.0.0.1", drone.Port), lose));
+            await copter.ConnectAsync();
+            var end = DateTime.Now.AddSeconds(10);
+            while (copter.HeartbeatCount == 0 && DateTime.Now < end)
+            {
+                await Task.Delay(50);
+            }
+            return copter;
+        }
+
+        [Fact]
+        public async Task A_lost_parameter_is_read_again_by_index()
+        {
+            using (var drone = new Drone(0))
+            {
+                var copter = await ConnectAsync(drone, MSG.PARAM_VALUE);
+                var names = new List<string>();
+                await copter.GetParamListAsync((name, value) => names.Add(name));
+                Assert.Equal(9, names.Count);
+                Assert.Contains("SYSID_THISMAV", names);
+                await copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task A_lost_log_chunk_is_asked_for_again()
+        {
+            using (var drone = new Drone(0))
+            {
+                var copter = await ConnectAsync(drone, MSG.LOG_DATA);
+                var logs = new List<LogFileListItem>();
+                await copter.GetLogFileInfoList(new CancellationTokenSource(), item => { logs.Add(item); return Task.FromResult(0); });
+                var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+                var file = await copter.GetLogFile(logs[0], dir, "log1.bin", false, new CancellationTokenSource());
+                var text = File.ReadAllText(file);
+                Assert.StartsWith("MavlinkDrone log 1 boot SYSID_THISMAV=1", text);
+                Assert.EndsWith("ARMING_CHECK=1\n", text);
+                Directory.Delete(dir, true);
+                await copter.DisconnectAsync();
+            }
+        }
+    }
+}
