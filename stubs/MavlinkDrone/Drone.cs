@@ -197,6 +197,9 @@ namespace MavlinkDrone
                 case MSG.LOG_REQUEST_DATA:
                     SendLogData(r.ReadUInt32(), r.ReadUInt32(), r.ReadUInt16());
                     break;
+                case MSG.FILE_TRANSFER_PROTOCOL:
+                    Ftp(r.ReadBytes(254));
+                    break;
             }
         }
 
@@ -349,6 +352,63 @@ namespace MavlinkDrone
                 Send(MSG.LOG_DATA, w => { w.Write(at); w.Write(id); w.Write((byte)n); w.Write(chunk); });
                 ofs += (uint)n;
             } while (ofs < end);
+        }
+
+        /// <summary>
+        /// Files written over MAVLink FTP, by path.
+        /// </summary>
+        public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
+
+        private string _ftpPath;
+        private List<byte> _ftpFile;
+        private byte[] _ftpLastReply;
+
+        // MAVLink FTP server: CreateFile(6), WriteFile(7), TerminateSession(1), ResetSessions(2); the answer carries seq+1
+        private void Ftp(byte[] req)
+        {
+            ushort seq = BitConverter.ToUInt16(req, 3);
+            if (_ftpLastReply != null && BitConverter.ToUInt16(_ftpLastReply, 3) == (ushort)(seq + 1))
+            {
+                Send(MSG.FILE_TRANSFER_PROTOCOL, w => w.Write(_ftpLastReply)); // repeated request: same answer
+                return;
+            }
+            byte session = req[5], opcode = req[6], size = req[7];
+            uint offset = BitConverter.ToUInt32(req, 11);
+            byte error = 0;
+            switch (opcode)
+            {
+                case 6:
+                    _ftpPath = Encoding.ASCII.GetString(req, 15, size);
+                    _ftpFile = new List<byte>();
+                    break;
+                case 7:
+                    if (_ftpFile == null || session != 1) { error = 4; break; }
+                    while (_ftpFile.Count < offset + size) _ftpFile.Add(0);
+                    for (int i = 0; i < size; i++) _ftpFile[(int)offset + i] = req[15 + i];
+                    break;
+                case 1:
+                case 2:
+                    if (_ftpFile != null)
+                    {
+                        Files[_ftpPath] = _ftpFile.ToArray();
+                        Text("Received " + _ftpPath + " " + _ftpFile.Count + " bytes");
+                    }
+                    _ftpFile = null;
+                    break;
+                default:
+                    error = 7;
+                    break;
+            }
+            var reply = (byte[])req.Clone();
+            reply[0] = 0; reply[1] = PrireraCopter.GcsSystemId; reply[2] = PrireraCopter.GcsComponentId;
+            BitConverter.GetBytes((ushort)(seq + 1)).CopyTo(reply, 3);
+            reply[5] = 1;
+            reply[6] = (byte)(error == 0 ? 128 : 129);
+            reply[7] = (byte)(error == 0 ? 0 : 1);
+            reply[8] = opcode;
+            reply[15] = error;
+            _ftpLastReply = reply;
+            Send(MSG.FILE_TRANSFER_PROTOCOL, w => w.Write(reply));
         }
 
         private void Tick()

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
+using PrireRa.FileTransfer;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
 
@@ -144,6 +145,19 @@ namespace DorreVia.Tests.Copter
             Assert.StartsWith("MavlinkDrone log 2 armed", text);
             Assert.True(logs[1].Size > 90, text);
             Directory.Delete(dir, true);
+        }
+    
+        [Fact]
+        public async Task Sends_a_firmware_file()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            var file = Path.GetTempFileName();
+            var data = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
+            File.WriteAllBytes(file, data);
+            var result = await _copter.SendFileAsync(FileType.Firmware, file, 10000, null);
+            File.Delete(file);
+            Assert.Equal(FileTransferResult.Succeeded, result);
+            Assert.Equal(data, _drone.Files["/Firmware" + Path.GetExtension(file)]);
         }
     }
 }

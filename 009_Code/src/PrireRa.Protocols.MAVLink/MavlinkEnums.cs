@@ -29,6 +29,7 @@ namespace PrireRa.Protocols.MAVLink
         public const byte VFR_HUD = 74;
         public const byte COMMAND_LONG = 76;
         public const byte COMMAND_ACK = 77;
+        public const byte FILE_TRANSFER_PROTOCOL = 110;
         public const byte LOG_REQUEST_LIST = 117;
         public const byte LOG_ENTRY = 118;
         public const byte LOG_REQUEST_DATA = 119;

@@ -1,8 +1,11 @@
 namespace PrireRa.Copters
 {
+    using PrireRa.FileTransfer;
     using PrireRa.Protocols.MAVLink;
     using System;
     using System.Collections.Generic;
+    using System.IO;
+    using System.Text;
     using System.Threading;
     using System.Threading.Tasks;
 
@@ -163,5 +166,70 @@ namespace PrireRa.Copters
         public override void StartCalibratingCompass() => _ = CommandAsync(MAV_CMD.DO_START_MAG_CAL);
 
         public override void StopCalibratingCompass() => _ = CommandAsync(MAV_CMD.DO_CANCEL_MAG_CAL);
+    
+        #region 文件传输(MAVLink FTP)
+
+        private CancellationTokenSource _ctsFileSending;
+
+        public void CancelFileSending() => _ctsFileSending?.Cancel();
+
+        /// <summary>
+        /// 用 FILE_TRANSFER_PROTOCOL 把文件写到飞机的 /{type}{扩展名}: CreateFile, 逐块 WriteFile, TerminateSession
+        /// </summary>
+        public async Task<FileTransferResult> SendFileAsync(FileType type, string filename, int millisecondsTimeout, IProgress<ProgressReport> progress)
+        {
+            var data = File.ReadAllBytes(filename);
+            _ctsFileSending = new CancellationTokenSource();
+            var token = _ctsFileSending.Token;
+            var deadline = DateTime.Now.AddMilliseconds(millisecondsTimeout);
+            ushort seq = 0;
+            byte session = 0;
+            Func<byte, uint, byte[], Task<MavlinkPacket>> request = async (opcode, offset, bytes) =>
+            {
+                seq++;
+                var payload = MavlinkCodec.Payload(w =>
+                {
+                    w.Write((byte)0); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent);
+                    w.Write(seq); w.Write(session); w.Write(opcode); w.Write((byte)bytes.Length); w.Write((byte)0); w.Write((byte)0); w.Write((byte)0);
+                    w.Write(offset); w.Write(bytes); w.Write(new byte[239 - bytes.Length]);
+                });
+                ushort reply = (ushort)(seq + 1);
+                for (int i = 0; i < Retries && !token.IsCancellationRequested && DateTime.Now < deadline; i++)
+                {
+                    var p = await InternalCopter.RequestAsync(MSG.FILE_TRANSFER_PROTOCOL, payload, x => x.MessageId == MSG.FILE_TRANSFER_PROTOCOL && BitConverter.ToUInt16(x.Payload, 3) == reply, 1000, token).ConfigureAwait(false);
+                    if (p != null)
+                    {
+                        seq = reply;
+                        return p;
+                    }
+                }
+                return null;
+            };
+
+            var ack = await request(6, 0, Encoding.ASCII.GetBytes("/" + type + Path.GetExtension(filename))).ConfigureAwait(false);
+            for (uint offset = 0; ack != null && ack.Payload[6] == 128 && offset < data.Length; offset += 239)
+            {
+                session = ack.Payload[5];
+                var chunk = new byte[Math.Min(239, data.Length - offset)];
+                Buffer.BlockCopy(data, (int)offset, chunk, 0, chunk.Length);
+                ack = await request(7, offset, chunk).ConfigureAwait(false);
+                progress?.Report(new ProgressReport { Current = (int)offset + chunk.Length, Total = data.Length });
+            }
+            if (ack != null && ack.Payload[6] == 128)
+            {
+                ack = await request(1, 0, new byte[0]).ConfigureAwait(false);
+            }
+            if (token.IsCancellationRequested)
+            {
+                return FileTransferResult.Canceled;
+            }
+            if (ack == null)
+            {
+                return FileTransferResult.Timeout;
+            }
+            return ack.Payload[6] == 128 ? FileTransferResult.Succeeded : FileTransferResult.Failed_UnkownError;
+        }
+
+        #endregion
     }
 }
