@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
+using PrireRa.FileTransfer;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
 
@@ -57,6 +58,8 @@ namespace DorreVia.Tests.Copter
         {
             var acks = new List<PrireraCopter.CommandAckEventArgs>();
             _copter.InternalCopter.ReceivedCommandAck += (s, e) => { lock (acks) acks.Add(e); };
+            var texts = new List<string>();
+            _copter.GotLogData += (s, e) => { lock (texts) texts.Add(_copter.StatusText); };
             WaitFor(() => _copter.HeartbeatCount > 0);
 
             await _copter.UnlockAsync();
@@ -71,6 +74,7 @@ namespace DorreVia.Tests.Copter
             var expected = new[] { MAV_CMD.COMPONENT_ARM_DISARM, MAV_CMD.DO_SET_MODE, MAV_CMD.NAV_TAKEOFF, MAV_CMD.NAV_RETURN_TO_LAUNCH, MAV_CMD.NAV_LAND };
             Assert.Equal(expected, acks.Select(a => a.Command).ToArray());
             Assert.All(acks, a => Assert.Equal(MAV_RESULT.ACCEPTED, a.Result));
+            Assert.Contains("Arming motors", texts);
         }
 
         [Fact]
@@ -141,6 +145,19 @@ namespace DorreVia.Tests.Copter
             Assert.StartsWith("MavlinkDrone log 2 armed", text);
             Assert.True(logs[1].Size > 90, text);
             Directory.Delete(dir, true);
+        }
+    
+        [Fact]
+        public async Task Sends_a_firmware_file()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            var file = Path.GetTempFileName();
+            var data = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
+            File.WriteAllBytes(file, data);
+            var result = await _copter.SendFileAsync(FileType.Firmware, file, 10000, null);
+            File.Delete(file);
+            Assert.Equal(FileTransferResult.Succeeded, result);
+            Assert.Equal(data, _drone.Files["/Firmware" + Path.GetExtension(file)]);
         }
     }
 }
