@@ -118,5 +118,32 @@ namespace DorreVia.Tests.FakeCopter
                 Assert.Equal(0, copter.Altitude);
             }
         }
+
+        [Fact]
+        public async Task AMissionResumesAtItsItemUnlessRestartIsSet()
+        {
+            using (var copter = NewCopter())
+            {
+                await copter.ConnectAsync();
+                await copter.UnlockAsync();
+                await copter.WriteMissionListAsync(new List<IMission>
+                {
+                    Mission.CreateInitializeMission(),
+                    Mission.CreateTakeOffMission(),
+                    new Mission { Command = FlightCommand.Waypoint, Latitude = 0.05, Longitude = 0, Altitude = 20 },
+                });
+                await copter.AutoAsync();
+                await WaitUntil(() => copter.CurrentMissionSeq == 2, "way point under way");
+                await copter.HoverAsync();
+                await copter.AutoAsync();
+                Assert.Equal((ushort)2, copter.CurrentMissionSeq);
+
+                await copter.HoverAsync();
+                await copter.SetParamAsync("WP_RESTART", 1);
+                await copter.AutoAsync();
+                Assert.Equal((ushort)1, copter.CurrentMissionSeq);
+                Assert.Equal(FlightMode.AUTO, copter.Mode);
+            }
+        }
     }
 }

@@ -267,6 +267,7 @@ namespace PrireRa.Copters
         {
             State = !IsUnlocked ? CopterState.Locked : Enum.IsDefined(typeof(CopterState), (int)Mode) ? (CopterState)(int)Mode : CopterState.Unknown;
             IsTakingOff = State == CopterState.TakeOff;
+            ArmState = IsUnlocked ? ArmStateType.ARM_NORMAL : ArmStateType.DISARMED;
         }
 
         public override Task UnlockAsync()
@@ -328,14 +329,20 @@ namespace PrireRa.Copters
             return ChangeModeAsync(FlightMode.RTL, new EHLocation(HomeLocation.Latitude, HomeLocation.Longitude, Math.Max(Altitude, _takeOffTargetAltitude)), !OnTheGround);
         }
 
+        /// <summary>
+        /// 执行航线: 未开始、已完成或参数 WP_RESTART/MIS_RESTART 为1时从第1项开始, 否则从当前项继续
+        /// </summary>
         public override Task AutoAsync()
         {
             lock (_lock)
             {
                 if (IsUnlocked && _missions.Count > 1)
                 {
+                    if (CurrentMissionSeq < 1 || CurrentMissionSeq >= _missions.Count || GetParam("WP_RESTART") == 1 || GetParam("MIS_RESTART") == 1)
+                    {
+                        CurrentMissionSeq = 1;
+                    }
                     _loiterSeconds = 0;
-                    CurrentMissionSeq = 1;
                     SetMode(FlightMode.AUTO);
                 }
             }
@@ -370,10 +377,15 @@ namespace PrireRa.Copters
 
         public override Task<float> GetParamAsync(string paramName, int millisecondsTimeout = -1)
         {
+            return Task.FromResult(GetParam(paramName));
+        }
+
+        private float GetParam(string paramName)
+        {
             lock (_params)
             {
                 _params.TryGetValue(paramName, out float value);
-                return Task.FromResult(value);
+                return value;
             }
         }
 
@@ -400,6 +412,7 @@ namespace PrireRa.Copters
                     _missions.Add(Copy(missions[i]));
                 }
                 MissionCount = (ushort)_missions.Count;
+                CurrentMissionSeq = 0;
             }
             return Task.FromResult(MissionReadWriteResult.CreateSucceededResult());
         }
