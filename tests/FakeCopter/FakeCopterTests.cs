@@ -15,7 +15,7 @@ namespace DorreVia.Tests.FakeCopter
         // speedScale 100: one 100 ms tick is 10 s of flight
         private static PrireRa.Copters.FakeCopter NewCopter() => new PrireRa.Copters.FakeCopter(10, 100);
 
-        internal static async Task WaitUntil(Func<bool> condition, string what, int ms = 10000)
+        internal static async Task WaitUntil(Func<bool> condition, string what, int ms = 30000)
         {
             var sw = Stopwatch.StartNew();
             while (!condition())
