@@ -47,5 +47,8 @@ namespace PrireRa.Copters
         Guided_PosVel = 203, 
         Guided_Angle = 204, 
         Guided_Stop = 205,
+        // EH 飞控的内部模式名（航点动作使用）
+        PREPARETOUSING = 300,
+        GotoPointOnMission,
     }
 }

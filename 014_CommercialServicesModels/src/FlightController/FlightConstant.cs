@@ -21,6 +21,10 @@ namespace PrireRa.CommercialServices.Models
         // 参数Action（专家模式）
         DoChangeSpeed = 21,
         DoLandStart =22,
-        DoJump=23
+        DoJump=23,
+        // 航线模型（015 way-lines）内部航点使用的类型
+        GoToPoint, MoveToPoint, SurveyGridPicture, PlaceHolder, PlaceHolder2, ControlPTZ, TakePicture,
+        Loiter, CirclePhoto, SetYawOrCameraAngle, JXBJ,
+        None = -1000
     }
 }

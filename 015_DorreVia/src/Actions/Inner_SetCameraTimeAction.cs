@@ -32,7 +32,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                     0
                 };
                 byte b1 = 8;
-                await copter.DoCameraAsync(GetSeq(), CameraCommand.SetTime, b0, b1, bytes);
+                await copter.DoCameraAsync(GetSeq(), CameraCommand.SetCameraTime, b0, b1, bytes);
                 await Task.Delay(200);
             }
             return WorkResult.Succeed;

@@ -77,7 +77,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                 {
                     if (!copter.IsUnlocked)
                     {
-                        if (copter.Mode == FlightMode.AUTO_LAND)
+                        if (copter.Mode == FlightMode.LAND)
                         {
                             _signal.Set();
                         }

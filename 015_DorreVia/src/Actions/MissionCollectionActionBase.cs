@@ -7,14 +7,14 @@ namespace PrireRa.IndustryToolDesktop.Actions
         protected static void SetValueByReflection(object mission, string fieldName, object value)
         {
             var type = mission.GetType();
-            var field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
+            var field = type.GetField("_" + fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
             if (field == null)
             {
-                field = type.BaseType.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
+                field = type.BaseType.GetField("_" + fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
             }
             field.SetValue(mission, value);
         }
-        protected static int IntTryParse(string str, int defaultVal)
+        protected static int IntTryParse(string str, int defaultVal = 0)
         {
             int origVal;
             if (int.TryParse(str, out origVal))
@@ -24,7 +24,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
             return defaultVal;
         }
 
-        protected static float FloatTryParse(string str, float defaultVal)
+        protected static float FloatTryParse(string str, float defaultVal = 0)
         {
             float origVal;
             if (float.TryParse(str, out origVal))

@@ -16,6 +16,7 @@ using System.Windows.Shapes;
 
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.Copters;
+using PrireRa.CommercialServices.Models;
 using System.Windows.Data;
 using PrireRa.IndustryToolDesktop.Converters;
 
@@ -515,6 +516,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         public SurveyGridMissionExCollection(IEnumerable<PointLatLng> areaPoints, float alt, bool bBuildCollectionAtOnce = true, float lineDistance = 20, float lineSpace = 0, float angle = 0, SurveyHelper.StartPosition startPosition = SurveyHelper.StartPosition.Point) : base(areaPoints, alt, bBuildCollectionAtOnce)
         {
             Init();
+            Altitude.Value = alt;
             Spacing = lineSpace;
             Distance = lineDistance;
             Angle.Value = angle;
@@ -681,7 +683,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         /// <summary>
         /// 更新三个红色小圆点的位置
         /// </summary>
-        public virtual void RefreshControlBars(IEnumerable<PointLatLng> points, bool bBuildCollectionAtOnce)
+        public virtual void RefreshControlBars(IEnumerable<PointLatLng> points, bool bBuildCollectionAtOnce = true)
         {
             DisposeAddAnchors();
             DisposeControlBars();
@@ -1191,7 +1193,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         private static void SetValueReflection(PrireRa.Copters.Mission mission, string fieldName, object value)
         {
             var field = typeof(PrireRa.Copters.Mission)
-                .GetField(fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                .GetField("_" + fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             field.SetValue(mission, value);
         }
         #endregion

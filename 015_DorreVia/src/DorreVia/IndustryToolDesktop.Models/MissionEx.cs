@@ -247,6 +247,10 @@ namespace PrireRa.IndustryToolDesktop.Models
             set => _efEntity = value;
         }
 
+        public MissionEx()
+        {
+        }
+
         public MissionEx(CommercialServices.Models.Waypoint wp)
         {
             this.EFEntity = wp;

@@ -129,7 +129,7 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         public CircleAngleMissionExCollection()
         {
-            base.ActionType = FlightActionType.CircleWithAngle;
+            base.ActionType = FlightActionType.CircleAngle;
             base.Action = new CircleAngleAction(this);
         }
 
@@ -140,7 +140,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         public CircleAngleMissionExCollection(double lat, double lng, float alt, float angle = 45f, float radius = 50f) : base(lat, lng, alt)
         {
             MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.GCJ02, GpsDataType.WGS84);
-            base.ActionType = FlightActionType.CircleWithAngle;
+            base.ActionType = FlightActionType.CircleAngle;
             base.Action = new CircleAngleAction(this);
             base.Altitude = alt;
             this._Latitude = lat;

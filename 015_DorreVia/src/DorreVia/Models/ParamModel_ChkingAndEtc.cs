@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Extensions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;

@@ -5,7 +5,6 @@ using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight;
 using GMap.NET.WindowsPresentation;
-using NLog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -399,7 +398,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
             }
 
             MissionReadWriteResult writeResult = await copter.WriteMissionListAsync(missions);
-            result.IsSucceed = writeResult.Type == MissionReadWriteResultType.Succeed ? WriteState.Succeed : WriteState.Failed;
+            result.IsSucceed = writeResult.Type == MissionReadWriteResultType.Succeeded ? WriteState.Succeed : WriteState.Failed;
 
             LogHelper.MainLog.Debug($"{CopterModel.Name}-结束写航线中的航点动作");
             IsBusyingInWriting = false;

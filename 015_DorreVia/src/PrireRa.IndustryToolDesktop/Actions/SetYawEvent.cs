@@ -1,9 +1,6 @@
-using PrireRa.PrireraAppExceptions;
-using PrireRa.Http.DigitalWirelessAccessSystems.Common.HttpProrotocols.Requests.Pcm;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.Copters;
-using PrireRa.Http.Common;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,6 +1,5 @@
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.ControlBase;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using System;

@@ -10,7 +10,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using PrireRa.IndustryToolDesktop.Extensions;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {

@@ -30,9 +30,9 @@ namespace PrireRa.IndustryToolDesktop.Actions
             {
                 _signalForCameraGotCommand.Set();
             }
-            if (copter.CameraCommand == CameraCommand.TakePic)
+            if (copter.CameraCommand == CameraCommand.PhotoShoot)
             {
-                takePhotoSuccess = copter.CameraResponse == CameraResponseType.Accept;
+                takePhotoSuccess = copter.CameraResponse == CameraResponseType.HasReplied;
                 _signalForCameraTookPic.Set();
             }
         }
@@ -55,15 +55,15 @@ namespace PrireRa.IndustryToolDesktop.Actions
                             flag = false;
                         }
                         LogHelper.MainLog.Debug("发送拍照指令");
-                        await Copter.DoCameraAsync(GetSeq(), (PrireRa.Copters.CameraCommand)PrireRa.Copters.CameraCommand.TakePhoto, 1, 2);
+                        await Copter.DoCameraAsync(GetSeq(), (PrireRa.Copters.CameraCommand)PrireRa.Copters.CameraCommand.SetPhotoCaptureMode, 1, 2);
                         await Task.Delay(1000);
-                        if (Copter.CameraStatus == CameraStatusType.Stable)
+                        if (Copter.CameraStatus == CameraStatusType.Ready)
                         {
                             LogHelper.MainLog.Debug("发送拍摄指令");
                             var takepic_retry_count = 5;
                             do
                             {
-                                await Copter.DoCameraAsync(GetSeq(), (PrireRa.Copters.CameraCommand)PrireRa.Copters.CameraCommand.TakePic, 1, 2);
+                                await Copter.DoCameraAsync(GetSeq(), (PrireRa.Copters.CameraCommand)PrireRa.Copters.CameraCommand.PhotoShoot, 1, 2);
                                 LogHelper.MainLog.Debug("等待拍摄指令回复");
                                 if (_signalForCameraGotCommand.Wait(TimeSpan.FromSeconds(10), cancelToken.Token))
                                 {

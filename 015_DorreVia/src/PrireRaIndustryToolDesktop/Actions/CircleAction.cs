@@ -1,7 +1,5 @@
 using PrireRa.CommercialServices.Models;
-using PrireRa.CommercialServices.Models.IntegrationDjiCloud;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Extensions;
 using PrireRa.IndustryToolDesktop.Models;
 using log4net;
 

@@ -7,7 +7,6 @@ using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 using PrireRa.CommercialServices.Models;
 using PrireRa.IndustryToolDesktop.Actions;
-using PrireRa.IndustryToolDesktop.Common;
 using PrireRa.IndustryToolDesktop.Views;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;

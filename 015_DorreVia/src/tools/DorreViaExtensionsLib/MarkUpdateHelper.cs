@@ -91,13 +91,13 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 						}
 						copterMapContext.LastTrailPoint = pointLatLng;
 					}
-					if ((!copter.IsNewFCS && copter.State != State.LANDED) || (copter.IsNewFCS && copter.Mode != FlightMode.GUIDED))
+					if ((!copter.IsNewFCS && copter.State != CopterState.Locked) || (copter.IsNewFCS && copter.Mode != FlightMode.GUIDED))
 					{
 						copterModel.TotalStretch += num;
 					}
 				}
 			}
-			else if ((!copter.IsNewFCS && copter.State != State.LANDED) || (copter.IsNewFCS && copter.Mode != FlightMode.GUIDED))
+			else if ((!copter.IsNewFCS && copter.State != CopterState.Locked) || (copter.IsNewFCS && copter.Mode != FlightMode.GUIDED))
 			{
 				copterMapContext.LastTrailPoint = new PointLatLng(latitude, longitude);
 			}

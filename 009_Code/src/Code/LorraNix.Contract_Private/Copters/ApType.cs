@@ -10,6 +10,7 @@ namespace PrireRa.Copters
         Unknown = 1,
         QuadRotor = 2,
         FixedWing = 3,
-        Helicopter = 4
+        Helicopter = 4,
+        MissionObstacleSystem = 5
     }
 }

@@ -37,6 +37,21 @@ namespace PrireRa.Copters
         DJIXiaoZhi = MAV_CMD_DO_SET_HEAD,
         StopVideoAndTakePhotoNow = MAV_CMD_DO_TAKE_PICTURE,
         扇形飞行 = CircleAngle,
-        VtLand = VTOL_LAND
+        VtLand = VTOL_LAND,
+        // 航线模型（015 way-lines）使用的名称
+        MAV_CMD_NAV_WAYPOINT = Waypoint,
+        MC_CONDITION_YAW = MAV_CMD_CONDITION_YAW,
+        SetCamTriggDist = MAV_CMD_DO_SET_CAM_TRIGG_DIST,
+        SetYawOrCameraAngle = MAV_CMD_DO_SET_HEAD,
+        Circle = LoiterTurns,
+        MC_DO_SET_ROI = 201,
+        MAV_CMD_DO_DIGICAM_CONTROL = 203,
+        // 自定义指令
+        GotoUserDefinedSpecialPoint = 31010,
+        TurnCircleByPointWeb,
+        ReturnFirstPoint,
+        MAV_CMD_CUSTOM_DO_CONTROL_CAMERA,
+        MAV_CMD_COSTMER_MOVETOPOINT,
+        MAV_CMD_COSTMER_SURVERYGRID
     }
 }

@@ -76,6 +76,13 @@ namespace PrireRa.Copters
         HC_BRAKE,
         HC_THROW,
         HC_AVOID_ADSB,
-        HC_GUIDED_NOGPS
+        HC_GUIDED_NOGPS,
+        // EH 飞控的模式名（航点动作使用）
+        GOTO = 700,
+        SIM_RTL,
+        SETTINGHOME,
+        Exit,
+        Work,
+        GotoPoint
     }
 }

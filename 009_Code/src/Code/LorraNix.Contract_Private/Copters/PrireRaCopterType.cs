@@ -25,6 +25,12 @@ namespace PrireRa.Copters
         Octopus_1 = 128,
         FixedWing = 200,
         Helicopter = 201,
-        VTOL = 202
+        VTOL = 202,
+        // names the desktop's way-line timing uses
+        Ghost = Ghost_2_0,
+        Bat = Bat_2_0,
+        Mini = Mini184,
+        Max = 203,
+        Jingwei = 204
     }
 }

@@ -1,6 +1,5 @@
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Events;
 using PrireRa.IndustryToolDesktop.Helpers;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
@@ -121,7 +120,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
                     _robot.AddAutoEvent(new SetPTZPitchAngleEvent(_copter, 1566));
 
-                    LogHelper.MainLog.Debug($"id:{this.ID} 自动拍摄机器人任务开始 time:{DateTime.Now}");
+                    LogHelper.MainLog.Debug($"id:{this.GetHashCode()} 自动拍摄机器人任务开始 time:{DateTime.Now}");
                     await _robot.Start(cancelToken);
                     if (cancelToken.IsCancellationRequested)
                     {

@@ -23,5 +23,10 @@ namespace MissionPlanner.Utilities
             Alt = alt;
             Tag = tag;
         }
+
+        public static explicit operator GMap.NET.PointLatLng(PointLatLngAlt p)
+        {
+            return new GMap.NET.PointLatLng(p.Lat, p.Lng);
+        }
     }
 }

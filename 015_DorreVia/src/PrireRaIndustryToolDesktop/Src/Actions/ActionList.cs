@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PrireRa.CommercialServices.Contract.ZiDingYiRenWu_Models;
 using System.Reflection;
 using PrireRa.CommercialServices.Models;
 using PrireRa.IndustryToolDesktop.Helpers;

@@ -1,5 +1,4 @@
 using System;
-using PrireRa.CommercialServices.Contract.ZiDingYiRenWu_Models;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {

@@ -1,7 +1,5 @@
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
-using PrireRa.CommercialServices.Contract2;
-using PrireRa.Framework.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Helpers;
 

@@ -1,18 +1,10 @@
-using PrireRa.CommercialServices.Contract.ZiDingYiRenWu_Models;
 using PrireRa.CommercialServices.Models;
-using PrireRa.Copter;
 using PrireRa.Copters;
-using PrireRa.Framework.Helpers;
-using PrireRa.Framework.Internal;
-using PrireRa.Framework.WayPoints;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.Modes;
-using PrireRa.SoftwareRegister.Framework.Local;
 using System;
 using System.Media;
 using System.Threading;
 using System.Threading.Tasks;
-using PrireRa.CommercialServices.Contract;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {

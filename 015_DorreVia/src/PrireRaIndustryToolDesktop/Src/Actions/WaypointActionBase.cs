@@ -1,10 +1,6 @@
 using System.Threading.Tasks;
-using PrireRa.CommercialServices.Contract.ZiDingYiRenWu_Models;
 using PrireRa.Copters;
-using PrireRa.Framework.Helpers;
 using System.Threading;
-using PrireRa.SoftwareRegister.Framework.Local;
-using PrireRa.Copter;
 using PrireRa.IndustryToolDesktop.Models;
 
 namespace PrireRa.IndustryToolDesktop.Actions

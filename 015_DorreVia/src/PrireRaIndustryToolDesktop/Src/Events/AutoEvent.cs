@@ -2,9 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.Copters;
-using PrireRa.Modes;
-using PrireRa.Framework.Helpers;
-using PrireRa.Framework.Excepttions;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {

@@ -5,13 +5,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.Copters;
-using PrireRa.Framework.Excepttions;
-using PrireRa.Framework.Helpers;
-using PrireRa.SoftwareRegister.Framework.BaseEntities.OnlineAuthorization;
-using PrireRa.VersionControl.Model.DTO;
-using Prirera.GPS.Classic.PPK;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.CommercialServices.Contract2;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {
@@ -59,7 +53,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         public bool EndCondition()
         {
-            return Copter.Mode == FlightMode.Loiter;
+            return Copter.Mode == FlightMode.LOITER;
         }
     }
 }

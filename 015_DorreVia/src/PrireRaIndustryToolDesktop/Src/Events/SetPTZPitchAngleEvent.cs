@@ -1,7 +1,4 @@
-using PrireRa.Copter;
 using PrireRa.Copters;
-using PrireRa.Framework.Helpers;
-using PrireRa.Framework.Internal.ChannelsSetters;
 using PrireRa.IndustryToolDesktop.Helpers;
 using System;
 using System.Threading;

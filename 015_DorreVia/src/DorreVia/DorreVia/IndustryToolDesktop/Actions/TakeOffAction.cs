@@ -102,7 +102,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                     while (!_signal.Wait(200, cancelToken.Token) && copter.CurrentMissionSeq < Sequence + 1)
                     {
                         await Task.Delay(200, cancelToken.Token);
-                        if (copter.Mode == FlightMode.Land)
+                        if (copter.Mode == FlightMode.LAND)
                         {
                             //保险
                             cancelToken.Cancel();
@@ -139,8 +139,8 @@ namespace PrireRa.IndustryToolDesktop.Actions
             var t = sender as ICopter;
             if (t != null)
             {
-                if (e.OldValue == FlightMode.Takeoff
-                    && e.NewValue == FlightMode.Hold
+                if (e.OldValue == FlightMode.TAKEOFF
+                    && e.NewValue == FlightMode.EH_HOVER
                     && !(_nextMissionAction is WaypointActionBase)
                     && t.CurrentMissionSeq == Sequence)
                 {

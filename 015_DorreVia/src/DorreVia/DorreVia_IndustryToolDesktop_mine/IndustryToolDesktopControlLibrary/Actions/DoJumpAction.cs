@@ -1,7 +1,6 @@
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Utilities;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Utilities;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
 
-using PrireRa.IndustryToolDesktop.ViewModels;
 using PrireRa.CommercialServices.Models;
 using PrireRa.IndustryToolDesktop.Actions;
 using System.Collections.ObjectModel;
@@ -193,7 +192,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         {
             string typeName = this.GetType().Name;
             FlightActionType actionType;
-            if (!typeName.EndsWith("Collection") || !Enum.TryParse(typeName.Replace("Collection", string.Empty), out actionType)) // 保证是.....Collectionbase，派生类都用Collection类
+            if (!typeName.EndsWith("Collection") || !Enum.TryParse(typeName.Replace("MissionExCollection", string.Empty), out actionType)) // 保证是.....Collectionbase，派生类都用Collection类
                 throw new Exception("类的命名约束格式发生异常，将导致后面程序的一系列属性无法赋值。类名为：" + typeName + "。");
         }
 
@@ -214,7 +213,7 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         public static IMissionOnMap InstanceByFlightAction(FlightActionBase flightAction)
         {
-            return Activator.CreateInstance(Type.GetType($"{typeof(MissionExCollectionBase).Namespace}.{flightAction.Type}Collection")) as IMissionOnMap;
+            return Activator.CreateInstance(Type.GetType($"{typeof(MissionExCollectionBase).Namespace}.{flightAction.Type}MissionExCollection")) as IMissionOnMap;
         }
 
         /// <summary>
@@ -253,7 +252,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         #region ChildrenChanged
         public event EventHandler<ChildrenChangedEventArgs> ChildrenChanged;
 
-        protected virtual void RaiseChildrenChangedEvent(List<MissionEx> removedItems, List<MissionEx> addedItems, bool isDesiredToRefreshWaylineRoute)
+        protected virtual void RaiseChildrenChangedEvent(List<MissionEx> removedItems, List<MissionEx> addedItems, bool isDesiredToRefreshWaylineRoute = true)
         {
             ChildrenChanged?.Invoke(this, new ChildrenChangedEventArgs()
             {
