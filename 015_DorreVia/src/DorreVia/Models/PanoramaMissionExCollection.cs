@@ -339,7 +339,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 int nCount = Count / 6;
                 for (int i = 0; i < nCount; i++)
                 {
-                    int index = i * 6 + 2 + i % 2 == 0 ? 0 : 3;
+                    int index = i * 6 + 2 + (i % 2 == 0 ? 0 : 3);
                     ChangedTakePictureWpToNewPitch(this[index], PTZPitchAngle1.Value);
                 }
             }
@@ -359,7 +359,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 int nCount = Count / 6;
                 for (int i = 0; i < nCount; i++)
                 {
-                    int index = i * 6 + 2 + i % 2 == 0 ? 3 : 0;
+                    int index = i * 6 + 2 + (i % 2 == 0 ? 3 : 0);
                     ChangedTakePictureWpToNewPitch(this[index], PTZPitchAngle3.Value);
                 }
             }
