@@ -31,8 +31,8 @@ namespace PrireRa.IndustryToolDesktop.Models
             set { Set(() => WayLine, ref _WayLine, value); }
         }
 
-        private readonly CopterMapContext _CopterMapContext = new CopterMapContext();
-        public CopterMapContext CopterMapContext => _CopterMapContext;
+        private CopterMapContext _CopterMapContext;
+        public CopterMapContext CopterMapContext => _CopterMapContext ?? (_CopterMapContext = new CopterMapContext());
 
         public MissionQueueManager MissionQueueManager { get; set; }
 
