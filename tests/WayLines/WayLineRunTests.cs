@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Models;
@@ -21,6 +22,8 @@ namespace DorreVia.Tests.WayLines
         static WayLineRunTests()
         {
             if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
+            // the actions block pool threads while they wait (as in the program); keep the simulations beside them ticking
+            ThreadPool.SetMinThreads(32, 32);
         }
 
         private static async Task<(MissionQueueManager, WayLine)> WriteWayLine(ICopter copter)

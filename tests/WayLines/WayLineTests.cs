@@ -94,5 +94,18 @@ namespace DorreVia.Tests.WayLines
             Assert.Equal((20 + 900 / 10.0) * 1.05, WayLineHelper.CalHorizontalTimespan(1000, 10, 1), 6);
             Assert.Equal(Math.Sqrt(50) * 1.05, WayLineHelper.CalHorizontalTimespan(50, 10, 1), 6);
         }
+
+        [Fact]
+        public void Circle_angle_points_lie_on_the_circle_at_their_bearing()
+        {
+            // CircleAngleMissionExCollection places its start/end points with CalCirclePoint (angle from north, clockwise)
+            var center = new GMap.NET.PointLatLng(30, 114);
+            var north = WayLineHelper.CalCirclePoint(center, 0.001, 0);
+            var east = WayLineHelper.CalCirclePoint(center, 0.001, 90);
+            Assert.Equal(30.001, north.Lat, 9);
+            Assert.Equal(114, north.Lng, 9);
+            Assert.Equal(30, east.Lat, 9);
+            Assert.Equal(114.001, east.Lng, 9);
+        }
     }
 }

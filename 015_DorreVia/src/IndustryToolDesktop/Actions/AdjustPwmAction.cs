@@ -6,7 +6,6 @@ using PrireRa.Protocols.MAVLink;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using static fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln;
 
 namespace PrireRa.IndustryToolDesktop.Actions
 {
@@ -27,36 +26,36 @@ namespace PrireRa.IndustryToolDesktop.Actions
         public int ChannelNo
         {
             get => _channelNo;
-            set => Set(iAGT7PZUW(104674), ref _channelNo, value);
+            set => Set(nameof(ChannelNo), ref _channelNo, value);
         }
         public bool IsEnabled
         {
             get => _isEnabled;
-            set => Set(iAGT7PZUW(61160), ref _isEnabled, value);
+            set => Set(nameof(IsEnabled), ref _isEnabled, value);
         }
 
         public int PulseWidth1
         {
             get => _pulseWidth1;
-            set => Set(iAGT7PZUW(104696), ref _pulseWidth1, value);
+            set => Set(nameof(PulseWidth1), ref _pulseWidth1, value);
         }
 
         public int LastSeconds1
         {
             get => _lastSeconds1;
-            set => Set(iAGT7PZUW(104722), ref _lastSeconds1, value);
+            set => Set(nameof(LastSeconds1), ref _lastSeconds1, value);
         }
 
         public int PulseWidth2
         {
             get => _pulseWidth2;
-            set => Set(iAGT7PZUW(104750), ref _pulseWidth2, value);
+            set => Set(nameof(PulseWidth2), ref _pulseWidth2, value);
         }
 
         public int LastSeconds2
         {
             get => _lastSeconds2;
-            set => Set(iAGT7PZUW(104776), ref _lastSeconds2, value);
+            set => Set(nameof(LastSeconds2), ref _lastSeconds2, value);
         }
 
         public override async Task<WorkResult> DoWork(ICopter copter, IMissionAction nextMissionOrAction, CancellationTokenSource cancelToken)
@@ -79,12 +78,12 @@ namespace PrireRa.IndustryToolDesktop.Actions
                         {
                             if (_result == MAV_RESULT.ACCEPTED)
                             {
-                                LogHelper.MainLog.Debug(string.Format(iAGT7PZUW(121614), MAV_CMD.DO_LAND_START));
+                                LogHelper.MainLog.Debug(string.Format("{0} accepted", MAV_CMD.DO_LAND_START));
                                 result = WorkResult.Succeed;
                                 break;
                             }
 
-                            LogHelper.MainLog.Debug(string.Format(iAGT7PZUW(121656), MAV_CMD.DO_LAND_START, _result));
+                            LogHelper.MainLog.Debug(string.Format("{0} not accepted: {1}", MAV_CMD.DO_LAND_START, _result));
                             result = WorkResult.Failed;
                             break;
                         }
