@@ -23,7 +23,7 @@ namespace PrireRa.CommercialServices.Models
         DoLandStart =22,
         DoJump=23,
         // 航线模型（015 way-lines）内部航点使用的类型
-        GoToPoint, MoveToPoint, SurveyGridPicture, PlaceHolder, PlaceHolder2, ControlPTZ, TakePicture,
+        MoveToPoint, SurveyGridPicture, PlaceHolder, PlaceHolder2, ControlPTZ, TakePicture,
         Loiter, CirclePhoto, SetYawOrCameraAngle, JXBJ,
         None = -1000
     }

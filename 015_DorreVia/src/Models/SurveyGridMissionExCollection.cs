@@ -885,7 +885,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                         currentMission.Latitude = lat;
                         currentMission.Longitude = lng;
                         currentMission.Altitude = Altitude.Value;
-                        currentMission.ActionType = FlightActionType.GoToPoint;
+                        currentMission.ActionType = FlightActionType.InnerGoTo;
                         currentMission.Param1 = 1;
                         missionCount++;
 
@@ -911,7 +911,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                             currentMission.Latitude = lat;
                             currentMission.Longitude = lng;
                             currentMission.Altitude = Altitude.Value;
-                            currentMission.ActionType = FlightActionType.GoToPoint;
+                            currentMission.ActionType = FlightActionType.InnerGoTo;
                             missionCount++;
                         }
                     }
@@ -926,7 +926,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                             m.Latitude = lat;
                             m.Longitude = lng;
                             m.Altitude = Altitude.Value;
-                            m.ActionType = FlightActionType.GoToPoint;
+                            m.ActionType = FlightActionType.InnerGoTo;
                             missionCount++;
                         }
                         if (onTheWayPhotoAll)
@@ -951,7 +951,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                         m.Latitude = lat;
                         m.Longitude = lng;
                         m.Altitude = Altitude.Value;
-                        m.ActionType = FlightActionType.GoToPoint;
+                        m.ActionType = FlightActionType.InnerGoTo;
                         missionCount++;
                         if (onTheWayPhotoAll)
                         {
