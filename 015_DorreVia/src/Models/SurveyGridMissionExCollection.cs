@@ -16,6 +16,7 @@ using System.Windows.Shapes;
 
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.Copters;
+using PrireRa.CommercialServices.Models;
 using System.Windows.Data;
 using PrireRa.IndustryToolDesktop.Converters;
 
@@ -515,6 +516,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         public SurveyGridMissionExCollection(IEnumerable<PointLatLng> areaPoints, float alt, bool bBuildCollectionAtOnce = true, float lineDistance = 20, float lineSpace = 0, float angle = 0, SurveyHelper.StartPosition startPosition = SurveyHelper.StartPosition.Point) : base(areaPoints, alt, bBuildCollectionAtOnce)
         {
             Init();
+            Altitude.Value = alt;
             Spacing = lineSpace;
             Distance = lineDistance;
             Angle.Value = angle;
@@ -681,7 +683,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         /// <summary>
         /// 更新三个红色小圆点的位置
         /// </summary>
-        public virtual void RefreshControlBars(IEnumerable<PointLatLng> points, bool bBuildCollectionAtOnce)
+        public virtual void RefreshControlBars(IEnumerable<PointLatLng> points, bool bBuildCollectionAtOnce = true)
         {
             DisposeAddAnchors();
             DisposeControlBars();
@@ -883,7 +885,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                         currentMission.Latitude = lat;
                         currentMission.Longitude = lng;
                         currentMission.Altitude = Altitude.Value;
-                        currentMission.ActionType = FlightActionType.GoToPoint;
+                        currentMission.ActionType = FlightActionType.InnerGoTo;
                         currentMission.Param1 = 1;
                         missionCount++;
 
@@ -909,7 +911,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                             currentMission.Latitude = lat;
                             currentMission.Longitude = lng;
                             currentMission.Altitude = Altitude.Value;
-                            currentMission.ActionType = FlightActionType.GoToPoint;
+                            currentMission.ActionType = FlightActionType.InnerGoTo;
                             missionCount++;
                         }
                     }
@@ -924,7 +926,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                             m.Latitude = lat;
                             m.Longitude = lng;
                             m.Altitude = Altitude.Value;
-                            m.ActionType = FlightActionType.GoToPoint;
+                            m.ActionType = FlightActionType.InnerGoTo;
                             missionCount++;
                         }
                         if (onTheWayPhotoAll)
@@ -949,7 +951,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                         m.Latitude = lat;
                         m.Longitude = lng;
                         m.Altitude = Altitude.Value;
-                        m.ActionType = FlightActionType.GoToPoint;
+                        m.ActionType = FlightActionType.InnerGoTo;
                         missionCount++;
                         if (onTheWayPhotoAll)
                         {
@@ -1191,7 +1193,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         private static void SetValueReflection(PrireRa.Copters.Mission mission, string fieldName, object value)
         {
             var field = typeof(PrireRa.Copters.Mission)
-                .GetField(fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                .GetField("_" + fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             field.SetValue(mission, value);
         }
         #endregion
