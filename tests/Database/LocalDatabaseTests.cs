@@ -3,9 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
 using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
+using PrireRa.IndustryToolDesktop.Actions;
+using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
 using Record = PrireRa.CommercialServices.Models.Record;
 
@@ -62,25 +66,29 @@ namespace DorreVia.Tests.Database
         }
 
         [Fact]
-        public async Task Way_line_is_saved_and_loaded_back_with_its_actions()
+        public async Task Way_line_is_saved_and_loaded_back_with_its_missions()
         {
-            var plan = new FlightPlan
-            {
-                Name = "river",
-                CreationDateTime = DateTimeOffset.Now,
-                FlightActionsStorage = FlightPlan.ConverterToStorage(new List<FlightActionBase>
-                {
-                    new TakeOffFlightAction { Altitude = 30 },
-                    new WaitFlightAction { Seconds = 5 },
-                }),
-            };
-            await Open().AddFlightPlanAsync(plan);
+            // as ViewModelLocator registers it; the missions' actions come from it
+            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
+            var wayLine = new WayLine { Name = "river" };
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 30 });
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Name = "A", Latitude = 30.001, Longitude = 114.002, Altitude = 40 });
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
 
-            var loaded = Assert.Single(await Open().GetFlightPlansAsync(1, 10, filterNameChars: "riv"));
-            Assert.Equal("river", loaded.Name);
-            var actions = loaded.FlightActions.ToList();
-            Assert.Equal(30, Assert.IsType<TakeOffFlightAction>(actions[0]).Altitude);
-            Assert.Equal(5, Assert.IsType<WaitFlightAction>(actions[1]).Seconds);
+            // as SQLiteDataBaseProvider.AddWayLine does
+            wayLine.EFEntity.Name = wayLine.Name;
+            wayLine.RefreshInnerFlightPlan();
+            await Open().AddFlightPlanAsync(wayLine.EFEntity);
+
+            // loaded back as GetWayLineList reads it (its RefreshMissionsByEfEty goes on into WPF types: the stored actions are checked)
+            var plan = Assert.Single(await Open().GetFlightPlansAsync(1, 10, filterNameChars: "riv"));
+            Assert.Equal("river", plan.Name);
+            var actions = plan.FlightActions.ToList();
+            Assert.Equal(new[] { "TakeOff", "GoTo", "Return" }, actions.Select(a => a.Type.ToString()));
+            var goTo = Assert.IsType<GoToFlightAction>(actions[1]);
+            Assert.Equal(30.001, goTo.Latitude);
+            Assert.Equal(114.002, goTo.Longitude);
+            Assert.Equal(40f, goTo.Altitude);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ using System.Threading.Tasks;
 namespace PrireRa.IndustryToolDesktop.Managers
 {
     using Copter = PrireRa.CommercialServices.Models.Copter;
-    using FlightMode = PrireRa.Copters.FlightMode;
+    using FlightMode = PrireRa.CommercialServices.Models.FlightMode;
     internal class SQLiteDataBaseProvider : IDataProvider
     {
         private readonly SynchronizationContext _uiContext;
