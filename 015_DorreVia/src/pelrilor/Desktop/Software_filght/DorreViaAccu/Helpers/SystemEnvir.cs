@@ -36,6 +36,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 			get {
 				if (_dataBaseAccess == null) {
 					_dataBaseAccess = new SQLiteDataBaseProvider();
+					_dataBaseAccess.Init();
 				}
 
 				return _dataBaseAccess;
