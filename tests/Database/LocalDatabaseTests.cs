@@ -15,6 +15,8 @@ using Record = PrireRa.CommercialServices.Models.Record;
 
 namespace DorreVia.Tests.Database
 {
+    using Copter = PrireRa.CommercialServices.Models.Copter;
+
     /// <summary>
     /// The program's local SQLite store (SQLiteClient over ApplicationDbContext, through IClient as SQLiteDataBaseProvider holds it), on a database file in a temp folder.
     /// A second SQLiteClient reads what the first wrote, as the program does after a restart.
@@ -55,8 +57,10 @@ namespace DorreVia.Tests.Database
             Assert.Equal(new[] { "A1", "B2", "C3" }, first.Concat(second).Select(c => c.UnionId));
             Assert.Equal(new[] { "drone B2" }, (await client.GetCoptersAsync(1, 10, filterNameChars: "B")).Select(c => c.Name));
 
-            drones[1].Name = "renamed";
-            await client.UpdateCopterAsync(drones[1]);
+            // renamed as the drone list does it: on the entity of a freshly read page (the added one is still tracked)
+            var listed = (await client.GetCoptersAsync(1, 10))[1];
+            listed.Name = "renamed";
+            await client.UpdateCopterAsync(listed);
             await client.DeleteCopterAsync(drones[0]);
 
             var reopened = Open();

@@ -1,3 +1,4 @@
+#pragma warning disable EF1001 // SqliteRelationalConnection is EF Core's internal API: see SqliteConnectionWithoutAsyncShims
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Sqlite.Storage.Internal;
 using Microsoft.EntityFrameworkCore.Storage;

@@ -117,22 +117,22 @@ namespace PrireRa.IndustryToolDesktop.Managers
             {
                 if (!string.IsNullOrEmpty(keywords))
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
                 else
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
             else
             {
                 if (!string.IsNullOrEmpty(keywords))
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
                 else
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
             return new PagedList<Copter>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Copter.Count());
