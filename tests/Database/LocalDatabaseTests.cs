@@ -70,7 +70,7 @@ namespace DorreVia.Tests.Database
         }
 
         [Fact]
-        public async Task Way_line_is_saved_and_loaded_back_with_its_missions()
+        public async Task Way_line_is_saved_loaded_back_and_deleted()
         {
             // as ViewModelLocator registers it; the missions' actions come from it
             if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
@@ -93,6 +93,10 @@ namespace DorreVia.Tests.Database
             Assert.Equal(30.001, goTo.Latitude);
             Assert.Equal(114.002, goTo.Longitude);
             Assert.Equal(40f, goTo.Altitude);
+
+            // deleted as SQLiteDataBaseProvider.DeleteWayLine does, with the entity a page gave it
+            await Open().DeleteFlightPlanAsync(plan);
+            Assert.Empty(await Open().GetFlightPlansAsync(1, 10));
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
         public async Task DeleteFlightPlanAsync(FlightPlan flightPlan)
         {
-            var temp = await _dbContext.Set<FlightPlan>().FirstOrDefaultAsync(x => x.Id.ToString() == flightPlan.Id.ToString());
+            var temp = await _dbContext.Set<FlightPlan>().FirstOrDefaultAsync(x => x.Id == flightPlan.Id);
             if (temp != null)
             {
                 _dbContext.FlightPlan.Remove(temp);
