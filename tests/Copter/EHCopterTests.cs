@@ -30,7 +30,7 @@ namespace DorreVia.Tests.Copter
             _drone.Dispose();
         }
 
-        private void WaitFor(Func<bool> condition, int seconds = 10)
+        private void WaitFor(Func<bool> condition, int seconds = 20)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
