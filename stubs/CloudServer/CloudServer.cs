@@ -4,6 +4,7 @@
 // copters and software versions it is started with (or a small seeded set), the tokens it issued and the
 // copters each user controls. Not the real service: no signed tokens, no real copters.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -36,6 +37,7 @@ namespace CloudServer
             new CopterState { Uuid = "copter-002", Latitude = 31.2304, Longitude = 121.4737, Altitude = 0 },
         }.ToDictionary(c => c.Uuid);
         public readonly Dictionary<string, string> Versions = new Dictionary<string, string> { ["DorreVia"] = "1.2.0.0" };
+        public readonly ConcurrentDictionary<string, int> OnlineUsers = new ConcurrentDictionary<string, int>(); // user -> heartbeats received
 
         readonly Dictionary<string, (string User, string[] Scopes)> _tokens = new Dictionary<string, (string, string[])>();
         readonly HttpListener _listener = new HttpListener();
@@ -70,7 +72,7 @@ namespace CloudServer
                 else if (kv[0] == "copter") server.Copters[v[0]] = new CopterState { Uuid = v[0], Latitude = double.Parse(v[1]), Longitude = double.Parse(v[2]) };
             }
             server.Start();
-            Console.WriteLine($"Cloud stand-in on {server.Root} (authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, versions {server.Root}/version/latest); Enter stops it.");
+            Console.WriteLine($"Cloud stand-in on {server.Root} (authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, user heartbeat {server.Root}/userheartbeat, versions {server.Root}/version/latest); Enter stops it.");
             Console.ReadLine();
         }
 
@@ -133,7 +135,8 @@ namespace CloudServer
                     return new { Name = soft, Version = version, Url = $"{Root}/version/download/{soft}", Description = $"{soft} {version}" };
             }
 
-            var scope = path.StartsWith("/gateway/") ? "copter_gateway" : path.StartsWith("/status/") ? "copter_status" : path.StartsWith("/user/") ? "user_management" : null;
+            var scope = path.StartsWith("/gateway/") ? "copter_gateway" : path.StartsWith("/status/") ? "copter_status" : path.StartsWith("/user/") ? "user_management"
+                : path.StartsWith("/userheartbeat/") ? "user_heartbeat" : null;
             if (scope == null)
             {
                 status = 404;
@@ -149,6 +152,12 @@ namespace CloudServer
             var uuids = data?["copterUuids"]?.Values<string>().ToList() ?? new List<string>();
             switch (path)
             {
+                case "/userheartbeat/heartbeat":
+                    OnlineUsers[token.User] = OnlineUsers.TryGetValue(token.User, out var beats) ? beats + 1 : 1;
+                    return Reply(NoError, null);
+                case "/userheartbeat/stopheartbeat":
+                    OnlineUsers.TryRemove(token.User, out _);
+                    return Reply(NoError, null);
                 case "/gateway/heartbeat":
                 case "/gateway/stopheartbeat":
                 case "/gateway/clearallmissions":

@@ -10,6 +10,26 @@ namespace PrireRa.Copter.ClientSdk
     public static class InitializaConfiguration
     {
         /// <summary>
+        /// 无人机云平台分配的客户端："clientSecret|clientId"
+        /// </summary>
+        public const string HOST = "secret|xgcs";
+
+        /// <summary>
+        /// 客户端名称（飞机状态）
+        /// </summary>
+        public const string GWS_STATUS_XGCS_CLIENT = "xgcs";
+
+        /// <summary>
+        /// 控制权限属性：飞机id
+        /// </summary>
+        public const string KEY_UUID_OF_DEVICE = "uuid_of_device";
+
+        /// <summary>
+        /// 控制权限属性：控制级别
+        /// </summary>
+        public const string KEY_CONTROL_LEVEL = "control_level";
+
+        /// <summary>
         /// access_token
         /// </summary>
         public static string AccessToken { get; set; }

@@ -160,7 +160,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 						if (selectedConfig.IsNeedForLogin)
 						{
 							LoginErrorResultType value = await LoginManager.LoginAsync(Username, Password);
-							if (value == LoginErrorResultType.Success)
+							if (value == LoginErrorResultType.NoError)
 							{
 								await LoginManager.GetAllCopterControlLevelsAsync();
 								IsRequesting = false;

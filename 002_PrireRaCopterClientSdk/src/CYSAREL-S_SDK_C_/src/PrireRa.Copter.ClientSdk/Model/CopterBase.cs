@@ -123,6 +123,11 @@ namespace PrireRa.Copter.ClientSdk.Model
         Supervisor = 0x01,
 
         /// <summary>
+        /// Under control of this ground station.
+        /// </summary>
+        In = 0x02,
+
+        /// <summary>
         /// The idle.
         /// </summary>
         Idle = 0xFFFE,
