@@ -37,6 +37,11 @@ namespace CloudServer
             new CopterState { Uuid = "copter-002", Latitude = 31.2304, Longitude = 121.4737, Altitude = 0 },
         }.ToDictionary(c => c.Uuid);
         public readonly Dictionary<string, string> Versions = new Dictionary<string, string> { ["DorreVia"] = "1.2.0.0" };
+        public readonly Dictionary<string, byte[]> Packages = new Dictionary<string, byte[]>(); // software -> installer served at /version/download/NAME
+        public DateTime PackagesModified = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        public string UCloudSecret = "YOUR_JWT_SECRET"; // HS256 key shared with the UCloud reporting client
+        public readonly List<JObject> UCloudReports = new List<JObject>(); // msg_data of every accepted report
+        readonly HashSet<string> _ucloudTokens = new HashSet<string>();
         public readonly ConcurrentDictionary<string, int> OnlineUsers = new ConcurrentDictionary<string, int>(); // user -> heartbeats received
 
         readonly Dictionary<string, (string User, string[] Scopes)> _tokens = new Dictionary<string, (string, string[])>();
@@ -62,17 +67,18 @@ namespace CloudServer
         static void Main(string[] args)
         {
             using var server = new Server(int.Parse(args[0]));
-            foreach (var arg in args.Skip(1)) // user=name:password  client=id:secret  copter=uuid:lat:lng  soft=name:version
+            foreach (var arg in args.Skip(1)) // user=name:password  client=id:secret  copter=uuid:lat:lng  soft=name:version  package=name:file
             {
                 var kv = arg.Split(new[] { '=' }, 2);
                 var v = kv[1].Split(':');
                 if (kv[0] == "user") server.Users[v[0]] = v[1];
                 else if (kv[0] == "client") server.Clients[v[0]] = v[1];
                 else if (kv[0] == "soft") server.Versions[v[0]] = v[1];
+                else if (kv[0] == "package") server.Packages[v[0]] = File.ReadAllBytes(kv[1].Substring(v[0].Length + 1));
                 else if (kv[0] == "copter") server.Copters[v[0]] = new CopterState { Uuid = v[0], Latitude = double.Parse(v[1]), Longitude = double.Parse(v[2]) };
             }
             server.Start();
-            Console.WriteLine($"Cloud stand-in on {server.Root} (authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, user heartbeat {server.Root}/userheartbeat, versions {server.Root}/version/latest); Enter stops it.");
+            Console.WriteLine($"Cloud stand-in on {server.Root} (authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, user heartbeat {server.Root}/userheartbeat, versions {server.Root}/version/latest and {server.Root}/api/VersionControl/QueryNewVersionByToken/NAME, installers {server.Root}/version/download/NAME); Enter stops it.");
             Console.ReadLine();
         }
 
@@ -87,6 +93,11 @@ namespace CloudServer
             catch (Exception)
             {
                 return; // listener closed
+            }
+            if (ctx.Request.Url.AbsolutePath.StartsWith("/version/download/"))
+            {
+                ServeDownload(ctx);
+                return;
             }
             int status = 200;
             object reply;
@@ -126,7 +137,8 @@ namespace CloudServer
                 case "/connect/token":
                     return Token(req, body, ref status);
                 case "/version/latest":
-                    var soft = req.QueryString["soft"];
+                case var query when query.StartsWith("/api/VersionControl/QueryNewVersionByToken/"):
+                    var soft = req.QueryString["soft"] ?? path.Substring(path.LastIndexOf('/') + 1);
                     if (soft == null || !Versions.TryGetValue(soft, out var version))
                     {
                         status = 404;
@@ -134,6 +146,9 @@ namespace CloudServer
                     }
                     return new { Name = soft, Version = version, Url = $"{Root}/version/download/{soft}", Description = $"{soft} {version}" };
             }
+
+            if (path.StartsWith("/ucloud/"))
+                return UCloud(path.Substring(8), body, ref status);
 
             var scope = path.StartsWith("/gateway/") ? "copter_gateway" : path.StartsWith("/status/") ? "copter_status" : path.StartsWith("/user/") ? "user_management"
                 : path.StartsWith("/userheartbeat/") ? "user_heartbeat" : null;
@@ -220,6 +235,67 @@ namespace CloudServer
             }
             status = 404;
             return null;
+        }
+
+        // The UCloud flight-supervision platform: form field msg = JWT (HS256) of {"token", "msg_data": {"msg_id", ...}}.
+        // uVerify (11) opens a flight and gives a token; uTakeOff (21), uLand (22), uTrack (23) need it; reply msg_id 12 (verify), else msg_id + 10.
+        object UCloud(string site, string body, ref int status)
+        {
+            var jwt = Unescape(body.Split('&').Select(p => p.Split(new[] { '=' }, 2)).First(p => p[0] == "msg")[1]).Split('.');
+            byte[] FromBase64Url(string x) => Convert.FromBase64String(x.Replace('-', '+').Replace('_', '/').PadRight((x.Length + 3) / 4 * 4, '='));
+            var signature = new System.Security.Cryptography.HMACSHA256(Encoding.UTF8.GetBytes(UCloudSecret)).ComputeHash(Encoding.ASCII.GetBytes(jwt[0] + "." + jwt[1]));
+            if (jwt.Length != 3 || !signature.SequenceEqual(FromBase64Url(jwt[2])))
+            {
+                status = 401;
+                return null;
+            }
+            var payload = JObject.Parse(Encoding.UTF8.GetString(FromBase64Url(jwt[1])));
+            var msg = (JObject) payload["msg_data"];
+            var id = (int) msg["msg_id"];
+            var expected = site == "uVerify" ? 11 : site == "uTakeOff" ? 21 : site == "uLand" ? 22 : site == "uTrack" ? 23 : 0;
+            var known = payload["token"] != null && _ucloudTokens.Contains((string) payload["token"]);
+            if (id != expected || (expected != 11 && !known))
+            {
+                if (expected == 23) status = 401;
+                return new { msg_id = id == 11 ? 12 : id + 10, success = 1 };
+            }
+            UCloudReports.Add(msg);
+            var token = Guid.NewGuid().ToString("N");
+            _ucloudTokens.Add(token);
+            return new { msg_id = id == 11 ? 12 : id + 10, success = 0, token };
+        }
+
+        // The installer of a software, whole or from "Range: bytes=N-" on (resumed download).
+        void ServeDownload(HttpListenerContext ctx)
+        {
+            var res = ctx.Response;
+            byte[] package;
+            lock (_lock) Packages.TryGetValue(ctx.Request.Url.AbsolutePath.Substring("/version/download/".Length), out package);
+            if (package == null)
+            {
+                res.StatusCode = 404;
+                res.Close();
+                return;
+            }
+            var range = ctx.Request.Headers["Range"];
+            var from = range != null && range.StartsWith("bytes=") ? long.Parse(range.Substring(6).TrimEnd('-')) : 0;
+            if (from > 0)
+            {
+                res.StatusCode = 206;
+                res.AddHeader("Content-Range", $"bytes {from}-{package.Length - 1}/{package.Length}");
+            }
+            res.AddHeader("Last-Modified", PackagesModified.ToString("R"));
+            res.ContentType = "application/octet-stream";
+            res.ContentLength64 = package.Length - from;
+            try
+            {
+                res.OutputStream.Write(package, (int) from, (int) (package.Length - from));
+                res.Close();
+            }
+            catch (Exception)
+            {
+                res.Abort(); // client went away (a cut download)
+            }
         }
 
         object Token(HttpListenerRequest req, string body, ref int status)

@@ -7,7 +7,10 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PrireRa.CommercialServices.Models;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Utils;
+using PrireRa.IndustryToolDesktop.Helpers;
+using JWT;
+using JWT.Algorithms;
+using JWT.Serializers;
 
 namespace PrireRa.IndustryToolDesktop.Managers
 {
@@ -29,13 +32,13 @@ namespace PrireRa.IndustryToolDesktop.Managers
             };
             try
             {
-                var response = await DoPostToUCloud("https://flight-verify.example/uVerify", payload);
+                var response = await DoPostToUCloud(ConfigHelper.ReadKeyValue("UCloudVerifyUrl", "https://flight-verify.example/uVerify"), payload);
                 var content = await response.Content.ReadAsStringAsync();
                 var result = ConvertToResult(content);
                 if (result != null && result.MsgId == 12)
                 {
                     _token = result.Identity;
-                    return result.Success == 0 ? APIResult.Successed : APIResult.Failed;
+                    return result.Success == 0 ? APIResult.SuccessedToVerify : APIResult.FailedToVerify;
                 }
                 return APIResult.NoResponsed;
             }
@@ -78,7 +81,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
             };
             try
             {
-                var response = await DoPostToUCloud("https://flight-track.example/uTrack", payload);
+                var response = await DoPostToUCloud(ConfigHelper.ReadKeyValue("UCloudTrackUrl", "https://flight-track.example") + "/uTrack", payload);
                 if (response.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     return APIResult.FailedToVerify;
@@ -114,7 +117,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
             try
             {
-                var response = await DoPostToUCloud($"https://flight-track.example/{subSite}", payload);
+                var response = await DoPostToUCloud(ConfigHelper.ReadKeyValue("UCloudTrackUrl", "https://flight-track.example") + $"/{subSite}", payload);
                 var content = await response.Content.ReadAsStringAsync();
                 var result = ConvertToResult(content);
                 if (result != null && result.MsgId == msgId + 10)
@@ -132,7 +135,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
         private async Task<HttpResponseMessage> DoPostToUCloud(string url, object payload)
         {
-            var encodedPayload = JWT.JsonWebToken.Encode(payload, "YOUR_JWT_SECRET", JWT.JwtHashAlgorithm.HS256);
+            var encodedPayload = new JwtEncoder(new HMACSHA256Algorithm(), new JsonNetSerializer(), new JwtBase64UrlEncoder()).Encode(payload, "YOUR_JWT_SECRET");
             var content = new FormUrlEncodedContent(new Dictionary<string, string>
             {
                 { "msg", encodedPayload }

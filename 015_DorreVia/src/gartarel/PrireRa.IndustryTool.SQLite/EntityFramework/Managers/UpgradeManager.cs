@@ -1,5 +1,4 @@
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.Toolkits;
 using PrireRa.VersionControl.Model;
 using Newtonsoft.Json;
 using System;

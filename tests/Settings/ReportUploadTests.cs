@@ -1,0 +1,69 @@
+using System;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using CloudServer;
+using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Managers;
+using Xunit;
+
+namespace DorreVia.Tests.Settings
+{
+    /// <summary>
+    /// UCloudHttpAPI reports a flight (verify, take-off, track) as JWT HS256 messages to the UCloud stand-in,
+    /// whose addresses come from the settings UCloudVerifyUrl / UCloudTrackUrl.
+    /// </summary>
+    public class ReportUploadTests : IDisposable
+    {
+        private readonly Server _server = CloudLoginTests.StartServer();
+
+        public ReportUploadTests()
+        {
+            SetSetting("UCloudVerifyUrl", _server.Root + "/ucloud/uVerify");
+            SetSetting("UCloudTrackUrl", _server.Root + "/ucloud");
+        }
+
+        internal static void SetSetting(string key, string value)
+        {
+            ConfigHelper.SaveKeyValue(key, value);
+            ConfigurationManager.RefreshSection("appSettings");
+            if (ConfigHelper.ReadKeyValue(key) != value) // Mono: RefreshSection does nothing, drop its cached configuration
+            {
+                var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                system.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(system, null);
+            }
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            SetSetting("UCloudVerifyUrl", "");
+            SetSetting("UCloudTrackUrl", "");
+        }
+
+        [Fact]
+        public async Task VerifiedFlightReportsTakeOffAndTrack()
+        {
+            var api = new UCloudHttpAPI();
+            Assert.Equal(APIResult.SuccessedToVerify, await api.VerifyAsync("flight-7".PadRight(32)));
+            Assert.Equal(APIResult.Successed, await api.SendTakingOffInfoAsync("REG-01"));
+            Assert.Equal(APIResult.SuccessedToVerify, await api.SendTackInfoAsync("REG-01", 116.4074, 39.9042, 50.5f, 50, 90, 2, -1, 5));
+
+            Assert.Equal(new[] { 11, 21, 23 }, _server.UCloudReports.Select(m => (int) m["msg_id"]));
+            var track = _server.UCloudReports[2];
+            Assert.Equal("REG-01".PadRight(13), (string) track["drone_reg_id"]);
+            Assert.Equal(1164074000, (int) track["longitude"]);
+            Assert.Equal(50500, (int) track["altitude"]);
+        }
+
+        [Fact]
+        public async Task ReportsWithoutVerificationAreRefused()
+        {
+            var api = new UCloudHttpAPI();
+            Assert.Equal(APIResult.Failed, await api.SendLandInfoAsync("REG-01"));
+            Assert.Equal(APIResult.FailedToVerify, await api.SendTackInfoAsync("REG-01", 116.4, 39.9, 50, 50, 0, 0, 0, 0));
+            Assert.Empty(_server.UCloudReports);
+        }
+    }
+}
