@@ -36,12 +36,12 @@ namespace PrireRa.IndustryToolDesktop.Converters
                     else if (latOrLngValue < 0) directionStr = "S";
                     else directionStr = string.Empty;
                 }
-                if (latOrLngFormatTyle == LatlngFormatType.DegreeWithDecimal)
+                if (latOrLngFormatTyle == LatlngFormatType.D)
                 {
 
                     return $"{Math.Abs(latOrLngValue)}{directionStr}";
                 }
-                else if (latOrLngFormatTyle == PrireRa.IndustryToolDesktop.ViewModel.LatlngFormatType.Common)
+                else if (latOrLngFormatTyle == PrireRa.IndustryToolDesktop.ViewModel.LatlngFormatType.DMS)
                 {
                     var du = (int)Math.Abs(latOrLngValue);
                     var temp1 = (Math.Abs(latOrLngValue) - du) * 60;

@@ -508,9 +508,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private void OnComUnpluginOrPlugin(USBDriveStateChangedEventArgs e)
         {
-            if (e.DeviceType == USBDeviceType.DGPS)
+            if (e.DeviceType == DeviceType.UsbToPort)
             {
-                if (e.ChangedType == USBDriveChangedType.Plugin)
+                if (e.ChangedType == DeviceChangedType.Arrival)
                 {
                     string name = COMPortsForDGPSDevice.FirstOrDefault(x => x == e.Name);
                     if (name == null)

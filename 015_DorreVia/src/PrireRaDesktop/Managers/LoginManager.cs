@@ -355,8 +355,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
                         targetModel.ConnectParam = _mavlinkServerIpAddress;
 
                         var systemViewModel = SimpleIoc.Default.GetInstance<SoftwareSettingViewModel>();
-                        targetModel.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = systemViewModel.EnabledPTZYawAutoMiddle == "1";
-                        targetModel.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = systemViewModel.EnabledPTZPitchAutoMiddle == "1";
+                        targetModel.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = systemViewModel.EnabledPTZYawAutoMiddle == "Y";
+                        targetModel.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = systemViewModel.EnabledPTZPitchAutoMiddle == "Y";
 
                         if (targetModel.IsRemoved)
                         {

@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Common;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using System.Windows;

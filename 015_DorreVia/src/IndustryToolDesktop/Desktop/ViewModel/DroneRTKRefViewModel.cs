@@ -154,7 +154,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             switch (e.ChangedType)
             {
-                case DeviceChangedType.Add:
+                case DeviceChangedType.Arrival:
                     #region
                     this.COMPorts.Add(e.Name);
                     if (string.IsNullOrEmpty(this.SelectedCOMPort))

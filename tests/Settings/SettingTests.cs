@@ -1,0 +1,31 @@
+using System.Configuration;
+using PrireRa.IndustryToolDesktop.Helpers;
+using Xunit;
+
+namespace DorreVia.Tests.Settings
+{
+    /// <summary>
+    /// A software setting (as SoftwareSettingViewModel saves its speed unit, lat/lng format and PTZ auto-middle)
+    /// is written into the program's config file by ConfigHelper and read back from it.
+    /// </summary>
+    public class SettingTests
+    {
+        private static string Stored(string key) =>
+            ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value;
+
+        [Fact]
+        public void SettingIsAddedThenChangedInTheConfigFile()
+        {
+            ReportUploadTests.SetSetting("SpeedUnitStr", "m/s");
+            Assert.Equal("m/s", Stored("SpeedUnitStr"));
+            Assert.Equal("m/s", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+
+            ReportUploadTests.SetSetting("SpeedUnitStr", "Mph");
+            Assert.Equal("Mph", Stored("SpeedUnitStr"));
+            Assert.Equal("Mph", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+
+            ReportUploadTests.SetSetting("SpeedUnitStr", "");
+            Assert.Equal("Km/h", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+        }
+    }
+}
