@@ -39,6 +39,7 @@ namespace CloudServer
         public readonly Dictionary<string, string> Versions = new Dictionary<string, string> { ["DorreVia"] = "1.2.0.0" };
         public readonly Dictionary<string, byte[]> Packages = new Dictionary<string, byte[]>(); // software -> installer served at /version/download/NAME
         public DateTime PackagesModified = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        public string ExtranetServer = "127.0.0.1:14550"; // where copters' MAVLink is relayed (not by this stand-in)
         public string UCloudSecret = "YOUR_JWT_SECRET"; // HS256 key shared with the UCloud reporting client
         public readonly List<JObject> UCloudReports = new List<JObject>(); // msg_data of every accepted report
         readonly HashSet<string> _ucloudTokens = new HashSet<string>();
@@ -78,7 +79,7 @@ namespace CloudServer
                 else if (kv[0] == "copter") server.Copters[v[0]] = new CopterState { Uuid = v[0], Latitude = double.Parse(v[1]), Longitude = double.Parse(v[2]) };
             }
             server.Start();
-            Console.WriteLine($"Cloud stand-in on {server.Root} (authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, user heartbeat {server.Root}/userheartbeat, versions {server.Root}/version/latest and {server.Root}/api/VersionControl/QueryNewVersionByToken/NAME, installers {server.Root}/version/download/NAME); Enter stops it.");
+            Console.WriteLine($"Cloud stand-in on {server.Root} (service list {server.Root}/servicelist, authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, user heartbeat {server.Root}/userheartbeat, versions {server.Root}/version/latest and {server.Root}/api/VersionControl/QueryNewVersionByToken/NAME, installers {server.Root}/version/download/NAME); Enter stops it.");
             Console.ReadLine();
         }
 
@@ -132,6 +133,24 @@ namespace CloudServer
                         grant_types_supported = new[] { "password" },
                         scopes_supported = Scopes,
                     };
+                case "/servicelist": // the service nodes a ground station may sign in to: this stand-in
+                    return new
+                    {
+                        data = new[]
+                        {
+                            new
+                            {
+                                serverNo = "1", isForAAV = 0, isEnabled = 1, isNeedForLogin = 1,
+                                authority = new
+                                {
+                                    authorityScope = string.Join(" ", Scopes), authorityUrl = Root, copterGateway = "/gateway", copterStatus = "/status",
+                                    logout = "/logout", user = "/userheartbeat", userBind = "/user",
+                                },
+                                extranetServer = ExtranetServer, imageServerURLFormat = "", imageServerURLFormat2 = "", dataForwardingServerURL = "",
+                                cultures = new[] { new { cultureName = "en-us", cultureValue = "Cloud stand-in" }, new { cultureName = "zh-cn", cultureValue = "云端替身" } },
+                            },
+                        },
+                    };
                 case "/.well-known/openid-configuration/jwks":
                     return new { keys = new object[0] };
                 case "/connect/token":
@@ -151,7 +170,7 @@ namespace CloudServer
                 return UCloud(path.Substring(8), body, ref status);
 
             var scope = path.StartsWith("/gateway/") ? "copter_gateway" : path.StartsWith("/status/") ? "copter_status" : path.StartsWith("/user/") ? "user_management"
-                : path.StartsWith("/userheartbeat/") ? "user_heartbeat" : null;
+                : path.StartsWith("/userheartbeat/") ? "user_heartbeat" : path == "/logout" ? "copter_gateway" : null;
             if (scope == null)
             {
                 status = 404;
@@ -162,6 +181,13 @@ namespace CloudServer
             {
                 status = 401;
                 return null;
+            }
+            if (path == "/logout") // {"DataType":0,"DataContent":{"CopterList":[uuid]}}: the user leaves these copters
+            {
+                var left = JObject.Parse(body)["DataContent"]["CopterList"].Values<string>()
+                    .Select(id => Copters.TryGetValue(id, out var c) && c.User == token.User ? c : null).ToList();
+                left.ForEach(c => { if (c != null) { c.User = null; c.Level = Idle; c.Heartbeat = false; } });
+                return new { Result = left.All(c => c != null), OperatorLevel = Idle };
             }
             var data = JObject.Parse(body)["data"] as JObject;
             var uuids = data?["copterUuids"]?.Values<string>().ToList() ?? new List<string>();
