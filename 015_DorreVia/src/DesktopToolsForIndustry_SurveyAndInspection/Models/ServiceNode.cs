@@ -5,6 +5,12 @@ namespace PrireRa.IndustryToolDesktop.Models
 {
     public class ServiceNode:ObservableObject
     {
+        /// <summary>
+        /// Scheme of an image server URL format played over RTMP / over RTSP (TCP).
+        /// </summary>
+        public const string RTMP_SCHEME = "rtmp://";
+        public const string RTSP_TCP_SCHEME = "rtsp://";
+
         private string _Name;
 
         public string Name
