@@ -44,6 +44,12 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
         public event EventHandler<USBDriveStateChangedEventArgs> USBDriveStateChanged;
 
+        public USBPluginMonitor()
+        {
+            // the settings, connection and firmware-update view models listen on the Messenger
+            USBDriveStateChanged += (s, e) => GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(e);
+        }
+
         public void ManualRaiseGotAllRemovableDives()
         {
             try
