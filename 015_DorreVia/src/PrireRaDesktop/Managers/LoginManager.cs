@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using IdentityModel.Client;
 using PrireRa.Communication;
 
 namespace PrireRa.IndustryToolDesktop.Managers
