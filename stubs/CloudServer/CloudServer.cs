@@ -113,6 +113,7 @@ namespace CloudServer
             }
             var body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));
             ctx.Response.StatusCode = status;
+            ctx.Response.KeepAlive = false; // one request per connection: a later stand-in on a reused port sees no stale client connection
             ctx.Response.ContentType = "application/json; charset=utf-8";
             ctx.Response.OutputStream.Write(body, 0, body.Length);
             ctx.Response.Close();
@@ -295,6 +296,7 @@ namespace CloudServer
         void ServeDownload(HttpListenerContext ctx)
         {
             var res = ctx.Response;
+            res.KeepAlive = false;
             byte[] package;
             lock (_lock) Packages.TryGetValue(ctx.Request.Url.AbsolutePath.Substring("/version/download/".Length), out package);
             if (package == null)
