@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 
 namespace PrireRa.CommercialServices.Clients.Interfaces
 {
+    using Copter = PrireRa.CommercialServices.Models.Copter;
+
     /// <summary>
     /// 本地数据访问：无人机、航线、收藏点、机型参数、飞行记录
     /// </summary>

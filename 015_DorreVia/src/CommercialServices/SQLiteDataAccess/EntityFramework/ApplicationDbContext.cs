@@ -12,6 +12,8 @@ using System.Threading.Tasks;
 
 namespace PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework
 {
+    using Copter = PrireRa.CommercialServices.Models.Copter;
+
     /// <summary>
     /// 本地SQLite数据库：无人机、航线、收藏点、机型参数、飞行记录
     /// </summary>
