@@ -13,7 +13,7 @@ namespace PrireRa.Copters
     /// <summary>
     /// 通过 MAVLink(ArduPilot) 与飞机通讯的飞机
     /// </summary>
-    public class EHCopter : CopterImplSharedPart
+    public partial class EHCopter : CopterImplSharedPart
     {
         private const int DefaultTimeout = 3000;
         private const int Retries = 3;
@@ -49,6 +49,7 @@ namespace PrireRa.Copters
             InternalCopter.PacketReceived -= InternalCopter_PacketReceived;
             InternalCopter.PacketReceived += InternalCopter_PacketReceived;
             InternalCopter.Start();
+            _cts?.Cancel();
             _cts = new CancellationTokenSource();
             if (_autoSendHeartbeat)
             {
@@ -126,7 +127,11 @@ namespace PrireRa.Copters
                 case MSG.HEARTBEAT:
                     uint customMode = r.ReadUInt32();
                     byte type = r.ReadByte();
-                    r.ReadByte();
+                    if (r.ReadByte() == 8)
+                    {
+                        // autopilot=INVALID: 不是飞控(相机, 云台, 机载电脑…)的心跳
+                        break;
+                    }
                     byte baseMode = r.ReadByte();
                     InternalCopter.TargetSystem = packet.SystemId;
                     InternalCopter.TargetComponent = packet.ComponentId;
@@ -134,6 +139,7 @@ namespace PrireRa.Copters
                     ApType = type == 1 ? ApType.FixedWing : type == 4 ? ApType.Helicopter : ApType.QuadRotor;
                     Mode = (FlightMode)(customMode + (ApType == ApType.FixedWing ? 500 : ApType == ApType.Helicopter ? 600 : 0));
                     IsUnlocked = (baseMode & MAV_MODE_FLAG.SAFETY_ARMED) != 0;
+                    ArmState = IsUnlocked ? ArmStateType.ARM_NORMAL : ArmStateType.DISARMED;
                     State = !IsUnlocked ? CopterState.Locked : Enum.IsDefined(typeof(CopterState), (int)Mode) ? (CopterState)(int)Mode : CopterState.Unknown;
                     IsTakingOff = State == CopterState.TakeOff;
                     HeartbeatCount++;
@@ -202,6 +208,7 @@ namespace PrireRa.Copters
                 case MSG.STATUSTEXT:
                     r.ReadByte();
                     StatusText = MavlinkCodec.ReadChars(r, 50);
+                    OnGotLogData();
                     break;
                 case MSG.HOME_POSITION:
                     HomeLocation = new EHLocation(r.ReadInt32() / 1e7, r.ReadInt32() / 1e7, r.ReadInt32() / 1000f);
@@ -261,7 +268,10 @@ namespace PrireRa.Copters
 
         public override Task FloatAsync() => SetModeAsync(FlightMode.ALT_HOLD);
 
-        public override Task AutoAsync() => SetModeAsync(FlightMode.AUTO);
+        /// <summary>
+        /// 执行航线: 地面上已解锁时发 MISSION_START, 否则切到 AUTO
+        /// </summary>
+        public override Task AutoAsync() => IsUnlocked && OnTheGround ? CommandAsync(MAV_CMD.MISSION_START) : SetModeAsync(FlightMode.AUTO);
 
         public override Task CircleAsync() => SetModeAsync(FlightMode.CIRCLE);
 
@@ -320,7 +330,7 @@ namespace PrireRa.Copters
         public override async Task<float> GetParamAsync(string paramName, int millisecondsTimeout = -1)
         {
             var payload = MavlinkCodec.Payload(w => { w.Write((short)-1); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); w.Write(MavlinkCodec.Chars(paramName, 16)); });
-            for (int i = 0; i < Retries; i++)
+            for (int i = 0; i < (millisecondsTimeout > 0 ? 1 : Retries); i++)
             {
                 var reply = await InternalCopter.RequestAsync(MSG.PARAM_REQUEST_READ, payload, p => IsParam(p, paramName), millisecondsTimeout > 0 ? millisecondsTimeout : DefaultTimeout).ConfigureAwait(false);
                 if (reply != null)
@@ -334,7 +344,7 @@ namespace PrireRa.Copters
         public override async Task SetParamAsync(string paramName, float value, int millisecondsTimeout = -1)
         {
             var payload = MavlinkCodec.Payload(w => { w.Write(value); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); w.Write(MavlinkCodec.Chars(paramName, 16)); w.Write((byte)9); });
-            for (int i = 0; i < Retries; i++)
+            for (int i = 0; i < (millisecondsTimeout > 0 ? 1 : Retries); i++)
             {
                 var reply = await InternalCopter.RequestAsync(MSG.PARAM_SET, payload, p => IsParam(p, paramName), millisecondsTimeout > 0 ? millisecondsTimeout : DefaultTimeout).ConfigureAwait(false);
                 if (reply != null)
@@ -615,7 +625,6 @@ namespace PrireRa.Copters
                         done.TrySetResult(true);
                     }
                 }
-                OnGotLogData();
             };
             InternalCopter.PacketReceived += handler;
             try
