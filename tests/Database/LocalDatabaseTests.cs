@@ -15,6 +15,8 @@ using Record = PrireRa.CommercialServices.Models.Record;
 
 namespace DorreVia.Tests.Database
 {
+    using Copter = PrireRa.CommercialServices.Models.Copter;
+
     /// <summary>
     /// The program's local SQLite store (SQLiteClient over ApplicationDbContext, through IClient as SQLiteDataBaseProvider holds it), on a database file in a temp folder.
     /// A second SQLiteClient reads what the first wrote, as the program does after a restart.

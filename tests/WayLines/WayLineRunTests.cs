@@ -32,7 +32,7 @@ namespace DorreVia.Tests.WayLines
             wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakePhoto });
             wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Latitude = lat + 0.002, Longitude = lng + 0.002, Altitude = 20 });
             wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
-            var manager = new MissionQueueManager { CopterModel = new CopterModel { Name = "fake", Copter = copter, WayLine = wayLine } };
+            var manager = new MissionQueueManager { CopterModel = new CopterModel(new System.Threading.SynchronizationContext()) { Name = "fake", Copter = copter, WayLine = wayLine } };
 
             var waypoints = wayLine.SubItems.Cast<IMission>().ToList();
             var written = await manager.WriteMissions(waypoints);

@@ -6,6 +6,7 @@ namespace PrireRa.Copters
         /// 保留值
         /// </summary>
         Unsupported = -1,
+        None = -2,
 
         /// <summary>
         /// 自动

@@ -1,8 +1,6 @@
 using System;
 using PrireRa.Copters;
-using PrireRa.DeviceManagement;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.Net.Encrypt.Helper;
 
 namespace PrireRa.IndustryToolDesktop.Managers
 {

@@ -713,10 +713,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private void OnComUnpluginOrPlugin(USBDriveStateChangedEventArgs e)
         {
             //如果是USB串口
-            if (e.DeviceType == ComDeviceType.ComPort)
+            if (e.DeviceType == DeviceType.UsbToPort)
             {
                 //连接串口
-                if (e.ChangedType == ComPortChangeType.Plugin)
+                if (e.ChangedType == DeviceChangedType.Arrival)
                 {
                     AvailableConnectWay way = Ways.FirstOrDefault(
                         x => x.Type == ConnectTypeSelections.COM && x.Name == e.Name);

@@ -218,7 +218,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         }
         private async void OnDGPSDataEventArgs(DGPSDataEventArgs e)
         {
-            if (Copter is CopterImplSharedPart copterSharedPart && copterSharedPart.IsAbsolutelyConnected)
+            if (Copter is EHCopter copterSharedPart && copterSharedPart.IsAbsolutelyConnected)
             {
                 await copterSharedPart.SendDGPSDataAsync(e.Data);
             }
@@ -1504,9 +1504,9 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         #region Map
 
-        private readonly CopterMapContext _CopterMapContext = new CopterMapContext();
+        private CopterMapContext _CopterMapContext;
 
-        public CopterMapContext CopterMapContext => _CopterMapContext;
+        public CopterMapContext CopterMapContext => _CopterMapContext ?? (_CopterMapContext = new CopterMapContext());
 
         #endregion
 

@@ -7,6 +7,9 @@ namespace PrireRa.Copters
     public enum AdaptationType
     {
         PRIRERA,
-        PX4
+        PX4,
+        Px4 = PX4,
+        Px4Pilot,
+        Vaild,
     }
 }

@@ -11,6 +11,10 @@ namespace PrireRa.Copters
         QuadRotor = 2,
         FixedWing = 3,
         Helicopter = 4,
-        MissionObstacleSystem = 5
+        MissionObstacleSystem = 5,
+        // names the desktop (015) uses
+        Undefined = None,
+        P1 = 6,
+        E386 = 7,
     }
 }

@@ -7,7 +7,8 @@ namespace PrireRa.Copters
     {
         DISARMED,
         ARM_NORMAL,
-        ARM_ALTITUDE
+        ARM_ALTITUDE,
+        Lock = DISARMED
     }
 
     /// <summary>

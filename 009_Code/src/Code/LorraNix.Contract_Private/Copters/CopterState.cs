@@ -41,6 +41,16 @@ namespace PrireRa.Copters
         Panorama = 110,
         AvatarGpsForce = 111,
         QHoverAvatar = 112,
-        VtolFwHoverAvatar = 113
+        VtolFwHoverAvatar = 113,
+        // names the desktop (015) uses
+        Mission = AutoMode,
+        EH216_Control_GoToWayPoint = 200,
+        EH216_Control_Tour_Start,
+        EH216_Control_Accompany_LockHeadingAndPosition,
+        EH216_Error_ESCError,
+        EH216_Error_IMUFatalError,
+        UnrecognizedStatus_BeingUpdatedNow,
+        UnrecognizedStatus_Crushed,
+        UnrecognizedStatus_PrepareForUpdating,
     }
 }

@@ -83,6 +83,16 @@ namespace PrireRa.Copters
         SETTINGHOME,
         Exit,
         Work,
-        GotoPoint
+        GotoPoint,
+        // names the desktop (015) uses
+        Auto = AUTO,
+        Guide = GUIDED,
+        Quick = 800,
+        EH216_Guide,
+        EH216_PHOTO,
+        EH216_AccompanyLockMode,
+        EH216_LOITER_MODE,
+        EH216_RETURN_HOME_MODE,
+        EH216_GotoWPMode,
     }
 }

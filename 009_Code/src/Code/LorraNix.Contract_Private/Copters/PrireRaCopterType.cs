@@ -31,6 +31,13 @@ namespace PrireRa.Copters
         Bat = Bat_2_0,
         Mini = Mini184,
         Max = 203,
-        Jingwei = 204
+        Jingwei = 204,
+        // names the desktop (015) uses
+        UNDEFINED = Unknown,
+        E386r = 300,
+        EH216,
+        EH216_S_2018,
+        EH216_S_SSJ_2,
+        EH216_S_CANADA_SSJ,
     }
 }

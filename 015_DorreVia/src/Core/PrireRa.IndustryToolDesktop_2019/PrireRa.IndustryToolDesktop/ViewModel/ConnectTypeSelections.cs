@@ -1,0 +1,12 @@
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    /// <summary>
+    /// How the copter link is made (AvailableConnectWay.Type)
+    /// </summary>
+    public enum ConnectTypeSelections
+    {
+        COM,
+        UDP,
+        TCP,
+    }
+}

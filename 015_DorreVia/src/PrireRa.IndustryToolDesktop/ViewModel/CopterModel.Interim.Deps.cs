@@ -1,0 +1,150 @@
+// Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
+// battery firmware: 15; cloud report uploaders: 18; messages of ViewModelLocator.cs: the start chain). Each holds only
+// the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Controls;
+using System.Windows.Input;
+using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Command;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
+using LoadDevice = PrireRa.Copters.EHCopter.LoadDevice;
+
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    public abstract class LoadControlViewModelBase : ViewModelBase
+    {
+        protected SynchronizationContext _uiContext;
+        public LoadControlViewModelBase(SynchronizationContext uiContext, LoadDevice loadDevice) { _uiContext = uiContext; LoadDevice = loadDevice; }
+        public string ResourceKeyForName { get; set; }
+        public bool IsEnabled { get; set; }
+        public CopterModel SelectedCopterModel { get; set; }
+        public LoadDevice LoadDevice { get; protected set; }
+        public virtual Task<bool> TryInit(CopterModel copterModel, CancellationToken token) => Task.FromResult(true);
+        public virtual void Dispose() { }
+    }
+    public abstract class CameraControlViewModelBase : LoadControlViewModelBase { public CameraControlViewModelBase(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class BallCameraControlViewModel : CameraControlViewModelBase { public BallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class SYLANEXZoomCameraControlViewModel : CameraControlViewModelBase { public SYLANEXZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class SYLANEXZoomCameraWith360PTZControlViewModel : CameraControlViewModelBase { public SYLANEXZoomCameraWith360PTZControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class InfraredCameraControlViewModel2 : CameraControlViewModelBase { public InfraredCameraControlViewModel2(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class PrireRaBallCameraControlViewModel : CameraControlViewModelBase { public PrireRaBallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class PrireRaZoomCameraControlViewModel : CameraControlViewModelBase { public PrireRaZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class Z36NZoomCameraControlViewModel : CameraControlViewModelBase { public Z36NZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class T2D_10XZoomCameraControlViewModel : CameraControlViewModelBase { public T2D_10XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class Viewpro30XZoomCameraControlViewModel : CameraControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class CastWarehouseControlViewModel : LoadControlViewModelBase { public CastWarehouseControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class PrireRaSpeakerControlViewModel : LoadControlViewModelBase { public PrireRaSpeakerControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class SearchlightControlViewModel : LoadControlViewModelBase { public SearchlightControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class AirMonitorControlViewModel : LoadControlViewModelBase { public AirMonitorControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class RadarControlViewModel : LoadControlViewModelBase { public RadarControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class PrireRaUnhookControlViewModel : LoadControlViewModelBase { public PrireRaUnhookControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class PEPControlViewModel : LoadControlViewModelBase { public PEPControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public interface IOccupiedChannel6Device { }
+    public interface ICompassInterferencedDevice { }
+
+    public class ImageViewModel : ViewModelBase
+    {
+        public CopterModel CopterModel { get; set; }
+        public void Dispose() { }
+    }
+
+    internal class SurveySimpleAction : EmptySimpleActionViewModel { }
+    internal class CircelSimpleAction : EmptySimpleActionViewModel { }
+    internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
+    internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
+
+    public class BatBatteryFirmwareFlashViewModel : ViewModelBase
+    {
+        public CopterModel CopterModel { get; set; }
+        public bool CloseWhenCancelDialogOfSelectedFile { get; set; }
+        public ICommand SelectFileCommand { get; } = new RelayCommand(() => { });
+    }
+
+    public class DesireToResetMicroCtrlViewMvvmMsg
+    {
+        public CopterModel CopterModel { get; set; }
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.Views
+{
+    public class BatBatteryFirmwareFlashView : UserControl { }
+}
+
+namespace PrireRa.IndustryToolDesktop.Managers
+{
+    public class ReportUploaderInterim
+    {
+        public ICopter Copter { get; protected set; }
+        public void SetCopter(ICopter copter) { Copter = copter; }
+        public void Add(UploadAction action) { }
+        public void Dispose() { }
+    }
+    public class UCloudReportUploader : ReportUploaderInterim { }
+    public class PrireRaServerReportUploader : ReportUploaderInterim { }
+}
+
+namespace PrireRa.IndustryToolDesktop.Helpers
+{
+    public static class VoiceHelper
+    {
+        public static void VoiceModeChanged(this CopterModel copterModel) { }
+        public static void VoiceBMSError(this CopterModel copterModel, string content) { }
+        public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
+        public static void VoiceUnlockReport(this CopterModel copterModel) { }
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.Models
+{
+    public abstract class PIDParamsBase : ObservableObject { }
+
+    public class GeoGuardMonitor
+    {
+        public GeoGuardMonitor(CopterModel copterModel) { }
+        public bool IsEnabled { get; set; }
+        public bool IsInNoFly { get; set; }
+    }
+
+    public class PinpointShape : UserControl { }
+}
+
+namespace PrireRa.IndustryToolDesktop.Helpers
+{
+    public static class ErrorStatusStaticResourceHelper
+    {
+        public static System.Collections.Generic.IEnumerable<string> GetBMSWarningTexts(this CopterImplSharedPart copter) => null;
+        public static string GetStatusErrorText(string text) => null;
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    public class ServiceConfigDataSourceViewModel : ViewModelBase
+    {
+        public ServiceNode SelectedConfig { get; set; }
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.Managers
+{
+    public class InternetChecker { }
+}
+
+namespace PrireRa.IndustryToolDesktop.Helpers
+{
+    // SystemEnvir.cs (pelrilor/…/Helpers) needs the database provider of issue 12; until it is built, its COM list
+    public class SystemEnvir
+    {
+        public static void GetComList(System.Collections.Generic.IList<string> comsRef)
+        {
+            comsRef.Clear();
+            foreach (var name in System.IO.Ports.SerialPort.GetPortNames())
+            {
+                comsRef.Add(name);
+            }
+        }
+    }
+}
