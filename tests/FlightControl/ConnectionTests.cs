@@ -1,0 +1,177 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using MavlinkDrone;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
+using Xunit;
+
+namespace DorreVia.Tests.FlightControl
+{
+    /// <summary>
+    /// One connected copter in CopterModel, linked as ConnectionViewModel2 links it: its UDP connect (EHCopter2 over
+    /// UdpConnection, ConnectAsync(Px4Pilot), copter-id request) and its demo connect (FakeCopter2).
+    /// </summary>
+    public class ConnectionTests
+    {
+        internal static readonly Type EHCopter2 = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.EHCopter2");
+        internal static readonly Type FakeCopter2 = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.FakeCopter2");
+
+        static ConnectionTests()
+        {
+            // The copter layer posts its property changes to the context it first sees (UIOperationDispatcher), in the
+            // program the WPF dispatcher's; here a plain context, caught before a link's receive thread raises one.
+            var prev = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            var first = new PrireRa.Copters.FakeCopter(10, 1);
+            first.PropertyChanged += delegate { };
+            first.ConnectAsync().Wait(1000);
+            SynchronizationContext.SetSynchronizationContext(prev);
+        }
+
+        // as ConnectionViewModel2.ConnectCopter
+        internal static async Task<ICopter> ConnectCopter(IConnection connection)
+        {
+            var copter = (EHCopter)Activator.CreateInstance(EHCopter2, connection, true, true);
+            await copter.ConnectAsync(AdaptationType.Px4Pilot);
+            await copter.SendCopterIDRequest(null);
+            return copter;
+        }
+
+        // as ConnectionViewModel2.ConnectFakeCommand
+        internal static async Task<CopterModel> ConnectFake()
+        {
+            var model = new CopterModel(new SynchronizationContext()) { Copter = (ICopter)Activator.CreateInstance(FakeCopter2, 10, 2, null) };
+            await model.Copter.ConnectAsync();
+            return model;
+        }
+
+        internal static void WaitFor(Func<bool> condition, string what, int seconds = 10, Func<string> extra = null)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out: " + what + " " + extra?.Invoke());
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public async Task Udp_connect_as_the_connection_view_makes_it_reads_the_drones_position_attitude_battery_mode()
+        {
+            // (CopterModel is not put on this link here: its location handler moves the map markers, WPF)
+            using (var drone = new Drone(0))
+            {
+                var copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+                WaitFor(() => copter.IsAbsolutelyConnected && copter.Latitude != 0 && copter.PowerBattery.BatteryPer > 0, "telemetry");
+                Assert.Equal(22.5431, copter.Latitude, 4);
+                Assert.Equal(114.0579, copter.Longitude, 4);
+                Assert.True(copter.PowerBattery.Voltage > 14);
+                Assert.Equal(FlightMode.STABILIZE, copter.Mode);
+
+                await copter.UnlockAsync();
+                Assert.True(await copter.TakeOffAsync(10));
+                WaitFor(() => copter.Altitude > 5, "take off");
+                Assert.Equal(FlightMode.GUIDED, copter.Mode);
+                await copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task Copter_model_shows_the_links_heartbeats_and_status_texts_and_flags_compass_errors()
+        {
+            // the test plays the copter's side of a UDP link: MAVLink heartbeats and status texts, no position
+            using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                int port = ((IPEndPoint)peer.Client.LocalEndPoint).Port;
+                var model = new CopterModel(new SynchronizationContext());
+                int marks = 0;
+                model.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(CopterModel.IsShowHeartbeatMark)) marks++; };
+                model.Copter = await ConnectCopter(new UdpConnection("127.0.0.1", port, 0));
+                var gcs = (await peer.ReceiveAsync()).RemoteEndPoint;   // the ground station's heartbeat
+                byte seq = 0;
+                void Send(byte msgId, Action<System.IO.BinaryWriter> write)
+                {
+                    var frame = PrireRa.Protocols.MAVLink.MavlinkCodec.Pack(seq++, 1, 1, msgId, PrireRa.Protocols.MAVLink.MavlinkCodec.Payload(write));
+                    peer.Send(frame, frame.Length, gcs);
+                }
+                void Heartbeat() => Send(0, w => { w.Write(5u); w.Write((byte)2); w.Write((byte)3); w.Write((byte)0); w.Write((byte)3); w.Write((byte)3); });
+                void Text(string text) => Send(253, w => { w.Write((byte)4); w.Write(PrireRa.Protocols.MAVLink.MavlinkCodec.Chars(text, 50)); });
+
+                Heartbeat();
+                Heartbeat();
+                WaitFor(() => marks >= 2, "heartbeat marks");
+                Assert.Equal(FlightMode.LOITER, model.Copter.Mode);
+
+                Text("PreArm: Compass not calibrated");
+                Text("EKF variance");
+                WaitFor(() => model.LogInfos.Count == 2, "status texts in the log list");
+                Assert.Equal("EKF variance", model.LogInfos[0].Content);
+                Assert.True(model.LogInfos[0].IsNewest);
+                Assert.False(model.LogInfos[1].IsNewest);
+                Assert.True(model.HasCompassError);
+                Assert.True(model.IsShowedRedWarning);
+
+                await model.Copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task Demo_connect_gives_the_fake_copter_and_its_model_follows_heartbeat_and_mode()
+        {
+            var model = await ConnectFake();
+            var copter = model.Copter;
+            int marks = 0;
+            model.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(CopterModel.IsShowHeartbeatMark)) marks++; };
+            Assert.True(copter.IsConnected);
+            Assert.Equal(23.1495618, copter.Latitude, 6);
+            Assert.Equal(113.4098079, copter.Longitude, 6);
+            Assert.Equal(1.2f, copter.Yaw);
+            Assert.Equal(30, copter.PowerBattery.BatteryPer);
+            // its one-second timer puts it in LOITER at 50 m
+            WaitFor(() => copter.Mode == FlightMode.LOITER && marks > 0, "fake copter's timer and heartbeat");
+            Assert.Equal(50, copter.Altitude);
+
+            await copter.DisconnectAsync();
+            Assert.False(copter.IsConnected);
+            model.Dispose();
+            Assert.Null(model.Copter);
+        }
+
+        [Fact]
+        public async Task Heartbeat_json_goes_five_times_over_the_copters_link_only_when_authorized()
+        {
+            using (var listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                int port = ((IPEndPoint)listener.Client.LocalEndPoint).Port;
+                var copter = (EHCopter)Activator.CreateInstance(EHCopter2, new UdpConnection("127.0.0.1", port, 0), false, false);
+                await copter.ConnectAsync();
+                var model = new CopterModel(new SynchronizationContext()) { Copter = copter, RequestCopterID = "copter-001" };
+
+                model.StartHeartbeatJsonLoopIfNeeded("token-1");   // not authorized: nothing
+                model.IsConnectedFromAuthorized = true;
+                model.StartHeartbeatJsonLoopIfNeeded("token-1");
+
+                var texts = new System.Collections.Generic.List<string>();
+                var end = DateTime.Now.AddSeconds(8);
+                while (texts.Count < 5 && DateTime.Now < end)
+                {
+                    var receive = listener.ReceiveAsync();
+                    if (await Task.WhenAny(receive, Task.Delay(3000)) != receive) break;
+                    texts.Add(Encoding.UTF8.GetString((await receive).Buffer));
+                }
+                Assert.Equal(5, texts.Count);
+                Assert.All(texts, t => Assert.Contains("\"HttpAuthorization\":\"token-1\"", t));
+                Assert.Contains("\"CopterID\":\"copter-001\"", texts[0]);
+                Assert.Contains("\"Command\":4096", texts[0]);
+                model.StopHeartbeatJsonLoopIfNeeded();
+                await copter.DisconnectAsync();
+            }
+        }
+    }
+}
