@@ -55,5 +55,19 @@ namespace DorreVia.Tests.WayLines
             Assert.Equal(SurveyHelper.StateFlyMissionPoint, grid[0].Tag);
             Assert.DoesNotContain(grid, p => p.Tag == SurveyHelper.StateDoWorkPoint);
         }
+
+        [Fact]
+        public void Lanes_crossing_a_notch_fly_each_inside_part_and_stop_photos_over_the_gap()
+        {
+            // U shape 300 x 200 m with a 100 m wide notch from the north down to y = 100
+            var polygon = new List<PointLatLngAlt> { At(0, 0), At(300, 0), At(300, 200), At(200, 200), At(200, 100), At(100, 100), At(100, 200), At(0, 200) };
+
+            SurveyHelper.CreateSurveyGrid(polygon, 50, 0, 100, 0, 0, 0, SurveyHelper.StartPosition.左下角, 0, 0, out var grid);
+
+            var photoRuns = grid.Where(p => p.Tag == SurveyHelper.StateTakePhotoPoint || p.Tag == SurveyHelper.StateNoTakePhotoPoint)
+                .Select(p => Math.Round(East(p), 3)).ToArray();
+            // y = 50 east over the whole base, y = 150 west over the two arms
+            Assert.Equal(new[] { 0.0, 300, 300, 200, 100, 0 }, photoRuns);
+        }
     }
 }

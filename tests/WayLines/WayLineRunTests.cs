@@ -90,5 +90,26 @@ namespace DorreVia.Tests.WayLines
                 Assert.All(wayLine.SubItems, m => Assert.Equal(MissionExStateType.Abort, m.StateType));
             }
         }
+
+        [Fact]
+        public async Task Landing_during_take_off_cancels_the_run()
+        {
+            using (var copter = new PrireRa.Copters.FakeCopter(10, 1))
+            {
+                await copter.ConnectAsync();
+                await copter.UnlockAsync();
+                var (manager, wayLine) = await WriteWayLine(copter);
+
+                await copter.AutoAsync();
+                var run = manager.StartMonitorAsync();
+                var sw = System.Diagnostics.Stopwatch.StartNew();
+                while (copter.Altitude < 0.5 && sw.ElapsedMilliseconds < 5000) await Task.Delay(20);
+                await copter.LandAsync();
+                Assert.Same(run, await Task.WhenAny(run, Task.Delay(5000)));
+
+                Assert.Equal(WorkResult.Canceled, run.Result);
+                Assert.Equal(0, manager.CurrMissionIndex);
+            }
+        }
     }
 }
