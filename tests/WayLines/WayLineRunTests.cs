@@ -53,6 +53,12 @@ namespace DorreVia.Tests.WayLines
                 await copter.UnlockAsync();
                 double homeLat = copter.Latitude, homeLng = copter.Longitude;
                 var (manager, wayLine) = await WriteWayLine(copter);
+                // written as the copter needs it: restart from the first item, take-off where the copter stands
+                Assert.Equal(1f, await copter.GetParamAsync(MissionQueueManager.KEY_MIS_RESTART));
+                var inCopter = (await copter.ReadMissionListAsync()).Missions.ToList();
+                Assert.Equal(new[] { FlightCommand.TakeOff, FlightCommand.Waypoint, FlightCommand.MAV_CMD_DO_TAKE_PICTURE, FlightCommand.Waypoint, FlightCommand.ReturnToLaunch },
+                    inCopter.Skip(1).Select(m => m.Command).ToArray());
+                Assert.Equal(0, inCopter[1].Latitude);
                 var visited = new List<double>();
                 copter.LocationChanged += (s, e) => { lock (visited) visited.Add(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, homeLat + 0.002, homeLng + 0.002)); };
 
