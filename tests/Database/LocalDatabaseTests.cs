@@ -57,8 +57,10 @@ namespace DorreVia.Tests.Database
             Assert.Equal(new[] { "A1", "B2", "C3" }, first.Concat(second).Select(c => c.UnionId));
             Assert.Equal(new[] { "drone B2" }, (await client.GetCoptersAsync(1, 10, filterNameChars: "B")).Select(c => c.Name));
 
-            drones[1].Name = "renamed";
-            await client.UpdateCopterAsync(drones[1]);
+            // renamed as the drone list does it: on the entity of a freshly read page (the added one is still tracked)
+            var listed = (await client.GetCoptersAsync(1, 10))[1];
+            listed.Name = "renamed";
+            await client.UpdateCopterAsync(listed);
             await client.DeleteCopterAsync(drones[0]);
 
             var reopened = Open();
@@ -68,7 +70,7 @@ namespace DorreVia.Tests.Database
         }
 
         [Fact]
-        public async Task Way_line_is_saved_and_loaded_back_with_its_missions()
+        public async Task Way_line_is_saved_loaded_back_and_deleted()
         {
             // as ViewModelLocator registers it; the missions' actions come from it
             if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
@@ -91,6 +93,10 @@ namespace DorreVia.Tests.Database
             Assert.Equal(30.001, goTo.Latitude);
             Assert.Equal(114.002, goTo.Longitude);
             Assert.Equal(40f, goTo.Altitude);
+
+            // deleted as SQLiteDataBaseProvider.DeleteWayLine does, with the entity a page gave it
+            await Open().DeleteFlightPlanAsync(plan);
+            Assert.Empty(await Open().GetFlightPlansAsync(1, 10));
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
         public async Task DeleteFlightPlanAsync(FlightPlan flightPlan)
         {
-            var temp = await _dbContext.Set<FlightPlan>().FirstOrDefaultAsync(x => x.Id.ToString() == flightPlan.Id.ToString());
+            var temp = await _dbContext.Set<FlightPlan>().FirstOrDefaultAsync(x => x.Id == flightPlan.Id);
             if (temp != null)
             {
                 _dbContext.FlightPlan.Remove(temp);
@@ -117,22 +117,22 @@ namespace PrireRa.IndustryToolDesktop.Managers
             {
                 if (!string.IsNullOrEmpty(keywords))
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
                 else
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
             else
             {
                 if (!string.IsNullOrEmpty(keywords))
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Where(c => c.Name.Contains(keywords)).Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
                 else
                 {
-                    temp = _dbContext.Copter.AsNoTracking().Skip((pageNumber - 1) * pageSize).Take(pageSize);
+                    temp = _dbContext.Copter.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
             return new PagedList<Copter>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Copter.Count());
