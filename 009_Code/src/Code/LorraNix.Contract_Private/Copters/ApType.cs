@@ -10,6 +10,11 @@ namespace PrireRa.Copters
         Unknown = 1,
         QuadRotor = 2,
         FixedWing = 3,
-        Helicopter = 4
+        Helicopter = 4,
+        MissionObstacleSystem = 5,
+        // names the desktop (015) uses
+        Undefined = None,
+        P1 = 6,
+        E386 = 7,
     }
 }

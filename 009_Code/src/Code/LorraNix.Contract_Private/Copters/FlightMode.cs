@@ -76,6 +76,23 @@ namespace PrireRa.Copters
         HC_BRAKE,
         HC_THROW,
         HC_AVOID_ADSB,
-        HC_GUIDED_NOGPS
+        HC_GUIDED_NOGPS,
+        // EH 飞控的模式名（航点动作使用）
+        GOTO = 700,
+        SIM_RTL,
+        SETTINGHOME,
+        Exit,
+        Work,
+        GotoPoint,
+        // names the desktop (015) uses
+        Auto = AUTO,
+        Guide = GUIDED,
+        Quick = 800,
+        EH216_Guide,
+        EH216_PHOTO,
+        EH216_AccompanyLockMode,
+        EH216_LOITER_MODE,
+        EH216_RETURN_HOME_MODE,
+        EH216_GotoWPMode,
     }
 }

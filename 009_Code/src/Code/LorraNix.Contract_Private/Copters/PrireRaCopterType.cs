@@ -25,6 +25,19 @@ namespace PrireRa.Copters
         Octopus_1 = 128,
         FixedWing = 200,
         Helicopter = 201,
-        VTOL = 202
+        VTOL = 202,
+        // names the desktop's way-line timing uses
+        Ghost = Ghost_2_0,
+        Bat = Bat_2_0,
+        Mini = Mini184,
+        Max = 203,
+        Jingwei = 204,
+        // names the desktop (015) uses
+        UNDEFINED = Unknown,
+        E386r = 300,
+        EH216,
+        EH216_S_2018,
+        EH216_S_SSJ_2,
+        EH216_S_CANADA_SSJ,
     }
 }
