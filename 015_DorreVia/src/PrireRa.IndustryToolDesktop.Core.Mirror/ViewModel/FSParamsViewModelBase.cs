@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Messages;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;

@@ -99,7 +99,6 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
 namespace PrireRa.IndustryToolDesktop.Models
 {
-    public abstract class PIDParamsBase : ObservableObject { }
 
     public class GeoGuardMonitor
     {

@@ -1,4 +1,3 @@
-using PrireRa.CommercialServices.Clients.Common;
 using GalaSoft.MvvmLight;
 
 namespace PrireRa.IndustryToolDesktop.Models

@@ -1,6 +1,3 @@
-using PrireRa.IndustryToolDesktop.Resources;
-using PrireRa.IndustryToolDesktop.Services;
-using PrireRa.IndustryToolDesktop.ViewModels;
 using System;
 
 namespace PrireRa.IndustryToolDesktop.Models
