@@ -43,7 +43,7 @@ namespace PrireRa.Protocols.MAVLink
             { MSG.VFR_HUD, 20 }, { MSG.COMMAND_LONG, 152 }, { MSG.COMMAND_ACK, 143 }, { MSG.FILE_TRANSFER_PROTOCOL, 84 },
             { MSG.LOG_REQUEST_LIST, 128 }, { MSG.LOG_ENTRY, 56 }, { MSG.LOG_REQUEST_DATA, 116 },
             { MSG.LOG_DATA, 134 }, { MSG.LOG_REQUEST_END, 203 }, { MSG.GPS_RTCM_DATA, 35 }, { MSG.HOME_POSITION, 104 },
-            { MSG.STATUSTEXT, 83 },
+            { MSG.STATUSTEXT, 83 }, { MSG.RAW_IMU, 144 }, { MSG.SCALED_IMU2, 76 }, { MSG.SENSOR_OFFSETS, 134 },
         };
 
         public static ushort Crc(byte[] buffer, int offset, int count, ushort crc = 0xFFFF)

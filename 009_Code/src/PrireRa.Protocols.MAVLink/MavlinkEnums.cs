@@ -12,6 +12,7 @@ namespace PrireRa.Protocols.MAVLink
         public const byte PARAM_VALUE = 22;
         public const byte PARAM_SET = 23;
         public const byte GPS_RAW_INT = 24;
+        public const byte RAW_IMU = 27;
         public const byte ATTITUDE = 30;
         public const byte GLOBAL_POSITION_INT = 33;
         public const byte MISSION_REQUEST = 40;
@@ -30,11 +31,13 @@ namespace PrireRa.Protocols.MAVLink
         public const byte COMMAND_LONG = 76;
         public const byte COMMAND_ACK = 77;
         public const byte FILE_TRANSFER_PROTOCOL = 110;
+        public const byte SCALED_IMU2 = 116;
         public const byte LOG_REQUEST_LIST = 117;
         public const byte LOG_ENTRY = 118;
         public const byte LOG_REQUEST_DATA = 119;
         public const byte LOG_DATA = 120;
         public const byte LOG_REQUEST_END = 122;
+        public const byte SENSOR_OFFSETS = 150;
         public const byte GPS_RTCM_DATA = 233;
         public const byte HOME_POSITION = 242;
         public const byte STATUSTEXT = 253;

@@ -653,7 +653,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (Step == CompassCalibrationStepState.Step2 || Step == CompassCalibrationStepState.Step3)
             {
                 var copter = sender as ICopter;
-                CompassBean data = new CompassBean(copter.AccX, copter.AccY, copter.AccZ, copter.MagX, copter.MagY, copter.MagZ);
+                CompassBean data = new CompassBean(copter.AccX2, copter.AccY2, copter.AccZ2, copter.MagX2, copter.MagY2, copter.MagZ2);
                 _datacompass2.Add(data);
             }
 

@@ -1,12 +1,9 @@
-using PrireRa.Copters.Common.PackDataModels;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.Language;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using MissionPlanner.Attributes;
 using System;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel

@@ -54,6 +54,9 @@ namespace PrireRa.Copters
         protected void OnSystemStatusReceived(SystemStatusReceivedEventArgs e) => SystemStatusReceived?.Invoke(this, e);
         protected void OnBatteryErrorOccurred() => BatteryErrorOccurred?.Invoke(this, BMS.ErrorsInfo);
         protected void OnGotLogData() => GotLogData?.Invoke(this, EventArgs.Empty);
+        protected void OnSensorDataReceived() => SensorDataReceived?.Invoke(this, EventArgs.Empty);
+        protected void OnScaleImu2Received() => ScaleImu2Received?.Invoke(this, EventArgs.Empty);
+        protected void OnSensorOffsetsReceived() => SensorOffsetsReceived?.Invoke(this, EventArgs.Empty);
 
         #endregion
 

@@ -210,6 +210,25 @@ namespace PrireRa.Copters
                     StatusText = MavlinkCodec.ReadChars(r, 50);
                     OnGotLogData();
                     break;
+                case MSG.RAW_IMU:
+                    r.ReadUInt64();
+                    AccX = r.ReadInt16(); AccY = r.ReadInt16(); AccZ = r.ReadInt16();
+                    r.ReadBytes(6);
+                    MagX = r.ReadInt16(); MagY = r.ReadInt16(); MagZ = r.ReadInt16();
+                    OnSensorDataReceived();
+                    break;
+                case MSG.SCALED_IMU2:
+                    r.ReadUInt32();
+                    AccX2 = r.ReadInt16(); AccY2 = r.ReadInt16(); AccZ2 = r.ReadInt16();
+                    r.ReadBytes(6);
+                    MagX2 = r.ReadInt16(); MagY2 = r.ReadInt16(); MagZ2 = r.ReadInt16();
+                    OnScaleImu2Received();
+                    break;
+                case MSG.SENSOR_OFFSETS:
+                    r.ReadBytes(36);
+                    MagOftX = r.ReadInt16(); MagOftY = r.ReadInt16(); MagOftZ = r.ReadInt16();
+                    OnSensorOffsetsReceived();
+                    break;
                 case MSG.HOME_POSITION:
                     HomeLocation = new EHLocation(r.ReadInt32() / 1e7, r.ReadInt32() / 1e7, r.ReadInt32() / 1000f);
                     break;

@@ -1,0 +1,153 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using PrireRa.Protocols.MAVLink;
+using Xunit;
+
+namespace DorreVia.Tests.Parameters
+{
+    public class CalibrationTests
+    {
+        /// <summary>A fake copter that hands the compass view model sensor samples as EHCopter does on RAW_IMU/SCALED_IMU2/SENSOR_OFFSETS.</summary>
+        private class SensorCopter : PrireRa.Copters.FakeCopter
+        {
+            public SensorCopter() : base(10, 100) { }
+
+            public void Offsets(float x, float y, float z)
+            {
+                MagOftX = x; MagOftY = y; MagOftZ = z;
+                OnSensorOffsetsReceived();
+            }
+
+            public void Sample(short[] acc, double[] mag, double[] mag2)
+            {
+                AccX2 = AccX = acc[0]; AccY2 = AccY = acc[1]; AccZ2 = AccZ = acc[2];
+                MagX2 = (short)Math.Round(mag2[0]); MagY2 = (short)Math.Round(mag2[1]); MagZ2 = (short)Math.Round(mag2[2]);
+                OnScaleImu2Received();
+                MagX = (short)Math.Round(mag[0]); MagY = (short)Math.Round(mag[1]); MagZ = (short)Math.Round(mag[2]);
+                OnSensorDataReceived();
+            }
+        }
+
+        private static void WaitFor(Func<bool> condition, int seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public async Task Compass_calibration_fits_the_samples_and_sets_both_compasses_offsets()
+        {
+            using (var copter = new SensorCopter())
+            {
+                await copter.ConnectAsync();
+                await copter.SetParamAsync("COMPASS_OFS2_X", 5);
+                var vm = new CompassCalibrateViewModel { Copter = copter };
+                vm.ViewLoadedCommand.Execute(null);
+                vm.NextStepCommand.Execute(null);
+                Assert.Equal(CompassCalibrationStepState.Step2, vm.Step);
+
+                copter.Offsets(10, 20, 30);
+                double[] c1 = { 100, -50, 30 }, c2 = { -40, 60, 80 };
+                const int n = 420;
+                for (int k = 0; k < n && vm.Step != CompassCalibrationStepState.Result; k++)
+                {
+                    // points spread over a sphere of radius 400 (Fibonacci lattice, visited in a scattered order),
+                    // turned level and nose-down in turn so both the horizontal and the vertical circle fill
+                    int i = k * 97 % n;
+                    double z = 1 - 2 * (i + 0.5) / n, r = Math.Sqrt(1 - z * z), a = i * Math.PI * (3 - Math.Sqrt(5));
+                    double[] u = { r * Math.Cos(a), r * Math.Sin(a), z };
+                    var acc = k % 2 == 0 ? new short[] { 0, 0, -1000 } : new short[] { -1000, 0, 0 };
+                    copter.Sample(acc, new[] { c1[0] + 400 * u[0], c1[1] + 400 * u[1], c1[2] + 400 * u[2] },
+                        new[] { c2[0] + 400 * u[0], c2[1] + 400 * u[1], c2[2] + 400 * u[2] });
+                }
+                Assert.Equal(CompassCalibrationStepState.Result, vm.Step);
+                WaitFor(() => !vm.IsCalculation);
+
+                Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_X"), 10 - 100 - 1, 10 - 100 + 1);
+                Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_Y"), 20 + 50 - 1, 20 + 50 + 1);
+                Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_Z"), 30 - 30 - 1, 30 - 30 + 1);
+                WaitFor(() => copter.GetParamAsync("COMPASS_OFS2_Z").Result != 0);
+                Assert.InRange(await copter.GetParamAsync("COMPASS_OFS2_X"), 5 + 40 - 1, 5 + 40 + 1);
+                Assert.InRange(await copter.GetParamAsync("COMPASS_OFS2_Y"), -60 - 1, -60 + 1);
+                Assert.InRange(await copter.GetParamAsync("COMPASS_OFS2_Z"), -80 - 1, -80 + 1);
+                Assert.True(vm.IsPassed);
+                Assert.True(vm.DeviationBefore > 10);
+            }
+        }
+
+        [Fact]
+        public async Task IMU_six_sided_calibration_steps_through_six_sides_on_the_fake_copter()
+        {
+            using (var copter = new PrireRa.Copters.FakeCopter(10, 100))
+            {
+                await copter.ConnectAsync();
+                var vm = new IMUCalibrateViewModel { SelectedCopter = copter };
+                vm.ViewLoaded.Execute(null);
+                Assert.True(vm.IsNextButtonEnabled);
+                for (int side = 1; side <= 6; side++)
+                {
+                    Assert.False(vm.IsShowedResultView);
+                    vm.DoNextStepCommand.Execute(null);
+                    Assert.Equal(side, vm.Step);
+                }
+                Assert.True(vm.IsShowedResultView);
+                Assert.True(vm.IsResultSuccess);
+                Assert.False(vm.IsShowedNextStepView);
+            }
+        }
+
+        [Fact]
+        public async Task A_drones_sensor_stream_and_calibration_texts_reach_the_calibration_view_models()
+        {
+            using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                var copter = new EHCopter(new UdpConnection("127.0.0.1", ((IPEndPoint)peer.Client.LocalEndPoint).Port));
+                var imu = new IMUCalibrateViewModel { SelectedCopter = copter };
+                int samples = 0, offsets = 0;
+                copter.SensorDataReceived += (s, e) => samples++;
+                copter.SensorOffsetsReceived += (s, e) => offsets++;
+                await copter.ConnectAsync();
+                try
+                {
+                    var receive = peer.ReceiveAsync();
+                    Assert.True(receive.Wait(5000), "no packet from the copter");
+                    var gcs = receive.Result.RemoteEndPoint;
+                    byte seq = 0;
+                    Action<byte, Action<System.IO.BinaryWriter>> send = (id, write) =>
+                    {
+                        var frame = MavlinkCodec.Pack(seq++, 1, 1, id, MavlinkCodec.Payload(write));
+                        peer.Send(frame, frame.Length, gcs);
+                    };
+                    send(MSG.RAW_IMU, w => { w.Write(0UL); foreach (short v in new short[] { 1, 2, -1000, 0, 0, 0, 301, -302, 303 }) w.Write(v); });
+                    send(MSG.SENSOR_OFFSETS, w => { w.Write(new byte[36]); w.Write((short)-11); w.Write((short)12); w.Write((short)-13); });
+                    send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars("STEP3: PLACE STILL WITH NOSE UP", 50)); });
+                    WaitFor(() => imu.Step == 3);
+                    Assert.True(imu.IsNextButtonEnabled);
+                    Assert.Equal(1, samples);
+                    Assert.Equal(1, offsets);
+                    Assert.Equal(-1000, copter.AccZ);
+                    Assert.Equal(-302, copter.MagY);
+                    Assert.Equal(-13f, copter.MagOftZ);
+
+                    send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars("Calibration failed!", 50)); });
+                    WaitFor(() => imu.IsShowedResultView);
+                    Assert.False(imu.IsResultSuccess);
+                }
+                finally
+                {
+                    await copter.DisconnectAsync();
+                }
+            }
+        }
+    }
+}
