@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using log4net;
 using Newtonsoft.Json;
-using NLog;
 using px4uploader;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using TaskTools.Utilities;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
@@ -488,7 +486,7 @@ namespace PrireRa.UserToolkit.Lib
         private async Task<bool> SetTakeoffAAsync(ICopter copter)
         {
             var writeResult = await WriteTakeOffWaypointsAsync(copter).ConfigureAwait(false);
-            return writeResult.Type == MissionReadWriteResultType.OK;
+            return writeResult.Type == MissionReadWriteResultType.Succeeded;
         }
         private async Task SetTakeoffAsync(ICopter copter)
         {
