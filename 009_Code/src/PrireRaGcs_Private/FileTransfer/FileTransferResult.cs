@@ -31,5 +31,15 @@ namespace PrireRa.FileTransfer
         /// 取消
         /// </summary>
         Canceled,
+
+        /// <summary>
+        /// 飞行中不支持
+        /// </summary>
+        NotSupportWhileFlying,
+
+        /// <summary>
+        /// 传输提前关闭
+        /// </summary>
+        ClosedInAdvance,
     }
 }

@@ -34,5 +34,15 @@ namespace PrireRa.FileTransfer
         /// BMS固件文件
         /// </summary>
         FalconBatteryFileware = 0x6,
+
+        /// <summary>
+        /// 主机程序固件(.bin)
+        /// </summary>
+        Killer = 0x7,
+
+        /// <summary>
+        /// BAT电池固件
+        /// </summary>
+        BatBattery = 0x8,
     }
 }

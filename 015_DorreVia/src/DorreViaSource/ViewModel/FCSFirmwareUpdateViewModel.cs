@@ -574,7 +574,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     await
                         ehCopter.SendFileAsync(FileType.Killer, filename, 300000,
                                 _progress);
-                if (result != FileTransferResult.Success)
+                if (result != FileTransferResult.Succeeded)
                 {
                     Result = result == FileTransferResult.NotSupportWhileFlying
                         ? FirmwareUpdateResult.NotSupportWhileFlying
@@ -624,10 +624,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     FileTransferResult result =
                         await
-                            ehCopter.SendFileAsync(FileType.Bootloader, filename,
+                            ehCopter.SendFileAsync(FileType.BootLoader, filename,
                                     300000,
                                     _progress);
-                    if (result != FileTransferResult.Success)
+                    if (result != FileTransferResult.Succeeded)
                     {
                         Result = result == FileTransferResult.NotSupportWhileFlying
                             ? FirmwareUpdateResult.NotSupportWhileFlying
@@ -877,7 +877,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     // 串口号
                     if (e.Name == (ehCopter.Connection as SerialPortConnection).PortName
-                        && e.DeviceType == USBDriveType.COM)
+                        && e.DeviceType == DeviceType.UsbToPort)
                     {
                         if(e.ChangedType == DeviceChangedType.RevmoveComplete
                             && !_hasUnplugin
@@ -885,7 +885,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         {
                             _hasUnplugin = true;
                         }
-                        else if (e.ChangedType == DeviceChangedType.InsertComplete
+                        else if (e.ChangedType == DeviceChangedType.Arrival
                             && !_hasPlugin)
                         {
                             _hasPlugin = true;

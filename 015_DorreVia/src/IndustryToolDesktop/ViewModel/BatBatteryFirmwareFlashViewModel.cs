@@ -107,7 +107,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                                     Window win = sender as Window;
                                     var result = await copter.SendFileAsync(FileType.BatBattery, ofg.FileName, 300000, _progress);
-                                    if (result == FileTransferResult.Success)
+                                    if (result == FileTransferResult.Succeeded)
                                     {
                                         winParent?.Close();
                                         win?.Close();

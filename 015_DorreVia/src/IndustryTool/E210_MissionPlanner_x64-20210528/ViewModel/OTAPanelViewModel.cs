@@ -221,7 +221,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 if (_isCombinedFile)
                     DeleteTempFile();
 
-                if (result == FileTransferResult.Success)
+                if (result == FileTransferResult.Succeeded)
                 {
                     //监控重启设备
                     await Task.Delay(10000).ConfigureAwait(false); //间隔重启
@@ -241,14 +241,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                 switch (result)
                 {
-                    case FileTransferResult.Success: //upload無發生錯誤
+                    case FileTransferResult.Succeeded: //upload無發生錯誤
                         {
                             Result = FirmwareUpdateResult.Succeeded;
                             IsUpdatedSuccessfully = true;
                             Percent = 100;
                             break;
                         }
-                    case FileTransferResult.Cancelled:
+                    case FileTransferResult.Canceled:
                         {
                             Result = FirmwareUpdateResult.UpdateCancel;
                             IsUpdatedSuccessfully = false;

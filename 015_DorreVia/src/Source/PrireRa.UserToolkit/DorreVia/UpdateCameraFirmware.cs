@@ -62,6 +62,8 @@ namespace PrireRa.UserToolkit.Lib
 		Failed,
 		FailedBecauseOfOffline,
 		FailedNoFirmwareFileSelected,
-		FailedRecoveriedParams
+		FailedRecoveriedParams,
+		NotSupportWhileFlying,
+		FailedWhileUploading
 	};
 }
