@@ -7,7 +7,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
     /// <summary>
     /// 错误代码静态文本帮助类
     /// </summary>
-    public static class ErrorStatusStaticResourceHelper
+    public static partial class ErrorStatusStaticResourceHelper
     {
         /// <summary>
         /// 获取BMS的警告信息

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Ioc;
-using Prirera.GPS.Classic;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;

@@ -1,11 +1,6 @@
-using PrireRa.CommercialServices.Clients;
-using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.UltiViews;
-using PrireRa.IndustryToolDesktop.UserInfoUltis;
 using PrireRa.IndustryToolDesktop.ViewModel;
-using PrireRa.IndustryToolDesktop.ViewModel.SimulateFlights;
 using PrireRa.IndustryToolDesktop.Views;
 using System.Windows;
 using System.Windows.Controls;

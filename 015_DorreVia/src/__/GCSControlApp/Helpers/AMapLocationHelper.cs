@@ -10,6 +10,11 @@ namespace PrireRa.IndustryToolDesktop.Helpers
     public static class AMapLocationHelper
     {
         /// <summary>
+        /// 高德Web服务地址(appSettings "AMapRestApiUrl")
+        /// </summary>
+        public static string RestApiUrl { get; set; } = System.Configuration.ConfigurationManager.AppSettings["AMapRestApiUrl"] ?? "http://restapi.amap.com";
+
+        /// <summary>
         /// Get location description by latitude and longitude
         /// </summary>
         /// <param name="lat"></param>
@@ -19,7 +24,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetLocationName(double lat, double lng, int timeoutMillSec)
         {
-            HttpWebRequest httpWebRequest = WebRequest.Create(String.Format("http://restapi.amap.com/v3/geocode/regeo?output=json&location={0},{1}&key={2}&radius=300&extensions=all", lng, lat, "YOUR_AMAP_API_KEY")) as HttpWebRequest;
+            HttpWebRequest httpWebRequest = WebRequest.Create(String.Format(RestApiUrl + "/v3/geocode/regeo?output=json&location={0},{1}&key={2}&radius=300&extensions=all", lng, lat, "YOUR_AMAP_API_KEY")) as HttpWebRequest;
             httpWebRequest.Method = "GET";
             httpWebRequest.UserAgent = "MyGcsApp";
             httpWebRequest.KeepAlive = false;

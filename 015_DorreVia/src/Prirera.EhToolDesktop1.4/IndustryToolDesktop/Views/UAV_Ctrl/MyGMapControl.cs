@@ -10,9 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media.Effects;
 using PrireRa.IndustryToolDesktop.Models;
 using System.Windows.Forms;
-using PrireRa.CommercialServices.Entities.ControlParams.Waypoints;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.Copter.ClientSdk;
 
 namespace PrireRa.IndustryToolDesktop.Views
 {
