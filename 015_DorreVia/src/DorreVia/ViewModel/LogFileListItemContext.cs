@@ -1,26 +1,5 @@
 using PrireRa.Copters;
-using PrireRa.DI;
-using PrireRa.Http.Common;
-using PrireRa.IndustryToolDesktop.Clients.Interfaces;
-using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.IoC;
-using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Models.CopterActions;
-using PrireRa.IndustryToolDesktop.Models.CopterLogsUploadService.Model;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
-using GalaSoft.MvvmLight.Messaging;
-using GMap.NET;
-using GMap.NET.WindowsPresentation;
-using log4net;
-using log4net.Repository.Hierarchy;
-using Microsoft.Win32;
-using Newtonsoft.Json;
-using System.Net.Http;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Interop;
-using System.Windows.Threading;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
