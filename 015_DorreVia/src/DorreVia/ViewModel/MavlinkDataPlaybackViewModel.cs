@@ -1,6 +1,4 @@
-using PrireRa.DI;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.IoC;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight;

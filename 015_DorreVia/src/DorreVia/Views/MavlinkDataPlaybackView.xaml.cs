@@ -20,6 +20,7 @@ namespace PrireRa.IndustryToolDesktop.Views
 			this.Dispatcher.ShutdownStarted += Dispatcher_ShutdownStarted;
 			_handler = new MouseButtonEventHandler(Slider_MouseLeftButtonUp);
 			slider1.AddHandler(UIElement.MouseLeftButtonUpEvent, _handler, true);
+			Loaded += (s, e) => (this.DataContext as MavlinkDataPlaybackViewModel)?.ViewLoadedCommand.Execute(this);
 		}
 
 		/// <summary>
