@@ -29,11 +29,13 @@ namespace PrireRa.Protocols.MAVLink
         public const byte VFR_HUD = 74;
         public const byte COMMAND_LONG = 76;
         public const byte COMMAND_ACK = 77;
+        public const byte FILE_TRANSFER_PROTOCOL = 110;
         public const byte LOG_REQUEST_LIST = 117;
         public const byte LOG_ENTRY = 118;
         public const byte LOG_REQUEST_DATA = 119;
         public const byte LOG_DATA = 120;
         public const byte LOG_REQUEST_END = 122;
+        public const byte GPS_RTCM_DATA = 233;
         public const byte HOME_POSITION = 242;
         public const byte STATUSTEXT = 253;
     }
@@ -54,10 +56,17 @@ namespace PrireRa.Protocols.MAVLink
         DO_PAUSE_CONTINUE = 193,
         DO_DIGICAM_CONTROL = 203,
         DO_MOUNT_CONTROL = 205,
+        PREFLIGHT_CALIBRATION = 241,
         PREFLIGHT_REBOOT_SHUTDOWN = 246,
         MISSION_START = 300,
         COMPONENT_ARM_DISARM = 400,
         GET_HOME_POSITION = 410,
+        VIDEO_START_CAPTURE = 2500,
+        VIDEO_STOP_CAPTURE = 2501,
+        AIRFRAME_CONFIGURATION = 2520,
+        DO_START_MAG_CAL = 42424,
+        DO_CANCEL_MAG_CAL = 42426,
+        ACCELCAL_VEHICLE_POS = 42429,
         /// <summary>
         /// 厂家命令(MAVLink 用户命令区 MAV_CMD_USER_1): 自动充电
         /// </summary>
