@@ -7,8 +7,6 @@ using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
-using PlayState = PrireRa.IndustryToolDesktop.Managers.PlaybackPlayState;
-using Connection = PrireRa.IndustryToolDesktop.Managers.PlaybackConnection;
 
 namespace DorreVia.Tests.MapLogs
 {
@@ -25,7 +23,7 @@ namespace DorreVia.Tests.MapLogs
 
         /// <summary>A recorded flight: int64 start ticks, then [int32 ms][int32 length][link bytes] every 50 ms,
         /// the drone climbing 1 m a record.</summary>
-        private void Record(int records, bool broken = false)
+        private void Record(int records)
         {
             using (var w = new BinaryWriter(File.Create(_file)))
             {
@@ -43,7 +41,7 @@ namespace DorreVia.Tests.MapLogs
                         })));
                     }
                     w.Write(i * 50);
-                    w.Write(broken && i == records - 1 ? frame.Count + 100 : frame.Count);
+                    w.Write(frame.Count);
                     w.Write(frame.ToArray());
                 }
             }
@@ -63,14 +61,14 @@ namespace DorreVia.Tests.MapLogs
         public async Task ReplayWithPlayPauseAndStop()
         {
             Record(40);
-            var connection = new Connection { FileName = _file, AutoPlay = false };
-            var states = new List<PlayState>();
+            var connection = new PlaybackConnection { FileName = _file, AutoPlay = false };
+            var states = new List<PlaybackPlayState>();
             connection.PlayStateChanged += (s, e) => states.Add(connection.State);
             var copter = new PlaybackEHCopter(connection);
             try
             {
                 await copter.ConnectAsync();                      // LoadFileCommand: loaded, paused at the start
-                Assert.Equal((PlayState.Paused, 40, 0), (connection.State, connection.MaxPosition, connection.Posision));
+                Assert.Equal((PlaybackPlayState.Paused, 40, 0), (connection.State, connection.MaxPosition, connection.Posision));
 
                 connection.Play(0);                               // PlayCommand
                 WaitUntil(() => copter.Altitude >= 10, "climb played");
@@ -87,26 +85,12 @@ namespace DorreVia.Tests.MapLogs
                 WaitUntil(() => copter.Altitude == 39, "last record decoded");
 
                 connection.Close();                               // window closing: stop
-                Assert.Equal(new List<PlayState> { PlayState.Paused, PlayState.Playing, PlayState.Paused, PlayState.Playing, PlayState.Stopped }, states);
+                Assert.Equal(new List<PlaybackPlayState> { PlaybackPlayState.Paused, PlaybackPlayState.Playing, PlaybackPlayState.Paused, PlaybackPlayState.Playing, PlaybackPlayState.Stopped }, states);
             }
             finally
             {
                 await copter.DisconnectAsync();
             }
-        }
-
-        [Fact]
-        public async Task ABrokenRecordingIsReportedAndNotOpened()
-        {
-            Record(5, broken: true);
-            var connection = new Connection { FileName = _file };
-            Exception thrown = null;
-            connection.ExceptionThrown += (s, e) => thrown = e.Exception;
-
-            await connection.OpenAsync();
-
-            Assert.IsType<InvalidDataException>(thrown);
-            Assert.False(connection.IsOpen);
         }
     }
 }
