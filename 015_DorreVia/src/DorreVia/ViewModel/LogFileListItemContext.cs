@@ -28,6 +28,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         /// <summary>
+        /// 飞行日志时间(本地日志列表按它倒序)
+        /// </summary>
+        public System.DateTime DateTime
+        {
+            get { return _LogFileListItem?.TimeUtc ?? default(System.DateTime); }
+        }
+
+        /// <summary>
         /// 是否已经下载
         /// </summary>
         private bool _IsDownloaded;
