@@ -8,7 +8,6 @@ namespace PrireRa.IndustryToolDesktop.Models
 
     using GMap.NET.WindowsPresentation;
     using GMap.NET;
-    using PrireRa.IndustryToolDesktop.Actions;
 
 
     //禁飞区
