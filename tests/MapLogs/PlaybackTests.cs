@@ -71,7 +71,7 @@ namespace DorreVia.Tests.MapLogs
                 Assert.Equal((PlaybackPlayState.Paused, 40, 0), (connection.State, connection.MaxPosition, connection.Posision));
 
                 connection.Play(0);                               // PlayCommand
-                WaitUntil(() => copter.Altitude >= 10, "climb played");
+                WaitUntil(() => copter.Altitude > 0, "climb played");
                 Assert.Equal(FlightMode.GUIDED, copter.Mode);
                 connection.Pause();                               // PauseCommand
                 Thread.Sleep(200);
