@@ -31,3 +31,28 @@ namespace System.Windows.Controls
     {
     }
 }
+
+namespace System.Windows
+{
+    // the base of the program's App, whose static language manager the copter model's status-text path reads
+    public class Application
+    {
+        public ResourceDictionary Resources { get; set; }
+
+        protected virtual void OnStartup(StartupEventArgs e)
+        {
+        }
+    }
+
+    public class StartupEventArgs : EventArgs
+    {
+    }
+
+    public class ResourceDictionary
+    {
+    }
+
+    public class Window
+    {
+    }
+}

@@ -11,7 +11,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetStatusErrorText(string statusText)
         {
-            return App.LangMgr.GetResource(statusText?.Trim());
+            return App.LangMgr?.GetResource(statusText?.Trim());
         }
     }
 }

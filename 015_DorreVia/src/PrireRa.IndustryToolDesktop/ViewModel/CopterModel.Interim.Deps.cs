@@ -112,10 +112,9 @@ namespace PrireRa.IndustryToolDesktop.Models
 
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
-    public static class ErrorStatusStaticResourceHelper
+    public static partial class ErrorStatusStaticResourceHelper
     {
         public static System.Collections.Generic.IEnumerable<string> GetBMSWarningTexts(this CopterImplSharedPart copter) => null;
-        public static string GetStatusErrorText(string text) => null;
     }
 }
 
