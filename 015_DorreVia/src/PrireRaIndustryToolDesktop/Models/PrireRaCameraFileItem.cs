@@ -30,31 +30,31 @@ namespace PrireRa.IndustryToolDesktop.Models
         public bool IsExisted
         {
             get => _IsExisted;
-            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69244), ref _IsExisted, value);
+            set => Set(nameof(IsExisted), ref _IsExisted, value);
         }
 
         public float DownloadPercent
         {
             get => _DownloadPercent;
-            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69266), ref _DownloadPercent, value);
+            set => Set(nameof(DownloadPercent), ref _DownloadPercent, value);
         }
 
         public bool IsSelected
         {
             get => _IsSelected;
-            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(45638), ref _IsSelected, value);
+            set => Set(nameof(IsSelected), ref _IsSelected, value);
         }
 
         public byte[] Thumbnail
         {
             get => _Thumbnail;
-            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69300), ref _Thumbnail, value);
+            set => Set(nameof(Thumbnail), ref _Thumbnail, value);
         }
 
         public bool IsDownloading
         {
             get => _IsDownloading;
-            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69322), ref _IsDownloading, value);
+            set => Set(nameof(IsDownloading), ref _IsDownloading, value);
         }
     }
 }

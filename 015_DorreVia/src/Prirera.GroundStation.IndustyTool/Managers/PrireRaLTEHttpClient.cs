@@ -24,6 +24,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
     /// </summary>
     internal class PrireRaLTEHttpClient
     {
+        public const string METHOD_GET = "GET";
+        public const string METHOD_POST = "POST";
 
         private bool? isConnected = false;
         public event Action<NetworkStream> ConnectionBuilt;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
-using PrireRa.EhCopterDll;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
@@ -11,11 +10,19 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// 雾化
         /// </summary>
         Atomizer  =1    ,
+        /// <summary>
+        /// 拍照
+        /// </summary>
+        CaptureImag = 2,
 
         /// <summary>
         /// 电磁炮
         /// </summary>
         Em_Shooting =3   ,
+        /// <summary>
+        /// 变焦（1 缩小, 2 放大）
+        /// </summary>
+        Ptz = 4,
         /// <summary>
         /// 开启关闭记录
         /// </summary>
@@ -63,6 +70,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// <summary>
         /// WBid切换
         /// </summary>
+        /// <summary>
+        /// 视频码率配置
+        /// </summary>
+        VedioConfig = 16,
         WBIDCmdType = 17,
         /// <summary>
         /// 局部放大
@@ -80,6 +91,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// 设置照片水印参数
         /// </summary>
         WaterLableSet = 21,
+        /// <summary>
+        /// 照片色彩
+        /// </summary>
+        SetPhotoColour = 22,
+        /// <summary>
+        /// 照片码率与质量
+        /// </summary>
+        SetPhotoConfig = 23,
         /// <summary>
         /// 录像水印使能
         /// </summary>
@@ -191,11 +210,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         context.ReplyData = MavLinkPacketForCamera.Data;
                         if (isSuccess || isTimeSync)
                         {
-                            context.Result = Result.Success;
+                            context.Result = Result.Succeeded;
                         }
                         else
                         {
-                            context.Result = Result.Fail;
+                            context.Result = Result.Failed;
                         }
 
                          context.Signal.Set();

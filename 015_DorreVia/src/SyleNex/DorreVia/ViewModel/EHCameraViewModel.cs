@@ -608,7 +608,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 RequestingForRecording = true;
 
-                await SendCommandAsync(CMDTYPE.Record, 0x01);
+                await SendCommandAsync(CMDTYPE.StartRecord, 0x01);
 
                 RequestingForRecording = false;
             }
@@ -621,7 +621,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 RequestingForRecording = true;
 
-                await SendCommandAsync(CMDTYPE.Record, 0x02);
+                await SendCommandAsync(CMDTYPE.StartRecord, 0x02);
 
                 RequestingForRecording = false;
             }
@@ -635,7 +635,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 RequestingForTakingPhoto = true;
 
                 var result = await SendCommandAsync(CMDTYPE.CaptureImag, 0x01);
-                if (result.Item1 == Result.Success)
+                if (result.Item1 == Result.Succeeded)
                 {
                     PlayTakePicSound();
                 }
@@ -669,11 +669,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             DateTime dt = DateTime.Now;
 
             var result = await SendCommandAsync(CMDTYPE.SyncTime, 1, (byte)(dt.Year % 100), (byte)dt.Month, (byte)dt.Day, 5, token);
-            if (result.Item1 == Result.Success)
+            if (result.Item1 == Result.Succeeded)
             {
                 result = await SendCommandAsync(CMDTYPE.SyncTime, 2, (byte)dt.Hour, (byte)dt.Minute, (byte)dt.Second, 5, token);
             }
-            if (result.Item1 != Result.Success)
+            if (result.Item1 != Result.Succeeded)
             {
                 LogHelper.MainLog.Debug("sync time failed");
             }
@@ -695,7 +695,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             IsAllowedChangeVideoKbps = false;
             var result = await SendCommandAsync(CMDTYPE.GetImageConfig, 0x01, 0, 0, 0, 3, token);
-            if (result.Item1 == Result.Success)
+            if (result.Item1 == Result.Succeeded)
             {
                 _VideoKbps = ((int)result.Item2[2] * 10 + (int)result.Item2[3]) * 100;
                 UpdateSelectedVideKbpsIndex(_VideoKbps.Value);
@@ -713,7 +713,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             LogHelper.MainLog.Debug("SendGetFirmVersionCommand");
 
             var result = await SendCommandAsync(CMDTYPE.GetFirmVer, 1, 0, 0, 0, 2, token);
-            if (result.Item1 == Result.Success)
+            if (result.Item1 == Result.Succeeded)
             {
                 GimbalFirmVer = string.Format(EnIndustryTool.GimbalFirmVerFormat, result.Item2[0], result.Item2[1], result.Item2[2]);
             }
@@ -728,14 +728,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             // Part1:计算出总容量大小
             {
                 var result = await SendCommandAsync(CMDTYPE.GetSDTotalSpace, 0, 0, 0, 0, 0, token);
-                if (result.Item1 == Result.Success)
+                if (result.Item1 == Result.Succeeded)
                 {
                     var buffer = new byte[] { result.Item2[4], result.Item2[3], result.Item2[2], result.Item2[1] };
                     Capacity = (UInt16)(BitConverter.ToInt32(buffer, 0) / 1024f);
 
                     // Part2:计算出可用空间大小(包含在总容量之中)
                     result = await SendCommandAsync(CMDTYPE.GetSDFreeSpace, 0, 0, 0, 0, 0, token);
-                    if (result.Item1 == Result.Success)
+                    if (result.Item1 == Result.Succeeded)
                     {
                         buffer[0] = result.Item2[4];
                         buffer[1] = result.Item2[3];
@@ -768,7 +768,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             IsAllowedChangePhotoKbps = false;
             var result = await SendCommandAsync(CMDTYPE.SetPhotoColour, 0x01, isHigh ? (byte)0 : (byte)1, 0, 0, 3, token);
-            if (result.Item1 == Result.Success)
+            if (result.Item1 == Result.Succeeded)
             {
                 _PhotoKbpsLevel = isHigh ? 0 : 1;
                 UpdateSelectedVideKbpsIndex(_VideoKbps.Value);
@@ -787,7 +787,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             IsAllowedChangePhotoQuality = false;
             var result = await SendCommandAsync(CMDTYPE.SetPhotoConfig, 0x02, level, 0, 0, 3, token);
-            if (result.Item1 == Result.Success)
+            if (result.Item1 == Result.Succeeded)
             {
                 _PhotoQualityLevel = level;
                 UpdateSelectedVideKbpsIndex(_VideoKbps.Value);
@@ -806,7 +806,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             IsAllowedRequestFormatSd = false;
 
-            await SendCommandAsync(CMDTYPE.FormatSD, 0, 0, 0, 0, 0);
+            await SendCommandAsync(CMDTYPE.Format, 0, 0, 0, 0, 0);
 
             IsAllowedRequestFormatSd = true;
         }
@@ -820,7 +820,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 IsUpdatingFirmware = true;
                 StepUpdatingFirmware = 0;
                 var result = await SendCommandAsync(CMDTYPE.FirmUpdate, 0x00, 0, 0, 0, 1, token, int.MaxValue);
-                if (result.Item1 == Result.Success)
+                if (result.Item1 == Result.Succeeded)
                 {
                     StepUpdatingFirmware = MaxStepUpdatingFirmware;
 
