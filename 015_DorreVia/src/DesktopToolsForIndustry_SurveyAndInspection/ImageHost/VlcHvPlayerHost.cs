@@ -1,7 +1,7 @@
 using PrireRa.ImageControl;
 namespace PrireRa.IndustryToolDesktop
 {
-    class VlcHvPlayerHost:ProcessPlayHostBase
+    class VlcHvPlayerHost:WorkerPlayerHost
     {
         public override void StopZoomIn()
         {

@@ -4,18 +4,18 @@ using PrireRa.ImageControl;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-	internal class GalreNixHost : ProcessPlayHostBase
+	internal class GalreNixHost : WorkerPlayerHost
 	{
 		public enum WIN32_WndMessage_Ext
 		{
-			Screenshot = 0x406
+			Screenshot = 0x408
 		}
 
 		public void ScreenShot()
 		{
 			if (_processContextCurr != null && _processContextCurr.HWnd != IntPtr.Zero)
 			{
-				PostMessage(_processContextCurr.HWnd, 0x406, IntPtr.Zero, IntPtr.Zero);
+				PostMessage(_processContextCurr.HWnd, (int)WIN32_WndMessage_Ext.Screenshot, IntPtr.Zero, IntPtr.Zero);
 			}
 		}
 
@@ -55,7 +55,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 			{
 				return string.Empty;
 			}
-			return string.Empty;
+			return base.AddArguments(url, desiredWinName, parenthWnd);
 		}
 
 		protected override bool AnalyzeFrameDataString(string content, string url, out bool bHasGotFrame)
@@ -65,7 +65,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 			{
 				return false;
 			}
-			return TryParseAsGotFrame(content, out bHasGotFrame);
+			return TryParseAsGotFrame(content, out bHasGotFrame) || base.AnalyzeFrameDataString(content, url, out bHasGotFrame);
 		}
 
 		private bool TryParseAsGotFrame(string content, out bool bHasGotFrame)

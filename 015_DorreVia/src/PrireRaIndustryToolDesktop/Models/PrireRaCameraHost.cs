@@ -38,9 +38,9 @@ namespace PrireRa.IndustryToolDesktop.Models
                 var uriScheme = url2Read.Scheme.ToLower();
                 if (uriScheme == "rtsp" || uriScheme == "udp")
                 {
-                    return fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69352) + url +
-                           fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69362) + desiredWinName +
-                           fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(69430);
+                    return "-i " + url +
+                           " -window_title " + desiredWinName +
+                           " -noborder";
                 }
 
                 return string.Empty;
@@ -66,7 +66,7 @@ namespace PrireRa.IndustryToolDesktop.Models
 
                 if (textArray5[1].EndsWith(" kb/s"))
                 {
-                    if (!int.TryParse(textArray5[1].Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50768), string.Empty),
+                    if (!int.TryParse(textArray5[1].Replace(" kb/s", string.Empty),
                             out var num21))
                     {
                         return false;
@@ -77,11 +77,11 @@ namespace PrireRa.IndustryToolDesktop.Models
                     return false;
                 }
 
-                if (textArray5[3].EndsWith(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50776)))
+                if (textArray5[3].EndsWith("KB sq"))
                 {
                     if (!int.TryParse(
-                            textArray5[3].Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50784), string.Empty)
-                                .Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50776), string.Empty),
+                            textArray5[3].Replace("vq", string.Empty)
+                                .Replace("KB sq", string.Empty),
                             out var num22))
                     {
                         return false;
@@ -93,7 +93,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                     }
                     else if (
                         long.TryParse(
-                            textArray5[1].Replace(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(50768), string.Empty)
+                            textArray5[1].Replace(" kb/s", string.Empty)
                                 .Trim(), out var num23))
                     {
                         if (timeSpan.TotalSeconds <= 3.0 || _fd != num23)

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using PrireRa.ImageControl;
+using static PrireRa.ImageControl.ProtocolContact;
 using log4net;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
@@ -9,8 +10,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     /// <summary>
     /// 红外相机播放宿主包装器
     /// </summary>
-    class InfraredCameraPlayerHost : ProcessPlayHostBase
+    class InfraredCameraPlayerHost : WorkerPlayerHost
     {
+        // 红外播放程序 (013) 输出的操作结果行的开头
+        private const string RESULT_BEGIN_RECORDING = "ReplyStartRecording";
+        private const string RESULT_END_RECORDING = "ReplyStopRecording";
+        private const string RESULT_TAKE_PIC = "ReplyTakePic";
+
         /// <summary>
         /// 响应获取指定像素点温度的事件参数
         /// </summary>
@@ -260,7 +266,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
                 else
                 {
-                    return string.Empty;
+                    return base.AddArguments(url, desiredWinName, parenthWnd);
                 }
             }
             catch (Exception)
@@ -314,7 +320,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
 
                 //解析是否获得当前帧对象
-                return TryParseAsGotFrame(content, out bHasGotFrame);
+                return base.AnalyzeFrameDataString(content, url, out bHasGotFrame);
             }
 
             return false;
@@ -381,7 +387,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             x = y = 0;
             temp = 0;
             //解析是否是点温
-            if (!string.IsNullOrEmpty(content) && content.StartsWith("point="))
+            if (!string.IsNullOrEmpty(content) && content.StartsWith("ReplyPointTemp "))
             {
                 string[] ar = content.Split(new char[] { ' ' });
                 if (ar.Length >= 4 &&
@@ -407,7 +413,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             e = null;
 
             //解析是否是温度状态报文
-            if (!string.IsNullOrEmpty(content) && content.StartsWith("transport="))
+            if (!string.IsNullOrEmpty(content) && content.StartsWith("ReplyTempState "))
             {
                 string[] ar = content.Split(new char[] { ' ' });
                 //transport= 33.2 26.9 29.9 284 143 27 78
@@ -525,7 +531,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             e = null;
             
             //解析是否是彩条和录制状态报文
-            if (!string.IsNullOrEmpty(content) && content.StartsWith("colorStatus="))
+            if (!string.IsNullOrEmpty(content) && content.StartsWith("ReportColorIDAndRecordingStatus "))
             {
                 string[] ar = content.Split(new char[] { ' ' });
                 int colorId, recording;
