@@ -2,9 +2,7 @@ using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.ViewModels;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.IndustryToolDesktop.Views.UCs;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using System;
@@ -341,7 +339,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 int nCount = Count / 6;
                 for (int i = 0; i < nCount; i++)
                 {
-                    int index = i * 6 + 2 + i % 2 == 0 ? 0 : 3;
+                    int index = i * 6 + 2 + (i % 2 == 0 ? 0 : 3);
                     ChangedTakePictureWpToNewPitch(this[index], PTZPitchAngle1.Value);
                 }
             }
@@ -361,7 +359,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 int nCount = Count / 6;
                 for (int i = 0; i < nCount; i++)
                 {
-                    int index = i * 6 + 2 + i % 2 == 0 ? 3 : 0;
+                    int index = i * 6 + 2 + (i % 2 == 0 ? 3 : 0);
                     ChangedTakePictureWpToNewPitch(this[index], PTZPitchAngle3.Value);
                 }
             }
