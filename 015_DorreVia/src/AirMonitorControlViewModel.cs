@@ -1,5 +1,4 @@
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.VersionControl.Model;
 using GalaSoft.MvvmLight.Command;
 using Newtonsoft.Json;
 using System;

@@ -10,7 +10,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     using PrireRa.Copters;
     using GalaSoft.MvvmLight.Command;
 
-    using PrireRa.IndustryToolDesktop.Language;
 
     /// <summary>
     /// 开仓、关仓控制ViewModel
@@ -117,7 +116,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private async Task DoCastWarehouseAsync(EHCopter ehCopter, bool isOpen)
         {
-            var wZ = EhMessengerHelper.m_Tr;
+            var wZ = "TR";
             byte[] tempStrBytes = System.Text.Encoding.ASCII.GetBytes(wZ);
             byte[] data = new byte[] { 0x06, 0x00, 0x00, (byte)(isOpen ? 0x01 : 0x00), 0x00, 0x01, tempStrBytes[0], tempStrBytes[1] };
             await ehCopter.GetCANDataAsync(112, data, data.Length, 0);

@@ -13,34 +13,16 @@ using LoadDevice = PrireRa.Copters.EHCopter.LoadDevice;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-    public abstract class LoadControlViewModelBase : ViewModelBase
-    {
-        protected SynchronizationContext _uiContext;
-        public LoadControlViewModelBase(SynchronizationContext uiContext, LoadDevice loadDevice) { _uiContext = uiContext; LoadDevice = loadDevice; }
-        public string ResourceKeyForName { get; set; }
-        public bool IsEnabled { get; set; }
-        public CopterModel SelectedCopterModel { get; set; }
-        public LoadDevice LoadDevice { get; protected set; }
-        public virtual Task<bool> TryInit(CopterModel copterModel, CancellationToken token) => Task.FromResult(true);
-        public virtual void Dispose() { }
-    }
     public abstract class CameraControlViewModelBase : LoadControlViewModelBase { public CameraControlViewModelBase(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class BallCameraControlViewModel : CameraControlViewModelBase { public BallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class SYLANEXZoomCameraControlViewModel : CameraControlViewModelBase { public SYLANEXZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class SYLANEXZoomCameraWith360PTZControlViewModel : CameraControlViewModelBase { public SYLANEXZoomCameraWith360PTZControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class InfraredCameraControlViewModel2 : CameraControlViewModelBase { public InfraredCameraControlViewModel2(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class PrireRaBallCameraControlViewModel : CameraControlViewModelBase { public PrireRaBallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class PrireRaZoomCameraControlViewModel : CameraControlViewModelBase { public PrireRaZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class Z36NZoomCameraControlViewModel : CameraControlViewModelBase { public Z36NZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class T2D_10XZoomCameraControlViewModel : CameraControlViewModelBase { public T2D_10XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class Viewpro30XZoomCameraControlViewModel : CameraControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class CastWarehouseControlViewModel : LoadControlViewModelBase { public CastWarehouseControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class PrireRaSpeakerControlViewModel : LoadControlViewModelBase { public PrireRaSpeakerControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class SearchlightControlViewModel : LoadControlViewModelBase { public SearchlightControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class AirMonitorControlViewModel : LoadControlViewModelBase { public AirMonitorControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class RadarControlViewModel : LoadControlViewModelBase { public RadarControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PrireRaUnhookControlViewModel : LoadControlViewModelBase { public PrireRaUnhookControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PEPControlViewModel : LoadControlViewModelBase { public PEPControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
 

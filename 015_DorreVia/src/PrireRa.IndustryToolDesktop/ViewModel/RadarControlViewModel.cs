@@ -1,5 +1,4 @@
 using PrireRa.ImageControl;
-using PrireRa.IndustryToolDesktop.ImagePlayer;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight.CommandWpf;
 using System.CodeDom.Compiler;

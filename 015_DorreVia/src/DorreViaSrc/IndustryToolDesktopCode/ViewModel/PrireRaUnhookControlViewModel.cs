@@ -84,7 +84,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             byte[] byte4_11_data = new byte[8] { 0x00, 0x00, 0x04, byte3, 0x00, 0x00, 0x47, 0x54 };
             byte translation_byte = 0x70;
-            var byte7_14_data = await ehCopter.GetCANDataAsync(translation_byte, byte4_11_data);
+            var byte7_14_data = await ehCopter.GetCANDataAsync(translation_byte, byte4_11_data, byte4_11_data.Length);
             return byte7_14_data;
         }
 

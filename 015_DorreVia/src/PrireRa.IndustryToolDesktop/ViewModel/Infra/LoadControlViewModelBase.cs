@@ -11,7 +11,6 @@ using PrireRa.Copters;
 using static PrireRa.Copters.EHCopter;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Mvvm;
 using PrireRa.IndustryToolDesktop.Views;
 using PrireRa.IndustryToolDesktop.Views.AlertView;
 using GalaSoft.MvvmLight;

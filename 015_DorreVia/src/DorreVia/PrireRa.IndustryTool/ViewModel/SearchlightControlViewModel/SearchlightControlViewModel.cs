@@ -1,5 +1,4 @@
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Model.DeviceClasses;
 using System;
 using System.Text;
 using System.Threading;

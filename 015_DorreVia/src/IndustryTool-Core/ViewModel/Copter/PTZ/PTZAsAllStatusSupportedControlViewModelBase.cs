@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Resources;
-using PrireRa.IndustryToolDesktop.Utils.Extensions;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 

@@ -1,8 +1,5 @@
-using PrireRa.Copter.ClientSdk;
-using PrireRa.CopterExtend;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.Log;
 using PrireRa.Protocols;
 using GalaSoft.MvvmLight.Command;
 using System;

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using Xunit;
+
+namespace DorreVia.Tests.Payloads
+{
+    public class PayloadCommandTests
+    {
+        // The copter the payload view models talk to. EHCopter has no CAN pass-through of its own (the vendor's
+        // frame is not in the repo), so this one takes the CAN frames as the payload boards would and answers them.
+        private sealed class CanCopter : EHCopter
+        {
+            public readonly List<(byte Cmd, byte[] Data)> Sent = new List<(byte, byte[])>();
+            public Func<byte, byte[], byte[]> Board = (cmd, data) => null;
+
+            public CanCopter() : base(new TcpConnection("127.0.0.1", 1), false, false) { }
+
+            public override Task<byte[]> GetCANDataAsync(byte cmd, byte[] data, int dataLen, int millisecondsTimeout = 10000)
+            {
+                lock (Sent) Sent.Add((cmd, data.Take(dataLen).ToArray()));
+                return Task.FromResult(Board(cmd, data));
+            }
+
+            public int Count { get { lock (Sent) return Sent.Count; } }
+        }
+
+        private static readonly SynchronizationContext Ui = new SynchronizationContext();
+
+        private static T Payload<T>(Func<SynchronizationContext, EHCopter.LoadDevice, T> create, CanCopter copter, string sn, string firmware = null)
+            where T : LoadControlViewModelBase
+        {
+            var device = new EHCopter.LoadDevice { SNCode = sn };
+            if (firmware != null) device.SubFirmwareVersions.Add(new EHCopter.SubFirmware { FirmwareVersion = firmware });
+            var vm = create(Ui, device);
+            vm.SelectedCopterModel = new CopterModel(Ui) { Copter = copter };
+            return vm;
+        }
+
+        private static void Run(ICommand command, CanCopter copter, int frames)
+        {
+            command.Execute(null);
+            WaitFor(() => copter.Count >= frames);
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while (!done() && DateTime.UtcNow < until) Thread.Sleep(20);
+        }
+
+        [Fact]
+        public void SearchlightTurnsOnAndOffOverCan()
+        {
+            var copter = new CanCopter();
+            var vm = Payload((c, d) => new SearchlightControlViewModel(c, d), copter, "0f259078");
+            Run(vm.TurnOnLightCommand, copter, 1);
+            Run(vm.TurnOffLightCommand, copter, 2);
+            Assert.Equal((byte)0x70, copter.Sent[0].Cmd);
+            Assert.Equal(new byte[] { 0, 0, 0, 1, 0, 0, (byte)'G', (byte)'8' }, copter.Sent[0].Data);
+            Assert.Equal(new byte[] { 0, 0, 0, 0, 0, 0, (byte)'G', (byte)'8' }, copter.Sent[1].Data);
+        }
+
+        [Fact]
+        public void CastWarehouseOpensThenClosesItsGate()
+        {
+            var copter = new CanCopter();
+            var vm = Payload((c, d) => new CastWarehouseControlViewModel(c, d), copter, "77ea8334");
+            Run(vm.OpenTheGateCommand, copter, 10);
+            Assert.Equal(10, copter.Count);
+            Assert.All(copter.Sent, f => Assert.Equal(112, f.Cmd));
+            Assert.Equal(new byte[] { 1, 1, 1, 1, 1, 0, 0, 0, 0, 0 }, copter.Sent.Select(f => f.Data[3]).ToArray());
+        }
+
+        [Fact]
+        public async Task UnhookReadsItsStateAndLocksOn()
+        {
+            var copter = new CanCopter();
+            bool hooked = false;
+            copter.Board = (cmd, data) =>
+            {
+                if (data[1] == 0) hooked = data[3] == 1;               // 0: act (0 release, 1 lock)
+                return new byte[] { 0x70, data[1], 4, (byte)(hooked ? 1 : 0), 0, 0, 0x47, 0x54 };
+            };
+            var vm = Payload((c, d) => new PrireRaUnhookControlViewModel(c, d), copter, "b6b46d30");
+            Assert.True(await vm.TryInit(vm.SelectedCopterModel, CancellationToken.None));
+            Assert.True(vm.IsSupportedStateFeedBack);
+            Assert.True(vm.IsUnhooked);
+            Run(vm.LockOnCommand, copter, 3);
+            WaitFor(() => !vm.IsUnhooked);
+            Assert.Equal(new byte[] { 0, 0, 4, 1, 0, 0, 0x47, 0x54 }, copter.Sent[1].Data);
+            Assert.False(vm.IsUnhooked);
+        }
+
+        [Fact]
+        public async Task PtzBoardReportsItsModesWhenItsFirmwareSupportsIt()
+        {
+            var copter = new CanCopter { Board = (cmd, data) => cmd == 51 ? new byte[] { 0, 0b00001, 0b10010, 0b00100, 0, 0, 0x02, 0 } : null };
+            var vm = Payload((c, d) => new SearchlightControlViewModel(c, d), copter, "0f259078", "1.3.450");
+            await vm.TryInit(vm.SelectedCopterModel, CancellationToken.None);
+            Assert.Equal(51, copter.Sent.Single().Cmd);
+            Assert.True(vm.IsSupportedAllStatusReport);
+            Assert.True(vm.Roll.IsCANChannel);
+            Assert.True(vm.Pitch.IsLocked && vm.Pitch.IsFollowedHead);
+            Assert.True(vm.Yaw.IsSmoothSoft);
+            Assert.True(vm.IsInCalibration);
+
+            // older board firmware: no status request
+            var old = new CanCopter();
+            var vmOld = Payload((c, d) => new SearchlightControlViewModel(c, d), old, "0f259078", "1.3.400");
+            await vmOld.TryInit(vmOld.SelectedCopterModel, CancellationToken.None);
+            Assert.Empty(old.Sent);
+        }
+    }
+}
