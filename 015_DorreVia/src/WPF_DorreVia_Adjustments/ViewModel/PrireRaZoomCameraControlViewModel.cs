@@ -13,7 +13,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public PrireRaZoomCameraControlViewModel(SynchronizationContext uiContext, LoadDevice loadDevice) : base(uiContext, loadDevice)
         {
             _ipLastNum = 14;
-            _localImageUrlFormat ="dhAsdczx".IGet(49112);
+            _localImageUrlFormat ="rtsp://{0}/live";
             _isSupportedRtmp = false;
         }
 

@@ -101,7 +101,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             _TestTimeSpan = 3;
             _TestDeadTime = 10;
             _ipLastNum = 10;
-            _localImageUrlFormat = "http://{ip}/userdata/{filename}";
+            _localImageUrlFormat = "http://{0}/userdata/{{filename}}";
             _isSupportedRtmp = true;
         }
 

@@ -428,13 +428,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 case PTZSliderParamChangedMvvmMsg.PTZSliderType.Yaw:
                     {
                         ResetCameraRollCommand.Execute(null);
-                        IsPTZYawSliderAutoResetToMiddle = e.Value == PTZSliderParamChangedMvvmMsg.ParamValue.ResetToMiddleWhenMouseUp;
+                        IsPTZYawSliderAutoResetToMiddle = e.Value == PTZSliderParamChangedMvvmMsg.ParamValue.AutoMove;
                         break;
                     }
                 case PTZSliderParamChangedMvvmMsg.PTZSliderType.Pitch:
                     {
                         ResetCameraPitchCommand.Execute(null);
-                        IsPTZPitchSliderAutoResetToMiddle = e.Value == PTZSliderParamChangedMvvmMsg.ParamValue.ResetToMiddleWhenMouseUp;
+                        IsPTZPitchSliderAutoResetToMiddle = e.Value == PTZSliderParamChangedMvvmMsg.ParamValue.AutoMove;
                         break;
                     }
             }
