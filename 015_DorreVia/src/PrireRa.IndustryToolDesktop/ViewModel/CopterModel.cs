@@ -394,7 +394,7 @@ namespace PrireRa.IndustryToolDesktop.Models
 
                 //填补飞机以前全部不上传负载了 ，导致下面的负载版本都不可见了
 
-                allInstances.Add(new PrireRaSpeakerControlViewModel(_uiContext, new LoadDevice() { SNCode = "90ea8d29" })
+                allInstances.Add(new LoudSpeakerControlViewModel(_uiContext, new LoadDevice() { SNCode = "90ea8d29" })
                 {
                     ResourceKeyForName = "Speaker",
                     SelectedCopterModel = this
@@ -474,7 +474,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                         break;
                     case "90ea8d29":
 
-                        loadDeviceInstances.Add(new PrireRaSpeakerControlViewModel(uiContext, loadDevice)
+                        loadDeviceInstances.Add(new LoudSpeakerControlViewModel(uiContext, loadDevice)
                         {
                             ResourceKeyForName = "Speaker",
                             SelectedCopterModel = copterModel

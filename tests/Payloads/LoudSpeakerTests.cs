@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Threading;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using Xunit;
+
+namespace DorreVia.Tests.Payloads
+{
+    public class LoudSpeakerTests
+    {
+        // 2.5 s of 8 kHz 16-bit mono PCM
+        private static string WriteWav()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "speaker-" + Guid.NewGuid().ToString("N") + ".wav");
+            int data = 8000 * 2 * 5 / 2;
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write("RIFF".ToCharArray()); w.Write(36 + data); w.Write("WAVEfmt ".ToCharArray());
+                w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+                w.Write("data".ToCharArray()); w.Write(data); w.Write(new byte[data]);
+            }
+            return path;
+        }
+
+        [Fact]
+        public void LoudspeakerPlaysAWavFileThroughTheAudioSdkAndPauses()
+        {
+            var wav = WriteWav();
+            // CopterModel maps the speaker's serial code to this view model (as PrireRaSpeakerControlViewModel)
+            var vm = new LoudSpeakerControlViewModel(new SynchronizationContext(), new EHCopter.LoadDevice { SNCode = "90ea8d29" });
+            try
+            {
+                vm.SelectedPlayItem = new PlayItem { Name = "test", Filename = wav };
+                vm.PlayCommand.Execute(null);
+                var until = DateTime.UtcNow.AddSeconds(10);
+                while (!vm.SelectedPlayItem.IsPlaying && DateTime.UtcNow < until) Thread.Sleep(20);
+                Assert.True(vm.SelectedPlayItem.IsPlaying);
+                Assert.Equal(2, vm.Duration);
+                vm.PauseCommand.Execute(null);
+                Assert.True(vm.IsBtnContinueEnabled);
+                vm.StopCommand.Execute(null);
+                Assert.True(vm.IsStopping);
+            }
+            finally
+            {
+                File.Delete(wav);
+            }
+        }
+    }
+}
