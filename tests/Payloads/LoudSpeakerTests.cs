@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -47,6 +48,18 @@ namespace DorreVia.Tests.Payloads
             {
                 File.Delete(wav);
             }
+        }
+
+        [Fact]
+        public async Task CopterModelGivesACopterWithoutLoadReportsItsLoudspeaker()
+        {
+            // copters that report no payload boards get the speaker (CopterModel: "查漏补缺"), at the .12 address
+            var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
+            await model.InitLoadControlViewModels(CancellationToken.None);
+            var speaker = Assert.IsType<LoudSpeakerControlViewModel>(Assert.Single(model.LoadControlViewModels));
+            Assert.Same(speaker, model.SelectedLoadControlViewModel);
+            Assert.Equal("192.168.99.12", speaker.IPAddr);
+            Assert.True(speaker.IsEnabled);
         }
     }
 }
