@@ -23,7 +23,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             _remoteEndPoint = new IPEndPoint(IPAddress.Parse(ip), port);
             _udpClient = new UdpClient(localPort);
-            ReceiveLoopAsync(_udpClient);
+            _ = ReceiveLoopAsync(_udpClient);
         }
 
         public void Disconnect()
@@ -49,7 +49,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 while (!token.IsCancellationRequested && _udpClient is UdpClient client)
                 {
                     await client.SendAsync(heartbeat, heartbeat.Length, _remoteEndPoint);
-                    await Task.Delay(1000, token).ContinueWith(t => { });
+                    try
+                    {
+                        await Task.Delay(1000, token);
+                    }
+                    catch (TaskCanceledException)
+                    {
+                    }
                 }
             });
         }
@@ -85,7 +91,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
-        private async void ReceiveLoopAsync(UdpClient client)
+        private async Task ReceiveLoopAsync(UdpClient client)
         {
             while (true)
             {
