@@ -1593,6 +1593,37 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         #endregion structure metho
 
+        #region Commands
+
+        // FlightControlViewModel2 (PC piece) calls these after its slider dialog; they do what its other pieces do
+        // with the copter (TakeOff: PrireRa.IndustryToolDesktop piece; Land: .2.cs; Hover: Controls piece)
+
+        public async Task<bool> TakeOff(float altitude)
+        {
+            var copter = this.Copter;
+            if (copter == null || !this.IsEnabledTakeOffBtn)
+            {
+                return false;
+            }
+            if (this.IsAllowModifyChannel6)
+            {
+                copter.DesiredChannel6 = copter.Channel6;
+            }
+            copter.DesiredChannel7 = copter.Channel7;
+            this.IsEnabledTakeOffBtn = false;
+            bool succeed = await copter.TakeOffAsync(altitude);
+            this.IsEnabledTakeOffBtn = true;
+            return succeed;
+        }
+
+        public Task Land() => this.Copter?.LandAsync() ?? Task.FromResult(0);
+
+        public Task Hover() => this.Copter?.HoverAsync() ?? Task.FromResult(0);
+
+        public Task ReturnToLaunch() => this.Copter?.ReturnToLaunchAsync() ?? Task.FromResult(0);
+
+        #endregion
+
         #region EventhHandler
         protected virtual async void Copter_StateChanged(object sender, ValueChangedEventArgs<CopterState> e)
         {

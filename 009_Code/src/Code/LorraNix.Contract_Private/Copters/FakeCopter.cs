@@ -125,6 +125,7 @@ namespace PrireRa.Copters
                 case FlightMode.RTL:
                     if (MoveToTarget(dt))
                     {
+                        _target = null;
                         Descend(dt);
                     }
                     break;
