@@ -83,5 +83,7 @@ namespace System.Windows.Interactivity
             }
             return behaviors;
         }
+
+        public static TriggerCollection GetTriggers(DependencyObject obj) => Triggers.Get(obj);
     }
 }
