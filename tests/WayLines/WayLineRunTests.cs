@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Models;
@@ -21,6 +22,8 @@ namespace DorreVia.Tests.WayLines
         static WayLineRunTests()
         {
             if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
+            // the actions block pool threads while they wait (as in the program); keep the simulations beside them ticking
+            ThreadPool.SetMinThreads(32, 32);
         }
 
         private static async Task<(MissionQueueManager, WayLine)> WriteWayLine(ICopter copter)
@@ -50,6 +53,12 @@ namespace DorreVia.Tests.WayLines
                 await copter.UnlockAsync();
                 double homeLat = copter.Latitude, homeLng = copter.Longitude;
                 var (manager, wayLine) = await WriteWayLine(copter);
+                // written as the copter needs it: restart from the first item, take-off where the copter stands
+                Assert.Equal(1f, await copter.GetParamAsync(MissionQueueManager.KEY_MIS_RESTART));
+                var inCopter = (await copter.ReadMissionListAsync()).Missions.ToList();
+                Assert.Equal(new[] { FlightCommand.TakeOff, FlightCommand.Waypoint, FlightCommand.MAV_CMD_DO_TAKE_PICTURE, FlightCommand.Waypoint, FlightCommand.ReturnToLaunch },
+                    inCopter.Skip(1).Select(m => m.Command).ToArray());
+                Assert.Equal(0, inCopter[1].Latitude);
                 var visited = new List<double>();
                 copter.LocationChanged += (s, e) => { lock (visited) visited.Add(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, homeLat + 0.002, homeLng + 0.002)); };
 
@@ -85,6 +94,27 @@ namespace DorreVia.Tests.WayLines
 
                 Assert.Equal(WorkResult.Canceled, run.Result);
                 Assert.All(wayLine.SubItems, m => Assert.Equal(MissionExStateType.Abort, m.StateType));
+            }
+        }
+
+        [Fact]
+        public async Task Landing_during_take_off_cancels_the_run()
+        {
+            using (var copter = new PrireRa.Copters.FakeCopter(10, 1))
+            {
+                await copter.ConnectAsync();
+                await copter.UnlockAsync();
+                var (manager, wayLine) = await WriteWayLine(copter);
+
+                await copter.AutoAsync();
+                var run = manager.StartMonitorAsync();
+                var sw = System.Diagnostics.Stopwatch.StartNew();
+                while (copter.Altitude < 0.5 && sw.ElapsedMilliseconds < 5000) await Task.Delay(20);
+                await copter.LandAsync();
+                Assert.Same(run, await Task.WhenAny(run, Task.Delay(5000)));
+
+                Assert.Equal(WorkResult.Canceled, run.Result);
+                Assert.Equal(0, manager.CurrMissionIndex);
             }
         }
     }
