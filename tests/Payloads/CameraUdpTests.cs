@@ -100,6 +100,31 @@ namespace DorreVia.Tests.Payloads
                 sender.Disconnect();
             }
         }
+
+        [Fact]
+        public void ThroughTheForwardingServerTheSenderKeepsSendingItsCopterAndDevice()
+        {
+            // SYLANEXZoomCameraControlViewModel.TryInit on a forwarding server that serves several devices
+            using (var server = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                server.Client.ReceiveTimeout = 3000;
+                var sender = new ViscaSender();
+                sender.Connect("127.0.0.1", ((System.Net.IPEndPoint)server.Client.LocalEndPoint).Port, 0);
+                sender.StartSendingHeartbeatLoop("EH-0042", 11);
+                try
+                {
+                    var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+                    var first = server.Receive(ref from);
+                    var second = server.Receive(ref from);
+                    Assert.Equal(new byte[] { (byte)'E', (byte)'H', (byte)'-', (byte)'0', (byte)'0', (byte)'4', (byte)'2', 11 }, first);
+                    Assert.Equal(first, second);
+                }
+                finally
+                {
+                    sender.Disconnect();
+                }
+            }
+        }
     }
 
     static class Ports
