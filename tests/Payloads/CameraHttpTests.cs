@@ -77,6 +77,8 @@ namespace DorreVia.Tests.Payloads
             var client = Activator.CreateInstance(Desktop.GetType("PrireRa.IndustryToolDesktop.Managers.PrireRaLTEHttpClient"), true);
             Task<Response> Request(string url, string method, string post) =>
                 (Task<Response>)client.GetType().GetMethod("RequestAsync").Invoke(client, new object[] { url, method, Encoding.UTF8, "isuPlayer01", post, null, true, 5000 });
+            // a cold HttpListener's first answer can outlast the client's 2 s read timeout: wait until the stand-in answers
+            using (var warmUp = new HttpClient()) Assert.NotEmpty(await warmUp.GetStringAsync($"http://{_camera.HttpAddress}/control?action=getVideoState"));
             client.GetType().GetMethod("Init").Invoke(client, null);
             try
             {
