@@ -173,5 +173,20 @@ namespace DorreVia.Tests.FlightControl
                 await copter.DisconnectAsync();
             }
         }
+            [Fact]
+        public async Task Auto_reconnect_connects_the_copters_that_lost_their_link()
+        {
+            var linked = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
+            var lost = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
+            await linked.Copter.ConnectAsync();
+            var vm = new PrireRa.IndustryToolDesktop.ViewModel.CoptersAutoReconnectViewModel { CopterList = new System.Collections.Generic.List<CopterModel> { linked, lost } };
+
+            Assert.True(await vm.ReconnectAsync());
+            Assert.True(lost.Copter.IsConnected);
+            vm.CopterList.Add(new CopterModel(new SynchronizationContext()));   // a model without a copter can't be reconnected
+            Assert.False(await vm.ReconnectAsync());
+            linked.Dispose();
+            lost.Dispose();
+        }
     }
 }
