@@ -1,5 +1,4 @@
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Messengers;
 using PrireRa.IndustryToolDesktop.Models;
 using System;
 using System.Windows;

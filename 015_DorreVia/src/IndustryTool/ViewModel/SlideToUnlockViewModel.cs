@@ -1,6 +1,5 @@
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Messengers;
 using PrireRa.IndustryToolDesktop.Models;
 using System;
 using System.Threading;

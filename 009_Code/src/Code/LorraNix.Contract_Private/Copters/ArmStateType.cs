@@ -8,7 +8,8 @@ namespace PrireRa.Copters
         DISARMED,
         ARM_NORMAL,
         ARM_ALTITUDE,
-        Lock = DISARMED
+        Lock = DISARMED,
+        Unlocked = ARM_NORMAL
     }
 
     /// <summary>
