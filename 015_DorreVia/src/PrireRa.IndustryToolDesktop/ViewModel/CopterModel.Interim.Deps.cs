@@ -47,7 +47,16 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class ImageViewModel : ViewModelBase
     {
         public CopterModel CopterModel { get; set; }
+        public bool IsPTZYawSliderAutoResetToMiddle { get; set; }
+        public bool IsPTZPitchSliderAutoResetToMiddle { get; set; }
         public void Dispose() { }
+    }
+
+    // SQLiteDataBaseProvider reads the PTZ auto-middle settings (issue 18's SoftwareSettingViewModel.cs, out of the build)
+    public class SoftwareSettingViewModel : ViewModelBase
+    {
+        public string EnabledPTZYawAutoMiddle { get; set; }
+        public string EnabledPTZPitchAutoMiddle { get; set; }
     }
 
     internal class SurveySimpleAction : EmptySimpleActionViewModel { }
@@ -82,8 +91,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
         public void Add(UploadAction action) { }
         public void Dispose() { }
     }
-    public class UCloudReportUploader : ReportUploaderInterim { }
-    public class PrireRaServerReportUploader : ReportUploaderInterim { }
+    public class UCloudReportUploader : ReportUploaderInterim { public string DroneRegId { get; set; } public string FlightId { get; set; } }
+    public class PrireRaServerReportUploader : ReportUploaderInterim { public string UserID { get; set; } public string Pwd { get; set; } }
 }
 
 namespace PrireRa.IndustryToolDesktop.Helpers
@@ -125,26 +134,5 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class ServiceConfigDataSourceViewModel : ViewModelBase
     {
         public ServiceNode SelectedConfig { get; set; }
-    }
-}
-
-namespace PrireRa.IndustryToolDesktop.Managers
-{
-    public class InternetChecker { }
-}
-
-namespace PrireRa.IndustryToolDesktop.Helpers
-{
-    // SystemEnvir.cs (pelrilor/…/Helpers) needs the database provider of issue 12; until it is built, its COM list
-    public class SystemEnvir
-    {
-        public static void GetComList(System.Collections.Generic.IList<string> comsRef)
-        {
-            comsRef.Clear();
-            foreach (var name in System.IO.Ports.SerialPort.GetPortNames())
-            {
-                comsRef.Add(name);
-            }
-        }
     }
 }

@@ -276,8 +276,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     break;
             }
             var settingVM = SimpleIoc.Default.GetInstance<SoftwareSettingViewModel>();
-            copterModel.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = settingVM.EnabledPTZYawAutoMiddle == true;
-            copterModel.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = settingVM.EnabledPTZPitchAutoMiddle == true;
+            copterModel.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = settingVM.EnabledPTZYawAutoMiddle == "Y";
+            copterModel.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = settingVM.EnabledPTZPitchAutoMiddle == "Y";
             var themeSource = SimpleIoc.Default.GetInstance<CopterThemeColorSource>();
             copterModel.CopterColor = themeSource?.GetNext();
 

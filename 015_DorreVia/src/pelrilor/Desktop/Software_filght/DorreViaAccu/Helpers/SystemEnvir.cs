@@ -69,7 +69,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 				{
 					try
 					{
-						var str = ConfigHelper.ReadKeyValue(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(30336));
+						var str = ConfigHelper.ReadKeyValue(nameof(MinSatCountToTakeOff));
 						byte res;
 						if (!string.IsNullOrEmpty(str) && byte.TryParse(str, out res) && res >= 10)
 						{
@@ -102,8 +102,8 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 				{
 					try
 					{
-						var status = ConfigHelper.ReadKeyValue(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(30256));
-						if (status == fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(4))
+						var status = ConfigHelper.ReadKeyValue(nameof(EnabledExtendDebug));
+						if (status == "Y")
 						{
 							_EnabledExtendDebug = true;
 						}
@@ -143,7 +143,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void GetComList(IList<string> comsRef)
 		{
-			var keyCom = Registry.LocalMachine.OpenSubKey(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(30287));
+			var keyCom = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DEVICEMAP\SERIALCOMM");
 			if (keyCom != null) {
 				//获取该注册表项内的所有值
 				string[] sSubKeys = keyCom.GetValueNames();
