@@ -1,25 +1,29 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
 using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
+using PrireRa.Communication;
+using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
 using Record = PrireRa.CommercialServices.Models.Record;
+using FlightMode = PrireRa.CommercialServices.Models.FlightMode;
 
 namespace DorreVia.Tests.Database
 {
-    using Copter = PrireRa.CommercialServices.Models.Copter;
-
     /// <summary>
-    /// The program's local SQLite store (SQLiteClient over ApplicationDbContext, through IClient as SQLiteDataBaseProvider holds it), on a database file in a temp folder.
-    /// A second SQLiteClient reads what the first wrote, as the program does after a restart.
+    /// The program's local SQLite store as its view models reach it: SystemEnvir.DataProvider (SQLiteDataBaseProvider over
+    /// SQLiteClient and ApplicationDbContext), on a database file in a temp folder. Rebuild() opens a fresh context on the
+    /// file, so what is read after it comes from the disk, as after a restart.
     /// </summary>
     public class LocalDatabaseTests : IDisposable
     {
@@ -29,63 +33,73 @@ namespace DorreVia.Tests.Database
         {
             Directory.CreateDirectory(_folder);
             ApplicationDbContext.DataSource = Path.Combine(_folder, "DorreVia.db");
+            Reopen();
+            SystemEnvir.DataProvider.Init();
+            // as ViewModelLocator registers it; the missions' actions come from it
+            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
         }
 
         public void Dispose()
         {
+            SystemEnvir.DataProvider.Rebuild();
             try { Directory.Delete(_folder, true); } catch (IOException) { }
         }
 
-        // SQLiteClient is internal to the WPF exe, and Mono can't read that assembly's friend list (its WPF attributes).
-        private static IClient Open()
+        private static IDataProvider Reopen()
         {
-            var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
-            client.Init();
-            return client;
+            SystemEnvir.DataProvider.Rebuild();
+            return SystemEnvir.DataProvider;
         }
 
         [Fact]
         public async Task Drones_are_added_paged_renamed_and_deleted()
         {
-            var client = Open();
-            var drones = new[] { "A1", "B2", "C3" }.Select(id => new Copter { UnionId = id, Name = "drone " + id, ConnectType = ConnectType.Socket, ConnectParam = "127.0.0.1:14550" }).ToList();
-            foreach (var d in drones) await client.AddCopterAsync(d);
+            // as ViewModelLocator registers them; a listed drone takes its PTZ auto-middle from the settings
+            if (!SimpleIoc.Default.IsRegistered<SoftwareSettingViewModel>()) SimpleIoc.Default.Register(() => new SoftwareSettingViewModel { EnabledPTZYawAutoMiddle = "Y", EnabledPTZPitchAutoMiddle = "N" });
+            // WPF's brushes don't run under Mono: no colour source, which the provider allows (themeSource?.GetNext())
+            if (!SimpleIoc.Default.IsRegistered<CopterThemeColorSource>()) SimpleIoc.Default.Register<CopterThemeColorSource>(() => null);
+            var db = SystemEnvir.DataProvider;
+            var ehCopter2 = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.EHCopter2");
+            foreach (var id in new[] { "A1", "B2", "C3" })
+            {
+                var link = new UdpConnection("127.0.0.1", 14550);
+                await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone " + id, CopterId = id, ConnectParam = "127.0.0.1:14550", Copter = (ICopter)Activator.CreateInstance(ehCopter2, link, true, true) });
+            }
 
-            var first = await client.GetCoptersAsync(1, 2);
-            var second = await client.GetCoptersAsync(2, 2);
+            var first = await Reopen().GetDroneList(null, 0, 2);
+            var second = await SystemEnvir.DataProvider.GetDroneList(null, 1, 2);
             Assert.Equal(3, first.TotalItemCount);
-            Assert.Equal(new[] { "A1", "B2", "C3" }, first.Concat(second).Select(c => c.UnionId));
-            Assert.Equal(new[] { "drone B2" }, (await client.GetCoptersAsync(1, 10, filterNameChars: "B")).Select(c => c.Name));
+            Assert.Equal(new[] { "A1", "B2", "C3" }, first.Concat(second).Select(c => c.CopterId));
+            // stored as a UDP drone (ConnectType.Socket), it comes back on a UDP link to the same address
+            var udp = Assert.IsType<UdpConnection>(((ICopterCommunication)first[1].Copter).Connection);
+            Assert.Equal("127.0.0.1:14550", udp.SuggestedName);
+            Assert.True(first[1].ImageViewModel.IsPTZYawSliderAutoResetToMiddle);
+            Assert.False(first[1].ImageViewModel.IsPTZPitchSliderAutoResetToMiddle);
+            Assert.Equal(new[] { "drone B2" }, (await SystemEnvir.DataProvider.GetDroneList(null, 0, 10, filterNameChars: "B")).Select(c => c.Name));
 
-            // renamed as the drone list does it: on the entity of a freshly read page (the added one is still tracked)
-            var listed = (await client.GetCoptersAsync(1, 10))[1];
-            listed.Name = "renamed";
-            await client.UpdateCopterAsync(listed);
-            await client.DeleteCopterAsync(drones[0]);
+            // renamed and deleted as the drone list does it, on the models of a page
+            first[1].Name = "renamed";
+            await SystemEnvir.DataProvider.UpdateDrone(null, first[1]);
+            await SystemEnvir.DataProvider.DeleteDrone(null, first[0]);
 
-            var reopened = Open();
-            Assert.Equal("renamed", (await reopened.FindCopterAsync("B2")).Name);
-            Assert.Equal(ConnectType.Socket, (await reopened.FindCopterAsync("C3")).ConnectType);
-            Assert.False(await reopened.IsExisted("A1"));
+            Assert.Equal("renamed", (await Reopen().FindDrone("B2")).Name);
+            Assert.False(await SystemEnvir.DataProvider.IsExisted("A1"));
+            Assert.Equal(2, (await SystemEnvir.DataProvider.GetDroneList(null, 0, 10)).TotalItemCount);
         }
 
         [Fact]
         public async Task Way_line_is_saved_loaded_back_and_deleted()
         {
-            // as ViewModelLocator registers it; the missions' actions come from it
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
             var wayLine = new WayLine { Name = "river" };
             wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 30 });
             wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Name = "A", Latitude = 30.001, Longitude = 114.002, Altitude = 40 });
             wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
+            await SystemEnvir.DataProvider.AddWayLine(null, wayLine);
 
-            // as SQLiteDataBaseProvider.AddWayLine does
-            wayLine.EFEntity.Name = wayLine.Name;
-            wayLine.RefreshInnerFlightPlan();
-            await Open().AddFlightPlanAsync(wayLine.EFEntity);
-
-            // loaded back as GetWayLineList reads it (its RefreshMissionsByEfEty goes on into WPF types: the stored actions are checked)
-            var plan = Assert.Single(await Open().GetFlightPlansAsync(1, 10, filterNameChars: "riv"));
+            // GetWayLineList turns the stored actions back into missions with WayLineHelper, which reaches WPF types
+            // (not under Mono): the stored plan is read with the provider's client, and handed back as GetWayLineList does
+            var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
+            var plan = Assert.Single(await client.GetFlightPlansAsync(1, 10, filterNameChars: "riv"));
             Assert.Equal("river", plan.Name);
             var actions = plan.FlightActions.ToList();
             Assert.Equal(new[] { "TakeOff", "GoTo", "Return" }, actions.Select(a => a.Type.ToString()));
@@ -94,65 +108,61 @@ namespace DorreVia.Tests.Database
             Assert.Equal(114.002, goTo.Longitude);
             Assert.Equal(40f, goTo.Altitude);
 
-            // deleted as SQLiteDataBaseProvider.DeleteWayLine does, with the entity a page gave it
-            await Open().DeleteFlightPlanAsync(plan);
-            Assert.Empty(await Open().GetFlightPlansAsync(1, 10));
+            await SystemEnvir.DataProvider.DeleteWayLine(null, new WayLine(plan) { Name = plan.Name, EFEntity = plan });
+            Assert.Empty(await Reopen().GetWayLineList(null, 0, 10));
         }
 
         [Fact]
         public async Task Favourite_points_are_added_edited_deleted_and_paged()
         {
-            var client = Open();
             for (int i = 0; i < 3; i++)
             {
-                await client.AddWaypointAsync(new Waypoint { Name = "fav" + i, Latitude = 30 + i, Longitude = 114, Altitude = 20, Options = WaypointOptions.Favorite });
+                await SystemEnvir.DataProvider.AddFavWayPoint(null, new FavoritePoint { Name = "fav" + i, Latitude = 30 + i, Longitude = 114, Altitude = 20 });
             }
 
-            var reopened = Open();
-            var page = await reopened.GetWaypointsAsync(1, 2);
+            var page = await Reopen().GetFavWayPointList(null, 0, 2);
             Assert.Equal(3, page.TotalItemCount);
             Assert.Equal(new[] { "fav0", "fav1" }, page.Select(w => w.Name));
             page[1].Name = "bridge";
             page[1].Altitude = 45;
-            await reopened.UpdateWaypointAsync(page[1]);
-            await reopened.DeleteWaypointAsync(new[] { page[0] });
+            await SystemEnvir.DataProvider.UpdateFavWayPoint(null, page[1]);
+            await SystemEnvir.DataProvider.DeleteFavWaypoints(null, new[] { page[0] });
 
-            var left = await Open().GetWaypointsAsync(1, 10);
+            var left = await Reopen().GetFavWayPointList(null, 0, 10);
             Assert.Equal(new[] { "bridge", "fav2" }, left.Select(w => w.Name));
             Assert.Equal(45, left[0].Altitude);
-            Assert.Equal(WaypointOptions.Favorite, left[0].Options);
+            Assert.Equal(WaypointOptions.Favorite, left[0].EFEntity.Options);
         }
 
         [Fact]
         public async Task Drone_parameter_settings_are_listed_and_saved()
         {
-            var client = Open();
-            await client.AddDroneParmSettingAsync(new DroneParm { Name = "survey", TakeOffHeight = 30, ReturnHeight = 60, HorizontalCruiseSpeed = 8, LedStatus = "1" });
-            await client.AddDroneParmSettingAsync(new DroneParm { Name = "patrol", TakeOffHeight = 20, ReturnHeight = 50, HorizontalCruiseSpeed = 5, LedStatus = "0" });
+            await SystemEnvir.DataProvider.AddDroneParmSetting(null, new DroneParmSetting { Name = "survey", TakeOffHeight = 30, ReturnHeight = 60, HorizontalCruiseSpeed = 8, LedStatus = Constraint.LedStatusOn });
+            await SystemEnvir.DataProvider.AddDroneParmSetting(null, new DroneParmSetting { Name = "patrol", TakeOffHeight = 20, ReturnHeight = 50, HorizontalCruiseSpeed = 5, LedStatus = "0" });
 
-            var reopened = Open();
-            var listed = await reopened.GetDroneParmSettingsAsync(1, 10);
+            var listed = await Reopen().GetDroneParmSettingList(null, 0, 10);
             Assert.Equal(new[] { "survey", "patrol" }, listed.Select(p => p.Name));
             listed[1].ReturnHeight = 80;
-            await reopened.UpdateDroneParmSettingAsync(listed[1]);
+            await SystemEnvir.DataProvider.UpdateDroneParmSetting(null, listed[1]);
 
-            Assert.Equal(80, (await Open().GetDroneParmSettingsAsync(1, 10, filterNameChars: "pat")).Single().ReturnHeight);
+            var saved = (await Reopen().GetDroneParmSettingList(null, 0, 10, "pat")).Single();
+            Assert.Equal(80, saved.ReturnHeight);
+            Assert.True(saved.CanModify);
         }
 
         [Fact]
         public async Task Flight_records_are_written_and_read_by_mode_and_time()
         {
-            var client = Open();
             var start = new DateTimeOffset(2024, 5, 1, 10, 0, 0, TimeSpan.FromHours(8));
             for (int i = 0; i < 11; i++)
             {
-                await client.AddRecordAsync(new Record { CopterUnionId = "A1", Latitude = 30 + i * 0.001, Longitude = 114, Altitude = 50, Mode = i < 5 ? FlightMode.AUTO : FlightMode.RTL, RecordTime = start.AddSeconds(i) });
+                await SystemEnvir.DataProvider.AddRecord(null, new Record { CopterUnionId = "A1", Latitude = 30 + i * 0.001, Longitude = 114, Altitude = 50, Mode = i < 5 ? FlightMode.AUTO : FlightMode.RTL, RecordTime = start.AddSeconds(i) });
             }
 
-            var reader = Open();
-            Assert.Equal(11, (await reader.GetRecordsAsync(1, 20)).TotalItemCount);
-            Assert.Equal(6, (await reader.GetRecordsAsync(1, 20, FlightMode.RTL)).Count);
-            var window = await reader.GetRecordsAsync(1, 20, FlightMode.AUTO, start.AddSeconds(2), start.AddSeconds(3));
+            var reader = Reopen();
+            Assert.Equal(11, (await reader.GetRecordList(null, 1, 20)).TotalItemCount);
+            Assert.Equal(6, (await reader.GetRecordList(null, 1, 20, FlightMode.RTL)).Count);
+            var window = await reader.GetRecordList(null, 1, 20, FlightMode.AUTO, start.AddSeconds(2), start.AddSeconds(3));
             Assert.Equal(new[] { 30.002, 30.003 }, window.Select(r => Math.Round(r.Latitude, 3)));
         }
     }

@@ -249,6 +249,7 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         public MissionEx()
         {
+            this.EFEntity = new CommercialServices.Models.Waypoint();
         }
 
         public MissionEx(CommercialServices.Models.Waypoint wp)
