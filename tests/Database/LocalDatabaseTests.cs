@@ -60,11 +60,13 @@ namespace DorreVia.Tests.Database
             if (!SimpleIoc.Default.IsRegistered<CopterThemeColorSource>()) SimpleIoc.Default.Register<CopterThemeColorSource>(() => null);
             var db = SystemEnvir.DataProvider;
             var ehCopter2 = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.EHCopter2");
-            foreach (var id in new[] { "A1", "B2", "C3" })
+            foreach (var id in new[] { "A1", "B2" })
             {
                 var link = new UdpConnection("127.0.0.1", 14550);
-                await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone " + id, CopterId = id, ConnectParam = "127.0.0.1:14550", Copter = (ICopter)Activator.CreateInstance(ehCopter2, link, true, true) });
+                await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone " + id, CopterId = id, ConnectParam = "127.0.0.1:14550", Copter = (ICopter)Activator.CreateInstance(ehCopter2, link, true, true), RequestCopterID = "req-" + id, Adaptation = AdaptationType.Px4Pilot });
             }
+            var fake = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.FakeCopter2");
+            await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone C3", CopterId = "C3", Copter = (ICopter)Activator.CreateInstance(fake, 10, 2, null) });
 
             var first = await Reopen().GetDroneList(null, 0, 2);
             var second = await SystemEnvir.DataProvider.GetDroneList(null, 1, 2);
@@ -73,6 +75,10 @@ namespace DorreVia.Tests.Database
             // stored as a UDP drone (ConnectType.Socket), it comes back on a UDP link to the same address
             var udp = Assert.IsType<UdpConnection>(((ICopterCommunication)first[1].Copter).Connection);
             Assert.Equal("127.0.0.1:14550", udp.SuggestedName);
+            // the copter-id request and the adaptation ride in ConnectParam after the address
+            Assert.Equal("req-B2", first[1].RequestCopterID);
+            Assert.Equal(AdaptationType.Px4Pilot, first[1].Adaptation);
+            Assert.Equal(fake, second[0].Copter.GetType());
             Assert.True(first[1].ImageViewModel.IsPTZYawSliderAutoResetToMiddle);
             Assert.False(first[1].ImageViewModel.IsPTZPitchSliderAutoResetToMiddle);
             Assert.Equal(new[] { "drone B2" }, (await SystemEnvir.DataProvider.GetDroneList(null, 0, 10, filterNameChars: "B")).Select(c => c.Name));
