@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Wpf.ViewModel;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 
