@@ -12,7 +12,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Web;
 using Newtonsoft.Json;
 
 namespace CameraDevice
@@ -184,11 +183,19 @@ namespace CameraDevice
             ctx.Response.Close();
         }
 
+        static string Field(Dictionary<string, string> form, string key) => form.TryGetValue(key, out var value) ? value : null;
+
         byte[] Handle(HttpListenerRequest req, string body, ref int status, HttpListenerResponse resp)
         {
             var path = req.Url.AbsolutePath;
             var action = req.QueryString["action"];
-            var form = HttpUtility.ParseQueryString(body);
+            // the form's fields (not System.Web's parser: under Mono loading System.Web swaps the process's configuration system)
+            var form = new Dictionary<string, string>();
+            foreach (var pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var kv = pair.Split(new[] { '=' }, 2);
+                form[Uri.UnescapeDataString(kv[0].Replace('+', ' '))] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+            }
             string text = null;
             if (path == "/api/media/start")
                 text = JsonConvert.SerializeObject(new { Page = (Media().Length + PageSize - 1) / PageSize });
@@ -209,8 +216,8 @@ namespace CameraDevice
             }
             else if (path == "/control" && action == "getParameters")
             {
-                if (form["COMMON"] == "SETPALETTE") Palette = int.Parse(form["COMMONVALUE"]);
-                else if (form["COMMON"] == "SetContinuouszoom") Zoom = (int)float.Parse(form["COMMONVALUE"]);
+                if (Field(form, "COMMON") == "SETPALETTE") Palette = int.Parse(Field(form, "COMMONVALUE"));
+                else if (Field(form, "COMMON") == "SetContinuouszoom") Zoom = (int)float.Parse(Field(form, "COMMONVALUE"));
                 text = $"COMMON=GETPALETTE&COMMONVALUE={Palette}";
             }
             else if (path == "/control" && action == "getVideoState")
@@ -219,7 +226,7 @@ namespace CameraDevice
                 text = $"SD card {32 * 1024 * 1024} {32 * 1024 * 1024 - UsedBytes() / 1024} 1 0";
             else if (path == "/control" && action == "startReocrd")
             {
-                var common = form["COMMON"];
+                var common = Field(form, "COMMON");
                 if (common == "STARTPHOTO") TakePhoto();
                 else if (common == "VIDEO0") Recording = true;
                 else if (common == "VIDEO1") Recording = false;
@@ -227,8 +234,8 @@ namespace CameraDevice
             }
             else if (path == "/config" && action == "autoalarmSetting")
             {
-                if (form["COMMON"] != null) AlarmEnabled = form["COMMON"] == "1";
-                if (form["TempThreshold"] != null) AlarmThreshold = int.Parse(form["TempThreshold"]);
+                if (Field(form, "COMMON") != null) AlarmEnabled = Field(form, "COMMON") == "1";
+                if (Field(form, "TempThreshold") != null) AlarmThreshold = int.Parse(Field(form, "TempThreshold"));
                 text = $"COMMON={(AlarmEnabled ? 1 : 0)}&TempThreshold={AlarmThreshold}";
             }
             else status = 404;
