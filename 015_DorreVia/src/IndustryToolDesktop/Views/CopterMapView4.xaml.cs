@@ -15,8 +15,6 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Security;
 using GalaSoft.MvvmLight.Threading;
-using CustomControls;
-using PrireRa.IndustryToolDesktop.ViewModels;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight;
 
