@@ -1,7 +1,7 @@
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
     /// <summary>
-    /// USB device kinds USBPluginMonitor reports
+    /// Kind of device USBPluginMonitor reports.
     /// </summary>
     public enum DeviceType
     {
@@ -10,7 +10,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
     }
 
     /// <summary>
-    /// Plugged in or removed (USBPluginMonitor)
+    /// What happened to the device USBPluginMonitor reports.
     /// </summary>
     public enum DeviceChangedType
     {

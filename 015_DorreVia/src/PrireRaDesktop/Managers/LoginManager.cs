@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using IdentityModel.Client;
 using PrireRa.Communication;
 
 namespace PrireRa.IndustryToolDesktop.Managers
@@ -355,8 +356,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
                         targetModel.ConnectParam = _mavlinkServerIpAddress;
 
                         var systemViewModel = SimpleIoc.Default.GetInstance<SoftwareSettingViewModel>();
-                        targetModel.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = systemViewModel.EnabledPTZYawAutoMiddle == "1";
-                        targetModel.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = systemViewModel.EnabledPTZPitchAutoMiddle == "1";
+                        targetModel.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = systemViewModel.EnabledPTZYawAutoMiddle == "Y";
+                        targetModel.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = systemViewModel.EnabledPTZPitchAutoMiddle == "Y";
 
                         if (targetModel.IsRemoved)
                         {
