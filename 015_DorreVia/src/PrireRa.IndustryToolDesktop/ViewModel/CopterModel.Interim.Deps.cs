@@ -107,11 +107,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     }
 }
 
-namespace PrireRa.IndustryToolDesktop.Managers
-{
-    public class InternetChecker { }
-}
-
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
     // SystemEnvir.cs (pelrilor/…/Helpers) needs the database provider of issue 12; until it is built, its COM list
