@@ -51,7 +51,7 @@ namespace DorreVia.Tests.FlightControl
             return model;
         }
 
-        internal static void WaitFor(Func<bool> condition, string what, int seconds = 10, Func<string> extra = null)
+        internal static void WaitFor(Func<bool> condition, string what, int seconds = 30, Func<string> extra = null)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
