@@ -401,7 +401,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel {
     }
 
     private void Copter_ModeChanged(object sender, ValueChangedEventArgs<FlightMode> e) {
-      this.IsExecuteCircleAction = e.NewValue == FlightMode.CicleFly;
+      this.IsExecuteCircleAction = e.NewValue == FlightMode.CIRCLE;
     }
 
     private void CircleRadius_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {

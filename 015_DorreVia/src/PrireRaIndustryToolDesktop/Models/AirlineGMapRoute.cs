@@ -20,6 +20,14 @@ namespace PrireRa.IndustryToolDesktop.Models
         private readonly double _opacity;
         private readonly WayLine _wayLine;
 
+        public AirlineGMapRoute(double strokeThickness, Brush strokeBrush, double opacity, WayLine wayLine)
+        {
+            _strokeThickness = strokeThickness;
+            _strokeBrush = strokeBrush;
+            _opacity = opacity;
+            _wayLine = wayLine;
+        }
+
         /// <inheritdoc/>
         public override void RegenerateShape(GMapControl map)
         {

@@ -1,4 +1,5 @@
 using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.Http.Common;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -230,11 +231,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 			base.MessengerInstance.Register(this, delegate(WritedWayLineDoneMvvmMsg e)
 			{
 				OnWritedWayLineDone(e);
-			},false);
+			});
 			base.MessengerInstance.Register(this, delegate(SelectedCopterModelsChangedMvvmMsg e)
 			{
 				OnSelectedCopterModelsChanged(e);
-			},false);
+			});
 			CurrentWayLine.Route = new AirlineGMapRoute(2.0, LINE_BRUSH, 1.0, CurrentWayLine);
 		}
 		public override void Dispose()
@@ -379,7 +380,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		}
 		private void Copter_ModeChanged(object sender, ValueChangedEventArgs<FlightMode> e)
 		{
-			if (e.OldValue == FlightMode.Write)
+			if (e.OldValue == FlightMode.AUTO)
 			{
 				CopterModel.IsInSurveyMode = false;
 				ClearAndReset();
@@ -390,7 +391,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 			if (e.PropertyName == "InnerMode")
 			{
 				EHCopter eHCopter = sender as EHCopter;
-				if (eHCopter != null && eHCopter.Mode == FlightMode.Write && eHCopter.InnerMode == InnerMode.Survey)
+				if (eHCopter != null && eHCopter.Mode == FlightMode.AUTO && eHCopter.InnerMode == InnerMode.Auto_Land)
 				{
 					CopterModel.IsInSurveyMode = false;
 					ClearAndReset();
@@ -401,7 +402,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		{
 			if (e.RequestSender == this && e.SrcCopterModel == CopterModel)
 			{
-				if (e.IsSucceeded == BooleanResult.True)
+				if (e.IsSucceeded == WriteState.Succeed)
 				{
 					MyGMapControl mapView = CopterModel.CopterMapContext.MapView;
 					if (mapView != null)

@@ -7,18 +7,10 @@ using PrireRa.CommercialServices.Models;
 using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.Copter.ClientSdk;
 using PrireRa.Copters;
-using PrireRa.Core.Models;
 using PrireRa.Geography;
-using PrireRa.Http.Common.Api.Account;
-using PrireRa.IndustryToolDesktop.Language;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.Messages;
-using PrireRa.IndustryToolDesktop.Utils;
-using PrireRa.IndustryToolDesktop.Utils.ClassicFileFormat;
-using PrireRa.IndustryToolDesktop.Utils.Logger;
-using PrireRa.IndustryToolDesktop.ViewModels;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.IndustryToolDesktop.Views.FlyWindow;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using System;
@@ -212,7 +204,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (e.RequestSender == this
                 && e.SrcCopterModel == CopterModel)
             {
-                if (e.IsSucceeded == WritingWayLineResult.Done)
+                if (e.IsSucceeded == WriteState.Succeed)
                 {
                     var copter = e.SrcCopterModel.Copter as PrireRa.Copters.EHCopter;
                     if (copter != null

@@ -7,11 +7,8 @@ using log4net;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Language;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.Messages;
-using PrireRa.IndustryToolDesktop.Utils;
-using PrireRa.IndustryToolDesktop.ViewModels;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -172,7 +169,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         protected void Copter_ModeChanged(object sender, ValueChangedEventArgs<FlightMode> e)
         {
-            if (e.NewValue != FlightMode.Autotune)
+            if (e.NewValue != FlightMode.AUTOTUNE)
             {
                 ClearAndReset();
             }
@@ -186,7 +183,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             if (e.RequestSender != this
                 || e.SrcCopterModel != CopterModel
-                || e.IsSucceeded != WritingWayLineResult.Done)
+                || e.IsSucceeded != WriteState.Succeed)
             {
                 IsExecuteButtonEnabled = true;
             }

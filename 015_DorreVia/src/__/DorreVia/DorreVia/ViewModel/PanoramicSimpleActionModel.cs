@@ -1,6 +1,7 @@
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.Command;
@@ -172,7 +173,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 			this._panoramaMissionExCollection = new PrireRa.IndustryToolDesktop.Models.PanoramaMissionExCollection(45f, -60f, -25f, 0f, GMap.NET.PointLatLng.Empty);
 			this._panoramicAction = new PrireRa.IndustryToolDesktop.Actions.PanoramaAction();
 			this._panoramicAction.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.PanoramicAction_PropertyChanged);
-			base.MessengerInstance.Register<WritedWayLineDoneMvvmMsg>(this, new System.Action<WritedWayLineDoneMvvmMsg>(this.OnWritedWayLineDone), false);
+			base.MessengerInstance.Register<WritedWayLineDoneMvvmMsg>(this, new System.Action<WritedWayLineDoneMvvmMsg>(this.OnWritedWayLineDone));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -224,7 +225,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void Copter_ModeChanged(object sender, PrireRa.Copters.ValueChangedEventArgs<PrireRa.Copters.FlightMode> e)
 		{
-			if (e.OldValue == PrireRa.Copters.FlightMode.TravelMode5)
+			if (e.OldValue == PrireRa.Copters.FlightMode.AUTO)
 			{
 				this.CopterModel.IsInSurveyMode = false;
 				this.ClearAndReset();
@@ -273,7 +274,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		{
 			if (e.RequestSender == this && e.SrcCopterModel == base.CopterModel)
 			{
-				if (e.IsSucceeded)
+				if (e.IsSucceeded == WriteState.Succeed)
 				{
 					PrireRa.Copters.EHCopter eHCopter;
 					if ((eHCopter = (e.SrcCopterModel.Copter as PrireRa.Copters.EHCopter)) != null && eHCopter.IsNewFCS)

@@ -1,0 +1,9 @@
+using System.Collections;
+
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    public class SelectedCopterModelsChangedMvvmMsg
+    {
+        public IList SelectedCopterModels { get; set; }
+    }
+}
