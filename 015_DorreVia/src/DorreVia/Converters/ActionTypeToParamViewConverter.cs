@@ -22,7 +22,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                     {
                         rootNamespace = this.GetType().Namespace.Replace(".Converters", string.Empty);
                     }
-                    string typeFullName = $"{rootNamespace}.UICom.MissionActionParam.{actionType}ActionParam";
+                    string typeFullName = $"{rootNamespace}.Views.ActionParamViews.{actionType}ActionParamView";
 
                     UIElement element = Assembly.GetExecutingAssembly()?.CreateInstance(typeFullName) as UIElement;
 

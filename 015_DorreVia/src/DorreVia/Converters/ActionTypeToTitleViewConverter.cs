@@ -22,7 +22,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                     {
                         rootNamespace = this.GetType().Namespace.Replace(".Converters", string.Empty);
                     }
-                    string typeFullName = $"{rootNamespace}.UICom.MissionActionTitle.{actionType}ActionTitle";
+                    string typeFullName = $"{rootNamespace}.Views.ActionTitleNameViews.{actionType}TitleNameView";
                     UIElement element = Assembly.GetExecutingAssembly()?.CreateInstance(typeFullName) as UIElement;
 
                     return element;

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Infrastructures;
 
 namespace PrireRa.IndustryToolDesktop.Views.ActionParamViews
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.ViewModels;
 
 namespace PrireRa.IndustryToolDesktop.Views
 {
