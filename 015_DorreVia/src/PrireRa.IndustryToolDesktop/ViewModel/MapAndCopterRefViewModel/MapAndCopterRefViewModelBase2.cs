@@ -1,18 +1,12 @@
-using PrireRa.Commercial;
-using PrireRa.Commercial.CopterResultMng;
-using PrireRa.Commercial.Models;
-using PrireRa.Commercial.Models.MapRouteExtensions;
 using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.Geography;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
+using static PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.ViewModel.Setting;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.Language.Mng;
 using PrireRa.VersionControl.Model;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -40,7 +34,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using Windows.Devices.Geolocation;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
@@ -665,13 +658,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 SelectedProvider = Providers.FirstOrDefault();
                 MapViewLoaded();
                 InitSearchAddress();
-                InternetChecker.ConnectionStateChanged += InternetChecker_ConnectionStateChanged;
+                SystemEnvir.InternetChecker.ConnectionStateChanged += InternetChecker_ConnectionStateChanged;
             }, true);
             if (CheckIfWin10Verion())
             {
-                var geolocator = new Geolocator();
-                geolocator.DesiredAccuracy = PositionAccuracy.High;
-                _geolocator = geolocator;
+                // UWP's Windows.Devices.Geolocation.Geolocator can't be had on net48: no locator, locating the operator reports failure
             }
             MessengerInstance.Register<MainWindowClosingMvvmMsg>(this, OnMainWindowClosing);
             MessengerInstance.Register<ChangedSpeedUnitMvvmMsg>(this, OnChangedSpeedUnit);
@@ -694,7 +685,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             ReleaseAllMarkers();
             DisposeDoubleTouchContext();
             DisposeSearchAddress();
-            InternetChecker.ConnectionStateChanged -= InternetChecker_ConnectionStateChanged;
+            SystemEnvir.InternetChecker.ConnectionStateChanged -= InternetChecker_ConnectionStateChanged;
             MessengerInstance.Unregister(this);
         }
 
@@ -738,7 +729,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 Altitude = alt,
                 Latitude = lat,
                 Longitude = lng,
-                ActionType = FlightActionType.WayPoint
+                ActionType = FlightActionType.GoTo
             };
             return CreateMarker(mission, position, markA);
         }
@@ -781,25 +772,25 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         marker.MissionEx.ActionType = FlightActionType.Land;
                         break;
                     case FlightCommand.ReturnToLaunch:
-                        marker.MissionEx.ActionType = FlightActionType.ReturnHome;
+                        marker.MissionEx.ActionType = FlightActionType.Return;
                         break;
                     case FlightCommand.Takeoff:
                         marker.MissionEx.ActionType = FlightActionType.TakeOff;
                         break;
                     case FlightCommand.Waypoint:
-                        marker.MissionEx.ActionType = FlightActionType.WayPoint;
+                        marker.MissionEx.ActionType = FlightActionType.GoTo;
                         break;
                     case FlightCommand.LoiterTurns:
-                        marker.MissionEx.ActionType = FlightActionType.Hover;
+                        marker.MissionEx.ActionType = FlightActionType.Wait;
                         break;
                     case FlightCommand.LoiterTime:
-                        marker.MissionEx.ActionType = FlightActionType.Hover;
+                        marker.MissionEx.ActionType = FlightActionType.Wait;
                         break;
-                    case FlightCommand.SplineWaypoint:
-                        marker.MissionEx.ActionType = FlightActionType.SplineWayPoint;
+                    case (FlightCommand)82: // MAV_CMD_NAV_SPLINE_WAYPOINT, not in 009's FlightCommand
+                        marker.MissionEx.ActionType = FlightActionType.GoTo;
                         break;
                     default:
-                        marker.MissionEx.ActionType = FlightActionType.WayPoint;
+                        marker.MissionEx.ActionType = FlightActionType.GoTo;
                         break;
                 }
             }
