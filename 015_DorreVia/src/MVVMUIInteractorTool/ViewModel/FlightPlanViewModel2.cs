@@ -1,12 +1,6 @@
-using PrireRa.Copters.UploadMission;
-using PrireRa.DataOperations.Options;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Interactivity;
-using PrireRa.IndustryToolDesktop.Interface;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.JsonModels;
-using PrireRa.IndustryToolDesktop.Messaging;
 using PrireRa.IndustryToolDesktop.Views;
 using log4net;
 using GalaSoft.MvvmLight;

@@ -1,8 +1,6 @@
-using PrireRa.CommercialServices.Clients.Enumerations;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
-using PrireRa.IndustryToolDesktop.Common;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -11,7 +9,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -1,14 +1,11 @@
 using PrireRa.Copters;
 using PrireRa.Geography;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.ServicesModels;
-using PrireRa.IndustryToolDesktop.Utilities;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
-using Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -24,7 +21,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using PrireRa.IndustryToolDesktop.Localization;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
@@ -335,33 +331,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         #endregion
 
         #region post message
-
-        async void OnDesireToSaveAsFavWaypoint(DesireToSaveAsFavWaypointMvvmmsg msg)
-        {
-            if (true)
-            {
-                var okbtncontent = await ShowOkCancelDialogAsync(null, msg.Position.Name);
-
-                if (okbtncontent.ToLower() == "Ok".LC().ToLower())
-                {
-                    FavoritePoint fp = new FavoritePoint();
-                    fp.Name = msg.Position.Name;
-                    fp.Latitude = msg.Position.Lat;
-                    fp.Longitude = msg.Position.Lng;
-                    fp.Altitude = msg.Position.Altitude.Value;
-
-                    OrderBy up = new OrderBy() { Column = "ID", Order = OrderByTypes.DESC };
-
-                    await _favoriteCollectionViewModel.AddPageViewDataToPoints(up, sql =>
-                    {
-                        var name = string.IsNullOrEmpty(fp.Name) ? fp.PointLatLng.ToString() : fp.Name;
-                        sql.AppendLike(FavoritTableColumns.NAME, name, hasAnd: false);
-                        sql.AppendEqual(FavoritTableColumns.LONGITUDE, fp.Longitude);
-                        return "";
-                    });
-                }
-            }
-        }
 
         #endregion
 

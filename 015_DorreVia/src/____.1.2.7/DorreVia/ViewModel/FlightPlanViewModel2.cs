@@ -9,11 +9,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using System.Windows.Forms;
-using PrireRa.IndustryToolDesktop.Resources.XCstringProps;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Threading;
-using PrireRa.IndustryToolDesktop.Logic;
-using fSxStKlmqHyEdGRUYu;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
