@@ -1,6 +1,6 @@
-// Stand-in for the drone (an ArduCopter flight controller) that DorreVia's EHCopter talks to over MAVLink v1:
+// Stand-in for the drone (an ArduCopter flight controller) that DorreVia's EHCopter talks to over MAVLink v1 (v2 frames for CAN_FRAME):
 // a small simulated quadcopter on a UDP port of 127.0.0.1 (heartbeat, telemetry, commands with ACK,
-// parameters, missions, logs). It answers the last address it heard from.
+// parameters, missions, logs, a payload board on CAN). It answers the last address it heard from.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -111,7 +111,7 @@ namespace MavlinkDrone
             }
         }
 
-        private void Send(byte msgId, Action<BinaryWriter> write)
+        private void Send(int msgId, Action<BinaryWriter> write)
         {
             if (_gcs == null) return;
             var frame = MavlinkCodec.Pack(_seq++, SysId, CompId, msgId, MavlinkCodec.Payload(write));
@@ -124,7 +124,7 @@ namespace MavlinkDrone
             }
         }
 
-        private void Handle(byte msgId, BinaryReader r)
+        private void Handle(int msgId, BinaryReader r)
         {
             switch (msgId)
             {
@@ -199,6 +199,11 @@ namespace MavlinkDrone
                     break;
                 case MSG.FILE_TRANSFER_PROTOCOL:
                     Ftp(r.ReadBytes(254));
+                    break;
+                case MSG.CAN_FRAME:
+                    uint canId = r.ReadUInt32();
+                    r.ReadBytes(4);
+                    Payload(canId, r.ReadBytes(8));
                     break;
             }
         }
@@ -358,6 +363,25 @@ namespace MavlinkDrone
         /// Files written over MAVLink FTP, by path.
         /// </summary>
         public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
+
+        private readonly Dictionary<uint, byte[]> _payloadSet = new Dictionary<uint, byte[]>();
+
+        // Payload board on the CAN bus: data[1] is the sub-command, even = set (kept per CAN id), odd = read back;
+        // the answer is on the same id: the id in byte 0, the sub-command, then the kept setting.
+        private void Payload(uint id, byte[] data)
+        {
+            var answer = (byte[])data.Clone();
+            if (data[1] % 2 == 0)
+            {
+                _payloadSet[id] = data;
+            }
+            else if (_payloadSet.TryGetValue(id, out var kept))
+            {
+                Buffer.BlockCopy(kept, 2, answer, 2, 6);
+            }
+            answer[0] = (byte)id;
+            Send(MSG.CAN_FRAME, w => { w.Write(id); w.Write(PrireraCopter.GcsSystemId); w.Write(PrireraCopter.GcsComponentId); w.Write((byte)0); w.Write((byte)8); w.Write(answer); });
+        }
 
         private string _ftpPath;
         private List<byte> _ftpFile;

@@ -159,5 +159,28 @@ namespace DorreVia.Tests.Copter
             Assert.Equal(FileTransferResult.Succeeded, result);
             Assert.Equal(data, _drone.Files["/Firmware" + Path.GetExtension(file)]);
         }
+
+        [Fact]
+        public async Task Payload_command_over_can_gets_the_boards_reply()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            await _copter.GetCANDataAsync(0x70, new byte[] { 0x00, 0x00, 0x04, 0x01, 0x00, 0x00, 0x47, 0x54 }, 8, 5000);
+            var state = await _copter.GetCANDataAsync(0x70, new byte[] { 0x00, 0x01, 0x04, 0x00, 0x00, 0x00, 0x47, 0x54 }, 8, 5000);
+            Assert.Equal(new byte[] { 0x70, 0x01, 0x04, 0x01 }, state.Take(4));
+        }
+
+        [Fact]
+        public async Task Payload_command_times_out_to_null_when_nothing_answers()
+        {
+            using (var silent = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                var copter = new EHCopter(new UdpConnection("127.0.0.1", ((System.Net.IPEndPoint)silent.Client.LocalEndPoint).Port), false, false);
+                await copter.ConnectAsync();
+                var started = DateTime.Now;
+                Assert.Null(await copter.GetCANDataAsync(51, new byte[8], 8, 500));
+                Assert.InRange((DateTime.Now - started).TotalMilliseconds, 400, 5000);
+                await copter.DisconnectAsync();
+            }
+        }
     }
 }

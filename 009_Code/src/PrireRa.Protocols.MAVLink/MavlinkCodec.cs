@@ -7,13 +7,14 @@ namespace PrireRa.Protocols.MAVLink
 {
     /// <summary>
     /// MAVLink v1 帧: 0xFE, 长度, 序号, 系统Id, 组件Id, 消息Id, 负载, CRC(X.25, 含 CRC_EXTRA)
+    /// 消息Id 大于 255 时用 v2 帧: 0xFD, 长度, 不兼容标志, 兼容标志, 序号, 系统Id, 组件Id, 消息Id(3字节), 负载, CRC
     /// </summary>
     public class MavlinkPacket
     {
         public byte Seq { get; set; }
         public byte SystemId { get; set; }
         public byte ComponentId { get; set; }
-        public byte MessageId { get; set; }
+        public int MessageId { get; set; }
         public byte[] Payload { get; set; }
 
         /// <summary>
@@ -30,8 +31,9 @@ namespace PrireRa.Protocols.MAVLink
     public static class MavlinkCodec
     {
         public const byte STX = 0xFE;
+        public const byte STX2 = 0xFD;
 
-        private static readonly Dictionary<byte, byte> CrcExtra = new Dictionary<byte, byte>
+        private static readonly Dictionary<int, byte> CrcExtra = new Dictionary<int, byte>
         {
             { MSG.HEARTBEAT, 50 }, { MSG.SYS_STATUS, 124 }, { MSG.PARAM_REQUEST_READ, 214 },
             { MSG.PARAM_REQUEST_LIST, 159 }, { MSG.PARAM_VALUE, 220 }, { MSG.PARAM_SET, 168 },
@@ -44,6 +46,7 @@ namespace PrireRa.Protocols.MAVLink
             { MSG.LOG_REQUEST_LIST, 128 }, { MSG.LOG_ENTRY, 56 }, { MSG.LOG_REQUEST_DATA, 116 },
             { MSG.LOG_DATA, 134 }, { MSG.LOG_REQUEST_END, 203 }, { MSG.GPS_RTCM_DATA, 35 }, { MSG.HOME_POSITION, 104 },
             { MSG.STATUSTEXT, 83 }, { MSG.RAW_IMU, 144 }, { MSG.SCALED_IMU2, 76 }, { MSG.SENSOR_OFFSETS, 134 },
+            { MSG.CAN_FRAME, 132 },
         };
 
         public static ushort Crc(byte[] buffer, int offset, int count, ushort crc = 0xFFFF)
@@ -62,21 +65,28 @@ namespace PrireRa.Protocols.MAVLink
             return (ushort)((crc >> 8) ^ (tmp << 8) ^ (tmp << 3) ^ (tmp >> 4));
         }
 
-        public static bool IsKnown(byte msgId) => CrcExtra.ContainsKey(msgId);
+        public static bool IsKnown(int msgId) => CrcExtra.ContainsKey(msgId);
 
-        public static byte[] Pack(byte seq, byte systemId, byte componentId, byte msgId, byte[] payload)
+        public static byte[] Pack(byte seq, byte systemId, byte componentId, int msgId, byte[] payload)
         {
-            var frame = new byte[payload.Length + 8];
-            frame[0] = STX;
+            int header = msgId > 255 ? 10 : 6;
+            var frame = new byte[payload.Length + header + 2];
+            frame[0] = msgId > 255 ? STX2 : STX;
             frame[1] = (byte)payload.Length;
-            frame[2] = seq;
-            frame[3] = systemId;
-            frame[4] = componentId;
-            frame[5] = msgId;
-            Buffer.BlockCopy(payload, 0, frame, 6, payload.Length);
-            ushort crc = Accumulate(CrcExtra[msgId], Crc(frame, 1, payload.Length + 5));
-            frame[payload.Length + 6] = (byte)crc;
-            frame[payload.Length + 7] = (byte)(crc >> 8);
+            int at = msgId > 255 ? 4 : 2;
+            frame[at] = seq;
+            frame[at + 1] = systemId;
+            frame[at + 2] = componentId;
+            frame[at + 3] = (byte)msgId;
+            if (msgId > 255)
+            {
+                frame[8] = (byte)(msgId >> 8);
+                frame[9] = (byte)(msgId >> 16);
+            }
+            Buffer.BlockCopy(payload, 0, frame, header, payload.Length);
+            ushort crc = Accumulate(CrcExtra[msgId], Crc(frame, 1, payload.Length + header - 1));
+            frame[payload.Length + header] = (byte)crc;
+            frame[payload.Length + header + 1] = (byte)(crc >> 8);
             return frame;
         }
 
@@ -132,30 +142,33 @@ namespace PrireRa.Protocols.MAVLink
 
             while (true)
             {
-                int start = _buffer.IndexOf(MavlinkCodec.STX);
+                int start = _buffer.FindIndex(b => b == MavlinkCodec.STX || b == MavlinkCodec.STX2);
                 if (start < 0)
                 {
                     _buffer.Clear();
                     break;
                 }
                 _buffer.RemoveRange(0, start);
-                if (_buffer.Count < 8 || _buffer.Count < _buffer[1] + 8)
+                int header = _buffer[0] == MavlinkCodec.STX2 ? 10 : 6;
+                if (_buffer.Count < header + 2 || _buffer.Count < _buffer[1] + header + 2)
                 {
                     break;
                 }
 
                 int len = _buffer[1];
-                var frame = _buffer.GetRange(0, len + 8).ToArray();
-                byte msgId = frame[5];
-                if (MavlinkCodec.IsKnown(msgId))
+                var frame = _buffer.GetRange(0, len + header + 2).ToArray();
+                int at = header == 10 ? 4 : 2;
+                int msgId = header == 10 ? frame[7] | frame[8] << 8 | frame[9] << 16 : frame[5];
+                // v2 帧只收不带不兼容标志(签名)的
+                if (MavlinkCodec.IsKnown(msgId) && (header == 6 || frame[2] == 0))
                 {
                     var payload = new byte[len];
-                    Buffer.BlockCopy(frame, 6, payload, 0, len);
-                    var check = MavlinkCodec.Pack(frame[2], frame[3], frame[4], msgId, payload);
-                    if (check[len + 6] == frame[len + 6] && check[len + 7] == frame[len + 7])
+                    Buffer.BlockCopy(frame, header, payload, 0, len);
+                    var check = MavlinkCodec.Pack(frame[at], frame[at + 1], frame[at + 2], msgId, payload);
+                    if (check.Length == frame.Length && check[len + header] == frame[len + header] && check[len + header + 1] == frame[len + header + 1])
                     {
-                        packets.Add(new MavlinkPacket { Seq = frame[2], SystemId = frame[3], ComponentId = frame[4], MessageId = msgId, Payload = payload });
-                        _buffer.RemoveRange(0, len + 8);
+                        packets.Add(new MavlinkPacket { Seq = frame[at], SystemId = frame[at + 1], ComponentId = frame[at + 2], MessageId = msgId, Payload = payload });
+                        _buffer.RemoveRange(0, len + header + 2);
                         continue;
                     }
                     DroppedCount++;

@@ -41,6 +41,7 @@ namespace PrireRa.Protocols.MAVLink
         public const byte GPS_RTCM_DATA = 233;
         public const byte HOME_POSITION = 242;
         public const byte STATUSTEXT = 253;
+        public const int CAN_FRAME = 386;
     }
 
     public enum MAV_CMD : ushort

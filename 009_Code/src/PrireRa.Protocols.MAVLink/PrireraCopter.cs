@@ -90,7 +90,7 @@ namespace PrireRa.Protocols.MAVLink
             }
         }
 
-        public Task SendAsync(byte msgId, byte[] payload)
+        public Task SendAsync(int msgId, byte[] payload)
         {
             byte[] frame;
             lock (_sendLock)
@@ -129,7 +129,7 @@ namespace PrireRa.Protocols.MAVLink
         /// <summary>
         /// 发送并等待应答帧(先挂等待再发送)
         /// </summary>
-        public async Task<MavlinkPacket> RequestAsync(byte msgId, byte[] payload, Func<MavlinkPacket, bool> reply, int millisecondsTimeout, CancellationToken token = default(CancellationToken))
+        public async Task<MavlinkPacket> RequestAsync(int msgId, byte[] payload, Func<MavlinkPacket, bool> reply, int millisecondsTimeout, CancellationToken token = default(CancellationToken))
         {
             var waiting = WaitAsync(reply, millisecondsTimeout, token);
             await SendAsync(msgId, payload).ConfigureAwait(false);

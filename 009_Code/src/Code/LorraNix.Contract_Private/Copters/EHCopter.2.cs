@@ -167,6 +167,37 @@ namespace PrireRa.Copters
 
         public override void StopCalibratingCompass() => _ = CommandAsync(MAV_CMD.DO_CANCEL_MAG_CAL);
     
+        /// <summary>
+        /// 负载透传(CAN_FRAME): 命令字作 CAN Id, 数据按8字节一帧发出; 回复是负载板以同一 Id 回的帧数据; 超时返回 null
+        /// </summary>
+        public override async Task<byte[]> GetCANDataAsync(byte cmd, byte[] data, int dataLen, int millisecondsTimeout = 10000)
+        {
+            var waiting = InternalCopter.WaitAsync(p => p.MessageId == MSG.CAN_FRAME && p.Reader().ReadUInt32() == cmd, millisecondsTimeout);
+            int offset = 0;
+            do
+            {
+                int len = Math.Min(8, dataLen - offset);
+                var frame = new byte[8];
+                Buffer.BlockCopy(data, offset, frame, 0, len);
+                await InternalCopter.SendAsync(MSG.CAN_FRAME, MavlinkCodec.Payload(w =>
+                {
+                    w.Write((uint)cmd); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent);
+                    w.Write((byte)0); w.Write((byte)len); w.Write(frame);
+                })).ConfigureAwait(false);
+                offset += len;
+            }
+            while (offset < dataLen);
+
+            var reply = await waiting.ConfigureAwait(false);
+            if (reply == null)
+            {
+                return null;
+            }
+            var r = reply.Reader();
+            r.ReadBytes(7);
+            return r.ReadBytes(Math.Min(8, (int)r.ReadByte()));
+        }
+
         #region 文件传输(MAVLink FTP)
 
         private CancellationTokenSource _ctsFileSending;
