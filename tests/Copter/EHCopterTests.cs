@@ -161,6 +161,21 @@ namespace DorreVia.Tests.Copter
         }
 
         [Fact]
+        public async Task Sends_an_ota_package_board_by_board()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0);
+            var file = Path.GetTempFileName();
+            var data = Enumerable.Range(0, 700).Select(i => (byte)(i * 3)).ToArray();
+            File.WriteAllBytes(file, data);
+            var result = await _copter.SendOTAFileAsync(file, 2, "SN1", new[] { 300, 400, 0, 0 }, 10000, null);
+            File.Delete(file);
+            Assert.Equal(FileTransferResult.Succeeded, result);
+            var ext = Path.GetExtension(file);
+            Assert.Equal(data.Take(300), _drone.Files["/OTAUpdateFile/SN1/1" + ext]);
+            Assert.Equal(data.Skip(300), _drone.Files["/OTAUpdateFile/SN1/2" + ext]);
+        }
+
+        [Fact]
         public async Task Payload_command_over_can_gets_the_boards_reply()
         {
             WaitFor(() => _copter.HeartbeatCount > 0);

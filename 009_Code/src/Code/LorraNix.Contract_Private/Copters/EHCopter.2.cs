@@ -207,9 +207,27 @@ namespace PrireRa.Copters
         /// <summary>
         /// 用 FILE_TRANSFER_PROTOCOL 把文件写到飞机的 /{type}{扩展名}: CreateFile, 逐块 WriteFile, TerminateSession
         /// </summary>
-        public async Task<FileTransferResult> SendFileAsync(FileType type, string filename, int millisecondsTimeout, IProgress<ProgressReport> progress)
+        public Task<FileTransferResult> SendFileAsync(FileType type, string filename, int millisecondsTimeout, IProgress<ProgressReport> progress)
+            => SendFileAsync("/" + type + Path.GetExtension(filename), File.ReadAllBytes(filename), 0, 0, millisecondsTimeout, progress);
+
+        /// <summary>
+        /// OTA 升级包: 合并文件依次含 boardNum 块板子固件(长度见 fileSizes), 各块用 FILE_TRANSFER_PROTOCOL 写到 /OTAUpdateFile/{SN}/{板号}{扩展名}
+        /// </summary>
+        public async Task<FileTransferResult> SendOTAFileAsync(string filename, ushort boardNum, string snCode, int[] fileSizes, int millisecondsTimeout, IProgress<ProgressReport> progress)
         {
             var data = File.ReadAllBytes(filename);
+            var result = FileTransferResult.Succeeded;
+            for (int i = 0, done = 0; i < boardNum && result == FileTransferResult.Succeeded; done += fileSizes[i++])
+            {
+                var part = new byte[fileSizes[i]];
+                Buffer.BlockCopy(data, done, part, 0, part.Length);
+                result = await SendFileAsync($"/{FileType.OTAUpdateFile}/{snCode}/{i + 1}{Path.GetExtension(filename)}", part, done, data.Length, millisecondsTimeout, progress).ConfigureAwait(false);
+            }
+            return result;
+        }
+
+        private async Task<FileTransferResult> SendFileAsync(string path, byte[] data, int done, int total, int millisecondsTimeout, IProgress<ProgressReport> progress)
+        {
             _ctsFileSending = new CancellationTokenSource();
             var token = _ctsFileSending.Token;
             var deadline = DateTime.Now.AddMilliseconds(millisecondsTimeout);
@@ -237,14 +255,14 @@ namespace PrireRa.Copters
                 return null;
             };
 
-            var ack = await request(6, 0, Encoding.ASCII.GetBytes("/" + type + Path.GetExtension(filename))).ConfigureAwait(false);
+            var ack = await request(6, 0, Encoding.ASCII.GetBytes(path)).ConfigureAwait(false);
             for (uint offset = 0; ack != null && ack.Payload[6] == 128 && offset < data.Length; offset += 239)
             {
                 session = ack.Payload[5];
                 var chunk = new byte[Math.Min(239, data.Length - offset)];
                 Buffer.BlockCopy(data, (int)offset, chunk, 0, chunk.Length);
                 ack = await request(7, offset, chunk).ConfigureAwait(false);
-                progress?.Report(new ProgressReport { Current = (int)offset + chunk.Length, Total = data.Length });
+                progress?.Report(new ProgressReport { Current = done + (int)offset + chunk.Length, Total = total > 0 ? total : data.Length });
             }
             if (ack != null && ack.Payload[6] == 128)
             {
