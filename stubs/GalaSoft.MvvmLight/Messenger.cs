@@ -8,7 +8,7 @@ namespace GalaSoft.MvvmLight.Messaging
 {
     public interface IMessenger
     {
-        void Register<TMessage>(object recipient, Action<TMessage> action);
+        void Register<TMessage>(object recipient, Action<TMessage> action, bool keepTargetAlive = false);
         void Register<TMessage>(object recipient, bool receiveDerivedMessagesToo, Action<TMessage> action);
         void Register<TMessage>(object recipient, object token, Action<TMessage> action);
         void Register<TMessage>(object recipient, object token, bool receiveDerivedMessagesToo, Action<TMessage> action);
@@ -34,7 +34,8 @@ namespace GalaSoft.MvvmLight.Messaging
 
         public static IMessenger Default { get; } = new Messenger();
 
-        public void Register<TMessage>(object recipient, Action<TMessage> action) => Register(recipient, null, false, action);
+        // keepTargetAlive: recipients are held strongly here anyway
+        public void Register<TMessage>(object recipient, Action<TMessage> action, bool keepTargetAlive = false) => Register(recipient, null, false, action);
 
         public void Register<TMessage>(object recipient, bool receiveDerivedMessagesToo, Action<TMessage> action) =>
             Register(recipient, null, receiveDerivedMessagesToo, action);
