@@ -156,7 +156,7 @@ namespace CameraDevice
             jpeg[0] = 0xFF; jpeg[1] = 0xD8; jpeg[2046] = 0xFF; jpeg[2047] = 0xD9;
             var random = new Random(Photos);
             for (int i = 2; i < 2046; i++) jpeg[i] = (byte)random.Next(0xD8);
-            File.WriteAllBytes(Path.Combine(SdFolder, $"IMG_{DateTime.Now:yyyyMMdd_HHmmss}_{Photos:D4}.JPG"), jpeg);
+            File.WriteAllBytes(Path.Combine(SdFolder, $"IMG_{DateTime.Now:yyyyMMdd_HHmmss}_{Photos:D4}.jpg"), jpeg);
         }
 
         long UsedBytes() => Directory.GetFiles(SdFolder).Sum(f => new FileInfo(f).Length);

@@ -26,8 +26,16 @@ namespace System.Windows.Data
 
 namespace System.Windows.Controls
 {
-    // the base of the map control a copter's map context names (no WPF control runs here)
-    public class Control
+    // the base of the map control a copter's map context names, and of 005's video player control (no WPF control runs here)
+    public class Control : FrameworkElement
+    {
+    }
+
+    public class ContentControl : Control
+    {
+    }
+
+    public class UserControl : ContentControl
     {
     }
 }
@@ -53,6 +61,10 @@ namespace System.Windows
     }
 
     public class Window
+    {
+    }
+
+    public class FrameworkElement : UIElement
     {
     }
 }

@@ -56,5 +56,11 @@ namespace PrireRa.Copters
         /// 读取SD卡大小/容量
         /// </summary>
         InquireSdCardSizeInfo = 9,
+
+        // names the desktop (015) uses
+        START_VIDOE_REC = StartRecord,
+        STOP_VIDOE_REC = StopRecord,
+        TAKEPICTURE = Capture,
+        GET_RAW_RW_STATE = InquireSdCardSizeInfo,
     }
 }

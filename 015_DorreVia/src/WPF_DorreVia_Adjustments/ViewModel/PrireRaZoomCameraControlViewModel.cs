@@ -1,9 +1,7 @@
 using System;
 using System.Threading;
 using static PrireRa.Copters.EHCopter;
-using PrireRa.EhCopterDll;
 using GalaSoft.MvvmLight.Command;
-using LoveCherie.Hr;
 using System.Windows.Input;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel

@@ -36,6 +36,8 @@ namespace PrireRa.Copters
         GetWiFiStatus,
         SetWiFiStatus,
         GetPowerStatus,
-        GetPhotoVideoMode = 34
+        GetPhotoVideoMode = 34,
+        // name the desktop (015) uses
+        CURRENT_TIME = SetCameraTime,
     }
 }

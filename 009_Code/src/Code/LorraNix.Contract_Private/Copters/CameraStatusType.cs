@@ -8,6 +8,10 @@ namespace PrireRa.Copters
     {
         Default,
         Ready = 16,
-        Recording
+        Recording,
+        // names the desktop (015) uses
+        CAMERA_STATUS_VIDEO_RECORDING = Recording,
+        CAMERA_STATUS_VIDEO_SAVING,
+        CAMERA_STATUS_ERROR,
     }
 }

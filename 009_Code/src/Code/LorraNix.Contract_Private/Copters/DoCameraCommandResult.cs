@@ -7,6 +7,8 @@ namespace PrireRa.Copters
     public enum DoCameraCommandResult
     {
         Successful,
-        Failed
+        Failed,
+        // name the desktop (015) uses
+        成功 = Successful,
     }
 }

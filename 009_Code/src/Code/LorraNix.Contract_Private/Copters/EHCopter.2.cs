@@ -50,6 +50,12 @@ namespace PrireRa.Copters
         public event EventHandler<CameraTransReplyEventArgs> CameraTransReplied;
 
         /// <summary>
+        /// 相机SD卡总容量/剩余容量(KB); 此链路没有相机存储报告(SD卡查询回 Failed), 保持 0
+        /// </summary>
+        public int CameraSdCardTotalSize { get; protected set; }
+        public int CameraSdCardRemainSize { get; protected set; }
+
+        /// <summary>
         /// 转发服务器询问飞机Id(没有此厂家协议时不会触发)
         /// </summary>
         public event EventHandler<string> ReceivedGettingCopterId;

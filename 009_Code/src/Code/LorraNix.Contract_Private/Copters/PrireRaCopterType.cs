@@ -39,5 +39,17 @@ namespace PrireRa.Copters
         EH216_S_2018,
         EH216_S_SSJ_2,
         EH216_S_CANADA_SSJ,
+        EHPV400,
+        EHPV800,
+        EH216S,
+        AF05,
+        AF03,
+        AG1,
+        AG1S,
+        EH216S_G,
+        EH216_S,
+        AF05S,
+        AF05SL,
+        AF05_L,
     }
 }

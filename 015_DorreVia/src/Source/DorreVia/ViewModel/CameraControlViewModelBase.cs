@@ -1,6 +1,5 @@
 using PrireRa.Copters;
 using static PrireRa.Copters.EHCopter;
-using PrireRa.CopterTask;
 using PrireRa.ImageControl;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;

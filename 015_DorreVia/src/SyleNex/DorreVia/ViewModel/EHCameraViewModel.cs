@@ -17,7 +17,6 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ExcelDataReader;
 using PrireRa.Copters;
 using PrireRa.ImageControl;
 using PrireRa.IndustryToolDesktop.Helpers;
@@ -120,6 +119,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private readonly HttpClient _httpClient;
         private string _httpIpAddress;
+        /// <summary>
+        /// 相机局域网IP(尾码填入)与其HTTP端口
+        /// </summary>
+        protected const string BackupIPFormat = "192.168.99.{0}";
+        protected int CameraHttpPort = 80;
         private CancellationTokenSource _ctsDownloadFile;
         private CancellationTokenSource _ctsUpdateFirmware;
         private bool _IsAllowedRequestFileCollection;
@@ -566,10 +570,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             base.Dispose();
 
             (UdpSender as PrireRaCameraUdpSender).ReceivedHeartbeat -= PrireRaUdpSender_ReceivedHeartbeat;
-            _timerForYaw.Stop(needProcessDelay: false);
+            _timerForYaw.Stop(isDelay: false);
             _timerForYaw.Tick -= Timer_Tick;
             _timerForYaw.DelayTickedAfterStopped -= Timer_DelayTickedAfterStopped;
-            _timerForPitch.Stop(needProcessDelay: false);
+            _timerForPitch.Stop(isDelay: false);
             _timerForPitch.Tick -= Timer_Tick;
             _timerForPitch.DelayTickedAfterStopped -= Timer_DelayTickedAfterStopped;
 
@@ -715,7 +719,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             var result = await SendCommandAsync(CMDTYPE.GetFirmVer, 1, 0, 0, 0, 2, token);
             if (result.Item1 == Result.Succeeded)
             {
-                GimbalFirmVer = string.Format(EnIndustryTool.GimbalFirmVerFormat, result.Item2[0], result.Item2[1], result.Item2[2]);
+                GimbalFirmVer = string.Format("{0}.{1}.{2}", result.Item2[0], result.Item2[1], result.Item2[2]);
             }
         }
 

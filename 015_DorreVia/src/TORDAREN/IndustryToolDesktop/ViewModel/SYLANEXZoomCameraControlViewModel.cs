@@ -5,8 +5,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     using PrireRa.IndustryToolDesktop.Helpers;
     using PrireRa.IndustryToolDesktop.Managers;
     using PrireRa.IndustryToolDesktop.Models;
-    using PrireRa.IndustryToolDesktop.Services;
-    using PrireRa.IndustryToolDesktop.Specifications;
     using NLog;
     using System;
     using System.Threading;
@@ -134,12 +132,12 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     SDPercent = sdInfo.PercentInUsed;
                     switch (sdInfo.Status)
                     {
-                        case Contract.Models.SDCardStatus.Unknown:
+                        case SDCardStatus.None:
                             SDState = SDState.None;
                             break;
-                        case Contract.Models.SDCardStatus.NotFull:
-                        case Contract.Models.SDCardStatus.Busy:
-                        case Contract.Models.SDCardStatus.Full:
+                        case SDCardStatus.Inserted:
+                        case SDCardStatus.Loaded:
+                        case SDCardStatus.InsertedAndLoaded:
                             SDState= SDState.NotFull;
                             break;
                     }

@@ -120,9 +120,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             var deadTime = TestDeadTime >= 1 ? TestDeadTime : 1;//死机数
             for (int i = 0; i < TestTotal; i++)
             {
-                var result = await SendCommandAsync(CMDTYPE.TakePhoto,
+                var result = await SendCommandAsync(CMDTYPE.CaptureImag,
                     1, 0, 0, 0, 2, _cts.Token);
-                if (result.Item1 == Result.Prirera_Copter_RES_OK)
+                if (result.Item1 == Result.Succeeded)
                 {
                     PlayTakePicSound();
                     TestDoneCount++;
