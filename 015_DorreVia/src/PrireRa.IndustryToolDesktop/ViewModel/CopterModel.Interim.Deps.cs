@@ -13,7 +13,6 @@ using LoadDevice = PrireRa.Copters.EHCopter.LoadDevice;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-    public class InfraredCameraControlViewModel2 : LoadControlViewModelBase { public InfraredCameraControlViewModel2(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public class Viewpro30XZoomCameraControlViewModel : LoadControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }

@@ -1,9 +1,6 @@
 using PrireRa;
 using PrireRa.Copters;
 using PrireRa.ImageControl;
-using PrireRa.IndustryToolDesktop.Contracts.Managers;
-using PrireRa.IndustryToolDesktop.Converter;
-using PrireRa.IndustryToolDesktop.Enums;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight.Ioc;
@@ -125,6 +122,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         private string _strUrl;
+
+        // 红外相机的登录账号(与 013 播放器登录所用相同)
+        private const string RemoteUserName = "admin";
+        private const string RemotePassword = "admin";
 
         private string _ipRemoteForControl;
 
