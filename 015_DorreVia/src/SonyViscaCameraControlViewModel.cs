@@ -1,17 +1,14 @@
 using PrireRa.Copters;
-using PrireRa.EhGcsException;
 using PrireRa.Http.Common;
 using PrireRa.ImageControl;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Services.Interface;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using PrireRa.Argus.Windows;
 using static PrireRa.IndustryToolDesktop.Helpers.SonyViscaBufferHelper;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
@@ -243,6 +240,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 this.ZoomCurrent = (data[2] % 16 << 12) + (data[3] % 16 << 8) + (data[4] % 16 << 4) + data[5] % 16;
             }
         }
+        // 此相机不在这里播放图像(RefreshImageAsync 与 PlayerHost_NeededProcessFilename 均为空)
+        protected override ProcessPlayHostBase OnCreatePlayHost() => null;
         protected override void PlayerHost_NeededProcessFilename(object sender, ProcNeededProcessFilenameEventArgs e)
         {
         }
