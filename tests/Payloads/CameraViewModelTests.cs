@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using StandInCamera = CameraDevice.Camera;
 using Xunit;
@@ -101,6 +104,46 @@ namespace DorreVia.Tests.Payloads
                     Directory.Delete(camera.SdFolder, true);
                     if (Directory.Exists(downloads)) Directory.Delete(downloads, true);
                 }
+            }
+        }
+
+        // a JPEG whose EXIF (APP1, little-endian TIFF) holds only a GPS IFD with latitude and longitude (deg, min, sec)
+        private static byte[] JpegWithGps(byte[] jpeg, uint[] lat, uint[] lng)
+        {
+            var tiff = new List<byte>();
+            void U16(int v) => tiff.AddRange(BitConverter.GetBytes((ushort)v));
+            void U32(uint v) => tiff.AddRange(BitConverter.GetBytes(v));
+            tiff.AddRange(new byte[] { 0x49, 0x49 }); U16(42); U32(8);
+            U16(1); U16(0x8825); U16(4); U32(1); U32(26); U32(0);            // IFD0: GPS IFD at 26
+            U16(2); U16(2); U16(5); U32(3); U32(56); U16(4); U16(5); U32(3); U32(80); U32(0);
+            foreach (var v in lat.Concat(lng)) { U32(v); U32(1); }
+            var app1 = new List<byte> { 0xFF, 0xE1, (byte)((tiff.Count + 8) >> 8), (byte)(tiff.Count + 8) };
+            app1.AddRange(Encoding.ASCII.GetBytes("Exif\0\0"));
+            app1.AddRange(tiff);
+            return jpeg.Take(2).Concat(app1).Concat(jpeg.Skip(2)).ToArray();
+        }
+
+        [Fact]
+        public async Task AlbumPhotoTakesItsPositionFromItsExif()
+        {
+            var folder = Ports.TempFolder();
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var file = Path.Combine(folder, "IMG_0001.jpg");
+                using (var bitmap = new System.Drawing.Bitmap(64, 48))
+                    bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
+                File.WriteAllBytes(file, JpegWithGps(File.ReadAllBytes(file), new uint[] { 31, 13, 49 }, new uint[] { 121, 28, 25 }));
+
+                var photo = new Photo { FileInfo = new FileInfo(file) };
+                await photo.LoadPreviewDate();
+                Assert.True(photo.IsLoadedPreviewData);
+                Assert.Equal(31 + 13 / 60d + 49 / 3600d, photo.Lat, 6);
+                Assert.Equal(121 + 28 / 60d + 25 / 3600d, photo.Lng, 6);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
     }

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Windows;
-using PrireRa.IndustryToolDesktop.Models.CameraContents.Extensions;
 using Microsoft.VisualBasic;
 using System.Windows.Controls;
 namespace PrireRa.IndustryToolDesktop.Models
