@@ -17,14 +17,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
 
-    public class ImageViewModel : ViewModelBase
-    {
-        public CopterModel CopterModel { get; set; }
-        public bool IsPTZYawSliderAutoResetToMiddle { get; set; }
-        public bool IsPTZPitchSliderAutoResetToMiddle { get; set; }
-        public void Dispose() { }
-    }
-
     // SQLiteDataBaseProvider reads the PTZ auto-middle settings (issue 18's SoftwareSettingViewModel.cs, out of the build)
     public class SoftwareSettingViewModel : ViewModelBase
     {

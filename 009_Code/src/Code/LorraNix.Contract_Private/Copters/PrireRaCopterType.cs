@@ -51,5 +51,6 @@ namespace PrireRa.Copters
         AF05S,
         AF05SL,
         AF05_L,
+        GogglesSurvey_Payload,
     }
 }

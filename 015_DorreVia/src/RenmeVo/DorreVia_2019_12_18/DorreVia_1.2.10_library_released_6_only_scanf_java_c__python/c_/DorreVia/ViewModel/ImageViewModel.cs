@@ -1,10 +1,6 @@
 using PrireRa.Copters;
-using PrireRa.CopterService.DataContract;
-using PrireRa.PrireraEarth.Helper;
-using PrireRa.Http.Common.Data;
-using PrireRa.IndustryToolDesktop.Commands;
+using CopterTypeMainEnum = PrireRa.Copters.PrireRaCopterType;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Interfaces;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight;
