@@ -68,6 +68,27 @@ namespace DorreVia.Tests.Payloads
         }
 
         [Fact]
+        public void SylanexZoomsInOverVisca()
+        {
+            using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
+            {
+                var vm = new SYLANEXZoomCameraControlViewModel(new UiContext(), new EHCopter.LoadDevice { SNCode = "0b0c5c26" });
+                vm.UdpSender.Connect("127.0.0.1", camera.ViscaPort, 0);
+                try
+                {
+                    vm.StartZoomInCommand.Execute(null);
+                    WaitFor(() => camera.Zoom == 2);
+                    Assert.Equal(2, camera.Zoom);
+                }
+                finally
+                {
+                    vm.UdpSender.Disconnect();
+                    Directory.Delete(camera.SdFolder, true);
+                }
+            }
+        }
+
+        [Fact]
         public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
         {
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())

@@ -18,7 +18,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         public Z36NZoomCameraControlViewModel(SynchronizationContext uiContext, EHCopter.LoadDevice loadDevice) : base(uiContext, loadDevice)
         {
-            _ipLastNum = 13;
+            _ipLastNum = 15;
         }
 
         public override async Task<bool> TryInit(CopterModel copterModel, CancellationToken token)
