@@ -201,7 +201,7 @@ namespace CameraDevice
                 text = JsonConvert.SerializeObject(new { Page = (Media().Length + PageSize - 1) / PageSize });
             else if (path == "/api/media")
                 text = JsonConvert.SerializeObject(Media().Skip(int.Parse(req.QueryString["page"]) * PageSize).Take(PageSize)
-                    .Select(f => new { f.Name, Size = f.Length, Timestamp = f.LastWriteTime, Duration = 0, Folder = "DCIM" }));
+                    .Select(f => new { f.Name, Size = f.Length, Timestamp = f.LastWriteTime.AddTicks(-(f.LastWriteTime.Ticks % TimeSpan.TicksPerSecond)), Duration = 0, Folder = "DCIM" })); // a card keeps whole seconds
             else if (path == "/api/media/download")
             {
                 var file = Media().FirstOrDefault(f => f.Name == req.QueryString["name"]);

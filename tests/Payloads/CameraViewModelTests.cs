@@ -118,6 +118,11 @@ namespace DorreVia.Tests.Payloads
                     vm.DownloadSelectedFilesCommand.Execute(null);
                     WaitFor(() => item.IsExisted);
                     Assert.Equal(File.ReadAllBytes(Directory.GetFiles(camera.SdFolder).Single()), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
+
+                    // listed again, the photo counts as downloaded (same time and size as on the card)
+                    vm.RefreshFileListCommand.Execute(null);
+                    WaitFor(() => vm.FileCollection.Count == 1 && vm.FileCollection[0] != item && vm.IsAllowedRequestFileCollection);
+                    Assert.True(vm.FileCollection.Single().IsExisted);
                 }
                 finally
                 {
