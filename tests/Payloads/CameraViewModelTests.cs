@@ -107,17 +107,18 @@ namespace DorreVia.Tests.Payloads
                     Assert.True(await vm.TryInit(model, CancellationToken.None));
                     vm.TakePhotoToSDCommand.Execute(null);
                     WaitFor(() => Directory.GetFiles(camera.SdFolder).Length == 1);
+                    File.WriteAllText(Path.Combine(camera.SdFolder, "log.txt"), "not a photo or video");  // not listed
 
                     vm.RefreshFileListCommand.Execute(null);
                     WaitFor(() => vm.FileCollection.Count == 1 && vm.IsAllowedRequestFileCollection);
                     var item = vm.FileCollection.Single();
-                    Assert.Equal(Path.GetFileName(Directory.GetFiles(camera.SdFolder).Single()), item.Name);
+                    Assert.StartsWith("IMG_", item.Name);
                     Assert.False(item.IsExisted);
 
                     item.IsSelected = true;
                     vm.DownloadSelectedFilesCommand.Execute(null);
                     WaitFor(() => item.IsExisted);
-                    Assert.Equal(File.ReadAllBytes(Directory.GetFiles(camera.SdFolder).Single()), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(camera.SdFolder, item.Name)), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
 
                     // listed again, the photo counts as downloaded (same time and size as on the card)
                     vm.RefreshFileListCommand.Execute(null);
