@@ -1,10 +1,11 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
-using PrireRa.Copter.ClientSdk;
+using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
 
 // The SDK keeps its token and URLs in statics (InitializaConfiguration) that several test classes set: run tests one by one.
@@ -13,17 +14,18 @@ using Xunit;
 namespace DorreVia.Tests.Settings
 {
     /// <summary>
-    /// Cloud login as LoginManager.LoginAsync does it (client from InitializaConfiguration.HOST, then the user
-    /// heartbeat), against the cloud stand-in. LoginManager itself waits for CopterModel (issue 13).
+    /// Cloud login through the program's LoginManager (token, user heartbeat, logout) and control of a cloud copter
+    /// through PRIRERADispatcherServerHelper, against the cloud stand-in.
     /// </summary>
     public class CloudLoginTests : IDisposable
     {
         private readonly Server _server;
+        private readonly LoginManager _manager = new LoginManager();
 
         public CloudLoginTests()
         {
             _server = StartServer();
-            InitializaConfiguration.UserHeartbeatUrl = _server.Root + "/userheartbeat";
+            _manager.SetUrl(Node(_server));
         }
 
         internal static Server StartServer()
@@ -35,14 +37,22 @@ namespace DorreVia.Tests.Settings
             return new Server(port).Start();
         }
 
-        public void Dispose() => _server.Dispose();
-
-        private async Task LoginAsync()
+        // the node as the stand-in's /servicelist gives it
+        internal static ServiceNode Node(Server server) => new ServiceNode
         {
-            var host = InitializaConfiguration.HOST.Split('|').ToList();
-            var login = await InitializaConfiguration.GetAccessTokenAsync(_server.Root, host[1], host[0], "pilot", "pilot123", "user_heartbeat copter_status");
-            Assert.False(login.IsError, login.Error);
-            InitializaConfiguration.AccessToken = login.AccessToken;
+            Authority = new Authority
+            {
+                AuthorityUrl = server.Root, AuthorityScope = "user_management copter_gateway copter_status user_heartbeat",
+                LogoutURLSuffix = "/logout", UserHeartbeatUrlSuffix = "/userheartbeat", CopterStatusUrlSuffix = "/status",
+                CopterGatewayUrlUrlSuffix = "/gateway", UserManagementUrlSuffix = "/user",
+            },
+            ExtranetServer = server.ExtranetServer,
+        };
+
+        public void Dispose()
+        {
+            _manager.Logout();
+            _server.Dispose();
         }
 
         private static async Task<bool> WaitAsync(Func<bool> done)
@@ -62,33 +72,60 @@ namespace DorreVia.Tests.Settings
         [Fact]
         public async Task LoginKeepsHeartbeatUntilLogout()
         {
-            await LoginAsync();
-            var heartbeat = new UserHeartbeatClient();
-            Assert.True(await heartbeat.StartHeartbeatAsync());
+            Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
+            Assert.Equal("pilot", _manager.Username);
             Assert.True(await WaitAsync(() => Online(2)));
 
-            heartbeat.StopHeartbeat();
+            _manager.Logout();
+            Assert.Null(_manager.AccessToken);
             Assert.True(await WaitAsync(() => !Online(1)));
         }
 
         [Fact]
-        public async Task HeartbeatRefusedWithoutValidToken()
+        public async Task WrongPasswordIsInvalidGrant()
         {
-            InitializaConfiguration.AccessToken = "not-issued";
-            Assert.False(await new UserHeartbeatClient().StartHeartbeatAsync());
+            Assert.Equal(LoginErrorResultType.InvalidGrand, await _manager.LoginAsync("pilot", "wrong"));
+            Assert.Null(_manager.AccessToken);
+            Assert.False(Online(1));
         }
 
         [Fact]
-        public async Task LostServerRaisesDisconnected()
+        public async Task LostServerRaisesUserDisconnected()
         {
-            await LoginAsync();
-            var heartbeat = new UserHeartbeatClient();
             var disconnected = new TaskCompletionSource<bool>();
-            heartbeat.Disconnected += (s, e) => disconnected.TrySetResult(true);
-            Assert.True(await heartbeat.StartHeartbeatAsync());
+            _manager.UserDisconnected += (s, e) => disconnected.TrySetResult(true);
+            Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
 
             _server.Dispose();
             Assert.Same(disconnected.Task, await Task.WhenAny(disconnected.Task, Task.Delay(10000)));
+            Assert.Null(_manager.AccessToken);
+        }
+
+        [Fact]
+        public async Task ApplyForAndGiveUpControl()
+        {
+            Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
+            var copter = new CopterModel(new SynchronizationContext()) { CopterId = "copter-001" };
+
+            Assert.True(await PRIRERADispatcherServerHelper.ApplyControlAsync(copter, 2));
+            Assert.Equal("pilot", _server.Copters["copter-001"].User);
+            Assert.Equal(2, _server.Copters["copter-001"].Level);
+
+            Assert.True(await PRIRERADispatcherServerHelper.GiveUpControlAsync(copter));
+            Assert.Null(_server.Copters["copter-001"].User);
+        }
+
+        [Fact]
+        public async Task ControlHeldAtHigherLevelIsRefused()
+        {
+            _server.Copters["copter-001"].User = "observer";
+            _server.Copters["copter-001"].Level = 1;
+            Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
+            var copter = new CopterModel(new SynchronizationContext()) { CopterId = "copter-001" };
+
+            Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(copter, 2));
+            Assert.False(await PRIRERADispatcherServerHelper.GiveUpControlAsync(copter));
+            Assert.Equal("observer", _server.Copters["copter-001"].User);
         }
     }
 }

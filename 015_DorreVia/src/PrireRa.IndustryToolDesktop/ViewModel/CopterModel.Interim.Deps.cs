@@ -47,6 +47,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class ImageViewModel : ViewModelBase
     {
         public CopterModel CopterModel { get; set; }
+        public bool IsPTZYawSliderAutoResetToMiddle { get; set; }
+        public bool IsPTZPitchSliderAutoResetToMiddle { get; set; }
         public void Dispose() { }
     }
 
@@ -66,6 +68,12 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     {
         public CopterModel CopterModel { get; set; }
     }
+    public class DesireToShowLoginViewMvvmMsg
+    {
+        public System.Windows.Window Parent { get; set; }
+        public bool IsCancelWindow { get; set; }
+    }
+    public class WifiDisconnectedMvvmMsg { }
 }
 
 namespace PrireRa.IndustryToolDesktop.Views
@@ -88,8 +96,10 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
+    // VoiceHelper.cs (pelrilor/…/Helpers): its texts are obfuscator lookups and it reads FlightMode names 009 lacks
     public static class VoiceHelper
     {
+        public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker { get; } = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker();
         public static void VoiceModeChanged(this CopterModel copterModel) { }
         public static void VoiceBMSError(this CopterModel copterModel, string content) { }
         public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }

@@ -332,12 +332,12 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                             if (ErrorCode == RegisterErrorCode.RegisterSucceed)
                                             {
                                                 tipString = App.LangMgr.GetResource("SucceedStr");
-                                                PrireRaMessageBox.Show(msg, string.Empty, PrireraMessageBoxButton.Close, PrireraMessageBoxImage.OK, tipString: tipString);
+                                                PrireRaMessageBox.Show(msg, string.Empty, PrireraMessageBoxButton.Close, PrireraMessageBoxImage.OK, title: tipString);
                                             }
                                             else
                                             {
                                                 tipString = App.LangMgr.GetResource("ErrorStr");
-                                                PrireRaMessageBox.Show(msg, string.Empty, PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Error, tipString: tipString);
+                                                PrireRaMessageBox.Show(msg, string.Empty, PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Error, title: tipString);
                                             }
                                         });
                                     });

@@ -1,5 +1,4 @@
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Resources;
 using GalaSoft.MvvmLight.Ioc;
 using System.Runtime.CompilerServices;
 using System.Windows;
