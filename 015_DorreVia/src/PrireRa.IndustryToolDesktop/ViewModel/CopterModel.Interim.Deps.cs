@@ -52,13 +52,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public void Dispose() { }
     }
 
-    // SQLiteDataBaseProvider reads the PTZ auto-middle settings (issue 18's SoftwareSettingViewModel.cs, out of the build)
-    public class SoftwareSettingViewModel : ViewModelBase
-    {
-        public string EnabledPTZYawAutoMiddle { get; set; }
-        public string EnabledPTZPitchAutoMiddle { get; set; }
-    }
-
     internal class SurveySimpleAction : EmptySimpleActionViewModel { }
     internal class CircelSimpleAction : EmptySimpleActionViewModel { }
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
@@ -137,10 +130,3 @@ namespace PrireRa.IndustryToolDesktop.Helpers
     }
 }
 
-namespace PrireRa.IndustryToolDesktop.ViewModel
-{
-    public class ServiceConfigDataSourceViewModel : ViewModelBase
-    {
-        public ServiceNode SelectedConfig { get; set; }
-    }
-}

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Data;
 using System.Windows.Input;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
+using static PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight.Command;

@@ -2,11 +2,12 @@ using System;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 
-namespace PrireRa.IndustryToolDesktop.Helpers
+namespace PrireRa.IndustryToolDesktop.Helpers.Network
 {
     /// <summary>
     /// Watches whether this machine has a usable network (SystemEnvir.InternetChecker): ConnectionStateChanged is
     /// raised on each change once BeginCheckingInternetEnvir has started the watch.
+    /// Its own namespace: its callers name SystemEnvir's property InternetChecker beside the Helpers namespace.
     /// </summary>
     public class InternetChecker
     {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.Helpers.Network;
 using PrireRa.SoftwareRegister.Framework;
 using Microsoft.Win32;
 using NLog;
