@@ -2,17 +2,21 @@ using System;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
+using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
 
 namespace DorreVia.Tests.Settings
 {
     /// <summary>
     /// UCloudHttpAPI reports a flight (verify, take-off, track) as JWT HS256 messages to the UCloud stand-in,
-    /// whose addresses come from the settings UCloudVerifyUrl / UCloudTrackUrl.
+    /// whose addresses come from the settings UCloudVerifyUrl / UCloudTrackUrl; a copter model's UCloudReportUploader
+    /// reports its copter's flight that way.
     /// </summary>
     public class ReportUploadTests : IDisposable
     {
@@ -64,6 +68,38 @@ namespace DorreVia.Tests.Settings
             Assert.Equal(APIResult.Failed, await api.SendLandInfoAsync("REG-01"));
             Assert.Equal(APIResult.FailedToVerify, await api.SendTackInfoAsync("REG-01", 116.4, 39.9, 50, 50, 0, 0, 0, 0));
             Assert.Empty(_server.UCloudReports);
+        }
+
+        private static async Task<bool> WaitAsync(Func<bool> done, int seconds = 20)
+        {
+            for (int i = 0; i < seconds * 10 && !done(); i++)
+            {
+                await Task.Delay(100);
+            }
+            return done();
+        }
+
+        [Fact]
+        public async Task CopterModelReportsTakeOffThroughItsUploader()
+        {
+            SystemEnvir.InternetChecker.BeginCheckingInternetEnvir(); // as StartViewModel does: uploads wait for a network
+            var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+            var copter = model.Copter;
+            await copter.ConnectAsync();
+            var uploader = model.UCloudReportUploader;
+            uploader.DroneRegId = "REG-01";
+            uploader.FlightId = "flight-7";
+            uploader.BeginProcess();
+            Assert.True(await WaitAsync(() => uploader.IsConnected), "verified");
+
+            await copter.UnlockAsync();
+            await copter.TakeOffAsync(10);
+            Assert.True(await WaitAsync(() => _server.UCloudReports.Any(m => (int) m["msg_id"] == 21)), "take-off reported");
+            Assert.Equal(11, (int) _server.UCloudReports[0]["msg_id"]);
+
+            uploader.StopProcess();
+            await copter.DisconnectAsync();
+            model.Dispose();
         }
     }
 }

@@ -90,7 +90,6 @@ namespace PrireRa.IndustryToolDesktop.Managers
         public void Add(UploadAction action) { }
         public void Dispose() { }
     }
-    public class UCloudReportUploader : ReportUploaderInterim { public string DroneRegId { get; set; } public string FlightId { get; set; } }
     public class PrireRaServerReportUploader : ReportUploaderInterim { public string UserID { get; set; } public string Pwd { get; set; } }
 }
 

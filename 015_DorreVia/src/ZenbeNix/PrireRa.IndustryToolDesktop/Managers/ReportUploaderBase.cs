@@ -3,8 +3,7 @@ using System.Collections.Concurrent;
 using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
-using PrireRa.IndustryToolDesktop.Utils;
+using static PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
 using GalaSoft.MvvmLight;
 
 namespace PrireRa.IndustryToolDesktop.Managers
@@ -54,6 +53,9 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
         public void BeginProcess()
         {
+            _isRunning = true;
+            _ctsUCloud = new CancellationTokenSource();
+            Task.Run(Process);
         }
 
         public void StopProcess()

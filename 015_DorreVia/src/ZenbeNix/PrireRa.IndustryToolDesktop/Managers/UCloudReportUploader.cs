@@ -1,6 +1,4 @@
 using System.Threading.Tasks;
-using PrireRa.IndustryToolDesktop.Services.Impls;
-using PrireRa.IndustryToolDesktop.Utils;
 
 namespace PrireRa.IndustryToolDesktop.Managers
 {
