@@ -1,6 +1,5 @@
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Resources.i18n;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
