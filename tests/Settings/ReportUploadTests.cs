@@ -101,5 +101,64 @@ namespace DorreVia.Tests.Settings
             await copter.DisconnectAsync();
             model.Dispose();
         }
+
+        [Fact]
+        public async Task CopterModelSendsPositionFramesToThePrireRaServer()
+        {
+            using (var relay = new GalreRen.EhNetServer().Start())
+            {
+                relay.Users["EHA-11111"] = "pw";
+                SystemEnvir.InternetChecker.BeginCheckingInternetEnvir();
+                SetSetting("PrireRaServerIp", "127.0.0.1:" + relay.Port);
+                var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+                SetSetting("PrireRaServerIp", "");
+                await model.Copter.ConnectAsync();
+                var uploader = model.PrireRaServerReportUploader;
+                uploader.UserID = "EHA-11111";
+                uploader.Pwd = "pw";
+                uploader.BeginProcess();
+                Assert.True(await WaitAsync(() => uploader.IsConnected), "logged in");
+                Assert.Equal("EHA-11111", uploader.NickName);
+
+                // every fourth heartbeat of the copter: one 60-byte frame, 0x24, user id, position
+                Assert.True(await WaitAsync(() => !relay.Frames.IsEmpty), "frame sent");
+                relay.Frames.TryPeek(out var frame);
+                Assert.Equal("EHA-11111", frame.Item1);
+                Assert.Equal(60, frame.Item2.Length);
+                Assert.Equal(0x24, frame.Item2[0]);
+                Assert.Equal("EHA-11111", System.Text.Encoding.ASCII.GetString(frame.Item2, 1, 9));
+                Assert.Equal((float) model.Copter.Latitude, BitConverter.ToSingle(frame.Item2, 26), 3);
+
+                uploader.StopProcess();
+                await model.Copter.DisconnectAsync();
+                model.Dispose();
+            }
+        }
+
+        [Fact]
+        public async Task WrongPasswordKeepsThePrireRaServerUploaderOffline()
+        {
+            using (var relay = new GalreRen.EhNetServer().Start())
+            {
+                relay.Users["EHA-11111"] = "pw";
+                SystemEnvir.InternetChecker.BeginCheckingInternetEnvir();
+                SetSetting("PrireRaServerIp", "127.0.0.1:" + relay.Port);
+                var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+                SetSetting("PrireRaServerIp", "");
+                await model.Copter.ConnectAsync();
+                var uploader = model.PrireRaServerReportUploader;
+                uploader.UserID = "EHA-11111";
+                uploader.Pwd = "wrong";
+                uploader.BeginProcess();
+
+                Assert.False(await WaitAsync(() => uploader.IsConnected, 5));
+                model.PrireRaServerReportUploader.Add(UploadAction.Track);
+                Assert.True(relay.Frames.IsEmpty);
+
+                uploader.StopProcess();
+                await model.Copter.DisconnectAsync();
+                model.Dispose();
+            }
+        }
     }
 }

@@ -3,9 +3,8 @@ using System.Text;
 using System.Threading.Tasks;
 using PrireRa.Copters;
 using GalreRen;
-using PrireRa.ExpandInterfaces.v1;
 using System.Threading;
-using PrireRa.Commons;
+using PrireRa.IndustryToolDesktop.Helpers;
 
 namespace PrireRa.IndustryToolDesktop.Managers
 {
@@ -14,7 +13,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
         private EhNet _ehNet = null;
         private EhNet.LoginState _loginState;
         string _nickName;
-        string ServerIp = "sky-datatx.prirera.mobi";
+        string ServerIp = ConfigHelper.ReadKeyValue("PrireRaServerIp", "sky-datatx.prirera.mobi");
         readonly AutoResetEvent _loginEvent;
 
         public string NickName

@@ -1,5 +1,5 @@
 // Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
-// battery firmware: 15; cloud report uploaders: 18; messages of ViewModelLocator.cs: the start chain). Each holds only
+// battery firmware: 15; messages of ViewModelLocator.cs: the start chain). Each holds only
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
 using System.Threading.Tasks;
@@ -79,18 +79,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 namespace PrireRa.IndustryToolDesktop.Views
 {
     public class BatBatteryFirmwareFlashView : UserControl { }
-}
-
-namespace PrireRa.IndustryToolDesktop.Managers
-{
-    public class ReportUploaderInterim
-    {
-        public ICopter Copter { get; protected set; }
-        public void SetCopter(ICopter copter) { Copter = copter; }
-        public void Add(UploadAction action) { }
-        public void Dispose() { }
-    }
-    public class PrireRaServerReportUploader : ReportUploaderInterim { public string UserID { get; set; } public string Pwd { get; set; } }
 }
 
 namespace PrireRa.IndustryToolDesktop.Helpers
