@@ -11,7 +11,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Input;
-using PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
+using static PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
 using System.Threading.Tasks;
 using System.Windows;
 
