@@ -35,7 +35,13 @@ namespace DorreVia.Tests.Settings
             if (ConfigHelper.ReadKeyValue(key) != value) // Mono: RefreshSection does nothing, drop its cached configuration
             {
                 var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                system.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(system, null);
+                system?.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
+            }
+            if (ConfigHelper.ReadKeyValue(key) != value) // or another configuration system: put the saved value in its cached settings
+            {
+                var settings = ConfigurationManager.AppSettings;
+                typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, false);
+                settings[key] = value;
             }
         }
 
