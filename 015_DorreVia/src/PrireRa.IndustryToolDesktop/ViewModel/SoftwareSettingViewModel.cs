@@ -489,7 +489,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private IEnumerable<CultureItem> GetAllCultureNames()
         {
             string startupPath = AppDomain.CurrentDomain.BaseDirectory;
-            var path = Path.Combine(startupPath, "Localization");
+            var path = Path.Combine(startupPath, "StringResource");
             foreach (var item in new DirectoryInfo(path).GetFiles("*.xaml"))
             {
                 var tempName = Path.GetFileNameWithoutExtension(item.Name);

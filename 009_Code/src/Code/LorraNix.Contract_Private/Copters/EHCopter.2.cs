@@ -167,6 +167,37 @@ namespace PrireRa.Copters
 
         public override void StopCalibratingCompass() => _ = CommandAsync(MAV_CMD.DO_CANCEL_MAG_CAL);
     
+        /// <summary>
+        /// 负载透传(CAN_FRAME): 命令字作 CAN Id, 数据按8字节一帧发出; 回复是负载板以同一 Id 回的帧数据; 超时返回 null
+        /// </summary>
+        public override async Task<byte[]> GetCANDataAsync(byte cmd, byte[] data, int dataLen, int millisecondsTimeout = 10000)
+        {
+            var waiting = InternalCopter.WaitAsync(p => p.MessageId == MSG.CAN_FRAME && p.Reader().ReadUInt32() == cmd, millisecondsTimeout);
+            int offset = 0;
+            do
+            {
+                int len = Math.Min(8, dataLen - offset);
+                var frame = new byte[8];
+                Buffer.BlockCopy(data, offset, frame, 0, len);
+                await InternalCopter.SendAsync(MSG.CAN_FRAME, MavlinkCodec.Payload(w =>
+                {
+                    w.Write((uint)cmd); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent);
+                    w.Write((byte)0); w.Write((byte)len); w.Write(frame);
+                })).ConfigureAwait(false);
+                offset += len;
+            }
+            while (offset < dataLen);
+
+            var reply = await waiting.ConfigureAwait(false);
+            if (reply == null)
+            {
+                return null;
+            }
+            var r = reply.Reader();
+            r.ReadBytes(7);
+            return r.ReadBytes(Math.Min(8, (int)r.ReadByte()));
+        }
+
         #region 文件传输(MAVLink FTP)
 
         private CancellationTokenSource _ctsFileSending;
@@ -176,9 +207,27 @@ namespace PrireRa.Copters
         /// <summary>
         /// 用 FILE_TRANSFER_PROTOCOL 把文件写到飞机的 /{type}{扩展名}: CreateFile, 逐块 WriteFile, TerminateSession
         /// </summary>
-        public async Task<FileTransferResult> SendFileAsync(FileType type, string filename, int millisecondsTimeout, IProgress<ProgressReport> progress)
+        public Task<FileTransferResult> SendFileAsync(FileType type, string filename, int millisecondsTimeout, IProgress<ProgressReport> progress)
+            => SendFileAsync("/" + type + Path.GetExtension(filename), File.ReadAllBytes(filename), 0, 0, millisecondsTimeout, progress);
+
+        /// <summary>
+        /// OTA 升级包: 合并文件依次含 boardNum 块板子固件(长度见 fileSizes), 各块用 FILE_TRANSFER_PROTOCOL 写到 /OTAUpdateFile/{SN}/{板号}{扩展名}
+        /// </summary>
+        public async Task<FileTransferResult> SendOTAFileAsync(string filename, ushort boardNum, string snCode, int[] fileSizes, int millisecondsTimeout, IProgress<ProgressReport> progress)
         {
             var data = File.ReadAllBytes(filename);
+            var result = FileTransferResult.Succeeded;
+            for (int i = 0, done = 0; i < boardNum && result == FileTransferResult.Succeeded; done += fileSizes[i++])
+            {
+                var part = new byte[fileSizes[i]];
+                Buffer.BlockCopy(data, done, part, 0, part.Length);
+                result = await SendFileAsync($"/{FileType.OTAUpdateFile}/{snCode}/{i + 1}{Path.GetExtension(filename)}", part, done, data.Length, millisecondsTimeout, progress).ConfigureAwait(false);
+            }
+            return result;
+        }
+
+        private async Task<FileTransferResult> SendFileAsync(string path, byte[] data, int done, int total, int millisecondsTimeout, IProgress<ProgressReport> progress)
+        {
             _ctsFileSending = new CancellationTokenSource();
             var token = _ctsFileSending.Token;
             var deadline = DateTime.Now.AddMilliseconds(millisecondsTimeout);
@@ -206,14 +255,14 @@ namespace PrireRa.Copters
                 return null;
             };
 
-            var ack = await request(6, 0, Encoding.ASCII.GetBytes("/" + type + Path.GetExtension(filename))).ConfigureAwait(false);
+            var ack = await request(6, 0, Encoding.ASCII.GetBytes(path)).ConfigureAwait(false);
             for (uint offset = 0; ack != null && ack.Payload[6] == 128 && offset < data.Length; offset += 239)
             {
                 session = ack.Payload[5];
                 var chunk = new byte[Math.Min(239, data.Length - offset)];
                 Buffer.BlockCopy(data, (int)offset, chunk, 0, chunk.Length);
                 ack = await request(7, offset, chunk).ConfigureAwait(false);
-                progress?.Report(new ProgressReport { Current = (int)offset + chunk.Length, Total = data.Length });
+                progress?.Report(new ProgressReport { Current = done + (int)offset + chunk.Length, Total = total > 0 ? total : data.Length });
             }
             if (ack != null && ack.Payload[6] == 128)
             {

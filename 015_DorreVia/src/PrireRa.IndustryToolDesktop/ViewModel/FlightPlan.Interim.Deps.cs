@@ -1,0 +1,44 @@
+// Interim (issue 14): messages that ViewModelLocator.cs (PrireRa.Cobalt.IndustryTool/…) declares beside the locator,
+// which is not built yet. Delete these when that file comes into the build.
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    public class UnSetGoPointMvvmMsg
+    {
+        public bool IsClickedGOMarker { get; protected set; }
+        public bool IsHandled { get; set; }
+        public PrireRa.IndustryToolDesktop.Models.CopterModel CopterModel { get; protected set; }
+
+        public UnSetGoPointMvvmMsg(Models.CopterModel cpm, bool isClickedGOMarker = false)
+        {
+            IsClickedGOMarker = isClickedGOMarker;
+            this.CopterModel = cpm;
+        }
+    }
+
+    public class DesireToHideGOMarkerMvvmMsg
+    {
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.Managers
+{
+    // Interim (issue 14): the Xi'an project's area-sheet reader (registered in ViewModelLocator.cs, read by
+    // MapAndCopterRefViewModelBase2.RedrawXiAnAreaMarkersAsync, which nothing calls) is not in the repo: no areas.
+    public class ExcelReaderForXiAnProject
+    {
+        public System.Collections.Generic.List<XiAnArea> Areas { get; } = new System.Collections.Generic.List<XiAnArea>();
+    }
+
+    public class XiAnArea
+    {
+        public string AreaID { get; set; }
+        public string Name { get; set; }
+        public System.Collections.Generic.List<XiAnPoint> Points { get; } = new System.Collections.Generic.List<XiAnPoint>();
+    }
+
+    public class XiAnPoint
+    {
+        public double Lat { get; set; }
+        public double Lng { get; set; }
+    }
+}
