@@ -54,5 +54,14 @@ namespace System.Windows
 
     public class Window
     {
+        // no element is shown in a window here
+        public static Window GetWindow(DependencyObject dependencyObject) =>
+            dependencyObject == null ? throw new ArgumentNullException(nameof(dependencyObject)) : null;
+
+        public bool? DialogResult { get; set; }
+
+        public void Close()
+        {
+        }
     }
 }

@@ -1,9 +1,14 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
+using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
@@ -126,6 +131,38 @@ namespace DorreVia.Tests.Settings
             Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(copter, 2));
             Assert.False(await PRIRERADispatcherServerHelper.GiveUpControlAsync(copter));
             Assert.Equal("observer", _server.Copters["copter-001"].User);
+        }
+
+        [Fact]
+        public async Task LoginViewModelLogsInToTheChosenServiceAndOut()
+        {
+            // as the login view: the service picked from the fetched list, then user name and password submitted
+            ReportUploadTests.SetSetting("_ServiceConfigListURL", _server.Root + "/servicelist");
+            ConfigHelper.SaveKeyValue("username", "");
+            ConfigHelper.SaveKeyValue("DataUrl", "");
+            SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig());
+            SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
+            SimpleIoc.Default.Register<LoginManager>();
+            var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
+            services.RefreshServiceListCommand.Execute(null);
+            Assert.True(await WaitAsync(() => !services.IsGettingServiceList && services.Configs.Count > 1));
+            services.SelectedConfig = services.Configs.First();
+            bool? logined = null;
+            Messenger.Default.Register<LoginStateChangedMvvmMsg>(this, m => logined = m.IsLogined);
+
+            var vm = new LoginViewModel { Username = "pilot", Password = "pilot123" };
+            var view = Activator.CreateInstance(Type.GetType("System.Windows.UIElement, PresentationCore, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true));
+            vm.SubmitCommand.Execute(view);
+            Assert.True(await WaitAsync(() => logined == true && !vm.IsRequesting));
+            Assert.True(await WaitAsync(() => Online(1)));
+            Assert.Equal("pilot", System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["username"].Value);
+
+            vm.LogoutCommand.Execute(null);
+            Assert.False(logined);
+            Assert.True(await WaitAsync(() => !Online(1)));
+            Messenger.Default.Unregister(this);
+            ReportUploadTests.SetSetting("_ServiceConfigListURL", "");
+            ReportUploadTests.SetSetting("_DefaultConfigServerNo", ""); // the chosen service, which the service list would start on
         }
     }
 }
