@@ -19,7 +19,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
         public ushort Angle
         {
             get => _Angle;
-            set => Set(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(70476), ref _Angle, value);
+            set => Set(nameof(Angle), ref _Angle, value);
         }
 
         public override void SetValueByFlightAction(FlightActionBase flightAction, IMissionOnMap mission)
@@ -56,11 +56,11 @@ namespace PrireRa.IndustryToolDesktop.Actions
             {
                 if (cancelToken.IsCancellationRequested)
                 {
-                    LogHelper.MainLog.Debug(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(121720));
+                    LogHelper.MainLog.Debug("取消操作");
                 }
                 var pwm = (ushort)Math.Round(Angle * 4.444444f + 1500, 0);
                 LogHelper.MainLog.Debug(
-                    string.Format(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(121754), Angle,
+                    string.Format("设置云台角度{0}, PWM={1}", Angle,
                     pwm));
                 await copter.SetMobileControlAsync(null, null, null, null, null, null, pwm, null, null);
                 try
@@ -73,7 +73,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                 }
                 if (Math.Abs(copter.Channel7 - Angle) < 10)
                 {
-                    LogHelper.MainLog.Debug(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(121824) + Angle);
+                    LogHelper.MainLog.Debug("云台角度已达成" + Angle);
                 }
             }
         }

@@ -19,13 +19,13 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         protected override ReadyResult CheckIfCameraReady(ICopter copter)
         {
-            if (copter.CameraStatus == CameraStatusType.Shooting)
+            if (copter.CameraStatus == CameraStatusType.Recording)
             {
                 return ReadyResult.NoNeedToDo;
             }
             
 
-            if (copter.CameraStatus == CameraStatusType.Received)
+            if (copter.CameraStatus == CameraStatusType.Ready)
             {
                 return ReadyResult.Ready;
             }
@@ -35,13 +35,13 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         protected override bool CheckIfDoSuccessfully(ICopter copter)
         {
-            return copter.CameraCommand == CameraCommand.StartShooting && copter.CameraStatus == CameraStatusType.Shooting;
+            return copter.CameraCommand == CameraCommand.StartRecord && copter.CameraStatus == CameraStatusType.Recording;
         }
 
         protected async override Task DoAfterCameraReady(ICopter copter)
         {
             await ChangedDegress(copter, _cancelToken);
-            await copter.DoCameraAsync(GetSeq(),CameraCommand.StartShooting);
+            await copter.DoCameraAsync(GetSeq(),CameraCommand.StartRecord);
         }
         public override bool CheckIfMatchedFlightActionType(FlightActionType type)
         {

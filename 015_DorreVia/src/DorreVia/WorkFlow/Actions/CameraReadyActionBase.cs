@@ -58,7 +58,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                     while (i > 0)
                     {
                         //发送摄像头指令
-                        await copter.DoCameraAsync(GetSeq(), CameraCommand.Nothing, 1, 2);
+                        await copter.DoCameraAsync(GetSeq(), CameraCommand.GetCameraStatus, 1, 2);
                         await Task.Delay(1000);
                         LogHelper.MainLog.Debug("设置镜头模式为地图模式完成");
 
@@ -101,7 +101,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                             {
                                 if (isCommandSucceed)
                                 {
-                                    await copter.DoCameraAsync(GetSeq(), CameraCommand.Nothing, 1, 2);
+                                    await copter.DoCameraAsync(GetSeq(), CameraCommand.GetCameraStatus, 1, 2);
                                     LogHelper.MainLog.Debug("再次设置镜头模式为地图模式完成");
                                     result = WorkResult.Succeed;
                                 }

@@ -19,8 +19,8 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         protected override bool CheckIfDoSuccessfully(ICopter copter)
         {
-            if (copter.CameraCommand == CameraCommand.begin_video_record
-                && copter.CameraStatus == CameraStatusType.video_recording)
+            if (copter.CameraCommand == CameraCommand.StopRecord
+                && copter.CameraStatus == CameraStatusType.Ready)
             {
                 return true;
             }
@@ -29,7 +29,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
 
         protected override ReadyResult CheckIfCameraReady(ICopter copter)
         {
-            if (copter.CameraStatus == CameraStatusType.preview_and_save_video)
+            if (copter.CameraStatus == CameraStatusType.Recording)
             {
                 return ReadyResult.Ready;
             }
@@ -43,7 +43,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
         {
             await copter.DoCameraAsync(
                 GetSeq(),
-                CameraCommand.begin_video_record,
+                CameraCommand.StopRecord,
                 (byte)CameraPictureSizeType.PIC4K,
                 (byte)CameraPictureFrameType.fps25);
         }

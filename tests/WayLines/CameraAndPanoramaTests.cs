@@ -1,0 +1,79 @@
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using PrireRa.CommercialServices.Models;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Actions;
+using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.Models;
+using Xunit;
+using FlightMode = PrireRa.Copters.FlightMode;
+
+namespace DorreVia.Tests.WayLines
+{
+    public class CameraAndPanoramaTests
+    {
+        static CameraAndPanoramaTests()
+        {
+            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
+            ThreadPool.SetMinThreads(32, 32);
+        }
+
+        [Fact]
+        public async Task Video_item_stores_its_gimbal_angle_and_fails_on_a_copter_without_a_ball_camera()
+        {
+            var mission = new MissionEx { ActionType = FlightActionType.StartVideo };
+            var action = Assert.IsType<StartVideoAction>(mission.Action);
+
+            // stored and read back through the flight plan's action (the base reads it dynamically)
+            action.SetValueByFlightAction(new StartVideoFlightAction { Angle = 45 }, mission);
+            Assert.Equal(45, action.Angle);
+            var stored = (StartVideoFlightAction)action.ReturnNewMatchedFlightAction();
+            action.Angle = 30;
+            action.CopyValueToFlightAction(stored, mission);
+            Assert.Equal(30, stored.Angle);
+
+            using (var copter = new PrireRa.Copters.FakeCopter(10, 1))
+            {
+                Assert.Equal(WorkResult.Failed, await action.DoWork(copter, null, new CancellationTokenSource()));
+            }
+        }
+
+        [Fact]
+        public async Task Panorama_item_holds_the_copter_through_its_robot_and_a_stop_ends_the_run_canceled()
+        {
+            using (var copter = new PrireRa.Copters.FakeCopter(10, 10))
+            {
+                await copter.ConnectAsync();
+                await copter.UnlockAsync();
+                copter.HasBallCamera = true;
+                var wayLine = new WayLine();
+                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 10 });
+                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Panorama });
+                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
+                var panorama = Assert.IsType<PanoramaAction>(((MissionEx)wayLine.SubItems[1]).Action);
+                var manager = new MissionQueueManager { CopterModel = new CopterModel(new SynchronizationContext()) { Name = "fake", Copter = copter, WayLine = wayLine } };
+                var waypoints = wayLine.SubItems.Cast<IMission>().ToList();
+                Assert.Equal(WriteState.Succeed, (await manager.WriteMissions(waypoints)).IsSucceed);
+                manager.SetMissions(waypoints);
+
+                await copter.AutoAsync();
+                var run = manager.StartMonitorAsync();
+                // after the take-off the panorama's robot starts with holding the copter where it is
+                var sw = Stopwatch.StartNew();
+                while (!(panorama.IsShowProgressBar && copter.Mode == FlightMode.LOITER) && sw.ElapsedMilliseconds < 15000) await Task.Delay(20);
+                Assert.Equal(1, manager.CurrMissionIndex);
+                Assert.Equal(FlightMode.LOITER, copter.Mode);
+                manager.StopMonitor();
+                Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+
+                Assert.Equal(WorkResult.Canceled, run.Result);
+                Assert.Equal(1, manager.CurrMissionIndex);
+                Assert.False(panorama.IsShowProgressBar);
+                Assert.Equal(MissionExStateType.Abort, wayLine.SubItems[2].StateType);
+            }
+        }
+    }
+}
