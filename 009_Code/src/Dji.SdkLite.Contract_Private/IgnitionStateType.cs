@@ -39,5 +39,9 @@ namespace PrireRa.Copters
         /// 起飞成功
         /// </summary>
         LAUNCH_SUCCESS = 6,
+        /// <summary>
+        /// 点火开关打开中(015 起飞按钮转换器)
+        /// </summary>
+        IGNITION_STATE_BEING_OPEN = 7,
     }
 }

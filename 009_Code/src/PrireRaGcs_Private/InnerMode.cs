@@ -48,6 +48,8 @@ namespace PrireRa.Copters
         Guided_PosVel = 203, 
         Guided_Angle = 204, 
         Guided_Stop = 205,
+        // inner modes the desktop's converters (015) name
+        LoactionInterrupt = 400, Net, Safe, ApExecutingGrid, ApExecutingMulti,
         // EH 飞控的内部模式名（航点动作使用）
         PREPARETOUSING = 300,
         GotoPointOnMission,

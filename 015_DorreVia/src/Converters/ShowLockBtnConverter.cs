@@ -42,7 +42,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                                             bool b = engineStatus && (mode == FlightMode.FM_ATUO_ALTHOLD);
                                             return (a || b) && (armstate != ArmStateType.DISARMED
                                                            || isArmed)
-                                                          && (aptype != ApType.FIXED_WING || (mode == FlightMode.FM_TAKEOFF_VTOL && alt < 2))
+                                                          && (aptype != ApType.FixedWing || (mode == FlightMode.FM_TAKEOFF_VTOL && alt < 2))
                                       ? Visibility.Visible : Visibility.Hidden;
                                         }
                                     }

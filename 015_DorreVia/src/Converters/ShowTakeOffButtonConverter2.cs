@@ -39,11 +39,11 @@ namespace PrireRa.IndustryToolDesktop.Converters
                                             {
                                                 var ignitionStatus = (bool)value[7];
 
-                                                bool c = apType == ApType.HELICOPTER
+                                                bool c = apType == ApType.Helicopter
                                                             && ignitionState == IgnitionStateType.IGNITION_STATE_BEING_OPEN;
 
 
-                                                bool d = apType == ApType.FIXED_WING
+                                                bool d = apType == ApType.FixedWing
                                                     && prireraType == PrireRaCopterType.MCT_H16_4G_A;
 
 
@@ -60,7 +60,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                                                 return (
 
                                                           (((short)state == -99 || mode == FlightMode.FM_ATUO_ALTHOLD)
-                                                           && (!b && (apType == ApType.MULTICOPTER || c || d) && !isArmed)
+                                                           && (!b && (apType == ApType.QuadRotor || c || d) && !isArmed)
                                                            && alt < 8)
                                                            && (ignitionStatus)
                                                        ) ? Visibility.Visible : Visibility.Hidden;

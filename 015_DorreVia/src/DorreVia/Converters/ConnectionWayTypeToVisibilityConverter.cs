@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Appcode;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using System;
 using System.Linq;

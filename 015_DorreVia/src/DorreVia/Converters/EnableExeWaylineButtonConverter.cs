@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Appcode;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Views;
 using GMap.NET.WindowsPresentation;

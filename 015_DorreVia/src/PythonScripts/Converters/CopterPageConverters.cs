@@ -79,7 +79,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 																var apType = (ApType)temp12;
 																byte currentSats = SelectedRTKIndex == 1 ? GpsSatelliteNumberGnss1 : VisSats;
 																float currentVel = SelectedRTKIndex == 1 ? hvelGnss1 : hvel;
-																return !IsServiceEnterpriseBind && !WithRC && WithAuth && State == ArmStateType.Disarmed
+																return !IsServiceEnterpriseBind && !WithRC && WithAuth && State == ArmStateType.DISARMED
 																	&& ((CopterModel == PrireRaCopterType.EH216S && currentSats >= 9 || (CopterModel == PrireRaCopterType.EH216H && currentSats >= 10 ||
 																   apType == ApType.B && currentSats >= 14 || (currentVel <= 0.06 && currentSats >= SystemEnvir.MinSatCountToTakeOff - 2 || currentSats >= SystemEnvir.MinSatCountToTakeOff))) && !DevReady)
 																	  ? Visibility.Visible : Visibility.Hidden;

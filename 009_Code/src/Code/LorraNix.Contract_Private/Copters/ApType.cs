@@ -12,6 +12,8 @@ namespace PrireRa.Copters
         FixedWing = 3,
         Helicopter = 4,
         MissionObstacleSystem = 5,
+        // autopilot kinds the desktop's copter-page converters (015) name
+        B = 100, C,
         // names the desktop (015) uses
         Undefined = None,
         P1 = 6,

@@ -23,6 +23,11 @@ namespace PrireRa.Copters
         Mini184 = 32,
         Fat_1 = 64,
         Octopus_1 = 128,
+        // other airframes the desktop's converters (015) name
+        EH184 = 400, EH216_BAT, EH216_BAT_Q, EH216_BAT_U, PRIRERA184, EHANGNX, PRIRERA216, MCT_H16_4G_A, EG425, EG425_A, EG425_F,
+        EG425_S, EG425_S_F, EH216_9, EH216_10, EH216_A, EH216_F, EH216_S, EH216_SA, EH216_S_F, EH216H, EH216S,
+        PrireRaCopterTypeCP04P, PrireRaCopterTypeCP0420, PrireRaCopterTypeEH184, PrireRaCopterTypeEH184P, PrireRaCopterTypeCP015A,
+        PrireRaCopterTypeEH216_S, PrireRaCopterTypeCP030,
         FixedWing = 200,
         Helicopter = 201,
         VTOL = 202,

@@ -21,8 +21,8 @@ namespace PrireRa.IndustryToolDesktop.Converters
                     float accuracy = sourceType == (int)GPSSourceType.MESP ? vAccuracy : hAccuracy;
                     switch (gtype)
                     {
-                        case GpsFixType.FIX_2D:
-                        case GpsFixType.FIX_3D:
+                        case GpsFixType.Fix2D:
+                        case GpsFixType.Fix3D:
                             if (accuracy<=0.06f)
                             {
                                 return dgpsColor;
