@@ -1,4 +1,5 @@
-// Stand-in for WPF's PresentationCore (Mono runs no WPF): lets a view model that holds a brush load under Mono.
+// Stand-in for WPF's PresentationCore (Mono runs no WPF): lets a view model that holds a brush, and a way-line
+// collection with its map marker, load under Mono (types and the members they call only).
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
 
 namespace System.Windows.Media
@@ -17,10 +18,68 @@ namespace System.Windows.Media
         public Color Color { get; }
     }
 
+    // what the map-marker factory (MarkUpdateHelper.CreateGmapMarker) builds its picture markers from
+    public enum Stretch { None, Fill, Uniform, UniformToFill }
+
+    public abstract class ImageSource
+    {
+    }
+
     public struct Color
     {
         public byte A, R, G, B;
 
         public static Color FromRgb(byte r, byte g, byte b) => new Color { A = 255, R = r, G = g, B = b };
+    }
+}
+
+namespace System.Windows.Media
+{
+    // the path pieces a way-line collection hands the map (a collection's virtual method names it)
+    public abstract class PathSegment
+    {
+    }
+}
+
+namespace System.Windows
+{
+    public class RoutedEventArgs : EventArgs
+    {
+    }
+
+    public enum Visibility { Visible, Hidden, Collapsed }
+
+    public class UIElement
+    {
+        public Visibility Visibility { get; set; }
+    }
+}
+
+namespace System.Windows.Input
+{
+    // a map control's drag button (a field of the map control the way-line collections name)
+    public enum MouseButton { Left, Middle, Right, XButton1, XButton2 }
+
+    // the input handlers the program's map control overrides name these
+    public class MouseEventArgs : RoutedEventArgs { }
+    public class MouseButtonEventArgs : MouseEventArgs { }
+    public class TouchEventArgs : RoutedEventArgs { }
+    public class StylusEventArgs : RoutedEventArgs { }
+    public class ManipulationStartingEventArgs : RoutedEventArgs { }
+    public class ManipulationStartedEventArgs : RoutedEventArgs { }
+    public class ManipulationDeltaEventArgs : RoutedEventArgs { }
+    public class ManipulationCompletedEventArgs : RoutedEventArgs { }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    public class BitmapImage : ImageSource
+    {
+        public BitmapImage(Uri uriSource)
+        {
+            UriSource = uriSource;
+        }
+
+        public Uri UriSource { get; }
     }
 }

@@ -304,7 +304,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                  （3）多倍俯仰角拍照任务，0、1、2、3同随方位角度改动
                  */
                 var count1 = this.Count - 1;
-                for (int i = count1; i > 2; i--)
+                for (int i = count1; i > 0; i--)
                 {
                     this.RemoveAt(i);
                 }
@@ -339,7 +339,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 int nCount = Count / 6;
                 for (int i = 0; i < nCount; i++)
                 {
-                    int index = i * 6 + 2 + (i % 2 == 0 ? 0 : 3);
+                    int index = i * 6 + 3 + (i % 2 == 0 ? 0 : 4);
                     ChangedTakePictureWpToNewPitch(this[index], PTZPitchAngle1.Value);
                 }
             }
@@ -349,7 +349,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 int nCount = Count / 6;
                 for (int i = 0; i < nCount; i++)
                 {
-                    int index = i * 6 + 2 + 2;
+                    int index = i * 6 + 3 + 2;
                     ChangedTakePictureWpToNewPitch(this[index], PTZPitchAngle2.Value);
                 }
             }
@@ -359,7 +359,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 int nCount = Count / 6;
                 for (int i = 0; i < nCount; i++)
                 {
-                    int index = i * 6 + 2 + (i % 2 == 0 ? 3 : 0);
+                    int index = i * 6 + 3 + (i % 2 == 0 ? 4 : 0);
                     ChangedTakePictureWpToNewPitch(this[index], PTZPitchAngle3.Value);
                 }
             }
