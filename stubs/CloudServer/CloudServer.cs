@@ -2,7 +2,8 @@
 // jwks, password-grant token endpoint), the copter gateway (heartbeat, control), copter status, user
 // management (control claims) and the version service. It answers from its own state: the clients, users,
 // copters and software versions it is started with (or a small seeded set), the tokens it issued and the
-// copters each user controls. Not the real service: no signed tokens, no real copters.
+// copters each user controls; and the copter firmware CDN: the files of a folder it is started with.
+// Not the real service: no signed tokens, no real copters.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -39,6 +40,7 @@ namespace CloudServer
         public readonly Dictionary<string, string> Versions = new Dictionary<string, string> { ["DorreVia"] = "1.2.0.0" };
         public readonly Dictionary<string, byte[]> Packages = new Dictionary<string, byte[]>(); // software -> installer served at /version/download/NAME
         public DateTime PackagesModified = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        public string CdnRoot; // folder served as the copter firmware CDN (HttpAddressConfig.CopterCdnServerDomain): GET /X is the file CdnRoot/X
         public string ExtranetServer = "127.0.0.1:14550"; // where copters' MAVLink is relayed (not by this stand-in)
         public string UCloudSecret = "YOUR_JWT_SECRET"; // HS256 key shared with the UCloud reporting client
         public readonly List<JObject> UCloudReports = new List<JObject>(); // msg_data of every accepted report
@@ -68,18 +70,19 @@ namespace CloudServer
         static void Main(string[] args)
         {
             using var server = new Server(int.Parse(args[0]));
-            foreach (var arg in args.Skip(1)) // user=name:password  client=id:secret  copter=uuid:lat:lng  soft=name:version  package=name:file
+            foreach (var arg in args.Skip(1)) // user=name:password  client=id:secret  copter=uuid:lat:lng  soft=name:version  package=name:file  cdn=folder
             {
                 var kv = arg.Split(new[] { '=' }, 2);
                 var v = kv[1].Split(':');
                 if (kv[0] == "user") server.Users[v[0]] = v[1];
                 else if (kv[0] == "client") server.Clients[v[0]] = v[1];
                 else if (kv[0] == "soft") server.Versions[v[0]] = v[1];
+                else if (kv[0] == "cdn") server.CdnRoot = kv[1];
                 else if (kv[0] == "package") server.Packages[v[0]] = File.ReadAllBytes(kv[1].Substring(v[0].Length + 1));
                 else if (kv[0] == "copter") server.Copters[v[0]] = new CopterState { Uuid = v[0], Latitude = double.Parse(v[1]), Longitude = double.Parse(v[2]) };
             }
             server.Start();
-            Console.WriteLine($"Cloud stand-in on {server.Root} (service list {server.Root}/servicelist, authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, user heartbeat {server.Root}/userheartbeat, versions {server.Root}/version/latest and {server.Root}/api/VersionControl/QueryNewVersionByToken/NAME, installers {server.Root}/version/download/NAME); Enter stops it.");
+            Console.WriteLine($"Cloud stand-in on {server.Root} (service list {server.Root}/servicelist, authority {server.Root}, gateway {server.Root}/gateway, status {server.Root}/status, users {server.Root}/user, user heartbeat {server.Root}/userheartbeat, versions {server.Root}/version/latest and {server.Root}/api/VersionControl/QueryNewVersionByToken/NAME, installers {server.Root}/version/download/NAME, firmware CDN {server.Root}/ from {server.CdnRoot}); Enter stops it.");
             Console.ReadLine();
         }
 
@@ -98,6 +101,16 @@ namespace CloudServer
             if (ctx.Request.Url.AbsolutePath.StartsWith("/version/download/"))
             {
                 ServeDownload(ctx);
+                return;
+            }
+            var cdnFile = CdnRoot == null ? null : Path.Combine(CdnRoot, Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/'));
+            if (cdnFile != null && File.Exists(cdnFile))
+            {
+                var bytes = File.ReadAllBytes(cdnFile);
+                ctx.Response.KeepAlive = false;
+                ctx.Response.ContentType = "application/octet-stream";
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
                 return;
             }
             int status = 200;

@@ -24,3 +24,11 @@ namespace System.Windows.Media
         public static Color FromRgb(byte r, byte g, byte b) => new Color { A = 255, R = r, G = g, B = b };
     }
 }
+
+namespace System.Windows
+{
+    // the parameter type of the firmware views' commands (RelayCommand<UIElement>)
+    public class UIElement
+    {
+    }
+}

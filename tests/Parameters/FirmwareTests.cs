@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -19,9 +18,8 @@ namespace DorreVia.Tests.Parameters
             public VersionedCopter(uint version) : base(10, 100) { FirmwareVersion = version; }
         }
 
-        private readonly HttpListener _cdn = new HttpListener();
-        private readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
-        private readonly List<string> _requests = new List<string>();
+        private readonly CloudServer.Server _cdn;
+        private readonly string _cdnRoot = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
         public FirmwareTests()
         {
@@ -29,28 +27,20 @@ namespace DorreVia.Tests.Parameters
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            _cdn.Prefixes.Add($"http://127.0.0.1:{port}/");
-            _cdn.Start();
-            HttpAddressConfig.CopterCdnServerDomain = $"http://127.0.0.1:{port}";
-            Task.Run(async () =>
-            {
-                while (_cdn.IsListening)
-                {
-                    HttpListenerContext context;
-                    try { context = await _cdn.GetContextAsync(); } catch (Exception) { return; }
-                    var path = context.Request.Url.AbsolutePath;
-                    lock (_requests) _requests.Add(path);
-                    if (_files.TryGetValue(path, out byte[] body)) context.Response.OutputStream.Write(body, 0, body.Length);
-                    else context.Response.StatusCode = 404;
-                    context.Response.Close();
-                }
-            });
-            _files["/Firmware/uav_1_upgrade.json"] = Encoding.UTF8.GetBytes("{\"version\":13000,\"firmware\":\"/Firmware/uav_1.px4\",\"param\":\"/Firmware/uav_1_param.csv\"}");
-            _files["/Firmware/uav_1.px4"] = Px4(Encoding.ASCII.GetBytes("firmware image of board 9"));
-            _files["/Firmware/uav_1_param.csv"] = Encoding.ASCII.GetBytes("WPNAV_SPEED,800\nRTL_ALT,3000.5\n");
+            Directory.CreateDirectory(Path.Combine(_cdnRoot, "Firmware"));
+            File.WriteAllText(Path.Combine(_cdnRoot, "Firmware/uav_1_upgrade.json"), "{\"version\":13000,\"firmware\":\"/Firmware/uav_1.px4\",\"param\":\"/Firmware/uav_1_param.csv\"}");
+            File.WriteAllBytes(Path.Combine(_cdnRoot, "Firmware/uav_1.px4"), Px4(Encoding.ASCII.GetBytes("firmware image of board 9")));
+            File.WriteAllText(Path.Combine(_cdnRoot, "Firmware/uav_1_param.csv"), "WPNAV_SPEED,800\nRTL_ALT,3000.5\n");
+            // the firmware CDN: the cloud stand-in serving the folder
+            _cdn = new CloudServer.Server(port) { CdnRoot = _cdnRoot }.Start();
+            HttpAddressConfig.CopterCdnServerDomain = _cdn.Root;
         }
 
-        public void Dispose() => _cdn.Close();
+        public void Dispose()
+        {
+            _cdn.Dispose();
+            Directory.Delete(_cdnRoot, true);
+        }
 
         private static byte[] Px4(byte[] image)
         {
@@ -68,10 +58,9 @@ namespace DorreVia.Tests.Parameters
             var updater = new CopterUpdater();
             Assert.Equal(FirmwareUpdateResult.DownloadedFirmware, await updater.DownloadFirmwareAsync(new VersionedCopter(12553), CancellationToken.None));
             Assert.Equal(13000, updater.UpdateInfo.version);
-            Assert.Equal(new[] { "/Firmware/uav_1_upgrade.json", "/Firmware/uav_1.px4" }, _requests);
 
+            File.Delete(Path.Combine(_cdnRoot, "Firmware/uav_1.px4")); // an equal version downloads no firmware
             Assert.Equal(FirmwareUpdateResult.AlreadyUpToDate, await updater.DownloadFirmwareAsync(new VersionedCopter(13000), CancellationToken.None));
-            Assert.Equal(2, _requests.Count);
         }
 
         [Fact]
@@ -96,7 +85,6 @@ namespace DorreVia.Tests.Parameters
                 Assert.Equal(800f, await copter.GetParamAsync("WPNAV_SPEED"));
                 Assert.Equal(3000.5f, await copter.GetParamAsync("RTL_ALT"));
                 Assert.Equal(1900f, await copter.GetParamAsync("RC8_MIN"));
-                Assert.Contains("/Firmware/uav_1_param.csv", _requests);
             }
         }
 

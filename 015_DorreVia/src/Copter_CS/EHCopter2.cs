@@ -9,6 +9,9 @@ namespace PrireRa.IndustryToolDesktop.Models
         public EHCopter2(IConnection connection, bool autoSendHeartbeat = true, bool autoRequestData = true) : base(connection, autoSendHeartbeat, autoRequestData)
         {
         }
+        // 重启飞控 (FCSFirmwareUpdateViewModel: after an old flight controller got the new firmware)
+        public Task ResetCopter() => RebootAsync();
+
         public void ResetToInitState()
         {
             base.ApType = ApType.Undefined;

@@ -1,5 +1,5 @@
 // Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
-// battery firmware: 15; cloud report uploaders: 18; messages of ViewModelLocator.cs: the start chain). Each holds only
+// cloud report uploaders: 18; messages of ViewModelLocator.cs: the start chain). Each holds only
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
 using System.Threading.Tasks;
@@ -45,22 +45,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
     internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
 
-    public class BatBatteryFirmwareFlashViewModel : ViewModelBase
-    {
-        public CopterModel CopterModel { get; set; }
-        public bool CloseWhenCancelDialogOfSelectedFile { get; set; }
-        public ICommand SelectFileCommand { get; } = new RelayCommand(() => { });
-    }
-
     public class DesireToResetMicroCtrlViewMvvmMsg
     {
         public CopterModel CopterModel { get; set; }
     }
-}
-
-namespace PrireRa.IndustryToolDesktop.Views
-{
-    public class BatBatteryFirmwareFlashView : UserControl { }
 }
 
 namespace PrireRa.IndustryToolDesktop.Managers

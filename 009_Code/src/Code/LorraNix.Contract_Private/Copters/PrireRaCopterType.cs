@@ -39,5 +39,6 @@ namespace PrireRa.Copters
         EH216_S_2018,
         EH216_S_SSJ_2,
         EH216_S_CANADA_SSJ,
+        H120, H120_3rd, SEU2, GX4, // the six-rotor types FCSFirmwareUpdateViewModel backs parameters up for
     }
 }

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.FileTransfer;
 using PrireRa.UserToolkit.Lib;
-using PrireRa.UserToolkit.Models.Framework;
 using System.Threading.Tasks;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel

@@ -183,6 +183,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
       _progress = new Progress<ProgressReport>();
       _progress.ProgressChanged += Progress_ProgressChanged;
       _uiContext = SynchronizationContext.Current;
+      Messenger.Default.Register<LocalCultureChangedMvvmMsg>(this, OnLocalCultureChanged);
     }
 
     public virtual void Dispose()
@@ -206,7 +207,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     private void OnLocalCultureChanged(LocalCultureChangedMvvmMsg e)
     {
       LocalCulture = e.CultrueName;
-      Messenger.Default.Register<LocalCultureChangedMvvmMsg>(this, OnLocalCultureChanged);
     }
 
     private void Progress_ProgressChanged(object sender, ProgressReport e)

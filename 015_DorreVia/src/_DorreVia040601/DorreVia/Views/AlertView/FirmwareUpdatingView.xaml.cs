@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using PrireRaLangResourcesManager;
 
 namespace PrireRa.IndustryToolDesktop.Views.AlertView
 {

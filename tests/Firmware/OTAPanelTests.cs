@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using MavlinkDrone;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using PrireRa.UserToolkit.Lib;
+using DorreVia.Tests.FlightControl;
+using Xunit;
+
+namespace DorreVia.Tests.Firmware
+{
+    /// <summary>
+    /// A payload board's firmware sent over the air from the OTA panel (UpdateFirmwareCommand, as CopterConfigViewModel
+    /// opens it for a load device) to the stand-in drone.
+    /// </summary>
+    public class OTAPanelTests
+    {
+        static OTAPanelTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
+
+        [Fact]
+        public async Task Update_command_sends_the_selected_files_board_by_board_to_the_drone()
+        {
+            using (var drone = new Drone(0))
+            {
+                var copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+                ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "link");
+                var vm = new OTAPanelViewModel
+                {
+                    // the map markers its location handler moves are WPF: a UI context that keeps what fails under Mono
+                    CopterModel = new CopterModel(new FlightCommandTests.UiContext()) { Copter = copter },
+                    SelectedLoadDevice = new EHCopter.LoadDevice { SNCode = "E002" },
+                };
+                // what ProcessFile takes from its file dialog (WinForms): two boards' files packed as one
+                var file = Path.GetTempFileName();
+                var data = Enumerable.Range(0, 600).Select(i => (byte)i).ToArray();
+                File.WriteAllBytes(file, data);
+                void Field(string name, object value) => typeof(OTAPanelViewModel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(vm, value);
+                Field("_filename", file);
+                Field("_boardNum", (ushort)2);
+                Field("_snCode", "E002");
+                Field("_fileSizes", new[] { 250, 350, 0, 0 });
+                Field("_isCombinedFile", true);
+
+                vm.UpdateFirmwareCommand.Execute(null);
+                ConnectionTests.WaitFor(() => vm.SelectedTabIndex == 4, "update done", 60);
+                Assert.Equal(FirmwareUpdateResult.Succeeded, vm.Result);
+                Assert.True(vm.IsUpdatedSuccessfully);
+                var ext = Path.GetExtension(file);
+                Assert.Equal(data.Take(250), drone.Files["/OTAUpdateFile/E002/1" + ext]);
+                Assert.Equal(data.Skip(250), drone.Files["/OTAUpdateFile/E002/2" + ext]);
+                Assert.False(File.Exists(file)); // the packed temporary file is deleted
+                await copter.DisconnectAsync();
+            }
+        }
+    }
+}
