@@ -41,6 +41,7 @@ namespace PrireRa.Protocols.MAVLink
 
         public event EventHandler<MavlinkPacket> PacketReceived;
         public event EventHandler<CommandAckEventArgs> ReceivedCommandAck;
+        public event Action<string> GetLogDataEvent; // the drone's STATUSTEXT lines
 
         public void Start()
         {
@@ -84,6 +85,12 @@ namespace PrireRa.Protocols.MAVLink
                     {
                         var reader = packet.Reader();
                         ReceivedCommandAck?.Invoke(this, new CommandAckEventArgs((MAV_CMD)reader.ReadUInt16(), (MAV_RESULT)reader.ReadByte()));
+                    }
+                    if (packet.MessageId == MSG.STATUSTEXT && GetLogDataEvent != null)
+                    {
+                        var reader = packet.Reader();
+                        reader.ReadByte();
+                        GetLogDataEvent(MavlinkCodec.ReadChars(reader, 50));
                     }
                     PacketReceived?.Invoke(this, packet);
                 }

@@ -40,5 +40,6 @@ namespace PrireRa.Copters
         EH216_S_SSJ_2,
         EH216_S_CANADA_SSJ,
         H120, H120_3rd, SEU2, GX4, // the six-rotor types FCSFirmwareUpdateViewModel backs parameters up for
+        EBEE2, EBEE_Plus, E20, E20_Standard, Vertex30, // CopterConfigViewModel (compass with a ball camera, auto-recharge)
     }
 }

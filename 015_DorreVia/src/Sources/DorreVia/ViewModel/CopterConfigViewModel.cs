@@ -1,5 +1,4 @@
 using CommonServiceLocator;
-using PrireRa.Copter.Widgets;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -10,7 +9,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
-using GalaSoft.MvvmLight.Views;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -20,8 +18,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using PrireRa.IndustryToolDesktop.ViewModel.OTA;
-using PrireRa.IndustryToolDesktop.ViewModel.Msg;
 using PrireRa.VersionControl.Model;
 using ICopterStatus = PrireRa.Copters.ICopterStatus;
 
@@ -215,7 +211,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                             catch (Exception ex)
                             {
                                 LogHelper.MainLog.Error(ex);
-                                PrireRaMessageBox.Show(App.LangMgr.GetResource(cmn.copterconfigviewmodel_updatedrone_fail), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
+                                PrireRaMessageBox.Show(App.LangMgr.GetResource("copterconfigviewmodel_updatedrone_fail"), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
                             }
                         }
                     }
@@ -314,7 +310,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                 {
                                     if (copterModel.LoadControlViewModels.Any(x => x is BallCameraControlViewModel))
                                     {
-                                        PrireRaMessageBox.Show(App.LangMgr.GetResource(cmn.copterconfigviewmodel_remove_load), string.Empty, PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Warning);
+                                        PrireRaMessageBox.Show(App.LangMgr.GetResource("copterconfigviewmodel_remove_load"), string.Empty, PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Warning);
                                     }
                                 }
 

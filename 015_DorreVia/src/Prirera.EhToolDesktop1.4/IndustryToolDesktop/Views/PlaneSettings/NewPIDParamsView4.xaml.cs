@@ -1,7 +1,5 @@
-using PrireRa.IndustryToolDesktop.Controls;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Project;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
