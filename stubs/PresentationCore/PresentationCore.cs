@@ -34,6 +34,7 @@ namespace System.Windows.Media
 }
 
 <<<<<<< HEAD
+<<<<<<< HEAD
 namespace System.Windows
 {
     // the element type the view models' commands take (login view)
@@ -93,3 +94,12 @@ namespace System.Windows.Media.Imaging
     }
 }
 >>>>>>> w11
+=======
+namespace System.Windows
+{
+    // the parameter type of the firmware views' commands (RelayCommand<UIElement>)
+    public class UIElement
+    {
+    }
+}
+>>>>>>> w15

@@ -1,5 +1,9 @@
 // Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
+<<<<<<< HEAD
 // battery firmware: 15; messages of ViewModelLocator.cs: the start chain). Each holds only
+=======
+// cloud report uploaders: 18; messages of ViewModelLocator.cs: the start chain). Each holds only
+>>>>>>> w15
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
 using System.Threading.Tasks;
@@ -38,13 +42,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
     internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
 
-    public class BatBatteryFirmwareFlashViewModel : ViewModelBase
-    {
-        public CopterModel CopterModel { get; set; }
-        public bool CloseWhenCancelDialogOfSelectedFile { get; set; }
-        public ICommand SelectFileCommand { get; } = new RelayCommand(() => { });
-    }
-
     public class DesireToResetMicroCtrlViewMvvmMsg
     {
         public CopterModel CopterModel { get; set; }
@@ -57,9 +54,23 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class WifiDisconnectedMvvmMsg { }
 }
 
+<<<<<<< HEAD
 namespace PrireRa.IndustryToolDesktop.Views
 {
     public class BatBatteryFirmwareFlashView : UserControl { }
+=======
+namespace PrireRa.IndustryToolDesktop.Managers
+{
+    public class ReportUploaderInterim
+    {
+        public ICopter Copter { get; protected set; }
+        public void SetCopter(ICopter copter) { Copter = copter; }
+        public void Add(UploadAction action) { }
+        public void Dispose() { }
+    }
+    public class UCloudReportUploader : ReportUploaderInterim { public string DroneRegId { get; set; } public string FlightId { get; set; } }
+    public class PrireRaServerReportUploader : ReportUploaderInterim { public string UserID { get; set; } public string Pwd { get; set; } }
+>>>>>>> w15
 }
 
 namespace PrireRa.IndustryToolDesktop.Helpers
