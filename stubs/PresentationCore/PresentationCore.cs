@@ -35,6 +35,7 @@ namespace System.Windows.Media
 
 <<<<<<< HEAD
 <<<<<<< HEAD
+<<<<<<< HEAD
 namespace System.Windows
 {
     // the element type the view models' commands take (login view)
@@ -98,8 +99,16 @@ namespace System.Windows.Media.Imaging
 namespace System.Windows
 {
     // the parameter type of the firmware views' commands (RelayCommand<UIElement>)
+=======
+namespace System.Windows
+{
+    // the type of the camera view models' video view field
+>>>>>>> w16
     public class UIElement
     {
     }
 }
+<<<<<<< HEAD
 >>>>>>> w15
+=======
+>>>>>>> w16

@@ -29,13 +29,18 @@ namespace System.Windows.Data
 
 namespace System.Windows.Controls
 {
+<<<<<<< HEAD
     // the base of the map control a copter's map context names (no WPF control runs here)
+=======
+    // the base of the map control a copter's map context names, and of 005's video player control (no WPF control runs here)
+>>>>>>> w16
     public class Control : FrameworkElement
     {
     }
 
     public class ContentControl : Control
     {
+<<<<<<< HEAD
         public object Content { get; set; }
     }
 
@@ -65,6 +70,11 @@ namespace System.Windows.Controls
     }
 
     public class Grid : Panel
+=======
+    }
+
+    public class UserControl : ContentControl
+>>>>>>> w16
     {
     }
 }
@@ -126,5 +136,9 @@ namespace System.Windows
         public void Close()
         {
         }
+    }
+
+    public class FrameworkElement : UIElement
+    {
     }
 }

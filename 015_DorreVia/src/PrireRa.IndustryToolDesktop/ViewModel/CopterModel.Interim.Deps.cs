@@ -17,24 +17,24 @@ using LoadDevice = PrireRa.Copters.EHCopter.LoadDevice;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-    public abstract class CameraControlViewModelBase : LoadControlViewModelBase { public CameraControlViewModelBase(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class BallCameraControlViewModel : CameraControlViewModelBase { public BallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class SYLANEXZoomCameraControlViewModel : CameraControlViewModelBase { public SYLANEXZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class InfraredCameraControlViewModel2 : CameraControlViewModelBase { public InfraredCameraControlViewModel2(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PrireRaBallCameraControlViewModel : CameraControlViewModelBase { public PrireRaBallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PrireRaZoomCameraControlViewModel : CameraControlViewModelBase { public PrireRaZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class Z36NZoomCameraControlViewModel : CameraControlViewModelBase { public Z36NZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class T2D_10XZoomCameraControlViewModel : CameraControlViewModelBase { public T2D_10XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class Viewpro30XZoomCameraControlViewModel : CameraControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class Viewpro30XZoomCameraControlViewModel : LoadControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
 
+<<<<<<< HEAD
     public class ImageViewModel : ViewModelBase
     {
         public CopterModel CopterModel { get; set; }
         public bool IsPTZYawSliderAutoResetToMiddle { get; set; }
         public bool IsPTZPitchSliderAutoResetToMiddle { get; set; }
         public void Dispose() { }
+=======
+    // SQLiteDataBaseProvider reads the PTZ auto-middle settings (issue 18's SoftwareSettingViewModel.cs, out of the build)
+    public class SoftwareSettingViewModel : ViewModelBase
+    {
+        public string EnabledPTZYawAutoMiddle { get; set; }
+        public string EnabledPTZPitchAutoMiddle { get; set; }
+>>>>>>> w16
     }
 
     internal class SurveySimpleAction : EmptySimpleActionViewModel { }
@@ -78,7 +78,12 @@ namespace PrireRa.IndustryToolDesktop.Helpers
     // VoiceHelper.cs (pelrilor/…/Helpers): its texts are obfuscator lookups and it reads FlightMode names 009 lacks
     public static class VoiceHelper
     {
+<<<<<<< HEAD
         public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker { get; } = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker();
+=======
+        private static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker gsk;
+        public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker => gsk ?? (gsk = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker());
+>>>>>>> w16
         public static void VoiceModeChanged(this CopterModel copterModel) { }
         public static void VoiceBMSError(this CopterModel copterModel, string content) { }
         public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
