@@ -50,6 +50,9 @@ namespace MavlinkDrone
 
         public int Port { get; }
 
+        /// <summary>Satellites in the GPS fix it reports (fewer than 4: no position fix, as indoors).</summary>
+        public byte Satellites { get; set; } = 14;
+
         public Drone(int port, double lat = 22.5431, double lon = 114.0579)
         {
             _udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
@@ -575,7 +578,7 @@ namespace MavlinkDrone
             {
                 w.Write((ulong)ms * 1000); w.Write(lat); w.Write(lon); w.Write(altMsl);
                 w.Write((ushort)80); w.Write((ushort)120); w.Write((ushort)(_groundSpeed * 100)); w.Write((ushort)(_heading * 100));
-                w.Write((byte)3); w.Write((byte)14);
+                w.Write((byte)(Satellites < 4 ? 1 : 3)); w.Write(Satellites);
             });
             Send(MSG.ATTITUDE, w => { w.Write(ms); w.Write(0f); w.Write(_groundSpeed > 0 ? -0.1f : 0f); w.Write((float)(yaw > Math.PI ? yaw - 2 * Math.PI : yaw)); w.Write(0f); w.Write(0f); w.Write(0f); });
             Send(MSG.GLOBAL_POSITION_INT, w =>

@@ -1,6 +1,16 @@
 // Stand-in for WPF's PresentationCore (Mono runs no WPF): lets a view model that holds a brush load under Mono.
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
 
+namespace System.Windows
+{
+    // the event type of an element's Loaded (raised by no visual tree here)
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class RoutedEventArgs : EventArgs
+    {
+    }
+}
+
 namespace System.Windows.Media
 {
     public abstract class Brush

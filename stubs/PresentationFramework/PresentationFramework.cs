@@ -1,7 +1,13 @@
 // Stand-in for WPF's PresentationFramework (Mono runs no WPF): collection synchronisation for the bindings,
-// which only a WPF binding would read, is kept as a lock per collection.
+// which only a WPF binding would read, is kept as a lock per collection; a collection's default view keeps its
+// sort descriptions; a window is shown modally until it is closed, with no visual tree and no XAML loaded.
 using System.Collections;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
+using System.Threading;
 
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
 
@@ -22,12 +28,65 @@ namespace System.Windows.Data
             Locks.Remove(collection);
         }
     }
+
+    public static class CollectionViewSource
+    {
+        private static readonly ConditionalWeakTable<object, CollectionView> Views = new ConditionalWeakTable<object, CollectionView>();
+
+        public static ICollectionView GetDefaultView(object source) => Views.GetValue(source, s => new ListCollectionView((IList)s));
+    }
+
+    public class CollectionView : ICollectionView
+    {
+        public CollectionView(IEnumerable collection) => SourceCollection = collection;
+
+        public virtual SortDescriptionCollection SortDescriptions { get; } = new SortDescriptionCollection();
+        public IEnumerable SourceCollection { get; }
+        public IEnumerator GetEnumerator() => SourceCollection.GetEnumerator();
+        public bool CanFilter => false;
+        public bool CanGroup => false;
+        public bool CanSort => true;
+        public CultureInfo Culture { get; set; }
+        public object CurrentItem => null;
+        public int CurrentPosition => -1;
+        public Predicate<object> Filter { get => null; set => throw new NotSupportedException(); }
+        public ObservableCollection<GroupDescription> GroupDescriptions => null;
+        public ReadOnlyObservableCollection<object> Groups => null;
+        public bool IsCurrentAfterLast => false;
+        public bool IsCurrentBeforeFirst => true;
+        public bool IsEmpty => !GetEnumerator().MoveNext();
+        public event EventHandler CurrentChanged { add { } remove { } }
+        public event CurrentChangingEventHandler CurrentChanging { add { } remove { } }
+        public event NotifyCollectionChangedEventHandler CollectionChanged { add { } remove { } }
+        public bool Contains(object item) => ((IList)SourceCollection).Contains(item);
+        public IDisposable DeferRefresh() => throw new NotSupportedException();
+        public bool MoveCurrentTo(object item) => throw new NotSupportedException();
+        public bool MoveCurrentToFirst() => throw new NotSupportedException();
+        public bool MoveCurrentToLast() => throw new NotSupportedException();
+        public bool MoveCurrentToNext() => throw new NotSupportedException();
+        public bool MoveCurrentToPosition(int position) => throw new NotSupportedException();
+        public bool MoveCurrentToPrevious() => throw new NotSupportedException();
+        public void Refresh()
+        {
+        }
+    }
+
+    public class ListCollectionView : CollectionView
+    {
+        public ListCollectionView(IList list) : base(list)
+        {
+        }
+    }
 }
 
 namespace System.Windows.Controls
 {
     // the base of the map control a copter's map context names (no WPF control runs here)
-    public class Control
+    public class Control : FrameworkElement
+    {
+    }
+
+    public class ContentControl : Control
     {
     }
 }
@@ -38,6 +97,11 @@ namespace System.Windows
     public class Application
     {
         public ResourceDictionary Resources { get; set; }
+
+        // a XAML-built class's InitializeComponent: nothing is loaded here
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+        }
 
         protected virtual void OnStartup(StartupEventArgs e)
         {
@@ -52,7 +116,48 @@ namespace System.Windows
     {
     }
 
-    public class Window
+    public class FrameworkElement : DependencyObject
     {
+        public object DataContext { get; set; }
+
+        public event RoutedEventHandler Loaded { add { } remove { } }
+    }
+
+    public enum WindowStartupLocation
+    {
+        Manual,
+        CenterScreen,
+        CenterOwner,
+    }
+
+    public class Window : Controls.ContentControl
+    {
+        private readonly ManualResetEventSlim _closed = new ManualResetEventSlim();
+
+        public Window Owner { get; set; }
+        public WindowStartupLocation WindowStartupLocation { get; set; }
+        public bool? DialogResult { get; set; }
+
+        public event CancelEventHandler Closing;
+
+        // an element's window: no visual tree here, so only a window is its own
+        public static Window GetWindow(DependencyObject dependencyObject) => dependencyObject as Window;
+
+        public void Close()
+        {
+            var e = new CancelEventArgs();
+            Closing?.Invoke(this, e);
+            if (!e.Cancel)
+            {
+                _closed.Set();
+            }
+        }
+
+        // modal: returns once the window is closed (by another thread here, as no dispatcher runs)
+        public bool? ShowDialog()
+        {
+            _closed.Wait();
+            return DialogResult ?? false;
+        }
     }
 }

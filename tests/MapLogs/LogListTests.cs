@@ -1,65 +1,89 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows;
 using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
 
 namespace DorreVia.Tests.MapLogs
 {
     /// <summary>
-    /// The log list's job, as LogListViewModel runs it without its WPF window: list the drone's logs and mark the
-    /// downloaded ones, download one into FSLOG/ under LogFileNameHelper's name, then list FSLOG/ again.
+    /// The log list's job through LogListViewModel (the WPF stand-ins in place of its window): list the selected
+    /// drone's logs, download one into FSLOG/ (the progress window closes itself when done), list FSLOG/.
     /// </summary>
     public class LogListTests : IDisposable
     {
-        private readonly Drone _drone = new Drone(0);
-        private readonly EHCopter _copter;
-        private readonly string _fslog = Path.Combine(Path.GetTempPath(), "w17-" + Guid.NewGuid().ToString("N"), "FSLOG");
-
-        public LogListTests()
-        {
-            _copter = new EHCopter(new UdpConnection("127.0.0.1", _drone.Port));
-            _copter.ConnectAsync().Wait(5000);
-        }
+        // no GPS fix (on the ground indoors): with one, the copter model would move its map marker, WPF
+        private readonly Drone _drone = new Drone(0) { Satellites = 0 };
+        private readonly string _fslog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FSLOG");
 
         public void Dispose()
         {
-            _copter.DisconnectAsync().Wait(5000);
             _drone.Dispose();
-            Directory.Delete(Path.GetDirectoryName(_fslog), true);
+            if (Directory.Exists(_fslog)) Directory.Delete(_fslog, true);
+        }
+
+        private static void WaitUntil(Func<bool> condition, string what)
+        {
+            var end = DateTime.Now.AddSeconds(15);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out: " + what);
+                Thread.Sleep(20);
+            }
         }
 
         [Fact]
         public async Task ListAndDownloadALogIntoFslog()
         {
-            var items = new List<LogFileListItem>();
-            await _copter.GetLogFileInfoList(new CancellationTokenSource(5000), r =>
+            if (Directory.Exists(_fslog)) Directory.Delete(_fslog, true);
+            var copter = new EHCopter(new UdpConnection("127.0.0.1", _drone.Port));
+            await copter.ConnectAsync();
+            var vm = new LogListViewModel { SelectedCopterEty = new CopterModel(new SynchronizationContext()) { Copter = copter } };
+            try
             {
-                Assert.False(LogFileNameHelper.CheckIfDownloaded(r.Id, r.timeUtc, r.Size, _fslog, out _));
-                items.Add(r);
-                return Task.FromResult(0);
-            });
-            var item = Assert.Single(items);
+                vm.RefreshDroneListCommand.Execute(null);
+                WaitUntil(() => !vm.IsLoadingDroneLogList, "drone's log list");
+                var context = Assert.Single(vm.DroneLogFileItems);
+                Assert.Equal((false, true), (context.IsDownloaded, context.IsShowedCheckBox));
 
-            await _copter.StopAllCopterDataAsync();
-            var filename = LogFileNameHelper.ConstructLogFilename(DateTime.Now, item.Id, item.timeUtc);
-            var log = await _copter.GetLogFile(item, _fslog, filename, false, new CancellationTokenSource(10000));
+                // the row's download button; the command waits in the progress window until the download closes it
+                var download = Task.Run(() =>
+                {
+                    SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                    vm.DownloadTargetLogCommand.Execute(new FrameworkElement { DataContext = context });
+                });
+                Assert.Same(download, await Task.WhenAny(download, Task.Delay(15000)));
+                WaitUntil(() => !vm.IsLoadingDroneLogItem, "download finished");
 
-            Assert.StartsWith("MavlinkDrone log 1 boot", File.ReadAllText(log));
-            Assert.True(LogFileNameHelper.CheckIfDownloaded(item.Id, item.timeUtc, item.Size, _fslog, out var found));
-            Assert.Equal(log, found);
-            var local = Assert.Single(Directory.GetFiles(_fslog, LogFileNameHelper.GetSearchFilter()));
-            var restored = LogFileNameHelper.ConstructLogItemByFileName(local);
-            Assert.Equal((item.Id, item.timeUtc, item.Size, item.TimeUtc), (restored.Id, restored.timeUtc, restored.Size, restored.TimeUtc));
+                Assert.Equal((true, false), (context.IsDownloaded, context.IsShowedCheckBox));
+                Assert.Equal(_fslog, Path.GetDirectoryName(context.Filename));
+                Assert.StartsWith("MavlinkDrone log 1 boot", File.ReadAllText(context.Filename));
+                Assert.Equal(context.Filename, Assert.Single(vm.DownloadedLogFileItems).Filename);
 
-            // a file cut short is not a downloaded log: the list offers it again
-            File.WriteAllBytes(log, new byte[item.Size - 1]);
-            Assert.False(LogFileNameHelper.CheckIfDownloaded(item.Id, item.timeUtc, item.Size, _fslog, out _));
+                // the local tab lists FSLOG/ once, with the log's id, time and size read back from its file name
+                var local = new LogListViewModel { TabControlSelectedIndex = 1 };
+                local.RefreshLocalListCommand.Execute(null);
+                var item = Assert.Single(local.DownloadedLogFileItems).LogFileListItem;
+                Assert.Equal((context.LogFileListItem.Id, context.LogFileListItem.timeUtc, context.LogFileListItem.Size), (item.Id, item.timeUtc, item.Size));
+
+                // a file cut short is not a downloaded log: the drone's list offers it again
+                File.WriteAllBytes(context.Filename, new byte[item.Size - 1]);
+                vm.RefreshDroneListCommand.Execute(null);
+                WaitUntil(() => !vm.IsLoadingDroneLogList, "drone's log list again");
+                Assert.Equal((false, true), (vm.DroneLogFileItems.Single().IsDownloaded, vm.DroneLogFileItems.Single().IsShowedCheckBox));
+            }
+            finally
+            {
+                vm.Dispose();
+                await copter.DisconnectAsync();
+            }
         }
     }
 }

@@ -5,14 +5,18 @@ using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.Protocols.MAVLink;
+using System.Windows;
+using GalaSoft.MvvmLight.Messaging;
 using Xunit;
 
 namespace DorreVia.Tests.MapLogs
 {
     /// <summary>
-    /// The playback window's job (MavlinkDataPlaybackViewModel without its window): open a recorded link file
-    /// paused, play, pause, play on from where it stopped, and stop, with the playback copter decoding it.
+    /// The playback window's job through MavlinkDataPlaybackViewModel (a stand-in window): open a recorded link file
+    /// paused, play, pause, play on from where it stopped, and stop on closing, with the playback copter decoding it.
     /// </summary>
     public class PlaybackTests : IDisposable
     {
@@ -61,35 +65,46 @@ namespace DorreVia.Tests.MapLogs
         public async Task ReplayWithPlayPauseAndStop()
         {
             Record(40);
-            var connection = new PlaybackConnection { FileName = _file, AutoPlay = false };
-            var states = new List<PlaybackPlayState>();
-            connection.PlayStateChanged += (s, e) => states.Add(connection.State);
-            var copter = new PlaybackEHCopter(connection);
+            var vm = new MavlinkDataPlaybackViewModel();
+            CopterModel started = null, stopped = null;
+            Messenger.Default.Register<StartToPlaybackCopterMvvmMsg>(this, m => started = m.CopterModel);
+            Messenger.Default.Register<StopToPlayBackCopterMvvmMsg>(this, m => stopped = m.CopterModel);
+            var win = new Window();
             try
             {
-                await copter.ConnectAsync();                      // LoadFileCommand: loaded, paused at the start
-                Assert.Equal((PlaybackPlayState.Paused, 40, 0), (connection.State, connection.MaxPosition, connection.Posision));
+                vm.ViewLoadedCommand.Execute(win);                // the view's Loaded: the playback copter goes to the flight screen
+                var copter = Assert.IsType<PlaybackEHCopter>(started.Copter);
 
-                connection.Play(0);                               // PlayCommand
+                // LoadFileCommand after its file dialog (which no test can answer): the file, loaded paused at the start
+                var connection = Assert.IsType<PlaybackConnection>(copter.Connection);
+                connection.FileName = _file;
+                connection.AutoPlay = false;
+                await copter.ConnectAsync();
+                Assert.Equal((PlaybackPlayState.Paused, 40, 0), (vm.State, connection.MaxPosition, vm.Position));
+
+                vm.PlayCommand.Execute(null);
                 WaitUntil(() => copter.Altitude > 0, "climb played");
-                Assert.Equal(FlightMode.GUIDED, copter.Mode);
-                connection.Pause();                               // PauseCommand
+                Assert.Equal((PlaybackPlayState.Playing, FlightMode.GUIDED), (vm.State, copter.Mode));
+                vm.PauseCommand.Execute(null);
+                Assert.Equal(PlaybackPlayState.Paused, vm.State);
                 Thread.Sleep(200);
-                int pausedAt = connection.Posision;
+                int pausedAt = vm.Position;
                 Thread.Sleep(400);
-                Assert.Equal(pausedAt, connection.Posision);
-                Assert.True(pausedAt < 40, $"paused at {pausedAt}, alt {copter.Altitude}, states {string.Join(",", states)}");
+                Assert.Equal(pausedAt, vm.Position);
+                Assert.True(pausedAt < 40, $"paused at {pausedAt}");
 
-                connection.Play(connection.Posision);             // SliderMouseLeftButtonUpCommand: play on from here
-                WaitUntil(() => connection.Posision == 40, "end of the file");
+                vm.SliderMouseLeftButtonUpCommand.Execute(null);  // the slider let go: play on from its position
+                WaitUntil(() => vm.Position == 40, "end of the file");
                 WaitUntil(() => copter.Altitude == 39, "last record decoded");
 
-                connection.Close();                               // window closing: stop
-                Assert.Equal(new List<PlaybackPlayState> { PlaybackPlayState.Paused, PlaybackPlayState.Playing, PlaybackPlayState.Paused, PlaybackPlayState.Playing, PlaybackPlayState.Stopped }, states);
+                win.Close();                                      // the window closing stops the playback and frees the copter
+                WaitUntil(() => stopped != null, "playback copter released");
+                Assert.Same(started, stopped);
+                Assert.Equal((PlaybackPlayState.Stopped, false), (vm.State, copter.IsConnected));
             }
             finally
             {
-                await copter.DisconnectAsync();
+                Messenger.Default.Unregister(this);
             }
         }
     }

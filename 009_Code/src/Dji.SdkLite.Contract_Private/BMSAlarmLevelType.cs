@@ -21,5 +21,8 @@ namespace PrireRa.Models
         /// 无报警
         /// </summary>
         NoAlarm = 0x03,
+
+        // the name the desktop's (015) BMS warnings use
+        正常 = NoAlarm,
     }
 }

@@ -23,6 +23,8 @@ namespace PrireRa.IndustryToolDesktop
                 return;
             }
 
+            _ = MapAndCopterRefViewModelBase2.LoadNoflyZones();   // 禁飞区: 地图界面共用, 启动时读一次
+
             WinMain = new Window
             {
                 Content = new MainView4Ex { DataContext = locator.Main },

@@ -4,6 +4,8 @@ using System.Runtime.CompilerServices;
 
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
+    using Models = PrireRa.Models;   // BMSAlarmLevelType is 009's, not in 015's ...IndustryToolDesktop.Models
+
     /// <summary>
     /// 错误代码静态文本帮助类
     /// </summary>

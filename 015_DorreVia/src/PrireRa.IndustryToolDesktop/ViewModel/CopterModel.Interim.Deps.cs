@@ -100,18 +100,22 @@ namespace PrireRa.IndustryToolDesktop.Models
     public class PinpointShape : UserControl { }
 }
 
-namespace PrireRa.IndustryToolDesktop.Helpers
-{
-    public static partial class ErrorStatusStaticResourceHelper
-    {
-        public static System.Collections.Generic.IEnumerable<string> GetBMSWarningTexts(this CopterImplSharedPart copter) => null;
-    }
-}
-
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
     public class ServiceConfigDataSourceViewModel : ViewModelBase
     {
         public ServiceNode SelectedConfig { get; set; }
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    // issue 15's OTAPanelViewModel.cs declares it; LogListViewModel (issue 17) reports its downloads in it
+    public class ProgressReportViewModel : ViewModelBase
+    {
+        public float Step { get; set; }
+        public float MaxStep { get; set; }
+        public bool IsEnabledCloseBtn { get; set; }
+        public string Text { get; set; }
     }
 }

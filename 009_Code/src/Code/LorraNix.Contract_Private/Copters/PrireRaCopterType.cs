@@ -39,5 +39,6 @@ namespace PrireRa.Copters
         EH216_S_2018,
         EH216_S_SSJ_2,
         EH216_S_CANADA_SSJ,
+        Q纯电系列,
     }
 }
