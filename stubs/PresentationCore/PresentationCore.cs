@@ -2,6 +2,16 @@
 // collection with its map marker, load under Mono (types and the members they call only).
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
 
+namespace System.Windows
+{
+    // the event type of an element's Loaded (raised by no visual tree here)
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class RoutedEventArgs : EventArgs
+    {
+    }
+}
+
 namespace System.Windows.Media
 {
     public abstract class Brush

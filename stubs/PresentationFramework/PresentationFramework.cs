@@ -1,10 +1,21 @@
 // Stand-in for WPF's PresentationFramework (Mono runs no WPF): collection synchronisation for the bindings,
+<<<<<<< HEAD
 // which only a WPF binding would read, is kept as a lock per collection; the element classes a way-line collection's
 // map marker is built from (sizes only: nothing is drawn).
 using System.Collections;
 using System.Linq;
 using System.Xml.Linq;
+=======
+// which only a WPF binding would read, is kept as a lock per collection; a collection's default view keeps its
+// sort descriptions; a window is shown modally until it is closed, with no visual tree and no XAML loaded.
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Globalization;
+>>>>>>> w17
 using System.Runtime.CompilerServices;
+using System.Threading;
 
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
 
@@ -25,20 +36,73 @@ namespace System.Windows.Data
             Locks.Remove(collection);
         }
     }
+
+    public static class CollectionViewSource
+    {
+        private static readonly ConditionalWeakTable<object, CollectionView> Views = new ConditionalWeakTable<object, CollectionView>();
+
+        public static ICollectionView GetDefaultView(object source) => Views.GetValue(source, s => new ListCollectionView((IList)s));
+    }
+
+    public class CollectionView : ICollectionView
+    {
+        public CollectionView(IEnumerable collection) => SourceCollection = collection;
+
+        public virtual SortDescriptionCollection SortDescriptions { get; } = new SortDescriptionCollection();
+        public IEnumerable SourceCollection { get; }
+        public IEnumerator GetEnumerator() => SourceCollection.GetEnumerator();
+        public bool CanFilter => false;
+        public bool CanGroup => false;
+        public bool CanSort => true;
+        public CultureInfo Culture { get; set; }
+        public object CurrentItem => null;
+        public int CurrentPosition => -1;
+        public Predicate<object> Filter { get => null; set => throw new NotSupportedException(); }
+        public ObservableCollection<GroupDescription> GroupDescriptions => null;
+        public ReadOnlyObservableCollection<object> Groups => null;
+        public bool IsCurrentAfterLast => false;
+        public bool IsCurrentBeforeFirst => true;
+        public bool IsEmpty => !GetEnumerator().MoveNext();
+        public event EventHandler CurrentChanged { add { } remove { } }
+        public event CurrentChangingEventHandler CurrentChanging { add { } remove { } }
+        public event NotifyCollectionChangedEventHandler CollectionChanged { add { } remove { } }
+        public bool Contains(object item) => ((IList)SourceCollection).Contains(item);
+        public IDisposable DeferRefresh() => throw new NotSupportedException();
+        public bool MoveCurrentTo(object item) => throw new NotSupportedException();
+        public bool MoveCurrentToFirst() => throw new NotSupportedException();
+        public bool MoveCurrentToLast() => throw new NotSupportedException();
+        public bool MoveCurrentToNext() => throw new NotSupportedException();
+        public bool MoveCurrentToPosition(int position) => throw new NotSupportedException();
+        public bool MoveCurrentToPrevious() => throw new NotSupportedException();
+        public void Refresh()
+        {
+        }
+    }
+
+    public class ListCollectionView : CollectionView
+    {
+        public ListCollectionView(IList list) : base(list)
+        {
+        }
+    }
 }
 
 namespace System.Windows.Controls
 {
 <<<<<<< HEAD
     // the base of the map control a copter's map context names (no WPF control runs here)
+<<<<<<< HEAD
 =======
     // the base of the map control a copter's map context names, and of 005's video player control (no WPF control runs here)
 >>>>>>> w16
+=======
+>>>>>>> w17
     public class Control : FrameworkElement
     {
     }
 
     public class ContentControl : Control
+<<<<<<< HEAD
     {
 <<<<<<< HEAD
         public object Content { get; set; }
@@ -75,6 +139,8 @@ namespace System.Windows.Controls
 
     public class UserControl : ContentControl
 >>>>>>> w16
+=======
+>>>>>>> w17
     {
     }
 }
@@ -85,6 +151,11 @@ namespace System.Windows
     public class Application
     {
         public ResourceDictionary Resources { get; set; }
+
+        // a XAML-built class's InitializeComponent: nothing is loaded here
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+        }
 
         protected virtual void OnStartup(StartupEventArgs e)
         {
@@ -125,8 +196,9 @@ namespace System.Windows
     {
     }
 
-    public class Window
+    public class FrameworkElement : DependencyObject
     {
+<<<<<<< HEAD
         // no element is shown in a window here
         public static Window GetWindow(DependencyObject dependencyObject) =>
             dependencyObject == null ? throw new ArgumentNullException(nameof(dependencyObject)) : null;
@@ -140,5 +212,48 @@ namespace System.Windows
 
     public class FrameworkElement : UIElement
     {
+=======
+        public object DataContext { get; set; }
+
+        public event RoutedEventHandler Loaded { add { } remove { } }
+    }
+
+    public enum WindowStartupLocation
+    {
+        Manual,
+        CenterScreen,
+        CenterOwner,
+    }
+
+    public class Window : Controls.ContentControl
+    {
+        private readonly ManualResetEventSlim _closed = new ManualResetEventSlim();
+
+        public Window Owner { get; set; }
+        public WindowStartupLocation WindowStartupLocation { get; set; }
+        public bool? DialogResult { get; set; }
+
+        public event CancelEventHandler Closing;
+
+        // an element's window: no visual tree here, so only a window is its own
+        public static Window GetWindow(DependencyObject dependencyObject) => dependencyObject as Window;
+
+        public void Close()
+        {
+            var e = new CancelEventArgs();
+            Closing?.Invoke(this, e);
+            if (!e.Cancel)
+            {
+                _closed.Set();
+            }
+        }
+
+        // modal: returns once the window is closed (by another thread here, as no dispatcher runs)
+        public bool? ShowDialog()
+        {
+            _closed.Wait();
+            return DialogResult ?? false;
+        }
+>>>>>>> w17
     }
 }

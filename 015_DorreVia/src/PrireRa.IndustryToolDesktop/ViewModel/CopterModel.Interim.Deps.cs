@@ -104,6 +104,7 @@ namespace PrireRa.IndustryToolDesktop.Models
     public class PinpointShape : UserControl { }
 }
 
+<<<<<<< HEAD
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
     public static partial class ErrorStatusStaticResourceHelper
@@ -115,6 +116,8 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
 // Interim (issue 13): messages that ViewModelLocator.cs declares beside the locator (not built yet), as written there.
 // Delete these when that file comes into the build.
+=======
+>>>>>>> w17
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
     public class ReadWayPointEventMsg
@@ -136,5 +139,17 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     // issue 18: LoginViewModel sends it after a login
     public class DesireToSwitchToFlightControlViewMvvmMsg
     {
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    // issue 15's OTAPanelViewModel.cs declares it; LogListViewModel (issue 17) reports its downloads in it
+    public class ProgressReportViewModel : ViewModelBase
+    {
+        public float Step { get; set; }
+        public float MaxStep { get; set; }
+        public bool IsEnabledCloseBtn { get; set; }
+        public string Text { get; set; }
     }
 }

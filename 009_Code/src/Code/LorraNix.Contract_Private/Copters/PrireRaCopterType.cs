@@ -45,6 +45,7 @@ namespace PrireRa.Copters
         EH216_S_SSJ_2,
         EH216_S_CANADA_SSJ,
 <<<<<<< HEAD
+<<<<<<< HEAD
         H120, H120_3rd, SEU2, GX4, // the six-rotor types FCSFirmwareUpdateViewModel backs parameters up for
         EBEE2, EBEE_Plus, E20, E20_Standard, Vertex30, // CopterConfigViewModel (compass with a ball camera, auto-recharge)
 =======
@@ -62,5 +63,8 @@ namespace PrireRa.Copters
         AF05_L,
         GogglesSurvey_Payload,
 >>>>>>> w16
+=======
+        Q纯电系列,
+>>>>>>> w17
     }
 }
