@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -31,7 +32,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92328));
+				RaisePropertyChanged(nameof(Any));
 			}
 		}
 
@@ -47,14 +48,13 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public AudioOutput()
 		{
-			RuntimeInitializer.Current.Initialize();
 		}
 	}
 }

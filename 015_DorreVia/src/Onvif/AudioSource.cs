@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -33,7 +34,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				channelsField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(103010));
+				RaisePropertyChanged(nameof(Channels));
 			}
 		}
 
@@ -49,7 +50,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92328));
+				RaisePropertyChanged(nameof(Any));
 			}
 		}
 
@@ -65,14 +66,13 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public AudioSource()
 		{
-			RuntimeInitializer.Current.Initialize();
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -35,7 +36,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92328));
+				RaisePropertyChanged(nameof(Any));
 			}
 		}
 
@@ -51,7 +52,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				idleStateField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(99734));
+				RaisePropertyChanged(nameof(IdleState));
 			}
 		}
 
@@ -67,7 +68,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				idleStateFieldSpecified = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102742));
+				RaisePropertyChanged(nameof(IdleStateSpecified));
 			}
 		}
 
@@ -83,14 +84,13 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DigitalInput()
 		{
-			RuntimeInitializer.Current.Initialize();
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -41,7 +42,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				enabledField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(93904));
+				RaisePropertyChanged(nameof(Enabled));
 			}
 		}
 
@@ -57,7 +58,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				infoField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102806));
+				RaisePropertyChanged(nameof(Info));
 			}
 		}
 
@@ -73,7 +74,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				linkField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102818));
+				RaisePropertyChanged(nameof(Link));
 			}
 		}
 
@@ -89,7 +90,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				iPv4Field = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102830));
+				RaisePropertyChanged(nameof(IPv4));
 			}
 		}
 
@@ -105,7 +106,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				iPv6Field = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102842));
+				RaisePropertyChanged(nameof(IPv6));
 			}
 		}
 
@@ -121,7 +122,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				extensionField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92920));
+				RaisePropertyChanged(nameof(Extension));
 			}
 		}
 
@@ -137,14 +138,13 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public NetworkInterface()
 		{
-			RuntimeInitializer.Current.Initialize();
 		}
 	}
 }

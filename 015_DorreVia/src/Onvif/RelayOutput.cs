@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -33,7 +34,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				propertiesField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102782));
+				RaisePropertyChanged(nameof(Properties));
 			}
 		}
 
@@ -49,7 +50,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92328));
+				RaisePropertyChanged(nameof(Any));
 			}
 		}
 
@@ -65,14 +66,13 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public RelayOutput()
 		{
-			RuntimeInitializer.Current.Initialize();
 		}
 	}
 }

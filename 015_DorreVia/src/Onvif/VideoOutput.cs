@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -43,7 +44,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				layoutField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102854));
+				RaisePropertyChanged(nameof(Layout));
 			}
 		}
 
@@ -59,7 +60,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				resolutionField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(96286));
+				RaisePropertyChanged(nameof(Resolution));
 			}
 		}
 
@@ -75,7 +76,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				refreshRateField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102870));
+				RaisePropertyChanged(nameof(RefreshRate));
 			}
 		}
 
@@ -91,7 +92,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				refreshRateFieldSpecified = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102896));
+				RaisePropertyChanged(nameof(RefreshRateSpecified));
 			}
 		}
 
@@ -107,7 +108,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				aspectRatioField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102940));
+				RaisePropertyChanged(nameof(AspectRatio));
 			}
 		}
 
@@ -123,7 +124,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				aspectRatioFieldSpecified = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102966));
+				RaisePropertyChanged(nameof(AspectRatioSpecified));
 			}
 		}
 
@@ -139,7 +140,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				extensionField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92920));
+				RaisePropertyChanged(nameof(Extension));
 			}
 		}
 
@@ -155,14 +156,13 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public VideoOutput()
 		{
-			RuntimeInitializer.Current.Initialize();
 		}
 	}
 }

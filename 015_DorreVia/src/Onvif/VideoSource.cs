@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -37,7 +38,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				framerateField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(103030));
+				RaisePropertyChanged(nameof(Framerate));
 			}
 		}
 
@@ -53,7 +54,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				resolutionField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(96286));
+				RaisePropertyChanged(nameof(Resolution));
 			}
 		}
 
@@ -69,7 +70,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				imagingField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(102334));
+				RaisePropertyChanged(nameof(Imaging));
 			}
 		}
 
@@ -85,7 +86,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				extensionField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92920));
+				RaisePropertyChanged(nameof(Extension));
 			}
 		}
 
@@ -101,14 +102,13 @@ namespace PrireRa.IndustryToolDesktop.Onvif
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(StringTable.Default.GetString(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public VideoSource()
 		{
-			RuntimeInitializer.Current.Initialize();
 		}
 	}
 }

@@ -1,3 +1,5 @@
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
+
 namespace PrireRa.IndustryToolDesktop.Onvif {
     using System.Diagnostics;
     using System;

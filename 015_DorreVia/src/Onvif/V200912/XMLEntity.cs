@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {

@@ -26,7 +26,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -65,7 +65,6 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AnalyticsEngineConfigurationExtension() {
-            XI7o9RRkw1I6Plj98o.aiaawKLbNOQOxRpMCf.q2xrDJfzZ9prp();
         }
     }
 
@@ -89,7 +88,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.ruleField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(96886));
+                this.RaisePropertyChanged(nameof(Rule));
             }
         }
 
@@ -102,7 +101,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.extensionField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92920));
+                this.RaisePropertyChanged(nameof(Extension));
             }
         }
 
@@ -115,7 +114,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
 
@@ -154,7 +153,6 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public RuleEngineConfiguration() {
-            XI7o9RRkw1I6Plj98o.aiaawKLbNOQOxRpMCf.q2xrDJfzZ9prp();
         }
     }
 
@@ -176,7 +174,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -215,7 +213,6 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public RuleEngineConfigurationExtension() {
-            XI7o9RRkw1I6Plj98o.aiaawKLbNOQOxRpMCf.q2xrDJfzZ9prp();
         }
     }
 
@@ -239,7 +236,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.inputInfoField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(96898));
+                this.RaisePropertyChanged(nameof(InputInfo));
             }
         }
 
@@ -252,7 +249,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.extensionField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92920));
+                this.RaisePropertyChanged(nameof(Extension));
             }
         }
 
@@ -265,7 +262,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
 
@@ -304,7 +301,6 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AnalyticsEngineInputInfo() {
-            XI7o9RRkw1I6Plj98o.aiaawKLbNOQOxRpMCf.q2xrDJfzZ9prp();
         }
     }
 
@@ -326,7 +322,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -365,7 +361,6 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AnalyticsEngineInputInfoExtension() {
-            XI7o9RRkw1I6Plj98o.aiaawKLbNOQOxRpMCf.q2xrDJfzZ9prp();
         }
     }
 
@@ -387,7 +382,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -426,7 +421,6 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AnalyticsDeviceEngineConfigurationExtension() {
-            XI7o9RRkw1I6Plj98o.aiaawKLbNOQOxRpMCf.q2xrDJfzZ9prp();
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {

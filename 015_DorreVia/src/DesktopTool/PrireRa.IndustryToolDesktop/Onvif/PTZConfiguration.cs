@@ -1,3 +1,5 @@
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
+
 namespace PrireRa.IndustryToolDesktop.Onvif {
     using System.Runtime.CompilerServices;
     
@@ -58,7 +60,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.nodeTokenField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(96920));
+                this.RaisePropertyChanged(nameof(NodeToken));
             }
         }
         
@@ -72,7 +74,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultAbsolutePantTiltPositionSpaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(96942));
+                this.RaisePropertyChanged(nameof(DefaultAbsolutePantTiltPositionSpace));
             }
         }
         
@@ -86,7 +88,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultAbsoluteZoomPositionSpaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97018));
+                this.RaisePropertyChanged(nameof(DefaultAbsoluteZoomPositionSpace));
             }
         }
         
@@ -100,7 +102,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultRelativePanTiltTranslationSpaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97086));
+                this.RaisePropertyChanged(nameof(DefaultRelativePanTiltTranslationSpace));
             }
         }
         
@@ -114,7 +116,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultRelativeZoomTranslationSpaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97166));
+                this.RaisePropertyChanged(nameof(DefaultRelativeZoomTranslationSpace));
             }
         }
         
@@ -128,7 +130,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultContinuousPanTiltVelocitySpaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97240));
+                this.RaisePropertyChanged(nameof(DefaultContinuousPanTiltVelocitySpace));
             }
         }
         
@@ -142,7 +144,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultContinuousZoomVelocitySpaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97318));
+                this.RaisePropertyChanged(nameof(DefaultContinuousZoomVelocitySpace));
             }
         }
         
@@ -156,7 +158,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultPTZSpeedField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97390));
+                this.RaisePropertyChanged(nameof(DefaultPTZSpeed));
             }
         }
         
@@ -170,7 +172,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.defaultPTZTimeoutField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97424));
+                this.RaisePropertyChanged(nameof(DefaultPTZTimeout));
             }
         }
         
@@ -184,7 +186,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.panTiltLimitsField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97462));
+                this.RaisePropertyChanged(nameof(PanTiltLimits));
             }
         }
         
@@ -198,7 +200,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.zoomLimitsField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97492));
+                this.RaisePropertyChanged(nameof(ZoomLimits));
             }
         }
         
@@ -212,7 +214,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.extensionField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(92920));
+                this.RaisePropertyChanged(nameof(Extension));
             }
         }
         
@@ -226,7 +228,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.moveRampField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97516));
+                this.RaisePropertyChanged(nameof(MoveRamp));
             }
         }
         
@@ -240,7 +242,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.moveRampFieldSpecified = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97536));
+                this.RaisePropertyChanged(nameof(MoveRampSpecified));
             }
         }
         
@@ -254,7 +256,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.presetRampField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97574));
+                this.RaisePropertyChanged(nameof(PresetRamp));
             }
         }
         
@@ -268,7 +270,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.presetRampFieldSpecified = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97598));
+                this.RaisePropertyChanged(nameof(PresetRampSpecified));
             }
         }
         
@@ -282,7 +284,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.presetTourRampField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97640));
+                this.RaisePropertyChanged(nameof(PresetTourRamp));
             }
         }
         
@@ -296,7 +298,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.presetTourRampFieldSpecified = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97672));
+                this.RaisePropertyChanged(nameof(PresetTourRampSpecified));
             }
         }
         
@@ -310,7 +312,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
     }

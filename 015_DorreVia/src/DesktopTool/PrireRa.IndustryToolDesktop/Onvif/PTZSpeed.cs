@@ -25,7 +25,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.panTiltField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97722));
+                this.RaisePropertyChanged(nameof(PanTilt));
             }
         }
         
@@ -39,7 +39,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.zoomField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(59898));
+                this.RaisePropertyChanged(nameof(Zoom));
             }
         }
         

@@ -22,7 +22,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.rangeField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(334));
+                this.RaisePropertyChanged(nameof(Range));
             }
         }
         

@@ -24,7 +24,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.xField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(1922));
+                this.RaisePropertyChanged(nameof(x));
             }
         }
         
@@ -38,7 +38,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.spaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97740));
+                this.RaisePropertyChanged(nameof(space));
             }
         }
         

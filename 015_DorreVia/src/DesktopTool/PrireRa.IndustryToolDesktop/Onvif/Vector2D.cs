@@ -27,7 +27,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.xField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(1922));
+                this.RaisePropertyChanged(nameof(x));
             }
         }
         
@@ -41,7 +41,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.yField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(1928));
+                this.RaisePropertyChanged(nameof(y));
             }
         }
         
@@ -55,7 +55,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif {
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
                 this.spaceField = value;
-                this.RaisePropertyChanged(StringTable.Instance.Get(97740));
+                this.RaisePropertyChanged(nameof(space));
             }
         }
         

@@ -28,7 +28,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				anyField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+				RaisePropertyChanged(nameof(Any));
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 

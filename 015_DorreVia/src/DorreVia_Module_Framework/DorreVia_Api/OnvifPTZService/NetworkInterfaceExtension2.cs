@@ -27,7 +27,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				anyField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+				RaisePropertyChanged(nameof(Any));
 			}
 		}
 

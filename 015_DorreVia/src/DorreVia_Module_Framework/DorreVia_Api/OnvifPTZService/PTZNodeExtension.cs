@@ -29,7 +29,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				anyField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+				RaisePropertyChanged(nameof(Any));
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				supportedPresetTourField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99238));
+				RaisePropertyChanged(nameof(SupportedPresetTour));
 			}
 		}
 
@@ -57,7 +57,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				extensionField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92920));
+				RaisePropertyChanged(nameof(Extension));
 			}
 		}
 

@@ -30,7 +30,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				maximumNumberOfPresetToursField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99134));
+				RaisePropertyChanged(nameof(MaximumNumberOfPresetTours));
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				pTZPresetTourOperationField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99190));
+				RaisePropertyChanged(nameof(PTZPresetTourOperation));
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				extensionField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92920));
+				RaisePropertyChanged(nameof(Extension));
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				anyAttrField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+				RaisePropertyChanged(nameof(AnyAttr));
 			}
 		}
 

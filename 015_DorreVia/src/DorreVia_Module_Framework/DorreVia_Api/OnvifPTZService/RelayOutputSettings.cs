@@ -28,7 +28,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				modeField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(5962));
+				RaisePropertyChanged(nameof(Mode));
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				delayTimeField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99712));
+				RaisePropertyChanged(nameof(DelayTime));
 			}
 		}
 
@@ -56,7 +56,7 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
 			set
 			{
 				idleStateField = value;
-				RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(99734));
+				RaisePropertyChanged(nameof(IdleState));
 			}
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
+using PrireRa.IndustryToolDesktop.OnvifPTZService;
 
 namespace PrireRa.IndustryToolDesktop.Onvif
 {
@@ -37,7 +38,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -53,7 +54,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
 
@@ -125,7 +126,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -197,7 +198,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -213,7 +214,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
     }
@@ -247,7 +248,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.outputTokenField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(95750));
+                this.RaisePropertyChanged(nameof(OutputToken));
             }
         }
 
@@ -263,7 +264,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -279,7 +280,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
     }
@@ -333,7 +334,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.pTZStatusField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97836));
+                this.RaisePropertyChanged(nameof(PTZStatus));
             }
         }
 
@@ -349,7 +350,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.eventsField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97858));
+                this.RaisePropertyChanged(nameof(Events));
             }
         }
 
@@ -365,7 +366,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.analyticsField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97874));
+                this.RaisePropertyChanged(nameof(Analytics));
             }
         }
 
@@ -381,7 +382,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.analyticsFieldSpecified = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97896));
+                this.RaisePropertyChanged(nameof(AnalyticsSpecified));
             }
         }
 
@@ -397,7 +398,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.multicastField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(95966));
+                this.RaisePropertyChanged(nameof(Multicast));
             }
         }
 
@@ -413,7 +414,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.sessionTimeoutField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(96354));
+                this.RaisePropertyChanged(nameof(SessionTimeout));
             }
         }
 
@@ -429,7 +430,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -445,7 +446,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.analyticsEngineConfigurationField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(96590));
+                this.RaisePropertyChanged(nameof(AnalyticsEngineConfiguration));
             }
         }
 
@@ -461,7 +462,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.extensionField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92920));
+                this.RaisePropertyChanged(nameof(Extension));
             }
         }
 
@@ -477,7 +478,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.compressionTypeField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(94440));
+                this.RaisePropertyChanged(nameof(CompressionType));
             }
         }
 
@@ -493,7 +494,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.geoLocationField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(94844));
+                this.RaisePropertyChanged(nameof(GeoLocation));
             }
         }
 
@@ -509,7 +510,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.geoLocationFieldSpecified = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(94870));
+                this.RaisePropertyChanged(nameof(GeoLocationSpecified));
             }
         }
 
@@ -525,7 +526,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
     }
@@ -558,7 +559,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.statusField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(3290));
+                this.RaisePropertyChanged(nameof(Status));
             }
         }
 
@@ -574,7 +575,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.positionField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(62740));
+                this.RaisePropertyChanged(nameof(Position));
             }
         }
 
@@ -590,7 +591,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
 
@@ -665,7 +666,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.filterField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(6280));
+                this.RaisePropertyChanged(nameof(Filter));
             }
         }
 
@@ -681,7 +682,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.subscriptionPolicyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(97936));
+                this.RaisePropertyChanged(nameof(SubscriptionPolicy));
             }
         }
 
@@ -697,7 +698,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92328));
+                this.RaisePropertyChanged(nameof(Any));
             }
         }
 
@@ -713,7 +714,7 @@ namespace PrireRa.IndustryToolDesktop.Onvif
             set
             {
                 this.anyAttrField = value;
-                this.RaisePropertyChanged(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(92762));
+                this.RaisePropertyChanged(nameof(AnyAttr));
             }
         }
 
