@@ -1,7 +1,5 @@
 using System.Threading.Tasks;
 using System.Threading;
-using PrireRa.Copter.ClientSdk.Controller;
-using PrireRa.Copter.AP.Controller;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace PrireRa.IndustryToolDesktop.Models

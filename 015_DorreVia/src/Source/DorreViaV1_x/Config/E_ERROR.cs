@@ -41,4 +41,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		Loaded,
 		InsertedAndLoaded
 	}
+
+	// The error a speaker player reports (Player_Info_V_1_x.error); no member is named anywhere.
+	public enum E_ERROR
+	{
+	}
 }

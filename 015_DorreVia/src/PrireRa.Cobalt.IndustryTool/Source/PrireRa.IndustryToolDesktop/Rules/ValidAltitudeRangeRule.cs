@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Properties;
 using System;
 using System.Globalization;
 using System.Windows.Controls;
