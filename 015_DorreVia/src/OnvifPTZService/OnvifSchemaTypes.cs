@@ -1,5 +1,6 @@
 // ONVIF schema types (http://www.onvif.org/ver10/schema) that the generated classes name and the first commit
-// does not hold, written from their use (property types, base classes, XmlInclude): only what is used.
+// does not hold, written from their use (property types, base classes, XmlInclude): only what is used. The enums
+// carry the values the ONVIF schema gives them: XmlSerializer writes and reads an enum only by its names.
 // The Onvif namespace reaches the ones it shares through a using.
 using System;
 using System.ComponentModel;
@@ -40,16 +41,16 @@ namespace PrireRa.IndustryToolDesktop.OnvifPTZService
     [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public class PTZPresetTourStartingCondition { }
     [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public class PTZPresetTourExtension { }
 
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum DigitalIdleState { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum Duplex { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum RelayMode { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum RelayIdleState { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum ExposureMode { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum ExposurePriority { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum BacklightCompensationMode { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum AutoFocusMode { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum ModeOfOperation { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum MoveStatus { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum PTZPresetTourState { }
-    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum PTZPresetTourOperation { }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum DigitalIdleState { closed, open }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum Duplex { Full, Half }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum RelayMode { Monostable, Bistable }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum RelayIdleState { closed, open }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum ExposureMode { AUTO, MANUAL }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum ExposurePriority { LowNoise, FrameRate }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum BacklightCompensationMode { OFF, ON }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum AutoFocusMode { AUTO, MANUAL }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum ModeOfOperation { Idle, Active, Unknown }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum MoveStatus { IDLE, MOVING, UNKNOWN }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum PTZPresetTourState { Idle, Touring, Paused, Extended }
+    [Serializable] [XmlType(Namespace = "http://www.onvif.org/ver10/schema")] public enum PTZPresetTourOperation { Start, Stop, Pause, Extended }
 }
