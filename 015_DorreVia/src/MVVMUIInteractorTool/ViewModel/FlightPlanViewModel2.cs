@@ -167,7 +167,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     var virtualTakeoffMarker = VirtualTakeoffMarker;
                     if (virtualTakeoffMarker != null)
                     {
-                        var firstMapItem = (wayline.SubItems as IEnumerable<IMissionOnMap>).FirstOrDefault(e=>e.IsActive);
+                        var firstMapItem = (wayline.SubItems as IEnumerable<IMissionOnMap>).FirstOrDefault();
                         if (firstMapItem != null)
                         {
                             var firstItem = firstMapItem.Action is GoToAction ? firstMapItem : (firstMapItem as MissionExCollectionBase).FirstOrDefault() as IMissionOnMap;

@@ -60,7 +60,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
-        public List<PrireRaCopterType> AvailodCopterTypes { get => bls; }
+        public List<PrireRaCopterType> AvailodCopterTypes { get => ehangcopterTypeCollection; }
 
         public ICommand AddMissionCommand => _AddMissionCommand ?? (_AddMissionCommand = new RelayCommand(() =>
         {
@@ -75,7 +75,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public ICommand DeleteMissionCommand => _DeleteMissionCommand ?? (_DeleteMissionCommand = new RelayCommand(() =>
         {
             if (this.IsPrintView) return;
-            MissionIO.RefreshAllWayLinesIsModified();
+            OnDeleteMissionExInParallelCommand();
         }));
 
         private MissionEx InsertIncreasedLatLngMissionEx(PointLatLng position)
@@ -138,12 +138,16 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }));
         public ICommand AddSurveyMissionCommand => _AddSurveyMissionCommand ?? (_AddSurveyMissionCommand = new RelayCommand(() =>
         {
+#if SURVEY_MISSION // another version's survey item (SurveyMission is in no file): the survey grid of OnInsertSurveyCommand instead
             var newMission = InsertIncreasedLatLngMissionEx(this.MapView.Position);
             if (newMission != null)
             {
                 var m2 = new MissionEx(new SurveyMission(this.MapView.Position.Lat, this.MapView.Position.Lng, 60, 10 * 4,  zigzag: true));
                 InsertIncreasedLatLngMissionEx(plot: m2, index: SelectedWayLine.SubItems.IndexOf(SelectedMissionEx), selectMission: true);
             }
+#else
+            OnInsertSurveyCommand();
+#endif
         }));
 
 
@@ -164,7 +168,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             set => Set(nameof(ImportPoint), ref _ImportPoint, value);
         }
 
-        public List<ComboBoxViewModel> ActionTypesForAction { get => blt; }
+        public List<ComboBoxViewModel> ActionTypesForAction { get => uavstatusCollection; }
 
         public bool HasFavPointToSelect
         {
@@ -172,7 +176,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             set => Set(nameof(HasFavPointToSelect), ref _HasFavPointToSelect, value);
         }
 
-        public GetFavouritePointPageListViewModel CollectionViewModelForWaypoints { get => blu; }
+        public GetFavouritePointPageListViewModel CollectionViewModelForWaypoints { get => _importFavoriteCollectionViewModel; }
 
         public ICommand ImportFavoritePointsCommand => _ImportFavoritePointsCommand ?? (_ImportFavoritePointsCommand = new RelayCommand(() =>
         {
@@ -187,7 +191,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public ICommand SelectedFavorotePointChangedCommand => _SelectedFavorotePointChangedCommand ?? (_SelectedFavorotePointChangedCommand = new RelayCommand<FavoritePoint>((p) =>
         {
             //increase and select new one
-            var newMissionEx = InsertIncreasedLatLngMissionEx(new PointLatLng(p.LatDouble,p.LngDouble));
+            var newMissionEx = InsertIncreasedLatLngMissionEx(new PointLatLng(p.Latitude, p.Longitude));
             if (newMissionEx != null)
             {
                 newMissionEx.Altitude = p.Altitude;
@@ -197,10 +201,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }));
 
 
-        public ICommand NewTextSubmitedCommand => _NewTextSubmitedCommand ?? (_NewTextSubmitedCommand = new RelayCommand<NewNameChangedEventArgs>((e)=> { e.IsHandled = true; }));
+        public ICommand NewTextSubmitedCommand => _NewTextSubmitedCommand ?? (_NewTextSubmitedCommand = new RelayCommand<NewNameChangedEventArgs>((e)=> { e.Handled = true; }));
 
         public ICommand ExportWaylineAsFileCommand => _ExportWaylineAsFileCommand ?? (_ExportWaylineAsFileCommand = new RelayCommand(() =>
         {
+#if WINDOWS_API_CODE_PACK // another version's .ehw export (WindowsAPICodePack dialogs, not served; MissionIO, NamingRuler, Define are in no file): OnExport instead
             if (SelectedWayLine == null)
             {
                 PrireRaMessageBox.Show(App.LangMgr.GetResource("RT_NoRouteToBeExported"));
@@ -248,10 +253,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }, true);
                 this.ViewModelMaster.IsNotClickable = false;
             });
+#else
+            OnExport();
+#endif
         }));
 
         public ICommand ImportWaylineFromFileCommand => _ImportWaylineFromFileCommand ?? (_ImportWaylineFromFileCommand = new RelayCommand(() =>
         {
+#if WINDOWS_API_CODE_PACK // another version's .ehw import: ExecuteImportWaylineCommand instead
             if (SelectedWayLine.SubItems.Count == 0)
                 this.CollectionViewModel.DeleteSelectedDataRowCommand.Execute(null);
             else
@@ -356,6 +365,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     }
                 }, true);
             });
+#else
+            ExecuteImportWaylineCommand();
+#endif
         }));
 
         #endregion
@@ -369,39 +381,39 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 string itemStr = item.ToString();
                 switch (itemStr)
                 {
-                    case nameof(FlightActionType.Rtl):
-                    case nameof(FlightActionType.Hover):
-                    case nameof(FlightActionType.HoverAndRecordPhoto):
-                    case nameof(FlightActionType.HoverAndRecordVideo):
-                    case nameof(FlightActionType.StartRecord):
-                    case nameof(FlightActionType.StopRecord):
-                    case nameof(FlightActionType.SetGimbalAngle):
+                    case "Rtl":
+                    case "Hover":
+                    case "HoverAndRecordPhoto":
+                    case "HoverAndRecordVideo":
+                    case "StartRecord":
+                    case "StopRecord":
+                    case "SetGimbalAngle":
     case nameof(FlightActionType.TakePicture):
-                    case nameof(FlightActionType.SetHomePositionByCoord):
-    case nameof(FlightActionType.ZoomCamera):
-                    case nameof(FlightActionType.YawAbsAngle):
-                    case nameof(FlightActionType.SpotLight):
-                    case nameof(FlightActionType.GoHome):
-                    case nameof(FlightActionType.Takeoff):
+                    case "SetHomePositionByCoord":
+    case "ZoomCamera":
+                    case "YawAbsAngle":
+                    case "SpotLight":
+                    case "GoHome":
+                    case "Takeoff":
                     case nameof(FlightActionType.Land):
-                    case nameof(FlightActionType.SurveyV2):
+                    case "SurveyV2":
                         continue;
-                    case nameof(FlightActionType.SetRCSpeedControl)
+                    case "SetRCSpeedControl"
                             when !(featureConfig.IsShowedVTOLWaypoint):
-                    case nameof(FlightActionType.GoToByBattery)
+                    case "GoToByBattery"
                             when !(featureConfig.IsShowedVTOLWaypoint):
                         continue;
-                    case nameof(FlightActionType.GoToUniformAltitude)
+                    case "GoToUniformAltitude"
                             when !(featureConfig.IsShowedFixedWingWaypoint):
-                    case nameof(FlightActionType.GoToFollowLand)
+                    case "GoToFollowLand"
                             when !(featureConfig.IsShowedFixedWingWaypoint):
                     case nameof(FlightActionType.Circle)
                             when !(featureConfig.IsShowedFixedWingWaypoint):
                         continue;
-                    case nameof(FlightActionType.Survey)
+                    case "Survey"
                             when !(featureConfig.IsShowedSurveyWaypoint):
                         continue;
-                    case nameof(FlightActionType.CircleCoord)
+                    case "CircleCoord"
                       when !(featureConfig.IsShowedCircleAngleWaypoint):
                         continue;
                 }
@@ -470,7 +482,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 WayLineHelper.RefreshIndexForSubItem(wayLine);
                 WayLineHelper.CheckAndSetWarningStatusIfNeeded(wayLine);
             }
-            else if (e.PropertyName == nameof(missionEx.ActionType) && missionEx.ActionType == FlightActionType.VTOLGoHome)
+            else if (e.PropertyName == nameof(missionEx.ActionType) && missionEx.ActionType == FlightActionType.Return)
             {
                 UpdateStretchAndTimespanByVirtualTakeoff(wayLine);
             }
@@ -521,8 +533,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     var newMissionEx = new MissionEx(mec[0]);
 
                     newMissionEx.Name = string.Empty;
-                    newMissionEx.Command = FlightCommand.Flight;
-                    newMissionEx.ActionType = FlightActionType.VTOLGoHome;
+                    newMissionEx.Command = FlightCommand.Waypoint;
+                    newMissionEx.ActionType = FlightActionType.Return;
                     SelectedWayLine.SubItems.Insert(index, newMissionEx);
 
                     mec.PropertyChanged -= MissionExCollection_PropertyChanged;
@@ -642,11 +654,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
             }
         }
-        public GetWayLinePagedListViewModel CollectionViewModel { get => blv; set => blv = value; }
+        public GetWayLinePagedListViewModel CollectionViewModel { get => _WayLineCollectionViewModel; set => _WayLineCollectionViewModel = value; }
 
         public bool IsShowMissionBeyondMax { get => _IsShowMissionBeyondMax; set => Set(nameof(IsShowMissionBeyondMax), ref _IsShowMissionBeyondMax, value); }
 
-        public int MAX_WP_COUNT { get => blw; }
+        public int MAX_WP_COUNT { get => countForLoadWayLineListView; }
 
 
 
@@ -655,7 +667,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public ICommand AddWayLineCommand => _AddWayLineCommand ?? (_AddWayLineCommand = new RelayCommand(() =>
         {
             if (this.IsPrintView) return;
-            CollectionViewModel.AddNewWayLine(this.MapView.Position);
+            ExecuteAddWaylineDBCommand();
         }));
         #endregion
     }

@@ -225,11 +225,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         #region 收藏夹
         //收藏点集合添加
         private ICommand _AddFavoritePointCommand;
-        public ICommand AddFavoritePointCommand => _AddFavoritePointCommand ?? (_AddFavoritePointCommand = new RelayCommand(AddFavPoint));
+        public ICommand AddFavoritePointCommand => _AddFavoritePointCommand ?? (_AddFavoritePointCommand = new RelayCommand(AddFavoritePoint));
 
         //收藏集合删除
         private ICommand _RemoveFavoritePointCommand;
-        public ICommand RemoveFavoritePointCommand => _RemoveFavoritePointCommand ?? (_RemoveFavoritePointCommand = new RelayCommand(RemoveFavPoint));
+        public ICommand RemoveFavoritePointCommand => _RemoveFavoritePointCommand ?? (_RemoveFavoritePointCommand = new RelayCommand(DeleteFavoritePoint));
 
         /// <summary>
         /// ListviewSelectedChange
@@ -252,11 +252,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// 收藏点列表中的名字更改
         /// </summary>
         private ICommand _FavNewTextSubmitedCommand;
-        public ICommand FavNewTextSubmitedCommand => _FavNewTextSubmitedCommand ?? (_FavNewTextSubmitedCommand = new RelayCommand<NewNameChangedEventArgs>(NewTextSubmited));
+        public ICommand FavNewTextSubmitedCommand => _FavNewTextSubmitedCommand ?? (_FavNewTextSubmitedCommand = new RelayCommand<NewNameChangedEventArgs>(UpdateFavoritePointName));
 
         void InitForFavoritePointList()
         {
-            _favoriteCollectionViewModel.FavListViewLoaded();
+            _ = _favoriteCollectionViewModel.RaiseFirstRequestDataAsync();
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 PopupPlacementTarget = Application.Current.MainWindow;
                 SavePointView savePointView = new SavePointView(point);
                 savePointView.TopSaveButtonGrid.Visibility = Visibility.Hidden;
-                KeyboardHelper.AddFocusEvent(savePointView);
+                Helpers.TextBoxGotFocusRegisterHelper.RegitsterTextBoxGotFocuseEvent(savePointView);
 
                 UIElement mapView = Application.Current.MainWindow.FindName("MapView") as UIElement;
                 if (mapView != null)
@@ -340,7 +340,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         protected override void MapViewLoaded()
         {
-            if (!ReadDefaultMapPositionFromConfig(Rs.Str_DefaultMapPositionKey))
+            if (!ReadDefaultMapPositionFromConfig("FlightPlanView"))
                 LocatePeopleCommand.Execute(null);
 
             base.MapViewLoaded();
@@ -372,7 +372,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     new Binding(nameof(EnabledSelectedCopterChecked))
                     {
                         Source = this,
-                        Converter = new Views.BooleanToVisibilityConverter()
+                        Converter = new Converters.BooleanToVisibilityConverter()
                     };
                 virtualTakeoff.SetBinding(UIElement.VisibilityProperty, isCenterSelectedOrCopterSelectedVivibilityBinding);
 
@@ -471,7 +471,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         return;
                     }
 
-                    SelectedCopter.AddNotify(Rs.Str_NotifyNotify4, PositionMoveToCenter());
+                    PositionMoveToCenter();
                 }));
             }
         }
@@ -489,9 +489,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         return;
                     }
 
-                    if (SelectedCopter != null && SelectedCopter.IsControled == false)
+                    if (SelectedCopter != null)
                     {
-                        SelectedCopter.AddNotify("Tips", PositionMoveToCenter());
+                        PositionMoveToCenter();
                     }
                 }));
             }
@@ -521,7 +521,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         #region ComboBox
         PrireRa.Copters.PrireRaCopterType _AccordingCopterType;
         private readonly List<PrireRa.Copters.PrireRaCopterType> ehangcopterTypeCollection =
-                     new List<PrireRa.Copters.PrireRaCopterType>() { CopterType.MultiRotorWithGpsAndMission, CopterType.HuoYan };
+                     new List<PrireRa.Copters.PrireRaCopterType>() { PrireRa.Copters.PrireRaCopterType.Ghost, PrireRa.Copters.PrireRaCopterType.Bat };
 
         #endregion
 
@@ -589,12 +589,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private readonly List<ComboBoxViewModel> uavstatusCollection =
                new List<ComboBoxViewModel>()
             {
+#if AERIAL_SURVEY_ACTIONS // another version's list: Rs and AerialSurveyAction are in no file; InitForMissionProperty fills the list
                 new ComboBoxViewModel(Rs.Str__MoveTo, AerialSurveyAction.goto_wayPoint),
                  new ComboBoxViewModel(Rs.Str_RotationYawAngle, AerialSurveyAction.rotationYawAngle_),
                     new ComboBoxViewModel(Rs.Str__OldSetWorkMode, AerialSurveyAction.WorkMode_),
                 new ComboBoxViewModel(Rs.Str__Delay, AerialSurveyAction.delay_),
                 new ComboBoxViewModel(Rs.Str__Delayuntil, AerialSurveyAction.delay_until_),
                 new ComboBoxViewModel(Rs.Str_Speed, AerialSurveyAction.setSpeed_)
+#endif
             };
 
         private readonly GetFavouritePointPageListViewModel _importFavoriteCollectionViewModel;

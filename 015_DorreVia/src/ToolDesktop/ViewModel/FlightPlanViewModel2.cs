@@ -79,7 +79,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             else
             {
                 SelectedCopter = null;
-                SelectedWayLine.Stretch = WayLineHelper.CalWayPointsStretch(SelectedWayLine,out TimeSpan timespan,null,PrireRaCopterType.Atom50Pro);
+                SelectedWayLine.Stretch = WayLineHelper.CalWayPointsStretch(SelectedWayLine,out TimeSpan timespan,null,PrireRaCopterType.Ghost);
                 SelectedWayLine.Timespan = timespan;
             }
         }
@@ -123,7 +123,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             IsAccessingDB = true;
             if (SelectedWayLine is null)
             {
-                PrireRaMessageBox.Show(App.LangMgr.GetResource(nameof(EHGlobalNameResources.Msg_DeleteMissionWithoutWayLineSelected)));
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("Msg_DeleteMissionWithoutWayLineSelected"));
             } 
             else
             {
@@ -230,7 +230,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             else
             {
-                PrireRaMessageBox.Show(App.LangMgr.GetResource(nameof(EHGlobalNameResources.Msg_AddMissionWithoutWayLineSelected)));
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("Msg_AddMissionWithoutWayLineSelected"));
             }
             
         }
@@ -276,7 +276,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             catch (Exception ex)
             {
                 LogHelper.MainLog.Error((ex));
-                PrireRaMessageBox.Show(App.LangMgr.GetResource(nameof(EHGlobalNameResources.WebServerNotRecognized)));
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("WebServerNotRecognized"));
                 return;
             }
         }
@@ -293,7 +293,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             if (SelectedWayLine != null)
             {
-                var dialog = new System.Windows.Forms.SaveFileDialog() { Filter = App.LangMgr.GetResource(nameof(EHGlobalNameResources.Top_WayPointFileFilter)), FileName = SelectedWayLine.Name };
+                var dialog = new System.Windows.Forms.SaveFileDialog() { Filter = App.LangMgr.GetResource("Top_WayPointFileFilter"), FileName = SelectedWayLine.Name };
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     if (SelectedWayLine is WayLine wayLine)
@@ -310,7 +310,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             if (point != null)
             {
-                var result = PrireRaMessageBox.Show(string.Format(App.LangMgr.GetResource(nameof(EHFlightPlanningResources.Msg_EhFavoritePointChangedPromptExpression)),point.Name), App.LangMgr.GetResource(nameof(EHGlobalNameResources.Msg_Prompt)), PrireraMessageBoxButton.YesNo, PrireraMessageBoxImage.Question);
+                var result = PrireRaMessageBox.Show(string.Format(App.LangMgr.GetResource("Msg_EhFavoritePointChangedPromptExpression"),point.Name), App.LangMgr.GetResource("Msg_Prompt"), PrireraMessageBoxButton.YesNo, PrireraMessageBoxImage.Question);
                 switch (result)
                 {
                     case MessageBoxResult.Yes:
@@ -350,7 +350,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             var selectedWayLine = SelectedWayLine;
             if (selectedWayLine != null && selectedWayLine.IsModified)
             {
-                SaveWayLineToDb(selectedWayLine);
+                SaveWayline(selectedWayLine);
             }
         }
         #endregion void OnLostFocusCommand

@@ -18,7 +18,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     {
         private async void ExecuteImportWaylineCommand()
         {
-            System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog() { Filter = m4bpguG5abU260W8Ln.iAGT7PZUW(46548) };
+            System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog() { Filter = App.LangMgr.GetResource("Top_WayPointFileFilter") };
             FlightPlan flightPlan;
             if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK || !WayLineHelper.ImportWaylineFromFile(dialog.FileName, out flightPlan))
                 return;
@@ -43,13 +43,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             catch (Exception ex)
             {
                 LogHelper.MainLog.Error(ex);
-                PrireRaMessageBox.Show(App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(108690)));
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("M_Tip_SaveFail"));
             }
         }
 
         private async void ExecuteAddWaylineDBCommand()
         {
-            Helpers.LogHelper.MainLog.Debug(m4bpguG5abU260W8Ln.iAGT7PZUW(109106));
+            Helpers.LogHelper.MainLog.Debug(nameof(ExecuteAddWaylineDBCommand));
             if (IsAccessingDB)
                 return;//正在操作数据库，不允许第二次操作
 
@@ -60,15 +60,15 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             _indexCode = CollectionViewModel.Collection.Count;
             WayLine wayLine = new WayLine()
             {
-                Name = string.Format(m4bpguG5abU260W8Ln.iAGT7PZUW(108782)
-                , App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(109146))
+                Name = string.Format("{0}{1}"
+                , App.LangMgr.GetResource("M_FlightPlanViewModel2_航线")
                 , ++_indexCode)
             };
 
             double lat = this.MapView.Position.Lat;
             double lng = this.MapView.Position.Lng;
             MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.GCJ02, GpsDataType.WGS84);
-            wayLine.SubItems.Add(new MissionEx() { ActionType = FlightActionType.WarpWayPoint, Altitude = 50.0f, Latitude = lat, Longitude = lng, Name = App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(109184) + FlightActionType.WarpWayPoint.ToString()) });
+            wayLine.SubItems.Add(new MissionEx() { ActionType = FlightActionType.GoTo, Altitude = 50.0f, Latitude = lat, Longitude = lng, Name = App.LangMgr.GetResource(FlightActionType.GoTo.ToString()) });
 
             try
             {
@@ -82,14 +82,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             catch (Exception ex)
             {
                 Helpers.LogHelper.MainLog.Error(ex);
-                PrireRaMessageBox.Show(App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(108690)));
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("M_Tip_SaveFail"));
             }
             IsAccessingDB = false;
         }
 
         private async void ExecuteDeleteWaylineDBCommand()
         {
-            LogHelper.MainLog.Debug(m4bpguG5abU260W8Ln.iAGT7PZUW(109210));
+            LogHelper.MainLog.Debug(nameof(ExecuteDeleteWaylineDBCommand));
             if (IsAccessingDB)
                 return;//正在操作数据库，不允许第二次操作
 
@@ -97,7 +97,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             if (SelectedWayLine != null)
             {
-                if (PrireRaMessageBox.Show(App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(109256)), App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(28732)), PrireraMessageBoxButton.YesNo, PrireraMessageBoxImage.Question) == MessageBoxResult.Yes)
+                if (PrireRaMessageBox.Show(App.LangMgr.GetResource("M_Tip_AreYouSureToDeleteSelectedWayLines"), App.LangMgr.GetResource("MsgTitle_Information"), PrireraMessageBoxButton.YesNo, PrireraMessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
                     for (int i = SelectedWayLines.Count - 1; i >= 0; --i)
                     {
@@ -124,11 +124,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         {
                             if (CheckIfOccupiedOfDB(ex))
                             {
-                                PrireRaMessageBox.Show(App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(109284)));
+                                PrireRaMessageBox.Show(App.LangMgr.GetResource("M_Tip_DataBaseOccupied"));
                             }
                             else
                             {
-                                PrireRaMessageBox.Show(App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(108690)));
+                                PrireRaMessageBox.Show(App.LangMgr.GetResource("M_Tip_SaveFail"));
                             }
 
                             LogHelper.MainLog.Error(ex);
@@ -138,7 +138,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
             }
             else
-                PrireRaMessageBox.Show(App.LangMgr.GetResource(m4bpguG5abU260W8Ln.iAGT7PZUW(44902)));
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("M_ChooseWayline"));
             IsAccessingDB = false;
         }
     }

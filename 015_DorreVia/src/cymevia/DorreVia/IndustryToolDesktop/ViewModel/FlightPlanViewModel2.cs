@@ -61,7 +61,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 Latitude = centrePointLat,
                 Longitude = centrePointLng,
                 Altitude = 50,
-                ActionType = FlightActionType.CollectVideoAndPhoto,
+                ActionType = FlightActionType.GoTo,
                 
             };
 
