@@ -20,5 +20,10 @@ namespace PrireRa.IndustryToolDesktop.Views
             this.Loaded -= this.FlightPlanView4_Loaded; ;
             TextBoxGotFocusRegisterHelper.RegitsterTextBoxGotFocuseEvent(this);
         }
+
+        private void WayLineList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as ViewModel.FlightPlanViewModel2)?.SelectedWayLinesChangedCommand.Execute(WayLineList.SelectedItems);
+        }
     }
 }

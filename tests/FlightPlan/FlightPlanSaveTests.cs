@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using PrireRa.CommercialServices.Clients.Interfaces;
+using PrireRa.CommercialServices.Models;
+using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
+using PrireRa.IndustryToolDesktop.Actions;
+using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Models;
+using Xunit;
+
+namespace DorreVia.Tests.FlightPlanTab
+{
+    /// <summary>
+    /// The flight-plan tab's save of an edited way-line (FlightPlanViewModel2.SaveWayline: DataProvider.UpdateWayLine), on
+    /// a SQLite file in a temp folder; the stored plan is read back with the provider's client after a reopen.
+    /// </summary>
+    public class FlightPlanSaveTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "dorrevia-fp-" + Guid.NewGuid().ToString("N"));
+
+        public FlightPlanSaveTests()
+        {
+            Directory.CreateDirectory(_folder);
+            ApplicationDbContext.DataSource = Path.Combine(_folder, "DorreVia.db");
+            SystemEnvir.DataProvider.Rebuild();
+            SystemEnvir.DataProvider.Init();
+            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
+        }
+
+        public void Dispose()
+        {
+            SystemEnvir.DataProvider.Rebuild();
+            try { Directory.Delete(_folder, true); } catch (IOException) { }
+        }
+
+        [Fact]
+        public async Task Edited_action_parameters_and_altitude_are_saved_into_the_same_plan()
+        {
+            var wayLine = new WayLine { Name = "edit me" };
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 30 });
+            var goTo = new MissionEx { ActionType = FlightActionType.GoTo, Latitude = 30.001, Longitude = 114.002, Altitude = 40 };
+            wayLine.SubItems.Add(goTo);
+            var wait = new MissionEx { ActionType = FlightActionType.Wait };
+            wayLine.SubItems.Add(wait);
+            Assert.True(await SystemEnvir.DataProvider.AddWayLine(null, wayLine));
+
+            // edited in the tab (the parameter view of the wait action, the altitude of the way-point), then saved
+            ((WaitAction)wait.Action).Seconds = 12;
+            goTo.Altitude = 55;
+            wayLine.Name = "edited";
+            Assert.True(await SystemEnvir.DataProvider.UpdateWayLine(null, wayLine));
+
+            SystemEnvir.DataProvider.Rebuild();
+            var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
+            var plan = Assert.Single(await client.GetFlightPlansAsync(1, 10));
+            Assert.Equal("edited", plan.Name);
+            var actions = plan.FlightActions.ToList();
+            Assert.Equal(55f, Assert.IsType<GoToFlightAction>(actions[1]).Altitude);
+            Assert.Equal(12f, Assert.IsType<WaitFlightAction>(actions[2]).Seconds);
+        }
+    }
+}
