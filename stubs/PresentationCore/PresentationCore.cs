@@ -43,17 +43,6 @@ namespace System.Windows.Media
     }
 }
 
-<<<<<<< HEAD
-<<<<<<< HEAD
-<<<<<<< HEAD
-namespace System.Windows
-{
-    // the element type the view models' commands take (login view)
-    public class UIElement : DependencyObject
-    {
-    }
-}
-=======
 namespace System.Windows.Media
 {
     // the path pieces a way-line collection hands the map (a collection's virtual method names it)
@@ -64,13 +53,10 @@ namespace System.Windows.Media
 
 namespace System.Windows
 {
-    public class RoutedEventArgs : EventArgs
-    {
-    }
-
     public enum Visibility { Visible, Hidden, Collapsed }
 
-    public class UIElement
+    // the element type the view models' commands take (login and firmware views) and a camera's video view field
+    public class UIElement : DependencyObject
     {
         public Visibility Visibility { get; set; }
     }
@@ -104,21 +90,3 @@ namespace System.Windows.Media.Imaging
         public Uri UriSource { get; }
     }
 }
->>>>>>> w11
-=======
-namespace System.Windows
-{
-    // the parameter type of the firmware views' commands (RelayCommand<UIElement>)
-=======
-namespace System.Windows
-{
-    // the type of the camera view models' video view field
->>>>>>> w16
-    public class UIElement
-    {
-    }
-}
-<<<<<<< HEAD
->>>>>>> w15
-=======
->>>>>>> w16

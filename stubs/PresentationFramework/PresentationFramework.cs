@@ -1,19 +1,14 @@
 // Stand-in for WPF's PresentationFramework (Mono runs no WPF): collection synchronisation for the bindings,
-<<<<<<< HEAD
 // which only a WPF binding would read, is kept as a lock per collection; the element classes a way-line collection's
-// map marker is built from (sizes only: nothing is drawn).
+// map marker is built from (sizes only: nothing is drawn); a collection's default view keeps its sort descriptions;
+// a window is shown modally until it is closed, with no visual tree.
 using System.Collections;
 using System.Linq;
 using System.Xml.Linq;
-=======
-// which only a WPF binding would read, is kept as a lock per collection; a collection's default view keeps its
-// sort descriptions; a window is shown modally until it is closed, with no visual tree and no XAML loaded.
-using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
->>>>>>> w17
 using System.Runtime.CompilerServices;
 using System.Threading;
 
@@ -89,22 +84,13 @@ namespace System.Windows.Data
 
 namespace System.Windows.Controls
 {
-<<<<<<< HEAD
-    // the base of the map control a copter's map context names (no WPF control runs here)
-<<<<<<< HEAD
-=======
     // the base of the map control a copter's map context names, and of 005's video player control (no WPF control runs here)
->>>>>>> w16
-=======
->>>>>>> w17
     public class Control : FrameworkElement
     {
     }
 
     public class ContentControl : Control
-<<<<<<< HEAD
     {
-<<<<<<< HEAD
         public object Content { get; set; }
     }
 
@@ -134,13 +120,6 @@ namespace System.Windows.Controls
     }
 
     public class Grid : Panel
-=======
-    }
-
-    public class UserControl : ContentControl
->>>>>>> w16
-=======
->>>>>>> w17
     {
     }
 }
@@ -151,11 +130,6 @@ namespace System.Windows
     public class Application
     {
         public ResourceDictionary Resources { get; set; }
-
-        // a XAML-built class's InitializeComponent: nothing is loaded here
-        public static void LoadComponent(object component, Uri resourceLocator)
-        {
-        }
 
         protected virtual void OnStartup(StartupEventArgs e)
         {
@@ -186,6 +160,10 @@ namespace System.Windows
         // unset, as in WPF, until the markup or the code gives a size
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
+
+        public object DataContext { get; set; }
+
+        public event RoutedEventHandler Loaded { add { } remove { } }
     }
 
     public class StartupEventArgs : EventArgs
@@ -194,28 +172,6 @@ namespace System.Windows
 
     public class ResourceDictionary
     {
-    }
-
-    public class FrameworkElement : DependencyObject
-    {
-<<<<<<< HEAD
-        // no element is shown in a window here
-        public static Window GetWindow(DependencyObject dependencyObject) =>
-            dependencyObject == null ? throw new ArgumentNullException(nameof(dependencyObject)) : null;
-
-        public bool? DialogResult { get; set; }
-
-        public void Close()
-        {
-        }
-    }
-
-    public class FrameworkElement : UIElement
-    {
-=======
-        public object DataContext { get; set; }
-
-        public event RoutedEventHandler Loaded { add { } remove { } }
     }
 
     public enum WindowStartupLocation
@@ -254,6 +210,5 @@ namespace System.Windows
             _closed.Wait();
             return DialogResult ?? false;
         }
->>>>>>> w17
     }
 }

@@ -44,27 +44,19 @@ namespace PrireRa.Copters
         EH216_S_2018,
         EH216_S_SSJ_2,
         EH216_S_CANADA_SSJ,
-<<<<<<< HEAD
-<<<<<<< HEAD
         H120, H120_3rd, SEU2, GX4, // the six-rotor types FCSFirmwareUpdateViewModel backs parameters up for
         EBEE2, EBEE_Plus, E20, E20_Standard, Vertex30, // CopterConfigViewModel (compass with a ball camera, auto-recharge)
-=======
         EHPV400,
         EHPV800,
-        EH216S,
         AF05,
         AF03,
         AG1,
         AG1S,
         EH216S_G,
-        EH216_S,
         AF05S,
         AF05SL,
         AF05_L,
         GogglesSurvey_Payload,
->>>>>>> w16
-=======
         Q纯电系列,
->>>>>>> w17
     }
 }
