@@ -55,7 +55,14 @@ namespace DorreVia.Tests.Database
         public async Task Drones_are_added_paged_renamed_and_deleted()
         {
             // as ViewModelLocator registers them; a listed drone takes its PTZ auto-middle from the settings
-            if (!SimpleIoc.Default.IsRegistered<SoftwareSettingViewModel>()) SimpleIoc.Default.Register(() => new SoftwareSettingViewModel { EnabledPTZYawAutoMiddle = "Y", EnabledPTZPitchAutoMiddle = "N" });
+            if (!SimpleIoc.Default.IsRegistered<SoftwareSettingViewModel>()) SimpleIoc.Default.Register(() =>
+            {
+                // made without its constructor, whose culture setter holds the System.Speech voice that Mono lacks
+                var setting = (SoftwareSettingViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SoftwareSettingViewModel));
+                setting.EnabledPTZYawAutoMiddle = "Y";
+                setting.EnabledPTZPitchAutoMiddle = "N";
+                return setting;
+            });
             // WPF's brushes don't run under Mono: no colour source, which the provider allows (themeSource?.GetNext())
             if (!SimpleIoc.Default.IsRegistered<CopterThemeColorSource>()) SimpleIoc.Default.Register<CopterThemeColorSource>(() => null);
             var db = SystemEnvir.DataProvider;
