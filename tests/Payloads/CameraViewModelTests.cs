@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.Communication;
 using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -91,6 +92,11 @@ namespace DorreVia.Tests.Payloads
         [Fact]
         public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
         {
+            // the service list the camera asks whether the copter goes through a forwarding server (the local node is
+            // 127.0.0.1:14550; this copter is linked directly at 127.0.0.1:5250)
+            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
+            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
+                SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig());
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
                 SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it
@@ -100,7 +106,7 @@ namespace DorreVia.Tests.Payloads
                 var ui = new UiContext();
                 var vm = new LanZoomCamera(ui, new EHCopter.LoadDevice { SNCode = sn }, int.Parse(camera.HttpAddress.Split(':')[1]));
                 var copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false);
-                var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:14550" };
+                var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:5250" };
                 var downloads = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "downloads", sn);
                 try
                 {

@@ -140,6 +140,7 @@ namespace DorreVia.Tests.Settings
             ReportUploadTests.SetSetting("_ServiceConfigListURL", _server.Root + "/servicelist");
             ConfigHelper.SaveKeyValue("username", "");
             ConfigHelper.SaveKeyValue("DataUrl", "");
+            ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // the service list's constructor reads it
             SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig());
             SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
             SimpleIoc.Default.Register<LoginManager>();
