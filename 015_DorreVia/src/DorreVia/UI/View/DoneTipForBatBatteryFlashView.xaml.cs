@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Log;
 using System.Windows;
 using System.Windows.Controls;
 
