@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.Communication;
 using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -70,6 +71,8 @@ namespace DorreVia.Tests.Payloads
         [Fact]
         public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
         {
+            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
+                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
                 SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it

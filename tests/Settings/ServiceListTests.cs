@@ -22,7 +22,7 @@ namespace DorreVia.Tests.Settings
             ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
             if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
             {
-                SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig()); // ViewModelLocator registers NormalVersionFeatureConfig, not in the repo
+                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             }
         }
 
