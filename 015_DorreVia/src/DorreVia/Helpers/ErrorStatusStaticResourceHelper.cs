@@ -9,7 +9,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
     /// <summary>
     /// 错误代码静态文本帮助类
     /// </summary>
-    public static partial class ErrorStatusStaticResourceHelper
+    public static class ErrorStatusStaticResourceHelper
     {
         /// <summary>
         /// 获取BMS的警告信息
@@ -220,6 +220,16 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             }
 
             return resultList;
+        }
+
+        /// <summary>
+        /// 获取飞控状态文本的错误提示: 语言资源里以该状态文本为键的文字("|"分隔的几种说法任选其一播报);
+        /// 不是错误的状态文本没有对应资源, 返回空串
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetStatusErrorText(string statusText)
+        {
+            return App.LangMgr?.GetResource(statusText?.Trim());
         }
     }
 }
