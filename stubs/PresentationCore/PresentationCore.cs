@@ -1,5 +1,16 @@
-// Stand-in for WPF's PresentationCore (Mono runs no WPF): lets a view model that holds a brush load under Mono.
+// Stand-in for WPF's PresentationCore (Mono runs no WPF): lets a view model that holds a brush, and a way-line
+// collection with its map marker, load under Mono (types and the members they call only).
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
+
+namespace System.Windows
+{
+    // the event type of an element's Loaded (raised by no visual tree here)
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class RoutedEventArgs : EventArgs
+    {
+    }
+}
 
 namespace System.Windows.Media
 {
@@ -17,6 +28,13 @@ namespace System.Windows.Media
         public Color Color { get; }
     }
 
+    // what the map-marker factory (MarkUpdateHelper.CreateGmapMarker) builds its picture markers from
+    public enum Stretch { None, Fill, Uniform, UniformToFill }
+
+    public abstract class ImageSource
+    {
+    }
+
     public struct Color
     {
         public byte A, R, G, B;
@@ -25,10 +43,50 @@ namespace System.Windows.Media
     }
 }
 
+namespace System.Windows.Media
+{
+    // the path pieces a way-line collection hands the map (a collection's virtual method names it)
+    public abstract class PathSegment
+    {
+    }
+}
+
 namespace System.Windows
 {
-    // the parameter type of the firmware views' commands (RelayCommand<UIElement>)
-    public class UIElement
+    public enum Visibility { Visible, Hidden, Collapsed }
+
+    // the element type the view models' commands take (login and firmware views) and a camera's video view field
+    public class UIElement : DependencyObject
     {
+        public Visibility Visibility { get; set; }
+    }
+}
+
+namespace System.Windows.Input
+{
+    // a map control's drag button (a field of the map control the way-line collections name)
+    public enum MouseButton { Left, Middle, Right, XButton1, XButton2 }
+
+    // the input handlers the program's map control overrides name these
+    public class MouseEventArgs : RoutedEventArgs { }
+    public class MouseButtonEventArgs : MouseEventArgs { }
+    public class TouchEventArgs : RoutedEventArgs { }
+    public class StylusEventArgs : RoutedEventArgs { }
+    public class ManipulationStartingEventArgs : RoutedEventArgs { }
+    public class ManipulationStartedEventArgs : RoutedEventArgs { }
+    public class ManipulationDeltaEventArgs : RoutedEventArgs { }
+    public class ManipulationCompletedEventArgs : RoutedEventArgs { }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    public class BitmapImage : ImageSource
+    {
+        public BitmapImage(Uri uriSource)
+        {
+            UriSource = uriSource;
+        }
+
+        public Uri UriSource { get; }
     }
 }
