@@ -1,11 +1,9 @@
 using System;
-using GalaSoft.MvvmLight.Views;
 using GalaSoft.MvvmLight.Command;
 using System.Windows.Input;
 using PrireRa.IndustryToolDesktop.Managers;
 using System.Timers;
 using GalaSoft.MvvmLight;
-using PrireRa.IndustryToolDesktop.ViewModel.Framework;
 using PrireRa.IndustryToolDesktop.Helpers;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel

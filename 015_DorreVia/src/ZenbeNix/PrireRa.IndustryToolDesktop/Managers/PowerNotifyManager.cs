@@ -1,5 +1,4 @@
 using System;
-using PrireRa.IndustryToolDesktop.Framework;
 using Microsoft.WindowsAPICodePack.ApplicationServices;
 
 namespace PrireRa.IndustryToolDesktop.Managers
