@@ -13,37 +13,14 @@ using LoadDevice = PrireRa.Copters.EHCopter.LoadDevice;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-    public abstract class CameraControlViewModelBase : LoadControlViewModelBase { public CameraControlViewModelBase(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class BallCameraControlViewModel : CameraControlViewModelBase { public BallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class SYLANEXZoomCameraControlViewModel : CameraControlViewModelBase { public SYLANEXZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class InfraredCameraControlViewModel2 : CameraControlViewModelBase { public InfraredCameraControlViewModel2(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PrireRaBallCameraControlViewModel : CameraControlViewModelBase { public PrireRaBallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PrireRaZoomCameraControlViewModel : CameraControlViewModelBase { public PrireRaZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class Z36NZoomCameraControlViewModel : CameraControlViewModelBase { public Z36NZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class T2D_10XZoomCameraControlViewModel : CameraControlViewModelBase { public T2D_10XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class Viewpro30XZoomCameraControlViewModel : CameraControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class Viewpro30XZoomCameraControlViewModel : LoadControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
-
-    public class ImageViewModel : ViewModelBase
-    {
-        public CopterModel CopterModel { get; set; }
-        public bool IsPTZYawSliderAutoResetToMiddle { get; set; }
-        public bool IsPTZPitchSliderAutoResetToMiddle { get; set; }
-        public void Dispose() { }
-    }
 
     internal class SurveySimpleAction : EmptySimpleActionViewModel { }
     internal class CircelSimpleAction : EmptySimpleActionViewModel { }
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
     internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
-
-    public class BatBatteryFirmwareFlashViewModel : ViewModelBase
-    {
-        public CopterModel CopterModel { get; set; }
-        public bool CloseWhenCancelDialogOfSelectedFile { get; set; }
-        public ICommand SelectFileCommand { get; } = new RelayCommand(() => { });
-    }
 
     public class DesireToResetMicroCtrlViewMvvmMsg
     {
@@ -57,17 +34,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class WifiDisconnectedMvvmMsg { }
 }
 
-namespace PrireRa.IndustryToolDesktop.Views
-{
-    public class BatBatteryFirmwareFlashView : UserControl { }
-}
-
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
     // VoiceHelper.cs (pelrilor/…/Helpers): its texts are obfuscator lookups and it reads FlightMode names 009 lacks
     public static class VoiceHelper
     {
-        public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker { get; } = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker();
+        private static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker gsk;
+        public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker => gsk ?? (gsk = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker());
         public static void VoiceModeChanged(this CopterModel copterModel) { }
         public static void VoiceBMSError(this CopterModel copterModel, string content) { }
         public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
@@ -86,14 +59,6 @@ namespace PrireRa.IndustryToolDesktop.Models
     }
 
     public class PinpointShape : UserControl { }
-}
-
-namespace PrireRa.IndustryToolDesktop.Helpers
-{
-    public static partial class ErrorStatusStaticResourceHelper
-    {
-        public static System.Collections.Generic.IEnumerable<string> GetBMSWarningTexts(this CopterImplSharedPart copter) => null;
-    }
 }
 
 
