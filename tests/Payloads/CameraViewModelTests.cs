@@ -14,6 +14,7 @@ using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using StandInCamera = CameraDevice.Camera;
+using PrireRa.IndustryToolDesktop.Managers;
 using Xunit;
 
 namespace DorreVia.Tests.Payloads
