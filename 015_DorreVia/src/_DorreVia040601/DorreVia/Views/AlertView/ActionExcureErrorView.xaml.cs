@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using PrireRaLangResourcesManager;
 
 namespace PrireRa.IndustryToolDesktop.Views.AlertView
 {
