@@ -1,5 +1,5 @@
 // Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
-// battery firmware: 15; cloud report uploaders: 18; messages of ViewModelLocator.cs: the start chain). Each holds only
+// battery firmware: 15; messages of ViewModelLocator.cs: the start chain). Each holds only
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
 using System.Threading.Tasks;
@@ -13,73 +13,34 @@ using LoadDevice = PrireRa.Copters.EHCopter.LoadDevice;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-    public abstract class CameraControlViewModelBase : LoadControlViewModelBase { public CameraControlViewModelBase(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class BallCameraControlViewModel : CameraControlViewModelBase { public BallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class SYLANEXZoomCameraControlViewModel : CameraControlViewModelBase { public SYLANEXZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class InfraredCameraControlViewModel2 : CameraControlViewModelBase { public InfraredCameraControlViewModel2(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PrireRaBallCameraControlViewModel : CameraControlViewModelBase { public PrireRaBallCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class PrireRaZoomCameraControlViewModel : CameraControlViewModelBase { public PrireRaZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class Z36NZoomCameraControlViewModel : CameraControlViewModelBase { public Z36NZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class T2D_10XZoomCameraControlViewModel : CameraControlViewModelBase { public T2D_10XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
-    public class Viewpro30XZoomCameraControlViewModel : CameraControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
+    public class Viewpro30XZoomCameraControlViewModel : LoadControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
-
-    public class ImageViewModel : ViewModelBase
-    {
-        public CopterModel CopterModel { get; set; }
-        public bool IsPTZYawSliderAutoResetToMiddle { get; set; }
-        public bool IsPTZPitchSliderAutoResetToMiddle { get; set; }
-        public void Dispose() { }
-    }
-
-    // SQLiteDataBaseProvider reads the PTZ auto-middle settings (issue 18's SoftwareSettingViewModel.cs, out of the build)
-    public class SoftwareSettingViewModel : ViewModelBase
-    {
-        public string EnabledPTZYawAutoMiddle { get; set; }
-        public string EnabledPTZPitchAutoMiddle { get; set; }
-    }
 
     internal class SurveySimpleAction : EmptySimpleActionViewModel { }
     internal class CircelSimpleAction : EmptySimpleActionViewModel { }
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
     internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
 
-    public class BatBatteryFirmwareFlashViewModel : ViewModelBase
-    {
-        public CopterModel CopterModel { get; set; }
-        public bool CloseWhenCancelDialogOfSelectedFile { get; set; }
-        public ICommand SelectFileCommand { get; } = new RelayCommand(() => { });
-    }
-
     public class DesireToResetMicroCtrlViewMvvmMsg
     {
         public CopterModel CopterModel { get; set; }
     }
-}
-
-namespace PrireRa.IndustryToolDesktop.Views
-{
-    public class BatBatteryFirmwareFlashView : UserControl { }
-}
-
-namespace PrireRa.IndustryToolDesktop.Managers
-{
-    public class ReportUploaderInterim
+    public class DesireToShowLoginViewMvvmMsg
     {
-        public ICopter Copter { get; protected set; }
-        public void SetCopter(ICopter copter) { Copter = copter; }
-        public void Add(UploadAction action) { }
-        public void Dispose() { }
+        public System.Windows.Window Parent { get; set; }
+        public bool IsCancelWindow { get; set; }
     }
-    public class UCloudReportUploader : ReportUploaderInterim { public string DroneRegId { get; set; } public string FlightId { get; set; } }
-    public class PrireRaServerReportUploader : ReportUploaderInterim { public string UserID { get; set; } public string Pwd { get; set; } }
+    public class WifiDisconnectedMvvmMsg { }
 }
 
 namespace PrireRa.IndustryToolDesktop.Helpers
 {
+    // VoiceHelper.cs (pelrilor/…/Helpers): its texts are obfuscator lookups and it reads FlightMode names 009 lacks
     public static class VoiceHelper
     {
+        private static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker gsk;
+        public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker => gsk ?? (gsk = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker());
         public static void VoiceModeChanged(this CopterModel copterModel) { }
         public static void VoiceBMSError(this CopterModel copterModel, string content) { }
         public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
@@ -100,18 +61,29 @@ namespace PrireRa.IndustryToolDesktop.Models
     public class PinpointShape : UserControl { }
 }
 
-namespace PrireRa.IndustryToolDesktop.Helpers
-{
-    public static partial class ErrorStatusStaticResourceHelper
-    {
-        public static System.Collections.Generic.IEnumerable<string> GetBMSWarningTexts(this CopterImplSharedPart copter) => null;
-    }
-}
 
+// Interim (issue 13): messages that ViewModelLocator.cs declares beside the locator (not built yet), as written there.
+// Delete these when that file comes into the build.
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-    public class ServiceConfigDataSourceViewModel : ViewModelBase
+    public class ReadWayPointEventMsg
     {
-        public ServiceNode SelectedConfig { get; set; }
+    }
+
+    public class LoginStateChangedMvvmMsg
+    {
+        /// <summary>
+        /// 是否已登录
+        /// </summary>
+        public bool IsLogined { get; set; }
+    }
+
+    public class WifiReconnectedIn5SecondsMvvmMsg
+    {
+    }
+
+    // issue 18: LoginViewModel sends it after a login
+    public class DesireToSwitchToFlightControlViewMvvmMsg
+    {
     }
 }

@@ -144,14 +144,4 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         IRIS_OPEN = 15,
         IRIS_CLOSE = 16,
     }
-
-    /// <summary>
-    /// 相机存储卡信息（IndustryToolDesktop/Desktop/ViewModel/DroneRTKRefViewModel.cs 中的同名类, 该文件未编入时在此）。
-    /// </summary>
-    public class SDInfo
-    {
-        public SDCardStatus Status { get; set; }
-        public byte PercentInUsed { get; set; }
-        public ushort Capacity { get; set; }
-    }
 }
