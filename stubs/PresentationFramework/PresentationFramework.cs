@@ -30,6 +30,11 @@ namespace System.Windows.Controls
     public class Control
     {
     }
+
+    // a field of the circle simple action (CopterModel makes it)
+    public class TextBox : Control
+    {
+    }
 }
 
 namespace System.Windows

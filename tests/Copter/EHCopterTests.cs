@@ -91,7 +91,7 @@ namespace DorreVia.Tests.Copter
             WaitFor(() => _copter.HeartbeatCount > 0);
             var parameters = new Dictionary<string, float?>();
             await _copter.GetParamListAsync((name, value) => parameters[name] = value);
-            Assert.Equal(9, parameters.Count);
+            Assert.Equal(11, parameters.Count);
             Assert.Equal(1500f, parameters["RTL_ALT"]);
 
             await _copter.SetParamAsync("RTL_ALT", 2000);

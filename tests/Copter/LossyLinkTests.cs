@@ -75,7 +75,7 @@ namespace DorreVia.Tests.Copter
                 var copter = await ConnectAsync(drone, MSG.PARAM_VALUE);
                 var names = new List<string>();
                 await copter.GetParamListAsync((name, value) => names.Add(name));
-                Assert.Equal(9, names.Count);
+                Assert.Equal(11, names.Count);
                 Assert.Contains("SYSID_THISMAV", names);
                 await copter.DisconnectAsync();
             }
@@ -93,7 +93,7 @@ namespace DorreVia.Tests.Copter
                 var file = await copter.GetLogFile(logs[0], dir, "log1.bin", false, new CancellationTokenSource());
                 var text = File.ReadAllText(file);
                 Assert.StartsWith("MavlinkDrone log 1 boot SYSID_THISMAV=1", text);
-                Assert.EndsWith("ARMING_CHECK=1\n", text);
+                Assert.EndsWith("CIRCLE_RATE=20\n", text);
                 Directory.Delete(dir, true);
                 await copter.DisconnectAsync();
             }

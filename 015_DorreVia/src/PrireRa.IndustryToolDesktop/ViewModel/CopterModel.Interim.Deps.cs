@@ -41,9 +41,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     }
 
     internal class SurveySimpleAction : EmptySimpleActionViewModel { }
-    internal class CircelSimpleAction : EmptySimpleActionViewModel { }
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
-    internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
 
     public class BatBatteryFirmwareFlashViewModel : ViewModelBase
     {

@@ -294,6 +294,17 @@ namespace PrireRa.Copters
 
         public override Task CircleAsync() => SetModeAsync(FlightMode.CIRCLE);
 
+        /// <summary>
+        /// 绕圈飞行(CircelSimpleAction): 半径(厘米)与角速度(度/秒)写入 CIRCLE_RADIUS/CIRCLE_RATE 后切 Circle 模式;
+        /// ArduCopter 的圆心由飞机进入该模式时的位置定出, 协议里没有带圆心的命令, lat/lng 不下发
+        /// </summary>
+        public async Task CircleAsync(double lat, double lng, uint radiusCm, short rate)
+        {
+            await SetParamAsync("CIRCLE_RADIUS", radiusCm).ConfigureAwait(false);
+            await SetParamAsync("CIRCLE_RATE", rate).ConfigureAwait(false);
+            await SetModeAsync(FlightMode.CIRCLE).ConfigureAwait(false);
+        }
+
         public override async Task StartEmergencyHoverAsync()
         {
             await SetModeAsync(FlightMode.BRAKE).ConfigureAwait(false);
