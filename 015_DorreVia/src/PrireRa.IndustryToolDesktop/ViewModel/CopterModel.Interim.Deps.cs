@@ -18,9 +18,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public interface ICompassInterferencedDevice { }
 
     internal class SurveySimpleAction : EmptySimpleActionViewModel { }
-    internal class CircelSimpleAction : EmptySimpleActionViewModel { }
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
-    internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
 
     public class DesireToResetMicroCtrlViewMvvmMsg
     {
