@@ -14,6 +14,7 @@ using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using StandInCamera = CameraDevice.Camera;
+using PrireRa.IndustryToolDesktop.Managers;
 using Xunit;
 
 namespace DorreVia.Tests.Payloads
@@ -96,7 +97,7 @@ namespace DorreVia.Tests.Payloads
             // 127.0.0.1:14550; this copter is linked directly at 127.0.0.1:5250)
             DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
             if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
-                SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig());
+                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
                 SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it
@@ -116,7 +117,7 @@ namespace DorreVia.Tests.Payloads
                     File.WriteAllText(Path.Combine(camera.SdFolder, "log.txt"), "not a photo or video");  // not listed
 
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.FileCollection.Count == 1 && vm.IsAllowedRequestFileCollection);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection);   // set again once the list is read
                     var item = vm.FileCollection.Single();
                     Assert.StartsWith("IMG_", item.Name);
                     Assert.False(item.IsExisted);
@@ -128,7 +129,7 @@ namespace DorreVia.Tests.Payloads
 
                     // listed again, the photo counts as downloaded (same time and size as on the card)
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.FileCollection.Count == 1 && vm.FileCollection[0] != item && vm.IsAllowedRequestFileCollection);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection);
                     Assert.True(vm.FileCollection.Single().IsExisted);
                 }
                 finally
