@@ -161,6 +161,7 @@ namespace DorreVia.Tests.Settings
             Assert.False(logined);
             Assert.True(await WaitAsync(() => !Online(1)));
             Messenger.Default.Unregister(this);
+            services.SelectedConfig = services.LocalConfig; // the shared list back on the local node, which other tests read
             ReportUploadTests.SetSetting("_ServiceConfigListURL", "");
             ReportUploadTests.SetSetting("_DefaultConfigServerNo", ""); // the chosen service, which the service list would start on
         }

@@ -1,5 +1,7 @@
 using System.Configuration;
 using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
 
 namespace DorreVia.Tests.Settings
@@ -26,6 +28,21 @@ namespace DorreVia.Tests.Settings
 
             ReportUploadTests.SetSetting("SpeedUnitStr", "");
             Assert.Equal("Km/h", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+        }
+
+        [Fact]
+        public void CameraSetupEditsACopyAndSaveHandsItToTheCamera()
+        {
+            // made without its constructor, whose file watcher uses WPF's WeakEventManager (not in Mono's WindowsBase)
+            var camera = (CameraModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(CameraModel));
+            camera.CameraParam = new CameraParam { ResolutionValue = 200 };
+            var vm = new SetupForOneCameraViewModel { SelectedCamera = camera };
+            vm.ViewLoadedCommand.Execute(null);
+            vm.SelectedCameraParam.ResolutionValue = 800;
+            Assert.Equal(200, camera.CameraParam.ResolutionValue);
+
+            vm.SaveCommand.Execute(null);
+            Assert.Equal(800, camera.CameraParam.ResolutionValue);
         }
     }
 }
