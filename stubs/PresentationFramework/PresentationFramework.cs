@@ -122,6 +122,11 @@ namespace System.Windows.Controls
     public class Grid : Panel
     {
     }
+
+    // a field of the circle simple action (CopterModel makes it)
+    public class TextBox : Control
+    {
+    }
 }
 
 namespace System.Windows

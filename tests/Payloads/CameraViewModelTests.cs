@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.Communication;
 using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -69,10 +70,31 @@ namespace DorreVia.Tests.Payloads
         }
 
         [Fact]
+        public void SylanexZoomsInOverVisca()
+        {
+            using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
+            {
+                var vm = new SYLANEXZoomCameraControlViewModel(new UiContext(), new EHCopter.LoadDevice { SNCode = "0b0c5c26" });
+                vm.UdpSender.Connect("127.0.0.1", camera.ViscaPort, 0);
+                try
+                {
+                    vm.StartZoomInCommand.Execute(null);
+                    WaitFor(() => camera.Zoom == 2);
+                    Assert.Equal(2, camera.Zoom);
+                }
+                finally
+                {
+                    vm.UdpSender.Disconnect();
+                    Directory.Delete(camera.SdFolder, true);
+                }
+            }
+        }
+
+        [Fact]
         public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
         {
-            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>()) // the service list reads it, as ViewModelLocator registers it
-                SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig());
+            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
+                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
                 SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it
@@ -89,17 +111,23 @@ namespace DorreVia.Tests.Payloads
                     Assert.True(await vm.TryInit(model, CancellationToken.None));
                     vm.TakePhotoToSDCommand.Execute(null);
                     WaitFor(() => Directory.GetFiles(camera.SdFolder).Length == 1);
+                    File.WriteAllText(Path.Combine(camera.SdFolder, "log.txt"), "not a photo or video");  // not listed
 
                     vm.RefreshFileListCommand.Execute(null);
                     WaitFor(() => vm.FileCollection.Count == 1 && vm.IsAllowedRequestFileCollection);
                     var item = vm.FileCollection.Single();
-                    Assert.Equal(Path.GetFileName(Directory.GetFiles(camera.SdFolder).Single()), item.Name);
+                    Assert.StartsWith("IMG_", item.Name);
                     Assert.False(item.IsExisted);
 
                     item.IsSelected = true;
                     vm.DownloadSelectedFilesCommand.Execute(null);
                     WaitFor(() => item.IsExisted);
-                    Assert.Equal(File.ReadAllBytes(Directory.GetFiles(camera.SdFolder).Single()), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(camera.SdFolder, item.Name)), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
+
+                    // listed again, the photo counts as downloaded (same time and size as on the card)
+                    vm.RefreshFileListCommand.Execute(null);
+                    WaitFor(() => vm.FileCollection.Count == 1 && vm.FileCollection[0] != item && vm.IsAllowedRequestFileCollection);
+                    Assert.True(vm.FileCollection.Single().IsExisted);
                 }
                 finally
                 {
