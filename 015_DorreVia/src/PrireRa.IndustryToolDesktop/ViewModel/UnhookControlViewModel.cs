@@ -1,7 +1,5 @@
 using PrireRa.IndustryToolDesktop.Common;
-using PrireRa.IndustryToolDesktop.FlightMissionSolution.Enums;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.ViewModel.Config;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.Command;
 using System;

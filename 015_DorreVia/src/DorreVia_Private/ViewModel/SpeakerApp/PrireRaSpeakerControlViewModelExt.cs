@@ -1,9 +1,7 @@
-using PrireRa.EH216.Device;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using GalaSoft.MvvmLight.CommandWpf;
-using NAudio.Wave;
 using System.Windows.Threading;
 using System.Timers;
 
@@ -14,7 +12,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     /// </summary>
     class PrireRaSpeakUdpSender : UdpSenderBase
     {
-        private readonly PrireRaSpeakerControlViewModel _viewModel;
+        private readonly LoudSpeakerControlViewModel _viewModel;
 
         /// <summary>
         /// 心跳包Old 长度
@@ -26,7 +24,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// </summary>
         private readonly int heartbeatV1_0orV1_1;
 
-        public PrireRaSpeakUdpSender(PrireRaSpeakerControlViewModel viewModel)
+        public PrireRaSpeakUdpSender(LoudSpeakerControlViewModel viewModel)
         {
             _viewModel = viewModel;
             heartbeatOld = Marshal.SizeOf(typeof(Player_Info));

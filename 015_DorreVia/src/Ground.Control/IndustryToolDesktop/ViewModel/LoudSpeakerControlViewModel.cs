@@ -1256,6 +1256,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             this.Unload();
         }
 
+        // A speaker's UDP heartbeat, handed on by PrireRaSpeakUdpSender.
+        internal event EventHandler<PrireRaSpeakerHeartbeat> GotHeartbeatPacket;
+
+        internal void OnRaiseGotHeartbeatPacket(PrireRaSpeakerHeartbeat heartbeat)
+        {
+            this.GotHeartbeatPacket?.Invoke(this, heartbeat);
+        }
+
         #region nested class
         private class Form2 : Form
         {

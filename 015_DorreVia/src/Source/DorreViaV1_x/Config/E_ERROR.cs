@@ -46,4 +46,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 	public enum E_ERROR
 	{
 	}
+
+	// A speaker player's state (low four bits of Player_Info.curr_player_state; the high four, the circle mode); no member is named anywhere.
+	public enum E_PLAYER_STATE
+	{
+	}
 }
