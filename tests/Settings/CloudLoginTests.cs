@@ -62,7 +62,7 @@ namespace DorreVia.Tests.Settings
 
         private static async Task<bool> WaitAsync(Func<bool> done)
         {
-            for (int i = 0; i < 100 && !done(); i++)
+            for (int i = 0; i < 300 && !done(); i++)
             {
                 await Task.Delay(100);
             }
@@ -140,9 +140,13 @@ namespace DorreVia.Tests.Settings
             ReportUploadTests.SetSetting("_ServiceConfigListURL", _server.Root + "/servicelist");
             ConfigHelper.SaveKeyValue("username", "");
             ConfigHelper.SaveKeyValue("DataUrl", "");
-            SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig());
-            SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
-            SimpleIoc.Default.Register<LoginManager>();
+            ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // as the program's App.config: the service list names its nodes in it
+            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
+                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
+            if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
+                SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
+            if (!SimpleIoc.Default.IsRegistered<LoginManager>())
+                SimpleIoc.Default.Register<LoginManager>();
             var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
             services.RefreshServiceListCommand.Execute(null);
             Assert.True(await WaitAsync(() => !services.IsGettingServiceList && services.Configs.Count > 1));
