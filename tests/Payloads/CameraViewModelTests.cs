@@ -97,6 +97,10 @@ namespace DorreVia.Tests.Payloads
                 SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
                 SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
+            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // as the program's App.config
+            // the copter is on the drone's LAN: the local service chosen, not a cloud node (whose extranet server a login test may have left chosen)
+            var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
+            services.SelectedConfig = services.LocalConfig;
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it
             using (var camera = new StandInCamera(5252, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
