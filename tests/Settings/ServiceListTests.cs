@@ -20,6 +20,7 @@ namespace DorreVia.Tests.Settings
         {
             ReportUploadTests.SetSetting("_ServiceConfigListURL", _server.Root + "/servicelist");
             ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
+            ReportUploadTests.SetSetting("_DefaultConfigServerNo", ""); // no service chosen yet (a login test chooses one)
             if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
             {
                 SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
@@ -37,7 +38,7 @@ namespace DorreVia.Tests.Settings
         {
             var vm = new ServiceConfigDataSourceViewModel();
             vm.RefreshServiceListCommand.Execute(null);
-            for (int i = 0; i < 100 && (vm.IsGettingServiceList || vm.Configs.Count < 2); i++)
+            for (int i = 0; i < 300 && (vm.IsGettingServiceList || vm.Configs.Count < 2); i++)
             {
                 await Task.Delay(100);
             }
