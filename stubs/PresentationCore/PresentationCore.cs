@@ -70,6 +70,7 @@ namespace System.Windows.Input
     // the input handlers the program's map control overrides name these
     public class MouseEventArgs : RoutedEventArgs { }
     public class MouseButtonEventArgs : MouseEventArgs { }
+    public class KeyEventArgs : RoutedEventArgs { }
     public class TouchEventArgs : RoutedEventArgs { }
     public class StylusEventArgs : RoutedEventArgs { }
     public class ManipulationStartingEventArgs : RoutedEventArgs { }
@@ -88,5 +89,13 @@ namespace System.Windows.Media.Imaging
         }
 
         public Uri UriSource { get; }
+    }
+}
+
+namespace System.Windows.Interop
+{
+    // the type of USBPluginMonitor's window-message hook field, so that ViewModelLocator can create the monitor
+    public class HwndSource
+    {
     }
 }

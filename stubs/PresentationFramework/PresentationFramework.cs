@@ -166,12 +166,25 @@ namespace System.Windows
         public event RoutedEventHandler Loaded { add { } remove { } }
     }
 
+    // the answer of the program's message box (PrireRaMessageBox.Show)
+    public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+
     public class StartupEventArgs : EventArgs
     {
     }
 
+    // App.LangMgr's strings (MultiLanguageManager.GetResource looks a key up here)
     public class ResourceDictionary
     {
+        private readonly Collections.Generic.Dictionary<object, object> _items = new Collections.Generic.Dictionary<object, object>();
+
+        public bool Contains(object key) => _items.ContainsKey(key);
+
+        public object this[object key]
+        {
+            get => _items.TryGetValue(key, out var value) ? value : null;
+            set => _items[key] = value;
+        }
     }
 
     public enum WindowStartupLocation

@@ -1,5 +1,5 @@
 // Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
-// battery firmware: 15; messages of ViewModelLocator.cs: the start chain). Each holds only
+// battery firmware: 15). Each holds only
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,16 +22,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
     internal class EasyMultiPointSimpleActionViewModel : EmptySimpleActionViewModel { }
 
-    public class DesireToResetMicroCtrlViewMvvmMsg
-    {
-        public CopterModel CopterModel { get; set; }
-    }
-    public class DesireToShowLoginViewMvvmMsg
-    {
-        public System.Windows.Window Parent { get; set; }
-        public bool IsCancelWindow { get; set; }
-    }
-    public class WifiDisconnectedMvvmMsg { }
 }
 
 namespace PrireRa.IndustryToolDesktop.Helpers
@@ -61,29 +51,3 @@ namespace PrireRa.IndustryToolDesktop.Models
     public class PinpointShape : UserControl { }
 }
 
-
-// Interim (issue 13): messages that ViewModelLocator.cs declares beside the locator (not built yet), as written there.
-// Delete these when that file comes into the build.
-namespace PrireRa.IndustryToolDesktop.ViewModel
-{
-    public class ReadWayPointEventMsg
-    {
-    }
-
-    public class LoginStateChangedMvvmMsg
-    {
-        /// <summary>
-        /// 是否已登录
-        /// </summary>
-        public bool IsLogined { get; set; }
-    }
-
-    public class WifiReconnectedIn5SecondsMvvmMsg
-    {
-    }
-
-    // issue 18: LoginViewModel sends it after a login
-    public class DesireToSwitchToFlightControlViewMvvmMsg
-    {
-    }
-}

@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.Common;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight;

@@ -10,12 +10,9 @@ using System.Threading;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.SoftwareRegister.Framework;
-using PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
-using PrireRa.IndustryToolDesktop.Controls;
-using PrireRa.IndustryToolDesktop.Dialog;
+using static PrireRa.IndustryToolDesktop.Helpers.SystemEnvir;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.IndustryToolDesktop.GrammarLoader;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {

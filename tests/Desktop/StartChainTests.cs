@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using Microsoft.Win32;
+using PrireRa.IndustryToolDesktop;
+using PrireRa.IndustryToolDesktop.Actions;
+using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using Xunit;
+
+namespace DorreVia.Tests.Desktop
+{
+    /// <summary>
+    /// The start chain as App.Start.cs runs it: ViewModelLocator's registrations, then the start window's view model
+    /// (the licence gate). No window runs under Mono: the start window is the stand-in Window. Each test runs in its own
+    /// application domain, as the program has its own container: the locator's registrations stay out of other tests'.
+    /// </summary>
+    public class StartChainTests
+    {
+        private static string RunInOwnDomain(CrossAppDomainDelegate start)
+        {
+            var domain = AppDomain.CreateDomain(nameof(StartChainTests), null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(start);
+            return (string)domain.GetData("result");
+        }
+
+        // App.OnStartup's language manager; with no resources it answers "" for every key (by reflection: the tests
+        // compile against the WPF stand-ins, whose ResourceDictionary is not the one 015 names)
+        private static ViewModelLocator StartLocator()
+        {
+            typeof(App).GetProperty("LangMgr").SetValue(null, Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
+            return new ViewModelLocator();
+        }
+
+        [Fact]
+        public void StartWithNoLicenceStaysAtTheKeyEntry()
+        {
+            using (var key = Registry.CurrentUser.CreateSubKey(@"software\prireRa\Register"))
+            {
+                Assert.Null(key.GetValue("EngineeringCode"));
+            }
+            var result = RunInOwnDomain(() =>
+            {
+                StartLocator();
+                var startViewModel = new StartViewModel();
+                var startWin = new System.Windows.Window();
+                // ViewLoadedCommand runs InitData, then closes the window with DialogResult true only on RegisterSucceed.
+                // Its handler can't be compiled under Mono (Mono's WindowsBase has no Dispatcher.Invoke(Action)): InitData is called.
+                var initData = typeof(StartViewModel).GetMethod("InitData", BindingFlags.NonPublic | BindingFlags.Instance);
+                var init = (Task)initData.Invoke(startViewModel, new object[] { SynchronizationContext.Current, startWin });
+                AppDomain.CurrentDomain.SetData("result", string.Join("|", init.Wait(20000), startViewModel.IsNeededToRegister,
+                    startViewModel.ErrorCode, SoftwareRegisterHelper.LevelType, startWin.DialogResult));
+            });
+            Assert.Equal("True|True|Failed|UnRegister|", result);
+        }
+
+        [Fact]
+        public void LocatorResolvesTheViewModelsThatLoadWithoutWpf()
+        {
+            var result = RunInOwnDomain(() =>
+            {
+                var locator = StartLocator();
+                // the rest hold WPF controls or speech (map, text boxes, System.Speech), or read the exe's entry assembly
+                // and config (MainViewModel, AboutSoftwareViewModel, ServiceConfigDataSourceViewModel): WPF only
+                var resolved = new object[]
+                {
+                    locator.FeatureConfig, locator.ConnectionViewModel2, locator.DroneParmSettingViewModel, locator.CopterConfigViewModel,
+                    locator.FCSFirmwareUpdateViewModel, locator.SetupForOneCameraViewModel, locator.CompassCalibrateViewModel,
+                    locator.LogListViewModel, locator.MavlinkDataPlaybackViewModel, locator.MapCachingProgressViewModel,
+                    locator.RTKConfigViewModel, locator.UpgradeDescriptionViewModel, locator.SlideToUnlockViewModel,
+                    locator.SlideToExecuteViewModel, locator.IMUCalibrateViewModel, locator.LoginViewModel,
+                    locator.CoptersAutoReconnectViewModel, locator.BatBatteryFirmwareFlashViewModel,
+                    SimpleIoc.Default.GetInstance<ActionList>(),
+                };
+                AppDomain.CurrentDomain.SetData("result", string.Join(",", resolved.Select(o => o.GetType().Name))
+                    + (ReferenceEquals(locator.LoginViewModel, SimpleIoc.Default.GetInstance<LoginViewModel>()) ? "" : " (not shared)"));
+            });
+            Assert.Equal("NormalVersionFeatureConfig,ConnectionViewModel2,DroneParmSettingViewModel,CopterConfigViewModel,"
+                + "FCSFirmwareUpdateViewModel,SetupForOneCameraViewModel,CompassCalibrateViewModel,LogListViewModel,"
+                + "MavlinkDataPlaybackViewModel,MapCachingProgressViewModel,RTKConfigViewModel,UpgradeDescriptionViewModel,"
+                + "SlideToUnlockViewModel,SlideToExecuteViewModel,IMUCalibrateViewModel,LoginViewModel,"
+                + "CoptersAutoReconnectViewModel,BatBatteryFirmwareFlashViewModel,ActionList", result);
+        }
+    }
+}
