@@ -7,7 +7,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class FlightControlViewModel2 { public static bool IsAllowedGuided { protected get; set; } }
     public class CopterExamineViewModel { }
     public class SetFakeCopterStartPositionViewModel { }
-    public class SignalStatusViewModel { }
 
     /// <summary>The big slot of the main window swaps the map and the video image.</summary>
     public class SwitchMapBetweenImageMvvmMsg
