@@ -1,13 +1,8 @@
-using PrireRa.CopterAccessories.Models;
 using PrireRa.Copters;
-using PrireRa.Copters.Exceptions;
-using PrireRa.Core;
-using PrireRa.DataManager;
 using PrireRa.Geography;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.IndustryToolDesktop.Views.FlightControlViews;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using System;
@@ -151,20 +146,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             copter.ControlCancel();
         }
 
-
-        //降落
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async void Land()
-        {
-            var ety = SelectedCopterEty;
-
-            if (!ety.IsNonGPS)
-            {
-                var ret = await App.Current.MainWindow.ShowDialogForAskOptionAsync(App.LangMgr.GetResource("BeSureToLandHere"), ety);
-                if (ret == MessageBoxResult.None || ret == MessageBoxResult.Cancel) return;
-            }
-            await ety.Copter.LandAsync();
-        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void LandWithoutConfirm()

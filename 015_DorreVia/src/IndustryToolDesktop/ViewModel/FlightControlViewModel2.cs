@@ -1,28 +1,11 @@
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copter.ClientSdk;
 using PrireRa.Copters;
-using PrireRa.Copters.ConnectOption;
-using PrireRa.Copters.Mission;
-using PrireRa.Copters.WaylineAction;
 using PrireRa.IndustryToolDesktop.Actions;
-using PrireRa.IndustryToolDesktop.Controls.ChartViewModels;
-using PrireRa.IndustryToolDesktop.Controls.Clock;
-using PrireRa.IndustryToolDesktop.Controls.Clock.ViewModel.ClockViewModel;
-using PrireRa.IndustryToolDesktop.Controls.Clock.ViewModel.ZoomPanelViewModel;
-using PrireRa.IndustryToolDesktop.Extensions;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Log4NetLib;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Managers.Controls.Clock;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.ClockVM;
-using PrireRa.IndustryToolDesktop.Recorders;
-using PrireRa.IndustryToolDesktop.Services;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.IndustryToolDesktop.Views.Sitl;
-using PrireRa.Serve.DataLayer;
-using PrireRa.Serve.Services;
-using PrireRa.Serve.Services.UeWebSocketServer;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Threading;
@@ -30,9 +13,6 @@ using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using log4net.Config;
 using MissionPlanner;
-using MissionPlanner.Comms;
-using NAudio.Wave;
-using NAudio.Wave.SampleProviders;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -395,52 +375,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
         }
 
-        private async Task<WriteState> WriteWayline(CopterModel copterModel, WayLine srcWayLine, bool isSilent = false, bool tryHoverBeforeWritting = false)
-        {
-            var copterMan = CopterManager.Instance;
-            var mapMan = MapManager.Instance;
-            var vh = new VoiceHelper();
-
-            RunOnUIThread(() =>
-            {
-                HideSomeMarkerForReadyFlightPlan(copterModel);
-            }, true);
-            var wayLine = srcWayLine.ReCombineUpload<WayLine>();
-            ReviseWayLine(copterModel, wayLine);
-            if (CheckIfAllSupportedWaypointForCopter(copterModel, wayLine)) {
-                var writeState = await mapMan.WritingWayLine(copterModel, wayLine,
-                    out CommandResult.ResultState resultState, isSilent, tryHoverBeforeWritting);
-                if (!isSilent) {
-                    RunOnUIThread(() =>
-                    {
-                        vh.VoiceCommandModeWritingWayline(copterModel, resultState);
-                    }, true);
-                }
-                return writeState;
-            }
-            return WriteState.Failed;
-        }
-
-        private async Task StartWayline(CopterModel copterModel, bool bFoceToRestart)
-        {
-            var copterMan = CopterManager.Instance;
-            var mapMan = MapManager.Instance;
-            var vh = new VoiceHelper();
-
-            var hasStarted = await mapMan.StartWayline(copterModel, bFoceToRestart, out CommandResult.ResultState resultState);
-            if (hasStarted) {
-                RunOnUIThread(() =>
-                {
-                    HideSomeMarkerForReadyFlightPlan(copterModel);
-                }, true);
-            }
-
-            RunOnUIThread(() =>
-            {
-                vh.VoiceCommandModeStartHaveFinished(copterModel, resultState);
-            }, true);
-        }
-
         private void HideSomeMarkerForReadyFlightPlan(CopterModel copterModel)
         {
             this.IsShowedGoMarker = false;
@@ -484,32 +418,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
                 item.CopterModelBelongTo = copterModel;
             }
-        }
-
-        private async Task<bool> TrySetFSParam(CopterModel copterModel, string key, float value)
-        {
-            bool? result = false;
-            if (SearchParamTimes < 6) {
-                var result2 = await copterModel.Copter.FSGetParamHandlerAsync(key);
-                result = result2?.Success;
-                if (result == true) {
-                    SearchParamTimes = 0;
-                } else {
-                    SearchParamTimes++;
-                }
-            }
-
-            if (result == false) {
-                var result2 =  await copterModel.Copter.FSGetParamHandlerAsync(key);
-                result = result2?.Success;
-                if (result == true) {
-                    result = await copterModel.Copter.FSSetParamHandlerAsync(key, value);
-                    return result == true || SearchParamTimes != 0;
-                }
-            } else {
-                return false;
-            }
-            return false;
         }
 
         /// <summary>

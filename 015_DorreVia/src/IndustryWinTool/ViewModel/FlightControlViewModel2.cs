@@ -1,21 +1,9 @@
-using PrireRa.CommericalServices.SQLiteDataAccess.Entity;
-using PrireRa.CommericalServices.ViewModels;
 using PrireRa.Copters;
-using PrireRa.Copters.Connectors;
-using PrireRa.Copters.Entity;
-using PrireRa.IndustryToolDesktop.Commands;
-using PrireRa.IndustryToolDesktop.Common;
 using PrireRa.IndustryToolDesktop.Converters;
-using PrireRa.IndustryToolDesktop.Enums;
-using PrireRa.IndustryToolDesktop.Extensions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Messengers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Resources.Language;
-using PrireRa.IndustryToolDesktop.Utilities;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.Overseas.Common.SDK.CommImpl.Copter.Business;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using GalaSoft.MvvmLight.Command;
@@ -41,7 +29,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     /// <summary>
     /// 飞行控制
     /// </summary>
-    public class FlightControlViewModel2 : MapAndCopterRefViewModelBase2
+    public partial class FlightControlViewModel2 : MapAndCopterRefViewModelBase2
     {
         /// <summary>
         /// 新增GO折线
@@ -59,16 +47,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// 记录最近一次UI操作时间
         /// </summary>
         private DateTime _preUiOperationTime = new DateTime(1970, 1, 1);
-
-        /// <summary>
-        /// 飞机引用
-        /// </summary>
-        public CopterModel SelectedCopterEty { get; set; }
-
-        /// <summary>
-        /// 待设置GO参数的列表
-        /// </summary>
-        public IList SelectedCopterEties { get; set; }
 
         PrireRa.IndustryToolDesktop.Models.WayLine _SelectedWayLine;
         /// <summary>
@@ -151,30 +129,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             copterModel.CopterColor = ccs?.GetNext();
         }
 
-        /// <summary>
-        /// 释放资源
-        /// </summary>
-        /// <param name="copterModel"></param>
-        /// <param name="bCloseUploaders"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async Task DisposeCopterModel(CopterModel copterModel, bool bCloseUploaders = false)
-        {
-            await Task.Run(() =>
-            {
-                if (bCloseUploaders)
-                {
-                    copterModel.UCloudReportUploader.EndProcess();
-                    copterModel.PrireRaServerReportUploader.EndProcess();
-                }
-                if (copterModel != null)
-                {
-                    //audio
-                    VoiceHelper.StopPlayIfNeeded(copterModel, true);
-
-                    copterModel.DisposeAsyncServicesAsync().Wait();
-                }
-            });
-        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async Task RemoveFromCollection(IEnumerable<CopterModel> listToRemove)
         {
@@ -743,46 +697,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             await DisposeCopterModel(msg.CopterModel);
             CollectionViewModel.Collection.Remove(msg.CopterModel);
-        }
-
-        /// <summary>
-        /// 网络状态改变
-        /// </summary>
-        /// <param name="msg"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async void OnLoginStateChanged(LoginStateChangedMvvmMsg msg)
-        {
-            //特别注意，msg为null有两种情况，网络不通或者退出登录
-            bool bIsOfflineForInternet = msg?.MsgType == LoginStateChangedMsgType.OfflineForInternet &&
-                msg?.Result == null;
-            var logoutState = bIsOfflineForInternet ? CopterLoginStateTypes.OfflineForInternet : CopterLoginStateTypes.Offline;
-            bool bCanRemoveCopter = bIsOfflineForInternet == false ||
-                msg?.Result?.SelectedItemModeCopterEty?.LoginState == CopterLoginStateTypes.Offline;
-            foreach (var copterModel in CollectionViewModel.Collection)
-            {
-                //此飞机在线
-                if (copterModel.IsOnline)
-                {
-                    copterModel.LoginState = logoutState;
-                }
-            }
-            if (bCanRemoveCopter)
-            {
-                //断线了清空并置灰列表
-                List<CopterModel> toRemove = new List<CopterModel>();
-                foreach (var copter in CollectionViewModel.Collection)
-                {
-                    if (copter.Copter is FakeCopter == false && copter.Copter is CopterControl == false)
-                    {
-                        toRemove.Add(copter);
-                    }
-                }
-                await RemoveFromCollection(toRemove);
-                if (bIsOfflineForInternet == false)
-                {
-                    ReportStorageManager.ClearAllUploaderQueue();
-                }
-            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -115,3 +115,24 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public ServiceNode SelectedConfig { get; set; }
     }
 }
+
+// Interim (issue 13): messages that ViewModelLocator.cs declares beside the locator (not built yet), as written there.
+// Delete these when that file comes into the build.
+namespace PrireRa.IndustryToolDesktop.ViewModel
+{
+    public class ReadWayPointEventMsg
+    {
+    }
+
+    public class LoginStateChangedMvvmMsg
+    {
+        /// <summary>
+        /// 是否已登录
+        /// </summary>
+        public bool IsLogined { get; set; }
+    }
+
+    public class WifiReconnectedIn5SecondsMvvmMsg
+    {
+    }
+}

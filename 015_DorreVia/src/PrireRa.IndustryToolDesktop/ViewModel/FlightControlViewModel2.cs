@@ -1,13 +1,7 @@
-using Comm.Helpers;
 using PrireRa;
-using PrireRa.Common;
 using PrireRa.Communication;
-using PrireRa.CommunicationServices.ClientSdk.Modular;
 using PrireRa.Copter.ClientSdk;
-using PrireRa.CopterManager;
 using PrireRa.Copters;
-using PrireRa.GMap.WindowsPresentation;
-using PrireRa.GMap.WindowsPresentation.PlaneCommon.Symbols;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
@@ -15,10 +9,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Win32;
-using MissionPlanner.GCSViews;
-using Plugin;
 using System;
-using CopterMode = PrireRa.CopterManager.CopterMode;
 using System.Threading.Tasks;
 using System.Management;
 using System.Threading;
@@ -29,9 +20,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows;
 using PrireRa.SoftwareRegister.Framework;
-using PrireRa.ProtocolN;
-using PrireRa.CommonConfiger.Models;
-using PrireRa.IndustryToolDesktop.Clients;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
@@ -76,14 +64,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
-        protected override void OnSelectedCopterEtyValueSetted(CopterModel oldValue, CopterModel newValue)
-        {
-            base.OnSelectedCopterEtyValueSetted(oldValue, newValue);
-        }
-
         public ICommand TakeOffCmd => new RelayCommand<float>(x => this.TakeOff(x));
 
-        private async Task TakeOff(float alitude)
+        protected override async Task TakeOff(float alitude)
         {
             var copterModel = this.SelectedCopterEty;
             var copter = copterModel?.Copter;

@@ -1,12 +1,8 @@
 using PrireRa.Copter.ClientSdk;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Helpers.Crypto;
-using PrireRa.IndustryToolDesktop.Helpers.Limitation;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.AdvancedCache;
-using PrireRa.IndustryToolDesktop.Services;
 using PrireRa.IndustryToolDesktop.Views;
 using System;
 using System.Collections;

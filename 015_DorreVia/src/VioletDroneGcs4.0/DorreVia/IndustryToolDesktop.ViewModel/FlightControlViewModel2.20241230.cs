@@ -1,15 +1,11 @@
 using CommonServiceLocator;
 using PrireRa.Copters;
-using PrireRa.Gis;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Messages;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Translates;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.CommandWpf;
-using IronPython.Runtime;
 using Microsoft.Win32;
 using MissionPlanner.Utilities;
 using System;

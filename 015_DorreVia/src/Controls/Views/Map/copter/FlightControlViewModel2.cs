@@ -1,33 +1,19 @@
-using PrireRa.CaihongDesktopCore.PrireRaStudyLibrary;
-using PrireRa.CaihongDesktopCore.ViewModel;
 using PrireRa.Copters;
-using PrireRa.CopterModel.Scenes;
 using PrireRa.IndustryToolDesktop.Actions;
-using PrireRa.IndustryToolDesktop.Controls.IndoorNav;
-using PrireRa.IndustryToolDesktop.Dal;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.ISP;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Utilities;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRaSdk.Copters;
 using GalaSoft.MvvmLight.Command;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using NLog.Fluent;
-using PreSupport;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using PrireRa.CaihongDesktopCore;
 using CommonServiceLocator;
 using System.Windows.Controls;
-using PreSupport.Msg;
-using LoggingSystem;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.ViewModel.Admin;
-using PrireRa.IndustryToolDesktop.Actions.ActionQueue;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {

@@ -73,65 +73,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             }
         }
-
-
-        protected override  async Task TakeOff(float alitude)
-        {
-            CopterModel copterModel;
-            if (this._SelectedCopterEties != null && this._SelectedCopterEties.Count >= 2)
-            {
-                var copters = this._SelectedCopterEties.Cast<CopterModel>().ToList();
-                copterModel = MessageBoxForManyCopter(copters, (items) =>
-                {
-                    LoginManager.UploadFlightPlanThenExcuteAsync(items);
-                });
-            }
-            else
-            {
-                try
-                {
-                    copterModel = this.SelectedCopterEty;
-                    Visibility visibility = Visibility.Visible;
-                    if (this.ShowDoNotUpLoadFileCheckBox)
-                        visibility = Visibility.Collapsed;
-                    ReloadAndUploadFileWindow reloadAndUploadFileWindow = new ReloadAndUploadFileWindow();
-                    XmlDataModel xmlDataModel = new XmlDataModel();
-                    FileSelection fileSelection = new FileSelection();
-                    if (visibility != Visibility.Visible)
-                    {
-                        fileSelection.IsChecked = true;
-                        fileSelection.IsEnabled = false;
-                    }
-                    xmlDataModel.Name = "testName";
-                    xmlDataModel.Childs = new List<XmlDataModel>
-                        {
-                            new XmlDataModel
-                            {
-                                Name = "testChild",
-                                Childs = new List<XmlDataModel>()
-                            }
-                        };
-                    fileSelection.PrireRaFileNode = xmlDataModel;
-                    if (copterModel.WayLine.Export(this.MapView, $" {this.SelectedCopterEty.SerialNumber} ", fileSelection))
-                        this.SelectedCopterEty.CurrentState = CopterStateType.WaitForUploadMissionStateJson;
-                    this.SelectedCopterEty.CurrentState = CopterStateType.WaitForUploadMissionSucceedStateJson;
-                }
-                catch (ArgumentNullException)
-                {
-                    App.LangMgr.ShowErrorMessageBox(App.LangMgr.GetResource("KeyWarningCheckFlightPlan"), App.WinMain);
-                }
-                copterModel = this.CheckFlyingMissionValid(this.SelectedCopterEty);
-                if (copterModel == null)
-                    return;
-                bool? result1 = this.ShowWinToExecuteWithSlider(copterModel, null);
-                bool flag1 = true;
-                if (result1.GetValueOrDefault() == flag1 && result1.HasValue && await copterModel.TakeOff(alitude))
-                {
-                    await this.UploadFlyingMissionThenExcute(copterModel);
-                }
-            }
-        }
-
         /// <summary>
         /// 设置为降落
         /// </summary>

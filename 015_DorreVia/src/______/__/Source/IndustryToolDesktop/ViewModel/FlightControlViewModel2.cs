@@ -10,19 +10,10 @@ using System.Windows.Input;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copter.ClientSdk;
 using PrireRa.Copters;
-using PrireRa.Flight.Api;
-using PrireRa.Flight.Api.FlightPlans;
-using PrireRa.Flight.Api.MissionContracts;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Managers.Apis;
-using PrireRa.IndustryToolDesktop.Managers.Apis.ServerMock;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.Configuration;
-using PrireRa.IndustryToolDesktop.Models.DescCfg;
-using PrireRa.IndustryToolDesktop.Resources;
-using PrireRa.IndustryToolDesktop.Resources.Language;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -83,7 +74,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             IsAllowedLoginBtnEnabled = true;
         }
 
-        [MethodImpl(MethodImplOptions.Synchronized)]
         public async void OnEventReceivedNetDisconnected(MainFrameWinEventArgs e)
         {
             try
