@@ -25,6 +25,15 @@ namespace PrireRa.CommercialServices.Models
         // 航线模型（015 way-lines）内部航点使用的类型
         MoveToPoint, SurveyGridPicture, PlaceHolder, PlaceHolder2, ControlPTZ, TakePicture,
         Loiter, CirclePhoto, SetYawOrCameraAngle, JXBJ,
-        None = -1000
+        None = -1000,
+        // names 015's FlightControlViewModel2 uses (issue 13)
+        GoToSpecialHeading,
+        KeepingAltitude,
+        ReachSpecialAltitude,
+        VortexFly,
+        circle,
+        reverse_circle,
+        turn,
+        FACTIONTYPE_TAKEOFF_CAMERAPERP,
     }
 }

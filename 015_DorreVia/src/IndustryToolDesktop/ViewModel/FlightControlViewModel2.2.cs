@@ -253,7 +253,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 var copter = ety.Copter as EHCopter;
                 if (copter != null)
-                    copter.SetModeAsync(FlightMode.Guided);
+                    copter.SetModeAsync(FlightMode.GUIDED);
             }
         }
 

@@ -367,7 +367,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private void InitForFlightTrail()
         {
-            MessengerInstance.Register<TryWritingWayLineFromSimpleActionMvvmMsg>(this, OnTryWriteLineFromSimpleAction);
+            MessengerInstance.Register<TryWritingWayLineFromSimpleActionMvvmMsg>(this, TryWritingWayLineFromSimpleAction);
             MessengerInstance.Register<ReadWayPointEventMsg>(this, OnReadWayPointEventMsg);
         }
 
@@ -468,14 +468,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
             }
             return false;
-        }
-
-        private async void OnTryWriteLineFromSimpleAction(TryWritingWayLineFromSimpleActionMvvmMsg e)
-        {
-            var wayLine = e.WayLine;
-            await WriteWayline(e.CopterModel, wayLine);
-            e.Callback?.Execute(true);
-            return;
         }
 
         private void OnReadWayPointEventMsg(ReadWayPointEventMsg e)

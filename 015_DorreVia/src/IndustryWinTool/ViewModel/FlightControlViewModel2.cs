@@ -83,7 +83,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 container.Name = App.LangMgr.GetResource("fightcontrol_copter_simulate");
             }
-            container.Adaptation = viewModel.IsPX4 ? AdaptationType.PX4 : AdaptationType.EH;
+            container.Adaptation = viewModel.IsPX4 ? AdaptationType.PX4 : AdaptationType.PRIRERA;
             container.MissionQueueManager = new MissionQueueManager();
             //exam work
             container.RequestCopterID = viewModel.RequestCopterID;
@@ -533,10 +533,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         return true;
                     }
                     return copter.IsUnlocked &&
-                        copter.Mode != FlightMode.Land &&
+                        copter.Mode != FlightMode.LAND &&
                         copter.Mode != FlightMode.Record &&
                         copter.Mode != FlightMode.Home &&
-                        copter.Mode != FlightMode.CirclePoint &&
+                        copter.Mode != FlightMode.CIRCLE &&
                         copter.Mode != FlightMode.PrecLand;
                 }
             }

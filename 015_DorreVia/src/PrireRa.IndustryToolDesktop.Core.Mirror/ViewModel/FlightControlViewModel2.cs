@@ -85,7 +85,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                     var result = await copterOnly.ReadMissionListAsync();
 
-                    if (result.Type == PrireRa.Copters.MissionReadWriteResultType.OK)
+                    if (result.Type == PrireRa.Copters.MissionReadWriteResultType.Succeeded)
                     {
                         this.actionList = this.actionList ?? SimpleIoc.Default.GetInstance<ActionList>();
 

@@ -31,6 +31,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public bool IsPTZYawSliderAutoResetToMiddle { get; set; }
         public bool IsPTZPitchSliderAutoResetToMiddle { get; set; }
         public void Dispose() { }
+        // the unlock of FlightControlViewModel2 (issue 13) starts with the gimbal's channels
+        public ushort DesireChannel6 { get; set; } = 1500;
+        public ushort DesireChannel7 { get; set; } = 1500;
     }
 
     // SQLiteDataBaseProvider reads the PTZ auto-middle settings (issue 18's SoftwareSettingViewModel.cs, out of the build)
@@ -71,6 +74,10 @@ namespace PrireRa.IndustryToolDesktop.Managers
         public void SetCopter(ICopter copter) { Copter = copter; }
         public void Add(UploadAction action) { }
         public void Dispose() { }
+        // FlightControlViewModel2 (issue 13) starts/stops the uploaders (ReportUploaderBase's members, issue 18)
+        public bool IsRunningProcess { get; private set; }
+        public void BeginProcess() { IsRunningProcess = true; }
+        public void StopProcess() { IsRunningProcess = false; }
     }
     public class UCloudReportUploader : ReportUploaderInterim { public string DroneRegId { get; set; } public string FlightId { get; set; } }
     public class PrireRaServerReportUploader : ReportUploaderInterim { public string UserID { get; set; } public string Pwd { get; set; } }
@@ -84,6 +91,13 @@ namespace PrireRa.IndustryToolDesktop.Helpers
         public static void VoiceBMSError(this CopterModel copterModel, string content) { }
         public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
         public static void VoiceUnlockReport(this CopterModel copterModel) { }
+        // FlightControlViewModel2 (issue 13)
+        public static void VoiceDisconnected(this CopterModel copterModel) { }
+        public static void VoiceCommandModeNeedAltitudeThan(this CopterModel copterModel, int alt) { }
+        public static void VoiceNormalReport(this CopterModel copterModel, bool bAtOnce = false) { }
+        public static void VoiceFailSafeErrorIfNeeded(this CopterModel copterModel) { }
+        public static void VoiceAppliedControlRight(this CopterModel copterModel) { }
+        public static void VoiceConnectionIsReinstated() { }
     }
 }
 
@@ -95,6 +109,12 @@ namespace PrireRa.IndustryToolDesktop.Models
         public GeoGuardMonitor(CopterModel copterModel) { }
         public bool IsEnabled { get; set; }
         public bool IsInNoFly { get; set; }
+        // FlightControlViewModel2 (issue 13): pausing a guided flight at the fence
+        public bool IsPaused { get; private set; }
+        public System.Threading.Tasks.Task PasueAsync() { IsPaused = true; return System.Threading.Tasks.Task.CompletedTask; }
+        public void Continue() { IsPaused = false; }
+        public bool IsInArea(GMap.NET.PointLatLng point) => false;
+        public bool FixFlyToPoint(GMap.NET.PointLatLng point, out GMap.NET.PointLatLng fixedPoint) { fixedPoint = point; return false; }
     }
 
     public class PinpointShape : UserControl { }

@@ -30,7 +30,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     {
         private void TestLandGearIfNecessary()
         {
-            var copter = this.SelectedCopterEty?.Copter;
+            var copter = this.SelectedCopterEty?.Copter as EHCopter;
             if (copter != null)
             {
                 var delayMillSec = 3000;

@@ -16,5 +16,13 @@ namespace PrireRa.Copters
         Undefined = None,
         P1 = 6,
         E386 = 7,
+        // names 015's FlightControlViewModel2 uses (issue 13)
+        APTYPE_IOP,
+        Apkit,
+        Driver,
+        EH216S,
+        Industrial,
+        Tree,
+        VTOL,
     }
 }

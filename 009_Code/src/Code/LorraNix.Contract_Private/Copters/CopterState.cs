@@ -52,5 +52,9 @@ namespace PrireRa.Copters
         UnrecognizedStatus_BeingUpdatedNow,
         UnrecognizedStatus_Crushed,
         UnrecognizedStatus_PrepareForUpdating,
+        // names 015's FlightControlViewModel2 uses (issue 13)
+        SimFC,
+        Rc_Ready,
+        Fc_Ready,
     }
 }

@@ -52,6 +52,9 @@ namespace PrireRa.Copters
         ReturnFirstPoint,
         MAV_CMD_CUSTOM_DO_CONTROL_CAMERA,
         MAV_CMD_COSTMER_MOVETOPOINT,
-        MAV_CMD_COSTMER_SURVERYGRID
+        MAV_CMD_COSTMER_SURVERYGRID,
+        // names 015's FlightControlViewModel2 uses (issue 13)
+        Action,
+        NAV_SCENE,
     }
 }

@@ -94,5 +94,13 @@ namespace PrireRa.Copters
         EH216_LOITER_MODE,
         EH216_RETURN_HOME_MODE,
         EH216_GotoWPMode,
+        // names 015's FlightControlViewModel2 uses (issue 13)
+        ChannelReturnMode,
+        Home,
+        IDLE,
+        PrecLand,
+        Record,
+        SmartTakeoff,
+        WaitingToBeRestored,
     }
 }

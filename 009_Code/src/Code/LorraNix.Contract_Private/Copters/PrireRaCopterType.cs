@@ -39,5 +39,13 @@ namespace PrireRa.Copters
         EH216_S_2018,
         EH216_S_SSJ_2,
         EH216_S_CANADA_SSJ,
+        // names 015's FlightControlViewModel2 uses (issue 13)
+        AT4N,
+        AV230,
+        E600,
+        EH184,
+        EH216S,
+        Z30,
+        Z50,
     }
 }

@@ -64,7 +64,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 if ((casp.CopterType == PrireRaCopterType.AT4N || casp.CopterType == default(PrireRaCopterType)) && casp.ApType == ApType.Apkit)
                 {
-                    await casp.SetModeAsync(FlightMode.ChannelReturnMode, 2000).ConfigureAwait(false);
+                    if (casp is EHCopter eh) await eh.SetModeAsync(FlightMode.ChannelReturnMode, 2000).ConfigureAwait(false);
                 }
                 else
                 {
@@ -108,7 +108,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     else
                     {
                         loadedWin.Close();
-                        PrireRaMessageBox.Show(App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(122656)), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information, null);
+                        PrireRaMessageBox.Show(App.LangMgr.GetResource("ApplyControlFailed"), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information, null);
                     }
                 }
                 catch (Exception ex)

@@ -40,7 +40,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             var prireraMessageBoxResult = PrireRaMessageBox.Show(App.LangMgr.GetResource("Reboot_Autopilot"),
                   string.Empty,
                   image: PrireraMessageBoxImage.Question,
-                  button: PrireraMessageBoxButton.YesNo);
+                  btnResult: PrireraMessageBoxButton.YesNo);
             if (prireraMessageBoxResult == MessageBoxResult.Yes)
             {
                 await copter.RebootAsync(false);
@@ -131,7 +131,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         HandleMarkersVisibilityIfConnectedChanged();
                         if (SelectedCopterEty.Copter.IsUnlocked)
                         {
-                            SelectedCopterEty.UpdateHomeMarkerIfNeeded();
+                            SelectedCopterEty.UpdateHomeMarkerIfNeeded(true);
                         }
                     }
                     catch (Exception ex)
@@ -205,7 +205,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     window = window.Owner;
                 }
                 ConnectionViewModel2 connectionViewModel;
-                bool? result = ShowWinToConnectNewCopter(window, out connectionViewModel, switchMode: true);
+                bool? result = ShowWinToConnectNewCopter(window, out connectionViewModel);
                 if (result == true)
                 {
                     CopterModel copterModel = CreateCopterModel(connectionViewModel);
@@ -233,7 +233,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         HandleMarkersVisibilityIfConnectedChanged();
                         if (SelectedCopterEty.Copter.IsUnlocked)
                         {
-                            SelectedCopterEty.UpdateHomeMarkerIfNeeded();
+                            SelectedCopterEty.UpdateHomeMarkerIfNeeded(true);
                         }
                     }
                     else

@@ -125,7 +125,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 await Task.Delay(1000);
                 overTimeCount--;
             }
-            while ((eHCopter.ArmState != ArmStateType.Arm) &&
+            while ((eHCopter.ArmState != ArmStateType.Unlocked) &&
                 (!eHCopter.IsUnlocked &&
                 overTimeCount > 0));
             if (!eHCopter.IsUnlocked)

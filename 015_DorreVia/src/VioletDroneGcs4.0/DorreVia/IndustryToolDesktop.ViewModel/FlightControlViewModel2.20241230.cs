@@ -38,7 +38,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                   (copterImpl.CopterType == PrireRaCopterType.EH216) ||
                   (copterImpl.CopterType == PrireRaCopterType.AV230)))
                 {
-                    await copterImpl.PauseGuidedAsync();
+                    if (copterImpl is EHCopter eh) await eh.PauseGuidedAsync();
                     copter.MissionQueueManager?.StopMonitor();
                 }
                 else
@@ -57,7 +57,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             CopterModel copter = SelectedCopterEty;
             if (copter != null && copter.Copter is CopterImplSharedPart copterImpl)
             {
-                await copterImpl.ContinueGuidedAsync();
+                if (copterImpl is EHCopter eh) await eh.ContinueGuidedAsync();
             }
         }
 

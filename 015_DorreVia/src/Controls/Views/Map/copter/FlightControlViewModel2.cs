@@ -1,3 +1,4 @@
+using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
@@ -14,6 +15,7 @@ using System.Windows;
 using CommonServiceLocator;
 using System.Windows.Controls;
 using PrireRa.IndustryToolDesktop.Managers;
+using FlightMode = PrireRa.Copters.FlightMode;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
@@ -81,7 +83,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                             {
                                 if (!(dstWayLine.SubItems[i] is MissionEx mission))
                                     continue;
-                                if (mission.Command == PrireRaCustomCopterCmd.NAV_SCENE)
+                                if (mission.Command == FlightCommand.NAV_SCENE)
                                 {
                                     dstWayLine.SubItems.RemoveAt(i);//过滤掉原地旋转
                                 }
@@ -193,7 +195,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     if (bFoceToRestart || queueManager.WorkResult != WorkResult.Canceled//未手动停止时，需要强制重启航线
                         || isCopterHaveLocked//新飞控，上锁时
-                        || isOldFCS && (copter.State == FlyState.Rc_Ready || copter.State == FlyState.Fc_Ready))//老飞控，锁定时
+                        || isOldFCS && (copter.State == CopterState.Rc_Ready || copter.State == CopterState.Fc_Ready))//老飞控，锁定时
                     {
                         bool result = await TrySetFSParam(copterModel, "WP_RESTART", 1f);
                         if (result)

@@ -5,5 +5,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     /// </summary>
     public class MainWindowClosingMvvmMsg
     {
+        /// <summary>Set by a reader that keeps the window open (the flight screen, while copters are connected).</summary>
+        public bool Cancel { get; set; }
     }
 }

@@ -485,7 +485,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (copterMapContext.TrailFromHomeToFirstGoToWp == null)
             {
                 copterMapContext.TrailFromHomeToFirstGoToWp = MarkUpdateHelper.CreateGmapRoute(MapView,PointLatLng.Empty,PointLatLng.Empty, LINE_BRUSH
-                    ,width: 2);
+                    ,routeThickness: 2);
                 if (copterMapContext.TrailFromHomeToFirstGoToWp!=null)
                 {
                     var shp = copterMapContext.TrailFromHomeToFirstGoToWp.Shape as Path;

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.Command;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
@@ -81,7 +82,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_ReloadControlCommand = new RelayCommand(
                     () =>
                     {
-                        PerformReloadFlightControlPage();
+                        ExecuteReadParamsCommand();
                     }));
             }
         }
@@ -197,7 +198,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_PwmExecuteCommand = new RelayCommand<FrameworkElement>(
                     (ele) =>
                     {
-                        PuputPwm(ele);
+                        ExecuteActionCommand();
                     }));
             }
         }
@@ -286,7 +287,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         foreach (var item in oldValue.AllParams)
                         {
                             if (item != null)
-                                item.PropertyChanged -= Item_PropertyChanged;
+                                item.PropertyChanged -= ParamModel_PropertyChanged;
                         }
                     }
 
@@ -295,7 +296,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         foreach (var item in _SelectedFSParams.AllParams)
                         {
                             if (item != null)
-                                item.PropertyChanged += Item_PropertyChanged;
+                                item.PropertyChanged += ParamModel_PropertyChanged;
                         }
                     }
                 }
@@ -376,7 +377,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_ReadParamsCommand = new RelayCommand(
                     async () =>
                     {
-
+                        ExecuteReadParamsCommand();
                     }));
             }
         }
@@ -637,7 +638,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_UnlockDirectlyCommand = new RelayCommand<FrameworkElement>(
                     (ele) =>
                     {
-                        MoveElementXFromRightAsync(ele);
+                        ExecuteUnlockCommand();
                     }));
             }
         }
@@ -755,7 +756,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_TakeOffAtOnceCommand = new RelayCommand<UIElement>(
                     (ele) =>
                     {
-                        UnlocktingTakeOff(DateTime.Now.Ticks, ele as FrameworkElement);
+                        ExecuteTakeOffCommand(ele);
                     }));
             }
         }
@@ -770,7 +771,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_TestGuidedPauseCommand = new RelayCommand(
                     () =>
                     {
-  
+                        ExecutePauseCommand();
                     }));
             }
         }
@@ -785,7 +786,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_TestGuidedContinueCommand = new RelayCommand(
                     () =>
                     {
- 
+                        ExecuteContinueCommand();
                     }));
             }
         }
@@ -800,7 +801,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_TestHoverCommand = new RelayCommand(
                     () =>
                     {
- 
+                        ExecuteFlightHoverCommand();
                     }));
             }
         }
@@ -853,7 +854,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_LockCommand = new RelayCommand(
                     () =>
                     {
-                        
+                        ExecuteUnLockConfirmCommand();
                     }));
             }
         }
@@ -884,7 +885,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_OpenLandGearCommand = new RelayCommand(
                     () =>
                     {
-                        FlyOpenOrClosedSailor(true);
+                        ExecuteOpenLandGearCommand();
                     }));
             }
         }

@@ -52,7 +52,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                 if (msg.IsLogined)
                 {
-                    var copters = CollectionViewModel.Collection.Where(m => m.SrcType == CopterSrcType.Normal).ToList();
+                    var copters = CollectionViewModel.Collection.Where(m => !m.IsConnectedFromAuthorized).ToList();
                     await RemoveFromCollection(copters);
 
                     var loginManager = LoginManager;
@@ -60,10 +60,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
                 else
                 {
-                    var copters = CollectionViewModel.Collection.Where(m => m.SrcType != CopterSrcType.Normal).ToList();
+                    var copters = CollectionViewModel.Collection.Where(m => m.IsConnectedFromAuthorized).ToList();
                     await RemoveFromCollection(copters);
 
-                    RunOnUIThread(() => { BaiduMapPoolQueue.Clear(); });
                 }
             }
             catch (Exception e)
@@ -85,7 +84,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 _isShowingReconncetView = true;
 
                 var copterList =
-                    CollectionViewModel.Collection.Where(m => m.SrcType == CopterSrcType.Normal).ToList();
+                    CollectionViewModel.Collection.Where(m => !m.IsConnectedFromAuthorized).ToList();
 
                 if (copterList.Any())
                 {
@@ -213,7 +212,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         }
                         else if (tag == "")
                         {
-                            await copterShared.FlyToAndQLoiter(lat, lng, altitude);
+                            await copterShared.FlyToAsync(lat, lng, altitude);
                         }
                     }
                     else
