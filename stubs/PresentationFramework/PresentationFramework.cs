@@ -30,6 +30,24 @@ namespace System.Windows.Controls
     public class Control
     {
     }
+
+    // the flight screen's view model keeps a text box to hand the keyboard focus to
+    public class TextBox : Control
+    {
+    }
+
+    // the flight screen's view model's commands take list boxes and their items
+    public class ListBox : Control
+    {
+    }
+
+    public class ListBoxItem : Control
+    {
+    }
+
+    public class SelectionChangedEventArgs : RoutedEventArgs
+    {
+    }
 }
 
 namespace System.Windows
@@ -53,6 +71,21 @@ namespace System.Windows
     }
 
     public class Window
+    {
+    }
+
+    // the program's message box answers with it
+    public enum MessageBoxResult
+    {
+        None = 0,
+        OK = 1,
+        Cancel = 2,
+        Yes = 6,
+        No = 7,
+    }
+
+    // the map view models' marks take an element
+    public class FrameworkElement : UIElement
     {
     }
 }

@@ -22,7 +22,7 @@ namespace DorreVia.Tests.FlightControl
         /// Stands for the WPF dispatcher CopterModel hands its UI work to: runs it in place; what needs WPF (the map
         /// markers) can't run under Mono and is kept here instead of stopping the copter's thread.
         /// </summary>
-        private class UiContext : SynchronizationContext
+        internal class UiContext : SynchronizationContext
         {
             public readonly ConcurrentQueue<Exception> Failed = new ConcurrentQueue<Exception>();
 

@@ -15,3 +15,50 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     {
     }
 }
+
+namespace PrireRa.IndustryToolDesktop.Managers
+{
+    /// <summary>
+    /// Reconnects a copter of the login after the network came back (FlightControlViewModel2.OnWifiReconnectedIn5Seconds;
+    /// declared nowhere): its link again, within the given time.
+    /// </summary>
+    public class CopterReconnectManager
+    {
+        private readonly LoginManager _loginManager;
+
+        public CopterReconnectManager(LoginManager loginManager)
+        {
+            _loginManager = loginManager;
+        }
+
+        public async System.Threading.Tasks.Task<bool> Start(Models.CopterModel copterModel, int millisecondsTimeout)
+        {
+            var connecting = copterModel.Copter.ConnectAsync(copterModel.Adaptation);
+            if (await System.Threading.Tasks.Task.WhenAny(connecting, System.Threading.Tasks.Task.Delay(millisecondsTimeout)) != connecting)
+                return false;
+            copterModel.StartHeartbeatJsonLoopIfNeeded(_loginManager.AccessToken);
+            return copterModel.Copter.IsConnected;
+        }
+    }
+}
+
+namespace PrireRa.IndustryToolDesktop.Helpers
+{
+    /// <summary>
+    /// FlightControlViewModel2.StartWayLineCommand2 disables its button a while: SetTag keeps the element's IsEnabled in
+    /// its Tag and applies the change, GetTag hands the kept value back (on the element's thread).
+    /// </summary>
+    public static class ElementTagExtensions
+    {
+        public static void SetTag(this System.Windows.FrameworkElement element, Action<System.Windows.FrameworkElement> change)
+        {
+            element.Tag = element.IsEnabled;
+            change(element);
+        }
+
+        public static void GetTag(this System.Windows.FrameworkElement element, Action<System.Windows.FrameworkElement, object> restore)
+        {
+            element.Dispatcher.Invoke(() => restore(element, element.Tag));
+        }
+    }
+}

@@ -167,5 +167,23 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 await copterModel.Copter.HoverAsync();
             }
         }
+
+        private string GetResource(string key) => App.LangMgr.GetResource(key);
+
+        private object TryFindResource(object key) => Application.Current?.TryFindResource(key);
+
+        /// <summary>A copter renamed in the list (RenameTextBlock): the new name, saved with the drone's record.</summary>
+        private async Task NewTextSubmited(NewNameChangedEventArgs e)
+        {
+            var copterModel = SelectedCopterEty;
+            if (copterModel != null)
+            {
+                copterModel.Name = e.NewName;
+                await SystemEnvir.DataProvider.UpdateDrone(SystemEnvir.UserName, copterModel);
+            }
+        }
+
+        /// <summary>Flight-data playback: the window of the vm2 piece's PlayDataCmd.</summary>
+        private void PlaybackAction(FrameworkElement element) => PlayDataCmd.Execute(element);
     }
 }

@@ -245,6 +245,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         public ICommand StartFromHereCommand
         {
             get
@@ -311,6 +312,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 return _StartFromHereCommand;
             }
         }
+#endif
 
         public ICommand SelectedImportWayLineChangedCommand2
         {
@@ -331,12 +333,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     _ReadWaypointsFromCopterCommand = new RelayCommand(
                         () =>
                         {
-                            var mapMan = Managers.MapManager.Instance;
-                            var copterModel = SelectedCopterEty;
-                            if (copterModel != null) {
-                                mapMan.ReadWayPointOnce(copterModel.Id, out WayLine wayLine, true);
-                                copterModel.SelectedWayLine = wayLine;
-                            }
+                            ReadWaylineToMemoryForFlightPlanToolControl();
                         });
                 return _ReadWaypointsFromCopterCommand;
             }
@@ -485,17 +482,22 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             this.IsShowingLeftWin = !this.IsShowingLeftWin;
         }
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         private async void btnTakePicForRecord_Click()
         {
             await RecordHelper.CaptureFrameToLocalDisk("Manual");
         }
+#endif
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         private async void btnOpenGif_Click(FrameworkElement e)
         {
             if (RecordHelper.IsRecording)
                 RecordHelper.StopRecordVideo();
             else await RecordHelper.StartRecordVideo();
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         private void ButtonOfTestLandGearOnceIntervelLand()
         {
             if (!IsTestingLandGear) {
@@ -518,6 +520,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 });
             }
         }
+#endif
 
         private void ButtonOfCancelLoopLandGear()
         {
@@ -525,6 +528,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
         #endregion
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         private async void CloseEmergency()
         {
             if (SelectedCopterEty != null) {
@@ -535,6 +539,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
             }
         }
+#endif
         private void KeyBoardFocus_OnMouseDown(UIElement e)
         {
             LogHelper.MainLog.Debug("Focus:KeyBoardFocus");

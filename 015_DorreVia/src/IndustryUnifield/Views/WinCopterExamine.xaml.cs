@@ -1,7 +1,6 @@
 using PrireRa.CommercialServices.Clients;
 using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.Copter.ClientSdk;
-using PrireRa.IndustryToolDesktop.UserInfoUltis.UpAndDownLoads;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

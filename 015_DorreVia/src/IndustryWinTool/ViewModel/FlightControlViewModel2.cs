@@ -89,8 +89,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             container.RequestCopterID = viewModel.RequestCopterID;
             //ptz set
             var svm = SimpleIoc.Default.GetInstance<SoftwareSettingViewModel>();
-            container.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = svm.EnabledPTZYawAutoMiddle == LanguageHelper.LanguageDic[PrireRa.IndustryToolDesktop.Resources.Language.CodeKeys.LEC_ENABLED];
-            container.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = svm.EnabledPTZPitchAutoMiddle == LanguageHelper.LanguageDic[PrireRa.IndustryToolDesktop.Resources.Language.CodeKeys.LEC_ENABLED];
+            container.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = svm.EnabledPTZYawAutoMiddle == "Y";
+            container.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = svm.EnabledPTZPitchAutoMiddle == "Y";
             return container;
         }
 
@@ -139,7 +139,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     foreach (var copterModel in listToRemove)
                     {
                         //clear mission
-                        copterModel.MissionQueueManager?.ClearAll();
+                        copterModel.MissionQueueManager?.AllMissions?.Clear();
                         //remove
                         var i = CollectionViewModel.Collection.IndexOf(copterModel);
                         if (i >= 0)
@@ -251,19 +251,21 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
                     SizeToContent = SizeToContent.WidthAndHeight,
                 };
+                Task<bool> applying = null;
                 RoutedEventHandler onLoaded = (s, e) =>
                 {
-                    lgnMgr.ApplyOperationLevelAccessRule(copterModel.RequestCopterID, opLevel, 60);
+                    applying = PRIRERADispatcherServerHelper.ApplyControlAsync(copterModel, opLevel);
                 };
                 EventHandler onClosed = (o, e) =>
                 {
-                    copterModel.CopterCache.CopterStatus.AppliedOperationLevel = bAppliedControl = lgnMgr.IsOperationAllowed(copterModel.RequestCopterID);
+                    bAppliedControl = applying != null && applying.Status == TaskStatus.RanToCompletion && applying.Result;
                     if (bAppliedControl == false)
                     {
-                        lgnMgr.CancelApplyingOperationLevelAccessRule(copterModel.RequestCopterID);
+                        PRIRERADispatcherServerHelper.GiveUpControlAsync(copterModel);
                     }
                     else if (copterModel != null)
                     {
+                        copterModel.ControlledLevel = opLevel;
                         VoiceHelper.VoiceAppliedControlRight(copterModel);
                     }
                 };
@@ -368,22 +370,22 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         if (!(copterModel.Copter is CopterImplSharedPart copter))
                         {
-                            base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.LDSM_CONNECT_DEVICE_FIRST]);
+                            PrireRaMessageBox.Show(App.LangMgr.GetResource("LDSM_CONNECT_DEVICE_FIRST"));
                             return;
                         }
 
                         if (!copter.IsPosValid)
                         {
-                            base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.LDSM_GPS_INVALID]);
+                            PrireRaMessageBox.Show(App.LangMgr.GetResource("LDSM_GPS_INVALID"));
                             return;
                         }
 
                         MapView.Position = copterModel.CopterMapContext.CopterMarker.Position;
-                        base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.LDSM_EN_GPS_LOCATE_TIP]);
+                        PrireRaMessageBox.Show(App.LangMgr.GetResource("LDSM_EN_GPS_LOCATE_TIP"));
                     }
                     else
                     {
-                        base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.ONLY_ONE_COPTER]);
+                        PrireRaMessageBox.Show(App.LangMgr.GetResource("ONLY_ONE_COPTER"));
                     }
                 }, false));
             }
@@ -626,7 +628,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     RunOnUIThread(() =>
                     {
-                        copterModel.CollectionChanged = CollectionChanged;
                         InitCopterModel(copterModel);
                     }, false);
                 }
@@ -638,7 +639,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     RunOnUIThread(() =>
                     {
-                        DisposeCopterModel(copterModel).Wait();
+                        DisposeCopterModel(copterModel, false).Wait();
                     }, false);
                 }
             }
@@ -695,7 +696,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void OnStopToPlaybackCopter(StopToPlayBackCopterMvvmMsg msg)
         {
-            await DisposeCopterModel(msg.CopterModel);
+            await DisposeCopterModel(msg.CopterModel, false);
             CollectionViewModel.Collection.Remove(msg.CopterModel);
         }
 

@@ -24,5 +24,6 @@ namespace PrireRa.Copters
         Industrial,
         Tree,
         VTOL,
+        MultiRotor,
     }
 }

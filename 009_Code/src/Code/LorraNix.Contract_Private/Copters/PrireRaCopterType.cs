@@ -47,5 +47,10 @@ namespace PrireRa.Copters
         EH216S,
         Z30,
         Z50,
+        TM_30,
+        TM_30R,
+        TMP_30B,
+        TMP_30Z,
+        VTOL_15,
     }
 }

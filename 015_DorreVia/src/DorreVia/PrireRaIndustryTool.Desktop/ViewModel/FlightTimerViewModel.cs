@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using PrireRa.IndustryToolDesktop.CommonWin;
-using PrireRa.IndustryToolDesktop.Db;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
@@ -397,7 +395,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                             }
                             await copterModel.GetBatteryVersion(_cts.Token).ConfigureAwait(true);
 
-                            await copterModel.InitLoadControlViewModels(cancellationToken: _cts.Token).ConfigureAwait(true);
+                            await copterModel.InitLoadControlViewModels(token: _cts.Token).ConfigureAwait(true);
                         });
                     }
                     catch (OperationCanceledException)

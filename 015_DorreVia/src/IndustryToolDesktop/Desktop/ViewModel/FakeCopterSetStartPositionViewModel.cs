@@ -1,6 +1,5 @@
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Resources.i18n;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.Command;
 using GMap.NET;

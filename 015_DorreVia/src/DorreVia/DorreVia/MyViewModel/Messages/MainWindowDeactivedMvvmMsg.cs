@@ -1,6 +1,6 @@
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
-    internal class MainWindowDeactivedMvvmMsg
+    public class MainWindowDeactivedMvvmMsg
     {
     }
 }

@@ -63,6 +63,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
 	public class WifiReconnectedIn5SecondsMvvmMsg
 	{
+		/// <summary>The copters of the login before the Wi-Fi dropped (FlightControlViewModel2 reconnects them).</summary>
+		public PrireRa.IndustryToolDesktop.Managers.CopterAddedOrRemovedEventArgs OriginallyLoginResult { get; set; }
 	}
 
 	public class DesireToHideGOMarkerMvvmMsg

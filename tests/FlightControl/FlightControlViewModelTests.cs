@@ -1,0 +1,102 @@
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Threading.Tasks;
+using PrireRa.Copters;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
+using FlightActionType = PrireRa.CommercialServices.Models.FlightActionType;
+using PrireRa.IndustryToolDesktop.Actions;
+using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using Xunit;
+
+namespace DorreVia.Tests.FlightControl
+{
+    /// <summary>
+    /// The flight screen's view model (FlightControlViewModel2, 14 of its 15 pieces built) on the demo copter. Its
+    /// constructor builds the map's marks and a WPF timer, which Mono can't: the view model is taken without it and given
+    /// the selected copter as its copter list would.
+    /// </summary>
+    public class FlightControlViewModelTests
+    {
+        static FlightControlViewModelTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
+            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
+            ThreadPool.SetMinThreads(32, 32);
+        }
+
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        private static FlightControlViewModel2 ViewModelSelecting(CopterModel copterModel, SynchronizationContext ui)
+        {
+            var vm = (FlightControlViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightControlViewModel2));
+            typeof(FlightControlViewModel2).GetField("_SelectedCopterEty", Private).SetValue(vm, copterModel);
+            typeof(MapAndCopterRefViewModelBase2).GetField("_uiContext", Private).SetValue(vm, ui);
+            return vm;
+        }
+
+        [Fact]
+        public async Task Take_off_command_of_the_flight_screen_lifts_the_demo_copter()
+        {
+            var ui = new FlightCommandTests.UiContext();
+            var model = new CopterModel(ui) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+            var copter = model.Copter;
+            await copter.ConnectAsync();
+            var vm = ViewModelSelecting(model, ui);
+
+            await copter.UnlockAsync();
+            vm.TakeOffCmd.Execute(10f);
+            ConnectionTests.WaitFor(() => copter.Mode == FlightMode.LOITER && copter.Altitude == 10, "take off to 10 m", 30, () => $"{copter.Mode} {copter.Altitude} {copter.IsUnlocked} {model.IsEnabledTakeOffBtn}");
+            ConnectionTests.WaitFor(() => model.IsEnabledTakeOffBtn, "take-off button enabled again");
+
+            await copter.DisconnectAsync();
+            model.Dispose();
+        }
+
+        [Fact]
+        public async Task Way_line_of_a_simple_action_is_written_by_the_flight_screen_then_run_with_its_progress()
+        {
+            var ui = new FlightCommandTests.UiContext();
+            var copter = new PrireRa.Copters.FakeCopter(10, 100);
+            var model = new CopterModel(ui) { Name = "fake", Copter = copter, MissionQueueManager = new MissionQueueManager() };
+            await copter.ConnectAsync();
+            await copter.UnlockAsync();
+            var vm = ViewModelSelecting(model, ui);
+            // the constructor's registration of the flight screen's messages (InitForFlightTrail)
+            typeof(FlightControlViewModel2).GetMethod("InitForFlightTrail", Private).Invoke(vm, null);
+
+            double lat = copter.Latitude, lng = copter.Longitude;
+            var wayLine = new WayLine();
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 10 });
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Latitude = lat + 0.001, Longitude = lng, Altitude = 20 });
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
+            WritedWayLineDoneMvvmMsg done = null;
+            var sender = new object();
+            Messenger.Default.Register<WritedWayLineDoneMvvmMsg>(sender, m => done = m);
+            try
+            {
+                Messenger.Default.Send(new TryWritingWayLineFromSimpleActionMvvmMsg { Source = sender, TargetCopterModel = model, Wayline = wayLine, IsDoneThenAutoExecute = true });
+                ConnectionTests.WaitFor(() => done != null, "way-line written", 30, () => string.Join(" | ", ui.Failed.Select(x => x.ToString().Substring(0, 400))) + " " + model.IsEnabledWriteWpList);
+                Assert.Equal(WriteState.Succeed, done.IsSucceeded);
+                Assert.Same(model, done.SrcCopterModel);
+                Assert.Same(sender, done.RequestSender);
+                Assert.Equal(new[] { FlightCommand.TakeOff, FlightCommand.Waypoint, FlightCommand.ReturnToLaunch },
+                    (await copter.ReadMissionListAsync()).Missions.Skip(1).Select(m => m.Command).ToArray());
+                // started at once: the queue follows the copter through the way-line, which ends landed at home
+                ConnectionTests.WaitFor(() => model.MissionQueueManager.CurrMissionIndex >= 2, "way-line progress", 30, () => $"{copter.Mode} {model.MissionQueueManager.CurrMissionIndex} {ui.Failed.Count}");
+                ConnectionTests.WaitFor(() => !copter.IsUnlocked, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude}");
+            }
+            finally
+            {
+                Messenger.Default.Unregister(sender);
+                Messenger.Default.Unregister(vm);
+                await copter.DisconnectAsync();
+                model.Dispose();
+            }
+        }
+    }
+}
