@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using PrireRa.CommercialServices.Models;
 using System.Windows.Interop;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.ViewModels;
-using PrireRa.IndustryToolDesktop.Views.Shells;
 
 namespace PrireRa.IndustryToolDesktop.Views
 {

@@ -10,6 +10,25 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         public PrireRa.Copters.ICopter SelectedCopter { get; set; }
     }
 
+    /// <summary>FlightControlView4Ex moved or folded one of its floating windows.</summary>
+    public class OperationRelativeChangedMvvmMsg
+    {
+        public Views.OperationRelative Relative { get; set; }
+    }
+
+    /// <summary>Shows or hides the video-address window of the flight screen.</summary>
+    public class ShowVideoAddressViewMsg
+    {
+        public bool IsOpen { get; set; }
+    }
+
+    /// <summary>The big slot of the main window swaps the map and the video image.</summary>
+    public class SwitchMapBetweenImageMvvmMsg
+    {
+        public System.Windows.Controls.ContentControl BigContainer { get; set; }
+        public bool IsMapStretch { get; set; }
+    }
+
     /// <summary>The main frame's network-disconnected event.</summary>
     public class MainFrameWinEventArgs : EventArgs
     {

@@ -103,6 +103,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         #region 飞行辅助
         //起飞
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void Takeoff(UIElement e)
         {
@@ -132,9 +133,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             await ret;
         }
+#endif
 
 
         //中止操控接管
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void CancelMissionAndControl()
         {
@@ -145,6 +148,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             await TaskEx.Delay(500);
             copter.ControlCancel();
         }
+#endif
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -178,6 +182,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         //直接折返
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReturnToHomeDirectly()
         {
@@ -190,7 +195,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 return coord;
             });
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void SaveCurrentPositionAsFavWaypoint(FrameworkElement element)
         {
@@ -226,14 +233,17 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 Console.WriteLine((win2.DataContext as CollectionWaypointViewModel).FavWaypointName);
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void SetCh7Option7Mode()
         {
             var copter = SelectedCopterEty.Copter as EHCopter;
             await copter.SetModeAsync(EHCopter.Ch7ModeOptionToFlightMode(7));
         }
+#endif
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -258,6 +268,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReturnBack()
         {
@@ -265,6 +276,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (ety == null) return;
             await ety.Copter.ReturnBackAsync();
         }
+#endif
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void RepairWarning(FrameworkElement e)
@@ -334,7 +346,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             foreach (CopterModel et in e.AddedItems)
             {
-                if (et.Copter.IsUnlocked && et.Copter.State != Copters.Exceptions.WarningType.InvalidWarningStatus && et.Copter.Mode != FlightMode.WaitingToBeRestored)
+                if (et.Copter.IsUnlocked && et.Copter.State != CopterState.InvalidWarningStatus && et.Copter.Mode != FlightMode.WaitingToBeRestored)
                 {
                     ChangeHomeVisible(et, true);
                 }
@@ -371,6 +383,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void TakeoffWithModeSwitch(UIElement e)
         {
@@ -409,9 +422,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             await ret;
         }
+#endif
 
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReloadWayline(FrameworkElement e)
         {
@@ -433,7 +448,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             App.Current.MainWindow.ShowDialogForShowToast(item.Copter, $"重新加载航线成功", WindowType.Common, "", 0, 0, "", TimeSpan.FromSeconds(3));
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void RestoreWayline(FrameworkElement e)
         {
@@ -451,7 +468,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (!b)
                 App.Current.MainWindow.ShowDialogForShowToast(item.Copter, $"恢复原来的航线失败", WindowType.Common, "", 0, 0, "", TimeSpan.FromSeconds(3));
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void ShowPresetActionMenu(FrameworkElement element)
         {
@@ -467,8 +486,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 IsOpenPopup = true;
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void ShowPresetActionMenuForItem(FrameworkElement element)
         {
@@ -484,8 +505,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 IsOpenPopup = true;
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void CirclePatrol(FrameworkElement element)
         {
@@ -502,7 +525,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
 
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void StartSweepAndSpraySimulation(FrameworkElement element)
         {
@@ -519,6 +544,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 PrireRaMessageBox.Show("开始任务模拟失败", "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
             }
         }
+#endif
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -596,6 +622,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         //投送栓
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void TransferPin(NewNameChangedEventArgs e)
         {
@@ -619,8 +646,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 PrireRaMessageBox.Show(ex.ToString(), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReadCraftModel()
         {
@@ -631,6 +660,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             float speed = 8f;
             var ret = await c.GetCraftModel(out idx, out speed);
         }
+#endif
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void CloseImportWayLinePopup()
@@ -640,6 +670,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 et.IsShowImportWayLinePopup = false;
         }
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ImportWayLine(WayLine srcWayLine)
         {
@@ -655,8 +686,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 await copter.Import(fp);
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReadWayLinePoolFromCopter()
         {
@@ -673,8 +706,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             var n = new WayLinePool2();
             await n.RequestAsync(copter);
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ClearLastExceptionAndCancel(UIElement e)
         {
@@ -717,5 +752,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 PrireRaMessageBox.Show(ex.ToString(), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
             }
         }
+#endif
     }
 }

@@ -77,17 +77,23 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         /// <summary>
-        /// The listed copter a newly connected one stands for (same id), else the new one, then listed (Code_MultiPlatform piece).
+        /// The listed copter a newly connected one stands for (same id; else a new list entry), which takes over its link,
+        /// as AddNewCopterModelAndMarkersInDABAsync does for a known drone (Code_MultiPlatform piece).
         /// </summary>
         private Task<CopterModel> SelectEditingCopter(CopterModel copterModel)
         {
-            var showed = CollectionViewModel.FindShowedCopter(copterModel.CopterId);
-            if (showed == null)
+            var editing = CollectionViewModel.FindShowedCopter(copterModel.CopterId);
+            if (editing == null)
             {
-                CollectionViewModel.Collection.Add(copterModel);
-                showed = copterModel;
+                editing = new CopterModel(System.Threading.SynchronizationContext.Current) { CopterId = copterModel.CopterId, Name = copterModel.Name };
+                CollectionViewModel.Collection.Add(editing);
             }
-            return Task.FromResult(showed);
+            editing.ConnectParam = copterModel.ConnectParam;
+            editing.Copter = copterModel.Copter;
+            editing.RequestCopterID = copterModel.RequestCopterID;
+            editing.FSParamsCache = copterModel.FSParamsCache;
+            copterModel.Copter = null;
+            return Task.FromResult(editing);
         }
 
         // The targets of the vm2 piece's commands, declared nowhere; written from their names and the pieces beside them.

@@ -4,8 +4,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-using CustomControls;
-using PrireRa.IndustryToolDesktop.ViewModels;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace PrireRa.IndustryToolDesktop.Views

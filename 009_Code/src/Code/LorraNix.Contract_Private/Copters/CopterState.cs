@@ -56,5 +56,6 @@ namespace PrireRa.Copters
         SimFC,
         Rc_Ready,
         Fc_Ready,
+        InvalidWarningStatus,
     }
 }

@@ -1,8 +1,6 @@
 using PrireRa.CommercialServices.Models;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
-using PrireRa.IndustryToolDesktop.ViewModel.SimulateFlights.ViewModels;
-using System.Web.Script.Serialization;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;

@@ -286,6 +286,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _SelectionChangedCommand ?? (_SelectionChangedCommand = new RelayCommand<SelectionChangedEventArgs>((arg) =>
                 {
+                    OnCopterSelectionChanged(arg);
                 }));
             }
         }
@@ -307,7 +308,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _AddDroneCommand ?? (_AddDroneCommand = new RelayCommand<UIElement>((popup) =>
                 {
-
+                    AddNewCopterModelAndMarkersInDABAsync(popup);
                 }));
 
             }
@@ -319,7 +320,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _DeleteDroneCommand ?? (_DeleteDroneCommand = new RelayCommand(() =>
                 {
-
+                    DeleteEditingCopter();
                 }));
 
             }
@@ -331,7 +332,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _ConnectDroneCommand ?? (_ConnectDroneCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    OnConnectButtonClickedAsync(popup);
                 }));
 
             }
@@ -343,7 +344,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _DisconnectDroneCommand ?? (_DisconnectDroneCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    OnThreadDisConnectButtonClickedAsync(popup);
                 }));
 
             }
@@ -378,7 +379,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _PidSettingCommand ?? (_PidSettingCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    PIDSettingCmd.Execute(popup);
                 }));
 
             }
@@ -390,6 +391,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _UCloudSettingCommand ?? (_UCloudSettingCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
+                    OnSaveVideoFilefolderButtonClickedView(popup);
                 }));
             }
         }
@@ -400,6 +402,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _ConnectPrireRaServerCommand ?? (_ConnectPrireRaServerCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
+                    OnSavePictureFilefolderButtonClickedView(popup);
                 }));
 
             }

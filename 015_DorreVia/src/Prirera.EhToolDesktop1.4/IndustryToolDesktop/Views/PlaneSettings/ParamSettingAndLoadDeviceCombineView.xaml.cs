@@ -1,10 +1,7 @@
-using PrireRa.IndustryToolDesktop.Controls;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Project;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.SoftwareRegister.Framework;
-using PrireRa.SoftwareRegister.Framework.Libraries;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Controls;
