@@ -1,5 +1,16 @@
-// Stand-in for WPF's PresentationCore (Mono runs no WPF): lets a view model that holds a brush or an element load under Mono.
+// Stand-in for WPF's PresentationCore (Mono runs no WPF): lets a view model that holds a brush, and a way-line
+// collection with its map marker, load under Mono (types and the members they call only).
 [assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
+
+namespace System.Windows
+{
+    // the event type of an element's Loaded (raised by no visual tree here)
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class RoutedEventArgs : EventArgs
+    {
+    }
+}
 
 namespace System.Windows.Media
 {
@@ -17,8 +28,10 @@ namespace System.Windows.Media
         public Color Color { get; }
     }
 
-    // the way-line models draw their curves with path segments
-    public abstract class PathSegment
+    // what the map-marker factory (MarkUpdateHelper.CreateGmapMarker) builds its picture markers from
+    public enum Stretch { None, Fill, Uniform, UniformToFill }
+
+    public abstract class ImageSource
     {
     }
 
@@ -30,65 +43,56 @@ namespace System.Windows.Media
     }
 }
 
-namespace System.Windows
+namespace System.Windows.Media
 {
-    // the flight screen's view model holds an element (its side panel's placement target)
-    public class UIElement
+    // the path pieces a way-line collection hands the map (a collection's virtual method names it)
+    public abstract class PathSegment
     {
     }
+}
 
-    public class RoutedEventArgs : EventArgs
+namespace System.Windows
+{
+    public enum Visibility { Visible, Hidden, Collapsed }
+
+    // the element type the view models' commands take (login and firmware views) and a camera's video view field
+    public class UIElement : DependencyObject
     {
+        public Visibility Visibility { get; set; }
     }
 }
 
 namespace System.Windows.Input
 {
-    // the map view models' virtual handlers take these
-    public class KeyEventArgs : RoutedEventArgs
-    {
-    }
+    // a map control's drag button (a field of the map control the way-line collections name)
+    public enum MouseButton { Left, Middle, Right, XButton1, XButton2 }
 
-    public class MouseButtonEventArgs : RoutedEventArgs
-    {
-    }
+    // the input handlers the program's map control overrides name these
+    public class MouseEventArgs : RoutedEventArgs { }
+    public class MouseButtonEventArgs : MouseEventArgs { }
+    public class TouchEventArgs : RoutedEventArgs { }
+    public class StylusEventArgs : RoutedEventArgs { }
+    public class ManipulationStartingEventArgs : RoutedEventArgs { }
+    public class ManipulationStartedEventArgs : RoutedEventArgs { }
+    public class ManipulationDeltaEventArgs : RoutedEventArgs { }
+    public class ManipulationCompletedEventArgs : RoutedEventArgs { }
+}
 
-    public class TouchEventArgs : RoutedEventArgs
+namespace System.Windows.Media.Imaging
+{
+    public class BitmapImage : ImageSource
     {
-    }
+        public BitmapImage(Uri uriSource)
+        {
+            UriSource = uriSource;
+        }
 
-    // the map control's input handlers take these
-    public class MouseEventArgs : RoutedEventArgs
-    {
+        public Uri UriSource { get; }
     }
+}
 
-    public class StylusEventArgs : RoutedEventArgs
-    {
-    }
-
-    public class ManipulationStartingEventArgs : RoutedEventArgs
-    {
-    }
-
-    public class ManipulationStartedEventArgs : RoutedEventArgs
-    {
-    }
-
-    public class ManipulationDeltaEventArgs : RoutedEventArgs
-    {
-    }
-
-    public class ManipulationCompletedEventArgs : RoutedEventArgs
-    {
-    }
-
-    // the map control's drag button
-    public enum MouseButton
-    {
-        Left,
-        Middle,
-        Right,
-        XButton1,
-        XButton2,
-    }
+namespace System.Windows.Input
+{
+    // the map view models' key handler (a virtual method) takes it
+    public class KeyEventArgs : RoutedEventArgs { }
 }

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace PrireRa.IndustryToolDesktop.Views
 {
     /// <summary>
-    /// The PID dialog FlightControlViewModel2.PIDSettingCmd opens (written: the repo has no view for CopterPIDSettingViewModel).
+    /// PID 参数设置视图 (FlightControlViewModel2 shows it with a CopterPIDSettingViewModel)
     /// </summary>
     public partial class CopterPIDSettingView4 : UserControl
     {
