@@ -59,6 +59,12 @@ namespace System.Windows
     public class UIElement : DependencyObject
     {
         public Visibility Visibility { get; set; }
+
+        // the circle action unhooks its centre marker's input events when it starts circling
+        public event Input.MouseEventHandler MouseMove;
+        public event Input.MouseButtonEventHandler MouseLeftButtonDown, MouseLeftButtonUp;
+        public event EventHandler<Input.TouchEventArgs> TouchDown, TouchMove, TouchUp;
+        public event Input.StylusDownEventHandler PreviewStylusDown;
     }
 }
 
@@ -72,6 +78,10 @@ namespace System.Windows.Input
     public class MouseButtonEventArgs : MouseEventArgs { }
     public class TouchEventArgs : RoutedEventArgs { }
     public class StylusEventArgs : RoutedEventArgs { }
+    public class StylusDownEventArgs : RoutedEventArgs { }
+    public delegate void MouseEventHandler(object sender, MouseEventArgs e);
+    public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
+    public delegate void StylusDownEventHandler(object sender, StylusDownEventArgs e);
     public class ManipulationStartingEventArgs : RoutedEventArgs { }
     public class ManipulationStartedEventArgs : RoutedEventArgs { }
     public class ManipulationDeltaEventArgs : RoutedEventArgs { }

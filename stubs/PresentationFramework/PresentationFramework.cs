@@ -123,7 +123,7 @@ namespace System.Windows.Controls
     {
     }
 
-    // the flight screen's view model keeps a text box to hand the keyboard focus to
+    // a field of the circle simple action (CopterModel makes it)
     public class TextBox : Control
     {
     }

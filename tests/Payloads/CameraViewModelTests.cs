@@ -14,6 +14,7 @@ using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using StandInCamera = CameraDevice.Camera;
+using PrireRa.IndustryToolDesktop.Managers;
 using Xunit;
 
 namespace DorreVia.Tests.Payloads
@@ -69,8 +70,32 @@ namespace DorreVia.Tests.Payloads
         }
 
         [Fact]
+        public void SylanexZoomsInOverVisca()
+        {
+            using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
+            {
+                var vm = new SYLANEXZoomCameraControlViewModel(new UiContext(), new EHCopter.LoadDevice { SNCode = "0b0c5c26" });
+                vm.UdpSender.Connect("127.0.0.1", camera.ViscaPort, 0);
+                try
+                {
+                    vm.StartZoomInCommand.Execute(null);
+                    WaitFor(() => camera.Zoom == 2);
+                    Assert.Equal(2, camera.Zoom);
+                }
+                finally
+                {
+                    vm.UdpSender.Disconnect();
+                    Directory.Delete(camera.SdFolder, true);
+                }
+            }
+        }
+
+        [Fact]
         public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
         {
+            // the service list the camera asks whether the copter goes through a forwarding server (the local node is
+            // 127.0.0.1:14550; this copter is linked directly at 127.0.0.1:5250)
+            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
             if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
                 SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
@@ -82,24 +107,30 @@ namespace DorreVia.Tests.Payloads
                 var ui = new UiContext();
                 var vm = new LanZoomCamera(ui, new EHCopter.LoadDevice { SNCode = sn }, int.Parse(camera.HttpAddress.Split(':')[1]));
                 var copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false);
-                var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:14550" };
+                var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:5250" };
                 var downloads = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "downloads", sn);
                 try
                 {
                     Assert.True(await vm.TryInit(model, CancellationToken.None));
                     vm.TakePhotoToSDCommand.Execute(null);
                     WaitFor(() => Directory.GetFiles(camera.SdFolder).Length == 1);
+                    File.WriteAllText(Path.Combine(camera.SdFolder, "log.txt"), "not a photo or video");  // not listed
 
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.FileCollection.Count == 1 && vm.IsAllowedRequestFileCollection);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection);   // set again once the list is read
                     var item = vm.FileCollection.Single();
-                    Assert.Equal(Path.GetFileName(Directory.GetFiles(camera.SdFolder).Single()), item.Name);
+                    Assert.StartsWith("IMG_", item.Name);
                     Assert.False(item.IsExisted);
 
                     item.IsSelected = true;
                     vm.DownloadSelectedFilesCommand.Execute(null);
                     WaitFor(() => item.IsExisted);
-                    Assert.Equal(File.ReadAllBytes(Directory.GetFiles(camera.SdFolder).Single()), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(camera.SdFolder, item.Name)), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
+
+                    // listed again, the photo counts as downloaded (same time and size as on the card)
+                    vm.RefreshFileListCommand.Execute(null);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection);
+                    Assert.True(vm.FileCollection.Single().IsExisted);
                 }
                 finally
                 {

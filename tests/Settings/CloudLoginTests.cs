@@ -140,6 +140,7 @@ namespace DorreVia.Tests.Settings
             ReportUploadTests.SetSetting("_ServiceConfigListURL", _server.Root + "/servicelist");
             ConfigHelper.SaveKeyValue("username", "");
             ConfigHelper.SaveKeyValue("DataUrl", "");
+            ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // the service list's constructor reads it
             SimpleIoc.Default.Register<FeatureConfigBase>(() => new OfficialVersionFeatureConfig());
             SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
             SimpleIoc.Default.Register<LoginManager>();
@@ -161,6 +162,7 @@ namespace DorreVia.Tests.Settings
             Assert.False(logined);
             Assert.True(await WaitAsync(() => !Online(1)));
             Messenger.Default.Unregister(this);
+            services.SelectedConfig = services.LocalConfig; // the shared list back on the local node, which other tests read
             ReportUploadTests.SetSetting("_ServiceConfigListURL", "");
             ReportUploadTests.SetSetting("_DefaultConfigServerNo", ""); // the chosen service, which the service list would start on
         }
