@@ -127,6 +127,19 @@ namespace System.Windows.Controls
     public class TextBox : Control
     {
     }
+
+    // the flight screen's view model's commands take list boxes and their items
+    public class ListBox : Control
+    {
+    }
+
+    public class ListBoxItem : Control
+    {
+    }
+
+    public class SelectionChangedEventArgs : RoutedEventArgs
+    {
+    }
 }
 
 namespace System.Windows

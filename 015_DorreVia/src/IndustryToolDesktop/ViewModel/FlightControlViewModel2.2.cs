@@ -1,13 +1,8 @@
-using PrireRa.CopterAccessories.Models;
 using PrireRa.Copters;
-using PrireRa.Copters.Exceptions;
-using PrireRa.Core;
-using PrireRa.DataManager;
 using PrireRa.Geography;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.IndustryToolDesktop.Views.FlightControlViews;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using System;
@@ -108,6 +103,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         #region 飞行辅助
         //起飞
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void Takeoff(UIElement e)
         {
@@ -137,9 +133,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             await ret;
         }
+#endif
 
 
         //中止操控接管
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void CancelMissionAndControl()
         {
@@ -150,21 +148,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             await TaskEx.Delay(500);
             copter.ControlCancel();
         }
+#endif
 
-
-        //降落
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        async void Land()
-        {
-            var ety = SelectedCopterEty;
-
-            if (!ety.IsNonGPS)
-            {
-                var ret = await App.Current.MainWindow.ShowDialogForAskOptionAsync(App.LangMgr.GetResource("BeSureToLandHere"), ety);
-                if (ret == MessageBoxResult.None || ret == MessageBoxResult.Cancel) return;
-            }
-            await ety.Copter.LandAsync();
-        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void LandWithoutConfirm()
@@ -197,6 +182,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         //直接折返
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReturnToHomeDirectly()
         {
@@ -209,7 +195,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 return coord;
             });
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void SaveCurrentPositionAsFavWaypoint(FrameworkElement element)
         {
@@ -245,14 +233,17 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 Console.WriteLine((win2.DataContext as CollectionWaypointViewModel).FavWaypointName);
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void SetCh7Option7Mode()
         {
             var copter = SelectedCopterEty.Copter as EHCopter;
             await copter.SetModeAsync(EHCopter.Ch7ModeOptionToFlightMode(7));
         }
+#endif
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -272,11 +263,12 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 var copter = ety.Copter as EHCopter;
                 if (copter != null)
-                    copter.SetModeAsync(FlightMode.Guided);
+                    copter.SetModeAsync(FlightMode.GUIDED);
             }
         }
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReturnBack()
         {
@@ -284,6 +276,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (ety == null) return;
             await ety.Copter.ReturnBackAsync();
         }
+#endif
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void RepairWarning(FrameworkElement e)
@@ -353,7 +346,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             foreach (CopterModel et in e.AddedItems)
             {
-                if (et.Copter.IsUnlocked && et.Copter.State != Copters.Exceptions.WarningType.InvalidWarningStatus && et.Copter.Mode != FlightMode.WaitingToBeRestored)
+                if (et.Copter.IsUnlocked && et.Copter.State != CopterState.InvalidWarningStatus && et.Copter.Mode != FlightMode.WaitingToBeRestored)
                 {
                     ChangeHomeVisible(et, true);
                 }
@@ -390,6 +383,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void TakeoffWithModeSwitch(UIElement e)
         {
@@ -428,9 +422,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             await ret;
         }
+#endif
 
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReloadWayline(FrameworkElement e)
         {
@@ -452,7 +448,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             App.Current.MainWindow.ShowDialogForShowToast(item.Copter, $"重新加载航线成功", WindowType.Common, "", 0, 0, "", TimeSpan.FromSeconds(3));
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void RestoreWayline(FrameworkElement e)
         {
@@ -470,7 +468,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (!b)
                 App.Current.MainWindow.ShowDialogForShowToast(item.Copter, $"恢复原来的航线失败", WindowType.Common, "", 0, 0, "", TimeSpan.FromSeconds(3));
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void ShowPresetActionMenu(FrameworkElement element)
         {
@@ -486,8 +486,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 IsOpenPopup = true;
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void ShowPresetActionMenuForItem(FrameworkElement element)
         {
@@ -503,8 +505,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 IsOpenPopup = true;
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void CirclePatrol(FrameworkElement element)
         {
@@ -521,7 +525,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
 
         }
+#endif
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void StartSweepAndSpraySimulation(FrameworkElement element)
         {
@@ -538,6 +544,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 PrireRaMessageBox.Show("开始任务模拟失败", "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
             }
         }
+#endif
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -615,6 +622,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         //投送栓
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void TransferPin(NewNameChangedEventArgs e)
         {
@@ -638,8 +646,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 PrireRaMessageBox.Show(ex.ToString(), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReadCraftModel()
         {
@@ -650,6 +660,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             float speed = 8f;
             var ret = await c.GetCraftModel(out idx, out speed);
         }
+#endif
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void CloseImportWayLinePopup()
@@ -659,6 +670,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 et.IsShowImportWayLinePopup = false;
         }
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ImportWayLine(WayLine srcWayLine)
         {
@@ -674,8 +686,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 await copter.Import(fp);
             }
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReadWayLinePoolFromCopter()
         {
@@ -692,8 +706,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             var n = new WayLinePool2();
             await n.RequestAsync(copter);
         }
+#endif
 
 
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ClearLastExceptionAndCancel(UIElement e)
         {
@@ -736,5 +752,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 PrireRaMessageBox.Show(ex.ToString(), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
             }
         }
+#endif
     }
 }

@@ -1,21 +1,9 @@
-using PrireRa.CommericalServices.SQLiteDataAccess.Entity;
-using PrireRa.CommericalServices.ViewModels;
 using PrireRa.Copters;
-using PrireRa.Copters.Connectors;
-using PrireRa.Copters.Entity;
-using PrireRa.IndustryToolDesktop.Commands;
-using PrireRa.IndustryToolDesktop.Common;
 using PrireRa.IndustryToolDesktop.Converters;
-using PrireRa.IndustryToolDesktop.Enums;
-using PrireRa.IndustryToolDesktop.Extensions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Messengers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Resources.Language;
-using PrireRa.IndustryToolDesktop.Utilities;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.Overseas.Common.SDK.CommImpl.Copter.Business;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using GalaSoft.MvvmLight.Command;
@@ -41,7 +29,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     /// <summary>
     /// 飞行控制
     /// </summary>
-    public class FlightControlViewModel2 : MapAndCopterRefViewModelBase2
+    public partial class FlightControlViewModel2 : MapAndCopterRefViewModelBase2
     {
         /// <summary>
         /// 新增GO折线
@@ -59,16 +47,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// 记录最近一次UI操作时间
         /// </summary>
         private DateTime _preUiOperationTime = new DateTime(1970, 1, 1);
-
-        /// <summary>
-        /// 飞机引用
-        /// </summary>
-        public CopterModel SelectedCopterEty { get; set; }
-
-        /// <summary>
-        /// 待设置GO参数的列表
-        /// </summary>
-        public IList SelectedCopterEties { get; set; }
 
         PrireRa.IndustryToolDesktop.Models.WayLine _SelectedWayLine;
         /// <summary>
@@ -105,14 +83,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 container.Name = App.LangMgr.GetResource("fightcontrol_copter_simulate");
             }
-            container.Adaptation = viewModel.IsPX4 ? AdaptationType.PX4 : AdaptationType.EH;
+            container.Adaptation = viewModel.IsPX4 ? AdaptationType.PX4 : AdaptationType.PRIRERA;
             container.MissionQueueManager = new MissionQueueManager();
             //exam work
             container.RequestCopterID = viewModel.RequestCopterID;
             //ptz set
             var svm = SimpleIoc.Default.GetInstance<SoftwareSettingViewModel>();
-            container.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = svm.EnabledPTZYawAutoMiddle == LanguageHelper.LanguageDic[PrireRa.IndustryToolDesktop.Resources.Language.CodeKeys.LEC_ENABLED];
-            container.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = svm.EnabledPTZPitchAutoMiddle == LanguageHelper.LanguageDic[PrireRa.IndustryToolDesktop.Resources.Language.CodeKeys.LEC_ENABLED];
+            container.ImageViewModel.IsPTZYawSliderAutoResetToMiddle = svm.EnabledPTZYawAutoMiddle == "Y";
+            container.ImageViewModel.IsPTZPitchSliderAutoResetToMiddle = svm.EnabledPTZPitchAutoMiddle == "Y";
             return container;
         }
 
@@ -151,30 +129,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             copterModel.CopterColor = ccs?.GetNext();
         }
 
-        /// <summary>
-        /// 释放资源
-        /// </summary>
-        /// <param name="copterModel"></param>
-        /// <param name="bCloseUploaders"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async Task DisposeCopterModel(CopterModel copterModel, bool bCloseUploaders = false)
-        {
-            await Task.Run(() =>
-            {
-                if (bCloseUploaders)
-                {
-                    copterModel.UCloudReportUploader.EndProcess();
-                    copterModel.PrireRaServerReportUploader.EndProcess();
-                }
-                if (copterModel != null)
-                {
-                    //audio
-                    VoiceHelper.StopPlayIfNeeded(copterModel, true);
-
-                    copterModel.DisposeAsyncServicesAsync().Wait();
-                }
-            });
-        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async Task RemoveFromCollection(IEnumerable<CopterModel> listToRemove)
         {
@@ -185,7 +139,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     foreach (var copterModel in listToRemove)
                     {
                         //clear mission
-                        copterModel.MissionQueueManager?.ClearAll();
+                        copterModel.MissionQueueManager?.AllMissions?.Clear();
                         //remove
                         var i = CollectionViewModel.Collection.IndexOf(copterModel);
                         if (i >= 0)
@@ -297,19 +251,21 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
                     SizeToContent = SizeToContent.WidthAndHeight,
                 };
+                Task<bool> applying = null;
                 RoutedEventHandler onLoaded = (s, e) =>
                 {
-                    lgnMgr.ApplyOperationLevelAccessRule(copterModel.RequestCopterID, opLevel, 60);
+                    applying = PRIRERADispatcherServerHelper.ApplyControlAsync(copterModel, opLevel);
                 };
                 EventHandler onClosed = (o, e) =>
                 {
-                    copterModel.CopterCache.CopterStatus.AppliedOperationLevel = bAppliedControl = lgnMgr.IsOperationAllowed(copterModel.RequestCopterID);
+                    bAppliedControl = applying != null && applying.Status == TaskStatus.RanToCompletion && applying.Result;
                     if (bAppliedControl == false)
                     {
-                        lgnMgr.CancelApplyingOperationLevelAccessRule(copterModel.RequestCopterID);
+                        PRIRERADispatcherServerHelper.GiveUpControlAsync(copterModel);
                     }
                     else if (copterModel != null)
                     {
+                        copterModel.ControlledLevel = opLevel;
                         VoiceHelper.VoiceAppliedControlRight(copterModel);
                     }
                 };
@@ -414,22 +370,22 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         if (!(copterModel.Copter is CopterImplSharedPart copter))
                         {
-                            base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.LDSM_CONNECT_DEVICE_FIRST]);
+                            PrireRaMessageBox.Show(App.LangMgr.GetResource("LDSM_CONNECT_DEVICE_FIRST"));
                             return;
                         }
 
                         if (!copter.IsPosValid)
                         {
-                            base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.LDSM_GPS_INVALID]);
+                            PrireRaMessageBox.Show(App.LangMgr.GetResource("LDSM_GPS_INVALID"));
                             return;
                         }
 
                         MapView.Position = copterModel.CopterMapContext.CopterMarker.Position;
-                        base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.LDSM_EN_GPS_LOCATE_TIP]);
+                        PrireRaMessageBox.Show(App.LangMgr.GetResource("LDSM_EN_GPS_LOCATE_TIP"));
                     }
                     else
                     {
-                        base.DialogService.ShowAutoClosingMessageBox(LanguageHelper.LanguageDic[CodeKeys.ONLY_ONE_COPTER]);
+                        PrireRaMessageBox.Show(App.LangMgr.GetResource("ONLY_ONE_COPTER"));
                     }
                 }, false));
             }
@@ -579,10 +535,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         return true;
                     }
                     return copter.IsUnlocked &&
-                        copter.Mode != FlightMode.Land &&
+                        copter.Mode != FlightMode.LAND &&
                         copter.Mode != FlightMode.Record &&
                         copter.Mode != FlightMode.Home &&
-                        copter.Mode != FlightMode.CirclePoint &&
+                        copter.Mode != FlightMode.CIRCLE &&
                         copter.Mode != FlightMode.PrecLand;
                 }
             }
@@ -672,7 +628,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     RunOnUIThread(() =>
                     {
-                        copterModel.CollectionChanged = CollectionChanged;
                         InitCopterModel(copterModel);
                     }, false);
                 }
@@ -684,7 +639,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     RunOnUIThread(() =>
                     {
-                        DisposeCopterModel(copterModel).Wait();
+                        DisposeCopterModel(copterModel, false).Wait();
                     }, false);
                 }
             }
@@ -741,48 +696,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void OnStopToPlaybackCopter(StopToPlayBackCopterMvvmMsg msg)
         {
-            await DisposeCopterModel(msg.CopterModel);
+            await DisposeCopterModel(msg.CopterModel, false);
             CollectionViewModel.Collection.Remove(msg.CopterModel);
-        }
-
-        /// <summary>
-        /// 网络状态改变
-        /// </summary>
-        /// <param name="msg"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private async void OnLoginStateChanged(LoginStateChangedMvvmMsg msg)
-        {
-            //特别注意，msg为null有两种情况，网络不通或者退出登录
-            bool bIsOfflineForInternet = msg?.MsgType == LoginStateChangedMsgType.OfflineForInternet &&
-                msg?.Result == null;
-            var logoutState = bIsOfflineForInternet ? CopterLoginStateTypes.OfflineForInternet : CopterLoginStateTypes.Offline;
-            bool bCanRemoveCopter = bIsOfflineForInternet == false ||
-                msg?.Result?.SelectedItemModeCopterEty?.LoginState == CopterLoginStateTypes.Offline;
-            foreach (var copterModel in CollectionViewModel.Collection)
-            {
-                //此飞机在线
-                if (copterModel.IsOnline)
-                {
-                    copterModel.LoginState = logoutState;
-                }
-            }
-            if (bCanRemoveCopter)
-            {
-                //断线了清空并置灰列表
-                List<CopterModel> toRemove = new List<CopterModel>();
-                foreach (var copter in CollectionViewModel.Collection)
-                {
-                    if (copter.Copter is FakeCopter == false && copter.Copter is CopterControl == false)
-                    {
-                        toRemove.Add(copter);
-                    }
-                }
-                await RemoveFromCollection(toRemove);
-                if (bIsOfflineForInternet == false)
-                {
-                    ReportStorageManager.ClearAllUploaderQueue();
-                }
-            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -4,39 +4,14 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using PrireRa.IndustryToolDesktop.Actions;
-using PrireRa.IndustryToolDesktop.Exceptions;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Infrastructure.ExceptionCaptures.Boundaries;
-using PrireRa.IndustryToolDesktop.Infrastructure.Helpers;
-using PrireRa.IndustryToolDesktop.Infrastructure.MapViewModels.Boundaries;
-using PrireRa.IndustryToolDesktop.Infrastructure.MapViewModels.Boundaries.Models;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Managers.Extensions;
-using PrireRa.IndustryToolDesktop.Messages;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.Boundaries;
-using PrireRa.IndustryToolDesktop.Models.Extensions;
-using PrireRa.IndustryToolDesktop.Models.Helpers;
-using PrireRa.IndustryToolDesktop.Models.Maps;
-using PrireRa.IndustryToolDesktop.Models.Maps.Boundaries;
-using PrireRa.IndustryToolDesktop.Models.WayLines;
-using PrireRa.IndustryToolDesktop.Models.WayLines.Adapters;
-using PrireRa.IndustryToolDesktop.Models.WayLines.Boundaries;
-using PrireRa.IndustryToolDesktop.Plans;
-using PrireRa.IndustryToolDesktop.Services;
-using PrireRa.IndustryToolDesktop.Services.MapViewModels;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRa.IndustryToolDesktop.Views.MapViewModels;
-using PrireRa.IndustryToolDesktop.Views.UcCollectionOfGalreRen;
-using PrireRa.IndustryToolDesktop.Views.UcCollectionOfGalreRen.Dtos;
-using PrireRa.IndustryToolDesktop.Views.UserControls;
-using PrireRa.IndustryToolDesktop.Views.UserControls.MapViewModels;
-using PrireRaGcsSdkContract;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using GMap.NET;
-using MissionPlanner.Controls.PreFlight;
 using Newtonsoft.Json;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
@@ -110,7 +85,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                     var result = await copterOnly.ReadMissionListAsync();
 
-                    if (result.Type == PrireRa.Copters.MissionReadWriteResultType.OK)
+                    if (result.Type == PrireRa.Copters.MissionReadWriteResultType.Succeeded)
                     {
                         this.actionList = this.actionList ?? SimpleIoc.Default.GetInstance<ActionList>();
 

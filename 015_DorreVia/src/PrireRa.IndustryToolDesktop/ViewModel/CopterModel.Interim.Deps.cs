@@ -33,6 +33,13 @@ namespace PrireRa.IndustryToolDesktop.Helpers
         public static void VoiceBMSError(this CopterModel copterModel, string content) { }
         public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
         public static void VoiceUnlockReport(this CopterModel copterModel) { }
+        // FlightControlViewModel2 (issue 13)
+        public static void VoiceDisconnected(this CopterModel copterModel) { }
+        public static void VoiceCommandModeNeedAltitudeThan(this CopterModel copterModel, int alt) { }
+        public static void VoiceNormalReport(this CopterModel copterModel, bool bAtOnce = false) { }
+        public static void VoiceFailSafeErrorIfNeeded(this CopterModel copterModel) { }
+        public static void VoiceAppliedControlRight(this CopterModel copterModel) { }
+        public static void VoiceConnectionIsReinstated() { }
     }
 }
 
@@ -44,6 +51,12 @@ namespace PrireRa.IndustryToolDesktop.Models
         public GeoGuardMonitor(CopterModel copterModel) { }
         public bool IsEnabled { get; set; }
         public bool IsInNoFly { get; set; }
+        // FlightControlViewModel2 (issue 13): pausing a guided flight at the fence
+        public bool IsPaused { get; private set; }
+        public Task PasueAsync() { IsPaused = true; return Task.CompletedTask; }
+        public void Continue() { IsPaused = false; }
+        public bool IsInArea(GMap.NET.PointLatLng point) => false;
+        public bool FixFlyToPoint(GMap.NET.PointLatLng point, out GMap.NET.PointLatLng fixedPoint) { fixedPoint = point; return false; }
     }
 
     public class PinpointShape : UserControl { }

@@ -58,5 +58,16 @@ namespace PrireRa.Copters
         AF05_L,
         GogglesSurvey_Payload,
         Q纯电系列,
+        // names 015's FlightControlViewModel2 uses (issue 13)
+        AT4N,
+        AV230,
+        E600,
+        Z30,
+        Z50,
+        TM_30,
+        TM_30R,
+        TMP_30B,
+        TMP_30Z,
+        VTOL_15,
     }
 }

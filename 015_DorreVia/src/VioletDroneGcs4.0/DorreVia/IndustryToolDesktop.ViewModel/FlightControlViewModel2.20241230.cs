@@ -1,15 +1,11 @@
 using CommonServiceLocator;
 using PrireRa.Copters;
-using PrireRa.Gis;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Messages;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Translates;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight.CommandWpf;
-using IronPython.Runtime;
 using Microsoft.Win32;
 using MissionPlanner.Utilities;
 using System;
@@ -42,7 +38,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                   (copterImpl.CopterType == PrireRaCopterType.EH216) ||
                   (copterImpl.CopterType == PrireRaCopterType.AV230)))
                 {
-                    await copterImpl.PauseGuidedAsync();
+                    if (copterImpl is EHCopter eh) await eh.PauseGuidedAsync();
                     copter.MissionQueueManager?.StopMonitor();
                 }
                 else
@@ -61,7 +57,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             CopterModel copter = SelectedCopterEty;
             if (copter != null && copter.Copter is CopterImplSharedPart copterImpl)
             {
-                await copterImpl.ContinueGuidedAsync();
+                if (copterImpl is EHCopter eh) await eh.ContinueGuidedAsync();
             }
         }
 

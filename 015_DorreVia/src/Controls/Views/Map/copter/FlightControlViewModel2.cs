@@ -1,33 +1,21 @@
-using PrireRa.CaihongDesktopCore.PrireRaStudyLibrary;
-using PrireRa.CaihongDesktopCore.ViewModel;
+using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
-using PrireRa.CopterModel.Scenes;
 using PrireRa.IndustryToolDesktop.Actions;
-using PrireRa.IndustryToolDesktop.Controls.IndoorNav;
-using PrireRa.IndustryToolDesktop.Dal;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.ISP;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Utilities;
 using PrireRa.IndustryToolDesktop.Views;
-using PrireRaSdk.Copters;
 using GalaSoft.MvvmLight.Command;
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using NLog.Fluent;
-using PreSupport;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using PrireRa.CaihongDesktopCore;
 using CommonServiceLocator;
 using System.Windows.Controls;
-using PreSupport.Msg;
-using LoggingSystem;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.ViewModel.Admin;
-using PrireRa.IndustryToolDesktop.Actions.ActionQueue;
+using FlightMode = PrireRa.Copters.FlightMode;
 
 namespace PrireRa.IndustryToolDesktop.ViewModel
 {
@@ -95,7 +83,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                             {
                                 if (!(dstWayLine.SubItems[i] is MissionEx mission))
                                     continue;
-                                if (mission.Command == PrireRaCustomCopterCmd.NAV_SCENE)
+                                if (mission.Command == FlightCommand.NAV_SCENE)
                                 {
                                     dstWayLine.SubItems.RemoveAt(i);//过滤掉原地旋转
                                 }
@@ -207,7 +195,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     if (bFoceToRestart || queueManager.WorkResult != WorkResult.Canceled//未手动停止时，需要强制重启航线
                         || isCopterHaveLocked//新飞控，上锁时
-                        || isOldFCS && (copter.State == FlyState.Rc_Ready || copter.State == FlyState.Fc_Ready))//老飞控，锁定时
+                        || isOldFCS && (copter.State == CopterState.Rc_Ready || copter.State == CopterState.Fc_Ready))//老飞控，锁定时
                     {
                         bool result = await TrySetFSParam(copterModel, "WP_RESTART", 1f);
                         if (result)

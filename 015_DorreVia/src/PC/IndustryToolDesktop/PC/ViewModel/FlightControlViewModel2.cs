@@ -73,65 +73,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             }
         }
-
-
-        protected override  async Task TakeOff(float alitude)
-        {
-            CopterModel copterModel;
-            if (this._SelectedCopterEties != null && this._SelectedCopterEties.Count >= 2)
-            {
-                var copters = this._SelectedCopterEties.Cast<CopterModel>().ToList();
-                copterModel = MessageBoxForManyCopter(copters, (items) =>
-                {
-                    LoginManager.UploadFlightPlanThenExcuteAsync(items);
-                });
-            }
-            else
-            {
-                try
-                {
-                    copterModel = this.SelectedCopterEty;
-                    Visibility visibility = Visibility.Visible;
-                    if (this.ShowDoNotUpLoadFileCheckBox)
-                        visibility = Visibility.Collapsed;
-                    ReloadAndUploadFileWindow reloadAndUploadFileWindow = new ReloadAndUploadFileWindow();
-                    XmlDataModel xmlDataModel = new XmlDataModel();
-                    FileSelection fileSelection = new FileSelection();
-                    if (visibility != Visibility.Visible)
-                    {
-                        fileSelection.IsChecked = true;
-                        fileSelection.IsEnabled = false;
-                    }
-                    xmlDataModel.Name = "testName";
-                    xmlDataModel.Childs = new List<XmlDataModel>
-                        {
-                            new XmlDataModel
-                            {
-                                Name = "testChild",
-                                Childs = new List<XmlDataModel>()
-                            }
-                        };
-                    fileSelection.PrireRaFileNode = xmlDataModel;
-                    if (copterModel.WayLine.Export(this.MapView, $" {this.SelectedCopterEty.SerialNumber} ", fileSelection))
-                        this.SelectedCopterEty.CurrentState = CopterStateType.WaitForUploadMissionStateJson;
-                    this.SelectedCopterEty.CurrentState = CopterStateType.WaitForUploadMissionSucceedStateJson;
-                }
-                catch (ArgumentNullException)
-                {
-                    App.LangMgr.ShowErrorMessageBox(App.LangMgr.GetResource("KeyWarningCheckFlightPlan"), App.WinMain);
-                }
-                copterModel = this.CheckFlyingMissionValid(this.SelectedCopterEty);
-                if (copterModel == null)
-                    return;
-                bool? result1 = this.ShowWinToExecuteWithSlider(copterModel, null);
-                bool flag1 = true;
-                if (result1.GetValueOrDefault() == flag1 && result1.HasValue && await copterModel.TakeOff(alitude))
-                {
-                    await this.UploadFlyingMissionThenExcute(copterModel);
-                }
-            }
-        }
-
         /// <summary>
         /// 设置为降落
         /// </summary>
@@ -345,6 +286,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _SelectionChangedCommand ?? (_SelectionChangedCommand = new RelayCommand<SelectionChangedEventArgs>((arg) =>
                 {
+                    OnCopterSelectionChanged(arg);
                 }));
             }
         }
@@ -366,7 +308,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _AddDroneCommand ?? (_AddDroneCommand = new RelayCommand<UIElement>((popup) =>
                 {
-
+                    AddNewCopterModelAndMarkersInDABAsync(popup);
                 }));
 
             }
@@ -378,7 +320,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _DeleteDroneCommand ?? (_DeleteDroneCommand = new RelayCommand(() =>
                 {
-
+                    DeleteEditingCopter();
                 }));
 
             }
@@ -390,7 +332,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _ConnectDroneCommand ?? (_ConnectDroneCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    OnConnectButtonClickedAsync(popup);
                 }));
 
             }
@@ -402,7 +344,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _DisconnectDroneCommand ?? (_DisconnectDroneCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    OnThreadDisConnectButtonClickedAsync(popup);
                 }));
 
             }
@@ -437,7 +379,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _PidSettingCommand ?? (_PidSettingCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    PIDSettingCmd.Execute(popup);
                 }));
 
             }
@@ -449,6 +391,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _UCloudSettingCommand ?? (_UCloudSettingCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
+                    OnSaveVideoFilefolderButtonClickedView(popup);
                 }));
             }
         }
@@ -459,6 +402,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _ConnectPrireRaServerCommand ?? (_ConnectPrireRaServerCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
+                    OnSavePictureFilefolderButtonClickedView(popup);
                 }));
 
             }
@@ -544,7 +488,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (copterMapContext.TrailFromHomeToFirstGoToWp == null)
             {
                 copterMapContext.TrailFromHomeToFirstGoToWp = MarkUpdateHelper.CreateGmapRoute(MapView,PointLatLng.Empty,PointLatLng.Empty, LINE_BRUSH
-                    ,width: 2);
+                    ,routeThickness: 2);
                 if (copterMapContext.TrailFromHomeToFirstGoToWp!=null)
                 {
                     var shp = copterMapContext.TrailFromHomeToFirstGoToWp.Shape as Path;
