@@ -75,6 +75,8 @@ namespace DorreVia.Tests.Payloads
                 SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
                 SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
+            var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
+            services.SelectedConfig = services.LocalConfig; // on the LAN: the cloud login test leaves its relay node (127.0.0.1:14550) chosen
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it
             using (var camera = new StandInCamera(5252, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
