@@ -58,6 +58,16 @@ namespace DorreVia.Tests.Desktop
         }
 
         [Fact]
+        public void KeyEntryRefusesAKeyNotOf32CharactersWithoutAskingTheServer()
+        {
+            var startViewModel = new StartViewModel { Key = "0123456789ABCDEF" };
+            startViewModel.SubmitCommand.Execute(null);
+            Assert.Equal(PrireRa.SoftwareRegister.Framework.RegisterErrorCode.KeyFormatError, startViewModel.ErrorCode);
+            Assert.True(startViewModel.IsKeyNotEmpty);
+            Assert.False(startViewModel.IsRegistering);
+        }
+
+        [Fact]
         public void LocatorResolvesTheViewModelsThatLoadWithoutWpf()
         {
             var result = RunInOwnDomain(() =>
