@@ -1,4 +1,3 @@
-using PrireRa.AircraftChecking.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,10 +81,10 @@ namespace PrireRa.IndustryToolDesktop.Models
                 {
                     case PrireRa.Copters.PrireRaCopterType.E216:
                         if (!(this.CopterEty.Copter as PrireRa.Copters.CopterImplSharedPart).IsNewFCS)
-                            path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Config", EhStrConversion.GetStrFromJus(0x1D04A));
+                            path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Config", "E216ParamsChecking.csv");
                         break;
                     case PrireRa.Copters.PrireRaCopterType.E386:
-                        path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Config", EhStrConversion.GetStrFromJus(0x1D01E));
+                        path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Config", "E386ParamsChecking.csv");
                         break;
                 }
 
@@ -102,11 +101,11 @@ namespace PrireRa.IndustryToolDesktop.Models
 
                             try
                             {
-                                if (items[1] == EhStrConversion.GetStrFromJus(0xCEA) || items[1] == EhStrConversion.GetStrFromJus(0xCF0))
+                                if (items[1] == nameof(CheckParamType.Fix) || items[1] == nameof(CheckParamType.Range))
                                 {
                                     SubCheckingImteModel subItem = new SubCheckingImteModel();
                                     subItem.Name = items[0];
-                                    subItem.CheckType = (items[1] == EhStrConversion.GetStrFromJus(0xCF0)) ? CheckParamType.Range : CheckParamType.Fix;
+                                    subItem.CheckType = (items[1] == nameof(CheckParamType.Range)) ? CheckParamType.Range : CheckParamType.Fix;
                                     subItem.FixValues = new List<float>() { items[2] == string.Empty ? 0 : float.Parse(items[2]) };
                                     subItem.MinValue = float.TryParse(items[3], out var val) ? val : default;
                                     subItem.MaxValue = float.TryParse(items[4], out val) ? val : default;

@@ -58,5 +58,6 @@ namespace PrireRa.Copters
         AF05_L,
         GogglesSurvey_Payload,
         Q纯电系列,
+        E216, E386, // ParamsCheckingItemModel picks the parameter list to check by these
     }
 }

@@ -1,18 +1,9 @@
-using PrireRa.CommericalServices.SQLiteDataAccess.Dao;
-using PrireRa.CommercialServices.Clients.Interfaces.Services;
-using PrireRa.Core;
-using PrireRa.Core.Config;
-using PrireRa.EHSdk_Private.Interface;
-using PrireRa.EhViewModelBase.SettingVM;
 using PrireRa.IndustryToolDesktop.Helpers;
-using PrireRa.IndustryToolDesktop.Resources;
-using PrireRa.IndustryToolDesktop.ViewModels;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using SkipNightModel = PrireRa.Core.Config.SkipNightModel;
 
 namespace PrireRa.IndustryToolDesktop.Views
 {
