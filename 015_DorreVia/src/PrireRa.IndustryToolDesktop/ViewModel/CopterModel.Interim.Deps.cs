@@ -32,20 +32,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class WifiDisconnectedMvvmMsg { }
 }
 
-namespace PrireRa.IndustryToolDesktop.Helpers
-{
-    // VoiceHelper.cs (pelrilor/…/Helpers): its texts are obfuscator lookups and it reads FlightMode names 009 lacks
-    public static class VoiceHelper
-    {
-        private static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker gsk;
-        public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker => gsk ?? (gsk = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker());
-        public static void VoiceModeChanged(this CopterModel copterModel) { }
-        public static void VoiceBMSError(this CopterModel copterModel, string content) { }
-        public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
-        public static void VoiceUnlockReport(this CopterModel copterModel) { }
-    }
-}
-
 namespace PrireRa.IndustryToolDesktop.Models
 {
 

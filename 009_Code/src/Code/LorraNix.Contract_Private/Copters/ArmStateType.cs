@@ -8,7 +8,9 @@ namespace PrireRa.Copters
         DISARMED,
         ARM_NORMAL,
         ARM_ALTITUDE,
+        ReadyToUnlock, // VoiceHelper (015) speaks these three
         Lock = DISARMED,
+        Locked = DISARMED,
         Unlocked = ARM_NORMAL
     }
 

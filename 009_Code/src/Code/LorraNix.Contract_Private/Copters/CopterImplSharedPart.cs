@@ -137,6 +137,7 @@ namespace PrireRa.Copters
         public ILocation HomeLocation { get => _homeLocation; protected set => Set(ref _homeLocation, value); }
         public ArmStateType ArmState { get => _armState; protected set => Set(ref _armState, value); }
         public FailSafeType FailSafeType { get => _failSafeType; protected set => Set(ref _failSafeType, value); }
+        public bool FailSafe => FailSafeType != FailSafeType.None;
         public bool IsPosValid => IsGpsAccurate;
 
         /// <summary>

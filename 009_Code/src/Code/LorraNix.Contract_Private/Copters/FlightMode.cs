@@ -102,5 +102,11 @@ namespace PrireRa.Copters
         EH216_LOITER_MODE,
         EH216_RETURN_HOME_MODE,
         EH216_GotoWPMode,
+        // the EH flight controller's modes VoiceHelper (015) speaks
+        Standby = STANDBY,
+        HangPutPointMode = 1100, XY_Pointing, XY_Optface, VSpeedControl, XY_VSpeed, XY_VPoint, HOLD_ALT_Mode, XY_HoldAlt,
+        XY_HoldAltPointsMode, PhotoMode, PT_Move, OverLookMode, GimbalOverlook, AG_Rotate, AG_HoldAlt, XY_HoldAltPointsMode1,
+        USERMode, AG_Leader, XY_Leader, AG_Move, AG_Water, HangLandReady, LandReady, HangPutLanding, auto_power_off,
+        HangLoadReady, HangLoading, HangLoadReadyError, HangLoadReadyOk, HangLoadLifting, HangLoadLiftingOk, HangLoadReadyBreak,
     }
 }

@@ -98,7 +98,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 if ((nowTime - _preVoiceDisconnected).TotalSeconds > 8)
                 {
                     _preVoiceDisconnected = nowTime;
-                    Speaker.Speak(App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86300)), VoicePriority.Low);
+                    Speaker.Speak(App.LangMgr.GetResource("Voice_Disconnected"), VoicePriority.Low);
                 }
             }
         }
@@ -109,7 +109,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             if (false == copterModel.IsDisabledVoice)
             {
                 Speaker.Speak(
-                    string.Format(App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86332)), alt),
+                    string.Format(App.LangMgr.GetResource("Voice_CommandModeNeedAltitudeThan"), alt),
                     VoicePriority.High);
             }
         }
@@ -169,9 +169,9 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
             var msg = string.Format(
                 App.LangMgr.GetResource(
-                    _isNormalReportIncludeVolit ? fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86392) : fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86364)), 
+                    _isNormalReportIncludeVolit ? "Voice_NormalReportWithVoltage" : "Voice_NormalReport"), 
                 ((ILocation) copterModel.Copter)
-                .Altitude.ToString(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86418)), ((ICopterStatus) copterModel.Copter)
+                .Altitude.ToString("0.0"), ((ICopterStatus) copterModel.Copter)
                 .PowerBattery.BatteryPer, 
                 ((ICopterStatus) copterModel.Copter)
                 .PowerBattery.Voltage); 
@@ -189,7 +189,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             }
             var priority = VoicePriority.Normal;
 
-            var prefixMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86428));
+            var prefixMsg = App.LangMgr.GetResource("Voice_ModeChanged");
 
             string modeMsg;
             switch (copterModel.Copter.Mode)
@@ -197,82 +197,82 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 case FlightMode.HangPutPointMode:
                 case FlightMode.XY_Pointing:
                 case FlightMode.XY_Optface:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86456));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_Pointing");
                     break;
                 case FlightMode.VSpeedControl:
                 case FlightMode.XY_VSpeed:
                 case FlightMode.XY_VPoint:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86496));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_VSpeedControl");
                     break;
                 case FlightMode.HOLD_ALT_Mode:
                 case FlightMode.XY_HoldAlt:
                 case FlightMode.XY_HoldAltPointsMode:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86530));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HoldAlt");
                     break;
                 case FlightMode.PhotoMode:
                 case FlightMode.PT_Move:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86568));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_Photo");
                     break;
                 case FlightMode.OverLookMode:
                 case FlightMode.GimbalOverlook:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86602));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_OverLook");
                     break;
                 case FlightMode.AG_Rotate:
                 case FlightMode.AG_HoldAlt:
                 case FlightMode.XY_HoldAltPointsMode1:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86640));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_Rotate");
                     break;
                 case FlightMode.USERMode:
                 case FlightMode.AG_Leader:
                 case FlightMode.XY_Leader:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86672));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_User");
                     break;
                 case FlightMode.AG_Move:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86716));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_Move");
                     break;
                 case FlightMode.AG_Water:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86756));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_Water");
                     break;
                 case FlightMode.Standby: 
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86796));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_Standby");
                     break;
                 case FlightMode.HangLandReady:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86838));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLandReady");
                     break;
                 case FlightMode.LandReady:
                 case FlightMode.Landing:
                 case FlightMode.HangPutLanding:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86880));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_Landing");
                     break;
                 case FlightMode.auto_power_off:
-                    modeMsg = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86918);
+                    modeMsg = "Auto power off";
                     break;
                 case FlightMode.HangLoadReady:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86942));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLoadReady");
                     break;
                 case FlightMode.HangLoading:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(86982));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLoading");
                     break;
                 case FlightMode.HangLoadReadyError:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87018));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLoadReadyError");
                     break;
                 case FlightMode.HangLoadReadyOk:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87058));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLoadReadyOk");
                     break;
                 case FlightMode.HangLoadLifting:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87092));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLoadLifting");
                     break;
                 case FlightMode.HangLoadLiftingOk:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87138));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLoadLiftingOk");
                     break;
                 case FlightMode.HangLoadReadyBreak:
-                    modeMsg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87182));
+                    modeMsg = App.LangMgr.GetResource("Voice_Mode_HangLoadReadyBreak");
                     break;
                 default:
                     modeMsg = copterModel.Copter.Mode.ToString();
                     break;
             }
-            var msg = prefixMsg + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(5850) + modeMsg;
+            var msg = prefixMsg + ": " + modeMsg;
             Speaker.Speak(msg, priority);
         }
 
@@ -297,7 +297,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                     _preVoiceFailSafeTime = nowTime;
                     var priority = VoicePriority.Normal;
 
-                    var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87224));
+                    var msg = App.LangMgr.GetResource("Voice_FailSafe");
                     Speaker.Speak(msg, priority);
                 }
             }
@@ -306,7 +306,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 _vibErrorSecCount++;
                 if (_vibErrorSecCount >= 5.5)
                 {
-                    var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87260));
+                    var msg = App.LangMgr.GetResource("Voice_VibrationTooHigh");
                     if (!string.IsNullOrEmpty(msg))
                     {
                         Speaker.Speak(msg, VoicePriority.High);
@@ -323,7 +323,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 _outputDiffHighSecCount++;
                 if (_outputDiffHighSecCount >= 3.5)
                 {
-                    var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87298));
+                    var msg = App.LangMgr.GetResource("Voice_OutputDiffTooHigh");
                     if (!string.IsNullOrEmpty(msg))
                     {
                         Speaker.Speak(msg, VoicePriority.High);
@@ -338,16 +338,16 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
             if (((int)copter.FailSafeType & 128) != 0)
             {
-                var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87348));
+                var msg = App.LangMgr.GetResource("Voice_FailSafeWarning");
                 if (!string.IsNullOrEmpty(msg))
                 {
                     Speaker.Speak(msg, VoicePriority.High);
-                    copterModel.UpdateWarningTexts(msg);
+                    copterModel.UpdateWarningTexts(new[] { msg });
                 }
             }
             if (((int)copter.FailSafeType & 16) != 0)
             {
-                var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87386));
+                var msg = App.LangMgr.GetResource("Voice_TimeToRtl");
                 if (!string.IsNullOrEmpty(msg))
                 {
                     if ((nowTime - _preTimeToRtlError).TotalSeconds > 3)
@@ -355,12 +355,12 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                         _preTimeToRtlError = nowTime;
                         Speaker.Speak(msg, VoicePriority.High);
                     }
-                    copterModel.UpdateWarningTexts(msg);
+                    copterModel.UpdateWarningTexts(new[] { msg });
                 }
             }
             if (((int)copter.FailSafeType & 32) != 0)
             {
-                var msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87432));
+                var msg = App.LangMgr.GetResource("Voice_TimeToLand");
                 if (!string.IsNullOrEmpty(msg))
                 {
                     if ((nowTime - _preTimeToLandError).TotalSeconds > 3)
@@ -368,7 +368,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                         _preTimeToLandError = nowTime;
                         Speaker.Speak(msg, VoicePriority.High);
                     }
-                    copterModel.UpdateWarningTexts(msg);
+                    copterModel.UpdateWarningTexts(new[] { msg });
                 }
             }
         }
@@ -385,13 +385,13 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             switch (copter.ArmState)
             {
                 case ArmStateType.Locked:
-                    msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87476));
+                    msg = App.LangMgr.GetResource("Voice_Locked");
                     break;
                 case ArmStateType.ReadyToUnlock:
-                    msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87510));
+                    msg = App.LangMgr.GetResource("Voice_ReadyToUnlock");
                     break;
                 case ArmStateType.Unlocked:
-                    msg = App.LangMgr.GetResource(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(87542));
+                    msg = App.LangMgr.GetResource("Voice_Unlocked");
                     break;
             }
             if (!string.IsNullOrEmpty(msg))
