@@ -103,6 +103,23 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             }
         }
 
+        // FlightControlViewModel2 calls these two, missing here: after control of a copter is granted, and when the
+        // server connection is back after a Wi-Fi reconnect
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceAppliedControlRight(this CopterModel copterModel)
+        {
+            if (false == copterModel.IsDisabledVoice)
+            {
+                Speaker.Speak(App.LangMgr.GetResource("Voice_AppliedControlRight"), VoicePriority.High);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void VoiceConnectionIsReinstated()
+        {
+            Speaker.Speak(App.LangMgr.GetResource("Voice_ConnectionIsReinstated"), VoicePriority.Normal);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void VoiceCommandModeNeedAltitudeThan(this CopterModel copterModel, int alt)
         {
