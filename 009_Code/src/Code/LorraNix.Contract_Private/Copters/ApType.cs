@@ -27,5 +27,6 @@ namespace PrireRa.Copters
         Tree,
         VTOL,
         MultiRotor,
+        Rtk2, APV410, // ApTypeAndCopterTypeToParamSettingViewConverter (015): multirotor and fixed-wing/VTOL autopilots
     }
 }
