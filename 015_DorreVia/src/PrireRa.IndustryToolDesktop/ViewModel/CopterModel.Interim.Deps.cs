@@ -22,27 +22,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
 }
 
-namespace PrireRa.IndustryToolDesktop.Helpers
-{
-    // VoiceHelper.cs (pelrilor/…/Helpers): its texts are obfuscator lookups and it reads FlightMode names 009 lacks
-    public static class VoiceHelper
-    {
-        private static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker gsk;
-        public static PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker Speaker => gsk ?? (gsk = new PrireRa.IndustryToolDesktop.Managers.VoiceSpeaker());
-        public static void VoiceModeChanged(this CopterModel copterModel) { }
-        public static void VoiceBMSError(this CopterModel copterModel, string content) { }
-        public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
-        public static void VoiceUnlockReport(this CopterModel copterModel) { }
-        // FlightControlViewModel2 (issue 13)
-        public static void VoiceDisconnected(this CopterModel copterModel) { }
-        public static void VoiceCommandModeNeedAltitudeThan(this CopterModel copterModel, int alt) { }
-        public static void VoiceNormalReport(this CopterModel copterModel, bool bAtOnce = false) { }
-        public static void VoiceFailSafeErrorIfNeeded(this CopterModel copterModel) { }
-        public static void VoiceAppliedControlRight(this CopterModel copterModel) { }
-        public static void VoiceConnectionIsReinstated() { }
-    }
-}
-
 namespace PrireRa.IndustryToolDesktop.Models
 {
 
