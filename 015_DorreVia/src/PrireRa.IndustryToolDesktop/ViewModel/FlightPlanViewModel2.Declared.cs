@@ -6,6 +6,7 @@ using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
@@ -220,10 +221,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             collection.PropertyChanged -= MissionExCollection_PropertyChanged;
             collection.PropertyChanged += MissionExCollection_PropertyChanged;
+            collection.ChildrenChanged -= MissionExCollection_ChildrenChanged;
+            collection.ChildrenChanged += MissionExCollection_ChildrenChanged;
             foreach (var missionEx in collection)
             {
                 AddMarker(wayLine, missionEx.GMapMarker ?? CreateMarker(missionEx), false);
             }
+            collection.AddAttachElementsToMap(MapView, false); // the area and its handles
             if (bUpdateStretch)
                 UpdateStretchAndTimespanByVirtualTakeoff(wayLine);
         }
@@ -231,6 +235,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private void RemoveMissionExCollectionFromWayline(MissionExCollectionBase collection, WayLine wayLine, bool markerMustBeRemoved)
         {
             collection.PropertyChanged -= MissionExCollection_PropertyChanged;
+            collection.ChildrenChanged -= MissionExCollection_ChildrenChanged;
+            collection.RemoveAttachElementsFromMap(MapView, false);
             foreach (var missionEx in collection)
             {
                 if (missionEx.GMapMarker == null) continue;
@@ -238,6 +244,35 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 if (markerMustBeRemoved)
                     missionEx.GMapMarker = null;
             }
+        }
+
+        // a collection (survey grid) rebuilt its items, e.g. when its area was dragged
+        private void MissionExCollection_ChildrenChanged(object sender, MissionExCollectionBase.ChildrenChangedEventArgs e)
+        {
+            var wayLine = SelectedWayLine;
+            if (wayLine == null) return;
+            RunOnUIThread(() =>
+            {
+                foreach (var missionEx in e.RemovedItems ?? new List<MissionEx>())
+                {
+                    if (missionEx.GMapMarker != null) DeleteMarker(wayLine, missionEx.GMapMarker, -1, true, false);
+                    missionEx.GMapMarker = null;
+                }
+                foreach (var missionEx in e.AddedItems ?? new List<MissionEx>())
+                {
+                    AddMarker(wayLine, missionEx.GMapMarker ?? CreateMarker(missionEx), false);
+                }
+                foreach (var missionEx in (MissionExCollectionBase)sender)
+                {
+                    if (missionEx.GMapMarker == null) continue;
+                    double lat = missionEx.Latitude, lng = missionEx.Longitude;
+                    MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.WGS84, GpsDataType.GCJ02);
+                    missionEx.GMapMarker.Position = new PointLatLng(lat, lng);
+                }
+                if (e.IsDesiredToRefreshWaylineRoute) WayLineHelper.RefreshRoute(wayLine);
+            });
+            wayLine.IsModified = true;
+            UpdateStretchAndTimespanByVirtualTakeoff(wayLine);
         }
         #endregion
     }
