@@ -156,7 +156,7 @@ namespace CameraDevice
             jpeg[0] = 0xFF; jpeg[1] = 0xD8; jpeg[2046] = 0xFF; jpeg[2047] = 0xD9;
             var random = new Random(Photos);
             for (int i = 2; i < 2046; i++) jpeg[i] = (byte)random.Next(0xD8);
-            File.WriteAllBytes(Path.Combine(SdFolder, $"IMG_{DateTime.Now:yyyyMMdd_HHmmss}_{Photos:D4}.JPG"), jpeg);
+            File.WriteAllBytes(Path.Combine(SdFolder, $"IMG_{DateTime.Now:yyyyMMdd_HHmmss}_{Photos:D4}.jpg"), jpeg);
         }
 
         long UsedBytes() => Directory.GetFiles(SdFolder).Sum(f => new FileInfo(f).Length);
@@ -201,7 +201,7 @@ namespace CameraDevice
                 text = JsonConvert.SerializeObject(new { Page = (Media().Length + PageSize - 1) / PageSize });
             else if (path == "/api/media")
                 text = JsonConvert.SerializeObject(Media().Skip(int.Parse(req.QueryString["page"]) * PageSize).Take(PageSize)
-                    .Select(f => new { f.Name, Size = f.Length, Timestamp = f.LastWriteTime, Duration = 0, Folder = "DCIM" }));
+                    .Select(f => new { f.Name, Size = f.Length, Timestamp = f.LastWriteTime.AddTicks(-(f.LastWriteTime.Ticks % TimeSpan.TicksPerSecond)), Duration = 0, Folder = "DCIM" })); // a card keeps whole seconds
             else if (path == "/api/media/download")
             {
                 var file = Media().FirstOrDefault(f => f.Name == req.QueryString["name"]);

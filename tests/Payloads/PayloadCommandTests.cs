@@ -40,7 +40,12 @@ namespace DorreVia.Tests.Payloads
             var device = new EHCopter.LoadDevice { SNCode = sn };
             if (firmware != null) device.SubFirmwareVersions.Add(new EHCopter.SubFirmware { FirmwareVersion = firmware });
             var vm = create(Ui, device);
+            // made on the UI context, as the program makes copter models: its report uploader's EhNet takes an
+            // AsyncOperation of the context it is made on, which xunit's context would count as a pending async void
+            var test = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(Ui);
             vm.SelectedCopterModel = new CopterModel(Ui) { Copter = copter };
+            SynchronizationContext.SetSynchronizationContext(test);
             return vm;
         }
 
