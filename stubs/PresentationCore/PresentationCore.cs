@@ -14,6 +14,13 @@ namespace System.Windows
 
 namespace System.Windows.Media
 {
+    // the scale of the survey grid's start and end marks (MarkOfWayStartPoint/EndPoint), which SurveySimpleAction makes
+    public sealed class ScaleTransform
+    {
+        public double ScaleX { get; set; } = 1;
+        public double ScaleY { get; set; } = 1;
+    }
+
     public abstract class Brush
     {
     }
@@ -59,6 +66,7 @@ namespace System.Windows
     public class UIElement : DependencyObject
     {
         public Visibility Visibility { get; set; }
+        public bool IsHitTestVisible { get; set; } = true;   // the survey grid's marks
 
         // the circle action unhooks its centre marker's input events when it starts circling
         public event Input.MouseEventHandler MouseMove;

@@ -165,6 +165,7 @@ namespace System.Windows
         // unset, as in WPF, until the markup or the code gives a size
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
+        public object Tag { get; set; }   // the survey grid's marks carry their marker
 
         public object DataContext { get; set; }
 

@@ -1,4 +1,4 @@
-// Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
+// Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16;
 // battery firmware: 15; messages of ViewModelLocator.cs: the start chain). Each holds only
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
@@ -17,8 +17,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
 
-    internal class SurveySimpleAction : EmptySimpleActionViewModel { }
-    internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
 
     public class DesireToResetMicroCtrlViewMvvmMsg
     {
