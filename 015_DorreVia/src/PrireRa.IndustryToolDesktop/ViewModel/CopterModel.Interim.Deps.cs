@@ -1,5 +1,4 @@
-// Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16; simple actions: 14;
-// battery firmware: 15). Each holds only
+// Interim: classes that CopterModel.cs and FlightControlViewModel2 name and no built file holds (payload view models: issue 16). Each holds only
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
 using System.Threading.Tasks;
@@ -17,8 +16,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
 
-    internal class SurveySimpleAction : EmptySimpleActionViewModel { }
-    internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
 
 }
 
