@@ -97,6 +97,27 @@ namespace System.Windows.Input
     public class ManipulationCompletedEventArgs : RoutedEventArgs { }
 }
 
+namespace System.Windows.Media
+{
+    // the voice alerter's sound-file player (no audio device here: nothing is played)
+    public class MediaPlayer
+    {
+        public double Volume { get; set; }
+
+        public void Open(Uri source)
+        {
+        }
+
+        public void Play()
+        {
+        }
+
+        public void Close()
+        {
+        }
+    }
+}
+
 namespace System.Windows.Media.Imaging
 {
     public class BitmapImage : ImageSource

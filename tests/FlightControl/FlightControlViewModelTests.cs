@@ -65,6 +65,10 @@ namespace DorreVia.Tests.FlightControl
             var model = new CopterModel(ui) { Name = "fake", Copter = copter, MissionQueueManager = new MissionQueueManager() };
             await copter.ConnectAsync();
             await copter.UnlockAsync();
+            // Mono's WindowsBase lacks Dispatcher.Invoke(Action), which the survey and panorama actions' done handlers call
+            // (for their own requests only): Mono can't compile those handlers, so the copter's simple actions leave the messenger
+            foreach (var simpleAction in model.SimpleActionViewModels)
+                Messenger.Default.Unregister<WritedWayLineDoneMvvmMsg>(simpleAction);
             var vm = ViewModelSelecting(model, ui);
             // the constructor's registration of the flight screen's messages (InitForFlightTrail)
             typeof(FlightControlViewModel2).GetMethod("InitForFlightTrail", Private).Invoke(vm, null);
