@@ -66,9 +66,11 @@ namespace DorreVia.Tests.FlightControl
             await copter.ConnectAsync();
             await copter.UnlockAsync();
             // Mono's WindowsBase lacks Dispatcher.Invoke(Action), which the survey and panorama actions' done handlers call
-            // (for their own requests only): Mono can't compile those handlers, so the copter's simple actions leave the messenger
-            foreach (var simpleAction in model.SimpleActionViewModels)
-                Messenger.Default.Unregister<WritedWayLineDoneMvvmMsg>(simpleAction);
+            // (for their own requests only): Mono can't compile those handlers, so the simple actions of every copter model
+            // (this one's and those earlier tests left) leave the messenger for this message
+            var subscriptions = (System.Collections.IEnumerable)typeof(Messenger).GetField("_subscriptions", Private).GetValue(Messenger.Default);
+            foreach (var recipient in subscriptions.Cast<object>().Select(x => x.GetType().GetField("Recipient").GetValue(x)).OfType<SimpleActionViewModelBase>().ToList())
+                Messenger.Default.Unregister<WritedWayLineDoneMvvmMsg>(recipient);
             var vm = ViewModelSelecting(model, ui);
             // the constructor's registration of the flight screen's messages (InitForFlightTrail)
             typeof(FlightControlViewModel2).GetMethod("InitForFlightTrail", Private).Invoke(vm, null);
