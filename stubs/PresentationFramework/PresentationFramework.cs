@@ -127,6 +127,19 @@ namespace System.Windows.Controls
     public class TextBox : Control
     {
     }
+
+    // the flight screen's view model's commands take list boxes and their items
+    public class ListBox : Control
+    {
+    }
+
+    public class ListBoxItem : Control
+    {
+    }
+
+    public class SelectionChangedEventArgs : RoutedEventArgs
+    {
+    }
 }
 
 namespace System.Windows
@@ -172,12 +185,25 @@ namespace System.Windows
         public event RoutedEventHandler Loaded { add { } remove { } }
     }
 
+    // the answer of the program's message box (PrireRaMessageBox.Show)
+    public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+
     public class StartupEventArgs : EventArgs
     {
     }
 
+    // App.LangMgr's strings (MultiLanguageManager.GetResource looks a key up here)
     public class ResourceDictionary
     {
+        private readonly Collections.Generic.Dictionary<object, object> _items = new Collections.Generic.Dictionary<object, object>();
+
+        public bool Contains(object key) => _items.ContainsKey(key);
+
+        public object this[object key]
+        {
+            get => _items.TryGetValue(key, out var value) ? value : null;
+            set => _items[key] = value;
+        }
     }
 
     public enum WindowStartupLocation

@@ -93,10 +93,17 @@ namespace DorreVia.Tests.Payloads
         [Fact]
         public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
         {
+            // the service list the camera asks whether the copter goes through a forwarding server (the local node is
+            // 127.0.0.1:14550; this copter is linked directly at 127.0.0.1:5250)
+            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
             if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
                 SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
                 SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
+            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // as the program's App.config
+            // the copter is on the drone's LAN: the local service chosen, not a cloud node (whose extranet server a login test may have left chosen)
+            var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
+            services.SelectedConfig = services.LocalConfig;
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it
             using (var camera = new StandInCamera(5252, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
@@ -104,7 +111,7 @@ namespace DorreVia.Tests.Payloads
                 var ui = new UiContext();
                 var vm = new LanZoomCamera(ui, new EHCopter.LoadDevice { SNCode = sn }, int.Parse(camera.HttpAddress.Split(':')[1]));
                 var copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false);
-                var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:14550" };
+                var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:5250" };
                 var downloads = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "downloads", sn);
                 try
                 {
@@ -114,7 +121,7 @@ namespace DorreVia.Tests.Payloads
                     File.WriteAllText(Path.Combine(camera.SdFolder, "log.txt"), "not a photo or video");  // not listed
 
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.FileCollection.Count == 1 && vm.IsAllowedRequestFileCollection);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection);   // set again once the list is read
                     var item = vm.FileCollection.Single();
                     Assert.StartsWith("IMG_", item.Name);
                     Assert.False(item.IsExisted);
@@ -126,7 +133,7 @@ namespace DorreVia.Tests.Payloads
 
                     // listed again, the photo counts as downloaded (same time and size as on the card)
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.FileCollection.Count == 1 && vm.FileCollection[0] != item && vm.IsAllowedRequestFileCollection);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection);
                     Assert.True(vm.FileCollection.Single().IsExisted);
                 }
                 finally

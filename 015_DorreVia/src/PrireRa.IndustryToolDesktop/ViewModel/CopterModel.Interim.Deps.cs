@@ -1,5 +1,5 @@
 // Interim: classes of other issues that CopterModel.cs names (payload view models: issue 16;
-// battery firmware: 15; messages of ViewModelLocator.cs: the start chain). Each holds only
+// battery firmware: 15). Each holds only
 // the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
 using System.Threading;
 using System.Threading.Tasks;
@@ -16,18 +16,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
     public class Viewpro30XZoomCameraControlViewModel : LoadControlViewModelBase { public Viewpro30XZoomCameraControlViewModel(SynchronizationContext c, LoadDevice d) : base(c, d) { } }
     public interface IOccupiedChannel6Device { }
     public interface ICompassInterferencedDevice { }
+    internal class SurveySimpleAction : EmptySimpleActionViewModel { }
+    internal class PanoramicSimpleActionModel : EmptySimpleActionViewModel { }
 
 
-    public class DesireToResetMicroCtrlViewMvvmMsg
-    {
-        public CopterModel CopterModel { get; set; }
-    }
-    public class DesireToShowLoginViewMvvmMsg
-    {
-        public System.Windows.Window Parent { get; set; }
-        public bool IsCancelWindow { get; set; }
-    }
-    public class WifiDisconnectedMvvmMsg { }
 }
 
 namespace PrireRa.IndustryToolDesktop.Helpers
@@ -41,6 +33,13 @@ namespace PrireRa.IndustryToolDesktop.Helpers
         public static void VoiceBMSError(this CopterModel copterModel, string content) { }
         public static void VoiceStatusTextError(this CopterModel copterModel, string text) { }
         public static void VoiceUnlockReport(this CopterModel copterModel) { }
+        // FlightControlViewModel2 (issue 13)
+        public static void VoiceDisconnected(this CopterModel copterModel) { }
+        public static void VoiceCommandModeNeedAltitudeThan(this CopterModel copterModel, int alt) { }
+        public static void VoiceNormalReport(this CopterModel copterModel, bool bAtOnce = false) { }
+        public static void VoiceFailSafeErrorIfNeeded(this CopterModel copterModel) { }
+        public static void VoiceAppliedControlRight(this CopterModel copterModel) { }
+        public static void VoiceConnectionIsReinstated() { }
     }
 }
 
@@ -52,34 +51,14 @@ namespace PrireRa.IndustryToolDesktop.Models
         public GeoGuardMonitor(CopterModel copterModel) { }
         public bool IsEnabled { get; set; }
         public bool IsInNoFly { get; set; }
+        // FlightControlViewModel2 (issue 13): pausing a guided flight at the fence
+        public bool IsPaused { get; private set; }
+        public Task PasueAsync() { IsPaused = true; return Task.CompletedTask; }
+        public void Continue() { IsPaused = false; }
+        public bool IsInArea(GMap.NET.PointLatLng point) => false;
+        public bool FixFlyToPoint(GMap.NET.PointLatLng point, out GMap.NET.PointLatLng fixedPoint) { fixedPoint = point; return false; }
     }
 
     public class PinpointShape : UserControl { }
 }
 
-
-// Interim (issue 13): messages that ViewModelLocator.cs declares beside the locator (not built yet), as written there.
-// Delete these when that file comes into the build.
-namespace PrireRa.IndustryToolDesktop.ViewModel
-{
-    public class ReadWayPointEventMsg
-    {
-    }
-
-    public class LoginStateChangedMvvmMsg
-    {
-        /// <summary>
-        /// 是否已登录
-        /// </summary>
-        public bool IsLogined { get; set; }
-    }
-
-    public class WifiReconnectedIn5SecondsMvvmMsg
-    {
-    }
-
-    // issue 18: LoginViewModel sends it after a login
-    public class DesireToSwitchToFlightControlViewMvvmMsg
-    {
-    }
-}

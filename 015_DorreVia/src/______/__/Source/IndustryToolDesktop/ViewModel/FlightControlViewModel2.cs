@@ -10,19 +10,10 @@ using System.Windows.Input;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copter.ClientSdk;
 using PrireRa.Copters;
-using PrireRa.Flight.Api;
-using PrireRa.Flight.Api.FlightPlans;
-using PrireRa.Flight.Api.MissionContracts;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
-using PrireRa.IndustryToolDesktop.Managers.Apis;
-using PrireRa.IndustryToolDesktop.Managers.Apis.ServerMock;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop.Models.Configuration;
-using PrireRa.IndustryToolDesktop.Models.DescCfg;
-using PrireRa.IndustryToolDesktop.Resources;
-using PrireRa.IndustryToolDesktop.Resources.Language;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -61,7 +52,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                 if (msg.IsLogined)
                 {
-                    var copters = CollectionViewModel.Collection.Where(m => m.SrcType == CopterSrcType.Normal).ToList();
+                    var copters = CollectionViewModel.Collection.Where(m => !m.IsConnectedFromAuthorized).ToList();
                     await RemoveFromCollection(copters);
 
                     var loginManager = LoginManager;
@@ -69,10 +60,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
                 else
                 {
-                    var copters = CollectionViewModel.Collection.Where(m => m.SrcType != CopterSrcType.Normal).ToList();
+                    var copters = CollectionViewModel.Collection.Where(m => m.IsConnectedFromAuthorized).ToList();
                     await RemoveFromCollection(copters);
 
-                    RunOnUIThread(() => { BaiduMapPoolQueue.Clear(); });
                 }
             }
             catch (Exception e)
@@ -83,7 +73,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             IsAllowedLoginBtnEnabled = true;
         }
 
-        [MethodImpl(MethodImplOptions.Synchronized)]
         public async void OnEventReceivedNetDisconnected(MainFrameWinEventArgs e)
         {
             try
@@ -95,7 +84,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 _isShowingReconncetView = true;
 
                 var copterList =
-                    CollectionViewModel.Collection.Where(m => m.SrcType == CopterSrcType.Normal).ToList();
+                    CollectionViewModel.Collection.Where(m => !m.IsConnectedFromAuthorized).ToList();
 
                 if (copterList.Any())
                 {
@@ -223,7 +212,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         }
                         else if (tag == "")
                         {
-                            await copterShared.FlyToAndQLoiter(lat, lng, altitude);
+                            await copterShared.FlyToAsync(lat, lng, altitude);
                         }
                     }
                     else
