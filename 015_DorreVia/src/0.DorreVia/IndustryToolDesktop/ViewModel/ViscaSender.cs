@@ -285,8 +285,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         context.ReplyData = buffer;
                         context.Result = Result.Succeeded;
+                        _mapContext.TryRemove(commandCode, out _);
                         context.Signal.Set();
-                        _mapContext.TryRemove(commandCode, out context);
                     }
                 }
                 //错误应答包
@@ -297,8 +297,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         context.ReplyData = buffer;
                         context.Result = Result.ErrorFromCamera;
+                        _mapContext.TryRemove(commandCode, out _);
                         context.Signal.Set();
-                        _mapContext.TryRemove(commandCode, out context);
                     }
                 }
             } 
