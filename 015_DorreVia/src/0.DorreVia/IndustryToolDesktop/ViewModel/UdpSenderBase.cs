@@ -67,7 +67,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             await _udpClient.SendAsync(data, data.Length, _remoteEndPoint);
             try
             {
-                await Task.Run(() => context.Signal.Wait(millSeconds, token));
+                await Task.Factory.StartNew(() => context.Signal.Wait(millSeconds, token), TaskCreationOptions.LongRunning);
             }
             catch (OperationCanceledException)
             {
