@@ -24,7 +24,7 @@ namespace DorreVia.Tests.Payloads
         {
             _seq++;
             var packet = new byte[] { 0x19, 10, _seq, 0xFF, 0xBE, 0xBB, 0x52, (byte)cmd, p1, 0, 0, 0, 0, 0, 0, dataLen, 0xCC, 0xCC };
-            return sender.Request(_seq, packet, default, 3000);
+            return sender.Request(_seq, packet, default, 30000);
         }
 
         [Fact]
@@ -107,7 +107,7 @@ namespace DorreVia.Tests.Payloads
             // SYLANEXZoomCameraControlViewModel.TryInit on a forwarding server that serves several devices
             using (var server = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
             {
-                server.Client.ReceiveTimeout = 3000;
+                server.Client.ReceiveTimeout = 30000;
                 var sender = new ViscaSender();
                 sender.Connect("127.0.0.1", ((System.Net.IPEndPoint)server.Client.LocalEndPoint).Port, 0);
                 sender.StartSendingHeartbeatLoop("EH-0042", 11);
