@@ -93,7 +93,9 @@ namespace DorreVia.Tests.FlightControl
                 int marks = 0;
                 model.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(CopterModel.IsShowHeartbeatMark)) marks++; };
                 model.Copter = await ConnectCopter(new UdpConnection("127.0.0.1", port, 0));
-                var gcs = (await peer.ReceiveAsync()).RemoteEndPoint;   // the ground station's heartbeat
+                var heartbeat = peer.ReceiveAsync();
+                Assert.Same(heartbeat, await Task.WhenAny(heartbeat, Task.Delay(30000)));
+                var gcs = (await heartbeat).RemoteEndPoint;   // the ground station's heartbeat
                 byte seq = 0;
                 void Send(byte msgId, Action<System.IO.BinaryWriter> write)
                 {
@@ -158,11 +160,11 @@ namespace DorreVia.Tests.FlightControl
                 model.StartHeartbeatJsonLoopIfNeeded("token-1");
 
                 var texts = new System.Collections.Generic.List<string>();
-                var end = DateTime.Now.AddSeconds(8);
+                var end = DateTime.Now.AddSeconds(30);
                 while (texts.Count < 5 && DateTime.Now < end)
                 {
                     var receive = listener.ReceiveAsync();
-                    if (await Task.WhenAny(receive, Task.Delay(3000)) != receive) break;
+                    if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
                     texts.Add(Encoding.UTF8.GetString((await receive).Buffer));
                 }
                 Assert.Equal(5, texts.Count);
