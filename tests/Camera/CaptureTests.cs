@@ -61,9 +61,10 @@ namespace DorreVia.Tests.Camera
         [Fact]
         public void RecordsToAnAviFile()
         {
-            string file = Path.Combine(Path.GetTempPath(), "capture-test.avi");
+            string file = Path.Combine(Path.GetTempPath(), "capture-test-" + System.Guid.NewGuid().ToString("N") + ".avi"); // not shared with another run on the machine
             Run(Setting(2), true, file, 3);
             var avi = File.ReadAllBytes(file);
+            File.Delete(file);
             Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(avi, 0, 4));
             Assert.Equal(avi.Length - 8, System.BitConverter.ToInt32(avi, 4));
             Assert.Equal("AVI ", System.Text.Encoding.ASCII.GetString(avi, 8, 4));
