@@ -130,7 +130,7 @@ namespace DorreVia.Tests.Payloads
 
                     // listed again, the photo counts as downloaded (same time and size as on the card)
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.FileCollection.Count == 1 && vm.FileCollection[0] != item && vm.IsAllowedRequestFileCollection);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection && vm.FileCollection.Count == 1 && vm.FileCollection[0] != item); // the list read only once the refresh (which empties it first) is over
                     Assert.True(vm.FileCollection.Single().IsExisted);
                 }
                 finally
