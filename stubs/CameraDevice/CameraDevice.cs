@@ -79,6 +79,7 @@ namespace CameraDevice
                     if (reply != null) udp.Send(reply, reply.Length, from);
                 }
                 catch (ObjectDisposedException) { return; }
+                catch (NullReferenceException) when (udp.Client == null) { return; } // Mono: closed before Receive began
                 catch (SocketException) { if (udp.Client == null) return; }
             }
         }

@@ -98,6 +98,10 @@ namespace MavlinkDrone
                 {
                     return;
                 }
+                catch (NullReferenceException) when (_udp.Client == null) // Mono: closed before Receive began
+                {
+                    return;
+                }
                 catch (SocketException)
                 {
                     if (_udp.Client == null) return;
