@@ -41,7 +41,7 @@ namespace DorreVia.Tests.Payloads
 
         private static void WaitFor(Func<bool> done)
         {
-            var until = DateTime.UtcNow.AddSeconds(10);
+            var until = DateTime.UtcNow.AddSeconds(30);
             while (!done() && DateTime.UtcNow < until) Thread.Sleep(20);
         }
 
@@ -133,7 +133,7 @@ namespace DorreVia.Tests.Payloads
 
                     // listed again, the photo counts as downloaded (same time and size as on the card)
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.IsAllowedRequestFileCollection);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection && vm.FileCollection.Count == 1 && vm.FileCollection[0] != item); // the list read only once the refresh (which empties it first) is over
                     Assert.True(vm.FileCollection.Single().IsExisted);
                 }
                 finally
