@@ -19,40 +19,40 @@ namespace PrireRa.IndustryToolDesktop.Converters
             {
                 case FlightActionType.指令飞行:
                 case FlightActionType.指令飞行_点:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89528);
+                    iconCode = "指令";
                     break;
                 case FlightActionType.指令飞行_速度:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89534);
+                    iconCode = "速度";
                     break;
                 case FlightActionType.指令飞行_返航:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89548);
+                    iconCode = "返航";
                     break;
                 case FlightActionType.指令飞行_定高:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89562);
+                    iconCode = "定高";
                     break;
                 case FlightActionType.指令飞行_定高点:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89578);
+                    iconCode = "定高点";
                     break;
                 case FlightActionType.指令飞行_降落:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89592);
+                    iconCode = "降落";
                     break;
                 case FlightActionType.指令飞行_俯视:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89606);
+                    iconCode = "俯视";
                     break;
                 case FlightActionType.指令飞行_优化:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89616);
+                    iconCode = "优化";
                     break;
                 case FlightActionType.校准复位:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89626);
+                    iconCode = "复位";
                     break;
                 case FlightActionType.校准转动:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89656);
+                    iconCode = "转动";
                     break;
                 case FlightActionType.校准移动:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89688);
+                    iconCode = "移动";
                     break;
                 case FlightActionType.吊装挂钩:
-                    iconCode = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.iAGT7PZUW(89722);
+                    iconCode = "挂钩";
                     break;
                 default:
                     break;

@@ -1,4 +1,3 @@
-using PrireRa.SoftwareRegister.Framework.Entry;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;

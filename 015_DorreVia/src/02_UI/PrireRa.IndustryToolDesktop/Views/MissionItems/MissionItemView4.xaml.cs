@@ -1,4 +1,3 @@
-using PrireRa.IndustryToolDesktop.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace PrireRa.IndustryToolDesktop.Views
+{
+    /// <summary>
+    /// TestSimpleActionView.xaml 的交互逻辑 (written: SimpleActionViewConverter names it, the first commit has no file for it)
+    /// </summary>
+    public partial class TestSimpleActionView : UserControl
+    {
+        public TestSimpleActionView()
+        {
+            InitializeComponent();
+        }
+    }
+}
