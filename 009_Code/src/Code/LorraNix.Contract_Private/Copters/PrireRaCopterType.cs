@@ -71,5 +71,6 @@ namespace PrireRa.Copters
         TMP_30B,
         TMP_30Z,
         VTOL_15,
+        GHOST_USGK_STANDARD, // 015's copter-type view converter (shown as a Ghost)
     }
 }

@@ -16,7 +16,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                     ApType currCopterApType = (ApType)values[1];
                     PrireRaCopterType currCopterType = (PrireRaCopterType)values[2];
 
-                    if (currCopterApType == ApType.AP_TYPE_FIXEDWING)
+                    if (currCopterApType == ApType.FixedWing)
                     {
                         return new TypeViewOfFixedWing();
                     }
@@ -24,20 +24,20 @@ namespace PrireRa.IndustryToolDesktop.Converters
                     {
                         switch (currCopterType)
                         {
-                            case PrireRaCopterType.UNKNOWN:
+                            case PrireRaCopterType.Unknown:
                                 return new TypeViewOfUnknown();
                             case PrireRaCopterType.EH216_BAT:
                             case PrireRaCopterType.EH216_BAT_Q:
                             case PrireRaCopterType.EH216_BAT_U:
                                 return new BatMotoRpmView4();
-                            case PrireRaCopterType.GHOST:
+                            case PrireRaCopterType.Ghost:
                             case PrireRaCopterType.GHOST_USGK_STANDARD:
                                 return new GhostMotoRpmView4();
-                            case PrireRaCopterType.GHOST3:
+                            case PrireRaCopterType.Ghost_3_0:
                                 return new Ghost3MotoRpmView4();
                             case PrireRaCopterType.EH184:
                                 return new EH184MotoRpmView4();
-                            case PrireRaCopterType.DELIVER:
+                            case PrireRaCopterType.Delivery:
                                 return new DeliverMotoRpmView4();
                             case PrireRaCopterType.UD10:
                                 return new TypeViewOfUD10();
