@@ -5,7 +5,7 @@ namespace DorreVia.Tests.Players
     [Collection("Players")]
     public class InfraredCameraPlayerTests
     {
-        private const int SetColorBoardID = 0x408, GetTempState = 0x409, StartRecording = 0x40A, StopRecording = 0x40B, TakePic = 0x40C;
+        private const int StopVideo = 0x407, SetColorBoardID = 0x408, GetTempState = 0x409, StartRecording = 0x40A, StopRecording = 0x40B, TakePic = 0x40C;
         private const int WM_LBUTTONDOWN = 0x201;
 
         [Fact]
@@ -30,6 +30,7 @@ namespace DorreVia.Tests.Players
 
                 run.Post(WM_LBUTTONDOWN, 1, 240 << 16 | 320);
                 Assert.Equal("ReplyPointTemp 320 240 34", run.WaitLine("ReplyPointTemp"));
+                run.Post(StopVideo); // as the host removes the video: the camera's 30 ms refresh timer would outlive the form in this process
             }
         }
     }
