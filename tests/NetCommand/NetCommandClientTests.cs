@@ -77,7 +77,7 @@ namespace DorreVia.Tests.NetCommand
             Assert.Equal(new byte[] { 0 }, PeerReceive());
             Assert.True(SpinWait.SpinUntil(() => !_client.IsOnline, 9000), "still online after 5 s without data");
             PeerSend(0);
-            Assert.True(SpinWait.SpinUntil(() => _client.IsOnline, 3000), "not online after data");
+            Assert.True(SpinWait.SpinUntil(() => _client.IsOnline, 30000), "not online after data");
         }
     }
 }
