@@ -35,8 +35,6 @@ namespace DorreVia.Tests.Database
             ApplicationDbContext.DataSource = Path.Combine(_folder, "DorreVia.db");
             Reopen();
             SystemEnvir.DataProvider.Init();
-            // as ViewModelLocator registers it; the missions' actions come from it
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
         }
 
         public void Dispose()

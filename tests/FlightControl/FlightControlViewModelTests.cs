@@ -25,7 +25,6 @@ namespace DorreVia.Tests.FlightControl
         static FlightControlViewModelTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
             ThreadPool.SetMinThreads(32, 32);
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
 using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
@@ -27,7 +26,6 @@ namespace DorreVia.Tests.FlightPlanTab
             ApplicationDbContext.DataSource = Path.Combine(_folder, "DorreVia.db");
             SystemEnvir.DataProvider.Rebuild();
             SystemEnvir.DataProvider.Init();
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
         }
 
         public void Dispose()

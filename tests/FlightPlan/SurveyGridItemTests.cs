@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalaSoft.MvvmLight.Ioc;
 using GMap.NET;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
@@ -16,11 +14,6 @@ namespace DorreVia.Tests.FlightPlanTab
     /// </summary>
     public class SurveyGridItemTests
     {
-        static SurveyGridItemTests()
-        {
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
-        }
-
         [Fact]
         public void Survey_grid_item_fills_the_area_with_way_points_written_to_the_copter()
         {

@@ -108,21 +108,28 @@ namespace DorreVia.Tests.Settings
             model.Dispose();
         }
 
+        // a copter model whose uploader logs in to the relay (its server from the setting) as EHA-11111 with this password
+        private static async Task<CopterModel> CopterModelLoggingInAsync(GalreRen.EhNetServer relay, string password)
+        {
+            relay.Users["EHA-11111"] = "pw";
+            SystemEnvir.InternetChecker.BeginCheckingInternetEnvir();
+            SetSetting("PrireRaServerIp", "127.0.0.1:" + relay.Port);
+            var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+            SetSetting("PrireRaServerIp", "");
+            await model.Copter.ConnectAsync();
+            model.PrireRaServerReportUploader.UserID = "EHA-11111";
+            model.PrireRaServerReportUploader.Pwd = password;
+            model.PrireRaServerReportUploader.BeginProcess();
+            return model;
+        }
+
         [Fact]
         public async Task CopterModelSendsPositionFramesToThePrireRaServer()
         {
             using (var relay = new GalreRen.EhNetServer().Start())
             {
-                relay.Users["EHA-11111"] = "pw";
-                SystemEnvir.InternetChecker.BeginCheckingInternetEnvir();
-                SetSetting("PrireRaServerIp", "127.0.0.1:" + relay.Port);
-                var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
-                SetSetting("PrireRaServerIp", "");
-                await model.Copter.ConnectAsync();
+                var model = await CopterModelLoggingInAsync(relay, "pw");
                 var uploader = model.PrireRaServerReportUploader;
-                uploader.UserID = "EHA-11111";
-                uploader.Pwd = "pw";
-                uploader.BeginProcess();
                 Assert.True(await WaitAsync(() => uploader.IsConnected), "logged in");
                 Assert.Equal("EHA-11111", uploader.NickName);
 
@@ -146,16 +153,8 @@ namespace DorreVia.Tests.Settings
         {
             using (var relay = new GalreRen.EhNetServer().Start())
             {
-                relay.Users["EHA-11111"] = "pw";
-                SystemEnvir.InternetChecker.BeginCheckingInternetEnvir();
-                SetSetting("PrireRaServerIp", "127.0.0.1:" + relay.Port);
-                var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
-                SetSetting("PrireRaServerIp", "");
-                await model.Copter.ConnectAsync();
+                var model = await CopterModelLoggingInAsync(relay, "wrong");
                 var uploader = model.PrireRaServerReportUploader;
-                uploader.UserID = "EHA-11111";
-                uploader.Pwd = "wrong";
-                uploader.BeginProcess();
 
                 Assert.False(await WaitAsync(() => uploader.IsConnected, 5));
                 model.PrireRaServerReportUploader.Add(UploadAction.Track);

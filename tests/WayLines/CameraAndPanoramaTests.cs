@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
@@ -18,7 +17,6 @@ namespace DorreVia.Tests.WayLines
     {
         static CameraAndPanoramaTests()
         {
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
             ThreadPool.SetMinThreads(32, 32);
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.Geography;
@@ -21,7 +20,6 @@ namespace DorreVia.Tests.WayLines
     {
         static WayLineRunTests()
         {
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
             // the actions block pool threads while they wait (as in the program); keep the simulations beside them ticking
             ThreadPool.SetMinThreads(32, 32);
         }

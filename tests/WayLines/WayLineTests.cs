@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
@@ -14,12 +13,6 @@ namespace DorreVia.Tests.WayLines
 {
     public class WayLineTests
     {
-        static WayLineTests()
-        {
-            // as ViewModelLocator does
-            if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
-        }
-
         private static WayLine MakeWayLine()
         {
             var wayLine = new WayLine { Name = "t" };
