@@ -15,12 +15,14 @@ namespace DorreVia.Tests
     {
         /// <summary>
         /// What ViewModelLocator registers before any copter model exists: the missions' action list (a copter model's
-        /// survey and panorama actions make missions in its constructor).
+        /// survey and panorama actions make missions in its constructor). And, for every test whatever its order: the
+        /// actions and links block pool threads while they wait (as in the program); keep the simulations beside them ticking.
         /// </summary>
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void RegisterAsViewModelLocator()
         {
             if (!SimpleIoc.Default.IsRegistered<ActionList>()) SimpleIoc.Default.Register<ActionList>(true);
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
         }
     }
 }

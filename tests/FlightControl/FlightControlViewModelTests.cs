@@ -25,7 +25,6 @@ namespace DorreVia.Tests.FlightControl
         static FlightControlViewModelTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
-            ThreadPool.SetMinThreads(32, 32);
         }
 
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;

@@ -15,11 +15,6 @@ namespace DorreVia.Tests.WayLines
 {
     public class CameraAndPanoramaTests
     {
-        static CameraAndPanoramaTests()
-        {
-            ThreadPool.SetMinThreads(32, 32);
-        }
-
         [Fact]
         public async Task Video_item_stores_its_gimbal_angle_and_fails_on_a_copter_without_a_ball_camera()
         {

@@ -18,12 +18,6 @@ namespace DorreVia.Tests.WayLines
     /// </summary>
     public class WayLineRunTests
     {
-        static WayLineRunTests()
-        {
-            // the actions block pool threads while they wait (as in the program); keep the simulations beside them ticking
-            ThreadPool.SetMinThreads(32, 32);
-        }
-
         private static async Task<(MissionQueueManager, WayLine)> WriteWayLine(ICopter copter)
         {
             double lat = copter.Latitude, lng = copter.Longitude;
