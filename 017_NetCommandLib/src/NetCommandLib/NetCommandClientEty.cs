@@ -112,8 +112,8 @@ namespace NetCommandLib
         }
         void Connection_GotData(byte[] data)
         {
-            IsOnline = true;
             _preReceivedDataTime = System.DateTime.Now;
+            IsOnline = true;
         }
 
         public event EventHandler<NetCommandEventArgs> ReceivedNetCommand;
