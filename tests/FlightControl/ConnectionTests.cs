@@ -112,7 +112,8 @@ namespace DorreVia.Tests.FlightControl
 
                 Text("PreArm: Compass not calibrated");
                 Text("EKF variance");
-                WaitFor(() => model.LogInfos.Count == 2, "status texts in the log list");
+                // the log list is filled on the UI context, the warning flags on the link's thread after it
+                WaitFor(() => model.LogInfos.Count == 2 && model.HasCompassError && model.IsShowedRedWarning, "status texts in the log list and the warning flags");
                 Assert.Equal("EKF variance", model.LogInfos[0].Content);
                 Assert.True(model.LogInfos[0].IsNewest);
                 Assert.False(model.LogInfos[1].IsNewest);
