@@ -96,15 +96,16 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             RequestingForTakingPhoto = false;
         }
 
+        // The camera zooms one step per command: a zoom has nothing to stop, and there is no zoom-to command.
         protected override Task StartZoomInAsync() => SendToCameraAsync(CMDType.Zoom, 5);
-        protected override Task StopZoomInAsync() => Task.FromResult(0);
+        protected override Task StopZoomInAsync() => Task.CompletedTask;
         protected override Task StartZoomOutAsync() => SendToCameraAsync(CMDType.Zoom, 6);
-        protected override Task StopZoomOutAsync() => Task.FromResult(0);
+        protected override Task StopZoomOutAsync() => Task.CompletedTask;
         protected override Task StartFocusNearAsync() => SendToCameraAsync(CMDType.Focus, 1);
         protected override Task StopFocusNearAsync() => SendToCameraAsync(CMDType.Focus, 3);
         protected override Task StartFocusFarAsync() => SendToCameraAsync(CMDType.Focus, 2);
         protected override Task StopFocusFarAsync() => SendToCameraAsync(CMDType.Focus, 3);
-        protected override Task ZoomToAsync() => Task.FromResult(0);
+        protected override Task ZoomToAsync() => Task.CompletedTask;
 
         enum CMDType : byte
         {
