@@ -67,6 +67,7 @@ namespace System.Windows
     {
         public Visibility Visibility { get; set; }
         public bool IsHitTestVisible { get; set; } = true;   // the survey grid's marks
+        public bool IsEnabled { get; set; } = true;          // the flight screen's start button, off while it starts
 
         // the circle action unhooks its centre marker's input events when it starts circling
         public event Input.MouseEventHandler MouseMove;

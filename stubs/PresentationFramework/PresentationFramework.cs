@@ -94,6 +94,11 @@ namespace System.Windows.Controls
         public object Content { get; set; }
     }
 
+    // the way-line start button that FlightControlViewModel2.StartWayLineCommand2 takes
+    public class Button : ContentControl
+    {
+    }
+
     // the base of the map marker views a way-line collection creates
     public class UserControl : ContentControl
     {

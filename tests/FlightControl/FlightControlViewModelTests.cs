@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -7,7 +9,10 @@ using PrireRa.Copters;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using FlightActionType = PrireRa.CommercialServices.Models.FlightActionType;
+using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
+using PrireRa.IndustryToolDesktop;
 using PrireRa.IndustryToolDesktop.Actions;
+using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -100,6 +105,64 @@ namespace DorreVia.Tests.FlightControl
                 Messenger.Default.Unregister(vm);
                 await copter.DisconnectAsync();
                 model.Dispose();
+            }
+        }
+
+        [Fact]
+        public async Task Stored_way_line_is_listed_picked_written_and_started_by_the_flight_screen()
+        {
+            // the way-lines saved on the flight-plan tab: a SQLite file in a temp folder
+            var folder = Path.Combine(Path.GetTempPath(), "dorrevia-fc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            ApplicationDbContext.DataSource = Path.Combine(folder, "DorreVia.db");
+            SystemEnvir.DataProvider.Rebuild();
+            SystemEnvir.DataProvider.Init();
+            // App.OnStartup's language manager, which names the listed way-lines' actions (with no resources: "")
+            var langMgr = typeof(App).GetProperty("LangMgr");
+            var langMgrBefore = langMgr.GetValue(null);
+            langMgr.SetValue(null, langMgrBefore ?? Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
+            var ui = new FlightCommandTests.UiContext();
+            var copter = new PrireRa.Copters.FakeCopter(10, 100);
+            var model = new CopterModel(ui) { Name = "fake", Copter = copter, MissionQueueManager = new MissionQueueManager() };
+            await copter.ConnectAsync();
+            await copter.UnlockAsync();
+            var vm = ViewModelSelecting(model, ui);
+            // the constructor's list of stored way-lines
+            typeof(FlightControlViewModel2).GetField("crf", Private).SetValue(vm, new GetWayLinePagedListViewModel());
+            try
+            {
+                var saved = new WayLine { Name = "saved on tab 1" };
+                saved.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 10 });
+                saved.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Latitude = copter.Latitude + 0.001, Longitude = copter.Longitude, Altitude = 20 });
+                saved.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
+                Assert.True(await SystemEnvir.DataProvider.AddWayLine(null, saved));
+
+                // the way-line button lists them in its popup
+                vm.ShowFlightPlansToSelectCommand.Execute(null);
+                ConnectionTests.WaitFor(() => vm.HasFlightPlanToSelect, "stored way-lines listed");
+                Assert.True(model.IsShowImportWayLinePopup);
+                var listed = Assert.Single(vm.CollectionViewModelOfFlightPlan.Collection);
+
+                // one is picked: written to the selected copter, the popup closes
+                vm.SelectedImportWayLineChangedCommand2.Execute(listed);
+                ConnectionTests.WaitFor(() => model.WayLine != null && model.IsEnabledWriteWpList, "way-line written", 30,
+                    () => string.Join(" | ", ui.Failed.Select(x => x.Message)));
+                Assert.False(model.IsShowImportWayLinePopup);
+                Assert.Equal(new[] { FlightCommand.TakeOff, FlightCommand.Waypoint, FlightCommand.ReturnToLaunch },
+                    (await copter.ReadMissionListAsync()).Missions.Skip(1).Select(m => m.Command).ToArray());
+
+                // and started: the queue follows the copter through it, which ends landed at home
+                vm.StartWayLineCommand2.Execute(new System.Windows.Controls.Button());
+                ConnectionTests.WaitFor(() => model.MissionQueueManager.CurrMissionIndex >= 2, "way-line progress", 30, () => $"{copter.Mode} {model.MissionQueueManager.CurrMissionIndex}");
+                ConnectionTests.WaitFor(() => !copter.IsUnlocked, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude}");
+            }
+            finally
+            {
+                await copter.DisconnectAsync();
+                model.Dispose();
+                SystemEnvir.DataProvider.Rebuild();
+                langMgr.SetValue(null, langMgrBefore);
+                try { Directory.Delete(folder, true); } catch (IOException) { }
             }
         }
     }

@@ -376,6 +376,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 SelectedCopter = null;
                 IsShowWaylineOnMap = false;
             }
+            MessengerInstance.Send(new SelectedCopterMvvmMsg { Target = SelectedCopter });
 
 
 

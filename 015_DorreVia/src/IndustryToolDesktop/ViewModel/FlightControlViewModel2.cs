@@ -225,6 +225,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     _ShowFlightPlansToSelectCommand = new RelayCommand(
                         () =>
                         {
+                            RequestWaylineListForFlightPlanToolControl();
                         }, false);
                 return _ShowFlightPlansToSelectCommand;
             }
@@ -320,7 +321,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 if (null == _SelectedImportWayLineChangedCommand2)
                     _SelectedImportWayLineChangedCommand2 = new RelayCommand<WayLine>(
-                        (wayline) => { WriteWayline(SelectedCopterEty, wayline); });
+                        (wayline) => { WriteWaylineToMemoryForFlightPlanToolControl(wayline); });
                 return _SelectedImportWayLineChangedCommand2;
             }
         }

@@ -38,7 +38,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// <summary>a print of the plan is shown: the way-line can't be edited</summary>
         public bool IsPrintView { get; set; }
 
-        private Grid PopupShadowGrid => Application.Current.MainWindow.FindName(nameof(PopupShadowGrid)) as Grid;
+        // the layer over the main view (MainView4Ex) that the save-point question is shown in
+        private Grid PopupShadowGrid => (Application.Current.MainWindow.Content as FrameworkElement)?.FindName(nameof(PopupShadowGrid)) as Grid;
 
         private bool InterruptIfWpCountOverMaxLimited(int countToAdd)
         {
