@@ -3,6 +3,7 @@ using PrireRa.Geography;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
+using PrireRa.IndustryToolDesktop.Views.FlightControlViews;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using System;
@@ -197,7 +198,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 #endif
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void SaveCurrentPositionAsFavWaypoint(FrameworkElement element)
         {
@@ -233,7 +233,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 Console.WriteLine((win2.DataContext as CollectionWaypointViewModel).FavWaypointName);
             }
         }
-#endif
 
 
 #if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
@@ -470,7 +469,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 #endif
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void ShowPresetActionMenu(FrameworkElement element)
         {
@@ -486,10 +484,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 IsOpenPopup = true;
             }
         }
-#endif
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
         [MethodImpl(MethodImplOptions.NoInlining)]
         void ShowPresetActionMenuForItem(FrameworkElement element)
         {
@@ -505,7 +501,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 IsOpenPopup = true;
             }
         }
-#endif
 
 
 #if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)

@@ -869,7 +869,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_ConfirmToFavWaypointCommand = new RelayCommand<FrameworkElement>(
                     (ele) =>
                     {
-                      
+                        SaveCurrentPositionAsFavWaypoint(ele);
                     }));
             }
         }
