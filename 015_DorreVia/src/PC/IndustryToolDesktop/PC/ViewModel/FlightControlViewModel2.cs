@@ -356,7 +356,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _ShowPopupAboutCopterConfigCommand ?? (_ShowPopupAboutCopterConfigCommand = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    ShowPresetActionMenu(popup);
                 }));
 
             }
@@ -368,7 +368,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 return _ShowPopupAboutCopterConfigCommand2 ?? (_ShowPopupAboutCopterConfigCommand2 = new RelayCommand<FrameworkElement>((popup) =>
                 {
-
+                    ShowPresetActionMenuForItem(popup);
                 }));
 
             }
