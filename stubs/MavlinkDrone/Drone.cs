@@ -1,6 +1,6 @@
 // Stand-in for the drone (an ArduCopter flight controller) that DorreVia's EHCopter talks to over MAVLink v1 (v2 frames for CAN_FRAME):
 // a small simulated quadcopter on a UDP port of 127.0.0.1 (heartbeat, telemetry, commands with ACK,
-// parameters, missions, logs, a payload board on CAN). It answers the last address it heard from.
+// parameters, missions, logs, payload boards on CAN, a camera with an SD card). It answers the last address it heard from.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,9 +72,12 @@ namespace MavlinkDrone
 
         public static void Main(string[] args)
         {
+            var payloads = args.FirstOrDefault(a => a.StartsWith("payloads="));
+            args = args.Where(a => a != payloads).ToArray();
             int port = args.Length > 0 ? int.Parse(args[0]) : 14550;
             var drone = args.Length > 2 ? new Drone(port, double.Parse(args[1]), double.Parse(args[2])) : new Drone(port);
-            Console.WriteLine("MavlinkDrone listening on 127.0.0.1:" + drone.Port);
+            if (payloads != null) drone.Payloads.AddRange(payloads.Substring(9).Split(','));
+            Console.WriteLine("MavlinkDrone listening on 127.0.0.1:" + drone.Port + (drone.Payloads.Count > 0 ? ", payload boards " + string.Join(" ", drone.Payloads) : ""));
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -207,6 +210,9 @@ namespace MavlinkDrone
                 case MSG.FILE_TRANSFER_PROTOCOL:
                     Ftp(r.ReadBytes(254));
                     break;
+                case MSG.SYSTEM_TIME:
+                    SetCameraTime(r.ReadUInt64());
+                    break;
                 case MSG.CAN_FRAME:
                     uint canId = r.ReadUInt32();
                     r.ReadBytes(4);
@@ -256,6 +262,7 @@ namespace MavlinkDrone
                     });
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.DO_DIGICAM_CONTROL:
+                    if (SdFreeMiB < PhotoMiB) return MAV_RESULT.FAILED;
                     Text("Photo " + ++_photos);
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.VIDEO_START_CAPTURE:
@@ -263,7 +270,20 @@ namespace MavlinkDrone
                     bool start = cmd == MAV_CMD.VIDEO_START_CAPTURE;
                     if (_recording == start) return MAV_RESULT.TEMPORARILY_REJECTED;
                     _recording = start;
+                    if (start) _recordStart = DateTime.UtcNow;
+                    else _videoMiB += (float)(DateTime.UtcNow - _recordStart).TotalSeconds * VideoMiBPerSecond;
                     Text(start ? "Video started" : "Video stopped");
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.SET_CAMERA_MODE:
+                    return _recording ? MAV_RESULT.TEMPORARILY_REJECTED : MAV_RESULT.ACCEPTED;
+                case MAV_CMD.REQUEST_CAMERA_CAPTURE_STATUS:
+                    SendCaptureStatus();
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.REQUEST_STORAGE_INFORMATION:
+                    SendStorage();
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.UAVCAN_GET_NODE_INFO:
+                    SendPayloadBoards();
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:
                     return _armed ? MAV_RESULT.DENIED : MAV_RESULT.ACCEPTED;
@@ -378,7 +398,11 @@ namespace MavlinkDrone
         private void Payload(uint id, byte[] data)
         {
             var answer = (byte[])data.Clone();
-            if (data[1] % 2 == 0)
+            if (id == 112 && data[1] == 4)
+            {
+                answer[2] = (byte)(_armed ? 0 : 1); // ball camera PTZ calibration: refused while the motors run
+            }
+            else if (data[1] % 2 == 0)
             {
                 _payloadSet[id] = data;
             }
@@ -388,6 +412,64 @@ namespace MavlinkDrone
             }
             answer[0] = (byte)id;
             Send(MSG.CAN_FRAME, w => { w.Write(id); w.Write(PrireraCopter.GcsSystemId); w.Write(PrireraCopter.GcsComponentId); w.Write((byte)0); w.Write((byte)8); w.Write(answer); });
+        }
+
+        /// <summary>
+        /// Payload boards on the CAN bus: SN code, or SN:major.minor.commit for its firmware (default 1.0.0);
+        /// the same SN twice is one payload with two sub-boards.
+        /// </summary>
+        public List<string> Payloads { get; } = new List<string>();
+
+        // UAVCAN_NODE_INFO for each board (name = SN code), before the command's ACK
+        private void SendPayloadBoards()
+        {
+            foreach (var board in Payloads)
+            {
+                var parts = board.Split(':');
+                var version = (parts.Length > 1 ? parts[1] : "1.0.0").Split('.').Select(uint.Parse).ToArray();
+                Send(MSG.UAVCAN_NODE_INFO, w =>
+                {
+                    w.Write((ulong)(DateTime.UtcNow - _boot).Ticks / 10); w.Write((uint)(DateTime.UtcNow - _boot).TotalSeconds); w.Write(version[2]);
+                    w.Write(MavlinkCodec.Chars(parts[0], 80)); w.Write((byte)1); w.Write((byte)0); w.Write(new byte[16]);
+                    w.Write((byte)version[0]); w.Write((byte)version[1]);
+                });
+            }
+        }
+
+        // The camera's SD card: photos and recorded video fill it.
+        private const float SdTotalMiB = 32768, PhotoMiB = 5, VideoMiBPerSecond = 2;
+        private float _videoMiB;
+        private DateTime _recordStart;
+
+        // free space on the camera's SD card; the card is full below one photo
+        private float SdFreeMiB => Math.Max(0, SdTotalMiB - _photos * PhotoMiB - _videoMiB);
+
+        private void SendStorage()
+        {
+            float free = SdFreeMiB;
+            Send(MSG.STORAGE_INFORMATION, w =>
+            {
+                w.Write((uint)(DateTime.UtcNow - _boot).TotalMilliseconds); w.Write(SdTotalMiB); w.Write(SdTotalMiB - free); w.Write(free);
+                w.Write(90f); w.Write(40f); w.Write((byte)1); w.Write((byte)1); w.Write((byte)2);
+            });
+        }
+
+        private void SendCaptureStatus()
+        {
+            float free = SdFreeMiB;
+            Send(MSG.CAMERA_CAPTURE_STATUS, w =>
+            {
+                w.Write((uint)(DateTime.UtcNow - _boot).TotalMilliseconds); w.Write(0f);
+                w.Write((uint)(_recording ? (DateTime.UtcNow - _recordStart).TotalMilliseconds : 0)); w.Write(free < PhotoMiB ? 0f : free);
+                w.Write((byte)0); w.Write((byte)(_recording ? 1 : 0));
+            });
+        }
+
+        // SYSTEM_TIME from the ground station sets the camera's clock, which the drone reports
+        private void SetCameraTime(ulong unixMicroseconds)
+        {
+            var time = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks((long)unixMicroseconds * 10);
+            Text("Camera time " + time.ToString("yyyy-MM-dd HH:mm:ss") + " UTC");
         }
 
         private string _ftpPath;

@@ -46,7 +46,8 @@ namespace PrireRa.Protocols.MAVLink
             { MSG.LOG_REQUEST_LIST, 128 }, { MSG.LOG_ENTRY, 56 }, { MSG.LOG_REQUEST_DATA, 116 },
             { MSG.LOG_DATA, 134 }, { MSG.LOG_REQUEST_END, 203 }, { MSG.GPS_RTCM_DATA, 35 }, { MSG.HOME_POSITION, 104 },
             { MSG.STATUSTEXT, 83 }, { MSG.RAW_IMU, 144 }, { MSG.SCALED_IMU2, 76 }, { MSG.SENSOR_OFFSETS, 134 },
-            { MSG.CAN_FRAME, 132 },
+            { MSG.CAN_FRAME, 132 }, { MSG.SYSTEM_TIME, 137 }, { MSG.STORAGE_INFORMATION, 179 }, { MSG.CAMERA_CAPTURE_STATUS, 12 },
+            { MSG.UAVCAN_NODE_INFO, 95 },
         };
 
         public static ushort Crc(byte[] buffer, int offset, int count, ushort crc = 0xFFFF)

@@ -7,6 +7,7 @@ namespace PrireRa.Protocols.MAVLink
     {
         public const byte HEARTBEAT = 0;
         public const byte SYS_STATUS = 1;
+        public const byte SYSTEM_TIME = 2;
         public const byte PARAM_REQUEST_READ = 20;
         public const byte PARAM_REQUEST_LIST = 21;
         public const byte PARAM_VALUE = 22;
@@ -41,6 +42,9 @@ namespace PrireRa.Protocols.MAVLink
         public const byte GPS_RTCM_DATA = 233;
         public const byte HOME_POSITION = 242;
         public const byte STATUSTEXT = 253;
+        public const int STORAGE_INFORMATION = 261;
+        public const int CAMERA_CAPTURE_STATUS = 262;
+        public const int UAVCAN_NODE_INFO = 311;
         public const int CAN_FRAME = 386;
     }
 
@@ -65,9 +69,13 @@ namespace PrireRa.Protocols.MAVLink
         MISSION_START = 300,
         COMPONENT_ARM_DISARM = 400,
         GET_HOME_POSITION = 410,
+        REQUEST_STORAGE_INFORMATION = 525,
+        REQUEST_CAMERA_CAPTURE_STATUS = 527,
+        SET_CAMERA_MODE = 530,
         VIDEO_START_CAPTURE = 2500,
         VIDEO_STOP_CAPTURE = 2501,
         AIRFRAME_CONFIGURATION = 2520,
+        UAVCAN_GET_NODE_INFO = 5200,
         DO_START_MAG_CAL = 42424,
         DO_CANCEL_MAG_CAL = 42426,
         ACCELCAL_VEHICLE_POS = 42429,

@@ -58,6 +58,15 @@ namespace PrireRa.Copters
         protected void OnScaleImu2Received() => ScaleImu2Received?.Invoke(this, EventArgs.Empty);
         protected void OnSensorOffsetsReceived() => SensorOffsetsReceived?.Invoke(this, EventArgs.Empty);
 
+        /// <summary>
+        /// 相机下行(命令应答或状态)已收到
+        /// </summary>
+        protected void OnCameraReplied()
+        {
+            CameraDownStreamReceived?.Invoke(this, EventArgs.Empty);
+            CameraStatusChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         #endregion
 
         #region 状态
@@ -204,7 +213,8 @@ namespace PrireRa.Copters
         public byte CameraLength { get; set; }
         public CameraCommand CameraCommand { get; set; }
         public CameraResponseType CameraResponse { get; set; }
-        public CameraStatusType CameraStatus { get; set; }
+        private CameraStatusType _cameraStatus;
+        public CameraStatusType CameraStatus { get => _cameraStatus; set => Set(ref _cameraStatus, value); }
         public bool HasBallCamera { get; set; }
         public string GimbalVersion { get; set; }
         public short MagX { get; set; }

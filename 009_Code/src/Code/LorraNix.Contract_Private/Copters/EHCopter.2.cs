@@ -33,7 +33,11 @@ namespace PrireRa.Copters
 
         public enum LoadDeviceState
         {
-            Initialized
+            Initialized,
+            /// <summary>
+            /// 板子已在 CAN 上报了版本
+            /// </summary>
+            Reported
         }
 
         /// <summary>
@@ -50,7 +54,7 @@ namespace PrireRa.Copters
         public event EventHandler<CameraTransReplyEventArgs> CameraTransReplied;
 
         /// <summary>
-        /// 相机SD卡总容量/剩余容量(KB); 此链路没有相机存储报告(SD卡查询回 Failed), 保持 0
+        /// 相机SD卡总容量/剩余容量(KB), SD卡查询(STORAGE_INFORMATION)时更新
         /// </summary>
         public int CameraSdCardTotalSize { get; protected set; }
         public int CameraSdCardRemainSize { get; protected set; }
@@ -71,9 +75,65 @@ namespace PrireRa.Copters
         public Task RequestBatteryVersion() => Task.FromResult(0);
 
         /// <summary>
-        /// 读负载版本: 没有此厂家协议, 返回 null(未读到)
+        /// 读负载版本: MAV_CMD_UAVCAN_GET_NODE_INFO, 飞控为 CAN 上的每块负载板回一条 UAVCAN_NODE_INFO(name 为板子的 SN 码,
+        /// 软件版本 major.minor.sw_vcs_commit); 同一 SN 码的几条是这块负载的几块从板. 命令应答后再收到 300 毫秒内不再有新板为止;
+        /// 超时或命令不被接受返回 null(未读到)
         /// </summary>
-        public Task<List<LoadDevice>> GetLoadVersionAsync(int millisecondsTimeout) => Task.FromResult<List<LoadDevice>>(null);
+        public async Task<List<LoadDevice>> GetLoadVersionAsync(int millisecondsTimeout)
+        {
+            var devices = new List<LoadDevice>();
+            var last = DateTime.Now;
+            EventHandler<MavlinkPacket> collect = (s, p) =>
+            {
+                if (p.MessageId != MSG.UAVCAN_NODE_INFO)
+                {
+                    return;
+                }
+                var r = p.Reader();
+                r.ReadBytes(12);
+                uint commit = r.ReadUInt32();
+                string sn = MavlinkCodec.ReadChars(r, 80);
+                r.ReadBytes(18);
+                var firmware = new SubFirmware { FirmwareVersion = $"{r.ReadByte()}.{r.ReadByte()}.{commit}" };
+                lock (devices)
+                {
+                    var device = devices.Find(d => d.SNCode == sn);
+                    if (device == null)
+                    {
+                        devices.Add(device = new LoadDevice { SNCode = sn, State = LoadDeviceState.Reported });
+                    }
+                    device.SubFirmwareVersions.Add(firmware);
+                    last = DateTime.Now;
+                }
+            };
+            InternalCopter.PacketReceived += collect;
+            try
+            {
+                if (await InternalCopter.DoCommandWithAckAsync(MAV_CMD.UAVCAN_GET_NODE_INFO, millisecondsTimeout).ConfigureAwait(false) != MAV_RESULT.ACCEPTED)
+                {
+                    return null;
+                }
+                lock (devices)
+                {
+                    last = DateTime.Now;
+                }
+                while (true)
+                {
+                    await Task.Delay(100).ConfigureAwait(false);
+                    lock (devices)
+                    {
+                        if (DateTime.Now - last > TimeSpan.FromMilliseconds(300))
+                        {
+                            return new List<LoadDevice>(devices);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                InternalCopter.PacketReceived -= collect;
+            }
+        }
 
         /// <summary>
         /// 读 Bootloader 版本: 没有此厂家协议, 返回 null(未读到)
@@ -132,26 +192,95 @@ namespace PrireRa.Copters
         }
     
         /// <summary>
-        /// 相机命令: 拍照(DO_DIGICAM_CONTROL), 开始/停止录像(VIDEO_START/STOP_CAPTURE); 其它设置项没有对应的 MAVLink 命令, 不发送
+        /// 相机命令: 拍照(DO_DIGICAM_CONTROL), 开始/停止录像(VIDEO_START/STOP_CAPTURE), 拍照模式(SET_CAMERA_MODE, 随后查状态),
+        /// 查状态(REQUEST_CAMERA_CAPTURE_STATUS, 相机回 CAMERA_CAPTURE_STATUS), 设时间(SYSTEM_TIME: ack 为年份-2000, data 为月日时分秒);
+        /// 命令的应答作为相机下行: CameraCommand, CameraLength = 0, 接受时 CameraResponse = HasReplied. 其它设置项没有对应的 MAVLink 命令, 不发送
         /// </summary>
-        public override Task DoCameraAsync(byte seq, CameraCommand command, byte ack = 1, byte length = 2, byte[] data = null)
+        public override async Task DoCameraAsync(byte seq, CameraCommand command, byte ack = 1, byte length = 2, byte[] data = null)
         {
+            MAV_RESULT? result;
             switch (command)
             {
                 case CameraCommand.PhotoShoot:
-                    return CameraCommandAsync(NewCameraCommand.Capture);
+                    result = await CameraCommandAsync(NewCameraCommand.Capture).ConfigureAwait(false);
+                    break;
                 case CameraCommand.StartRecord:
-                    return CameraCommandAsync(NewCameraCommand.StartRecord);
+                    result = await CameraCommandAsync(NewCameraCommand.StartRecord).ConfigureAwait(false);
+                    break;
                 case CameraCommand.StopRecord:
-                    return CameraCommandAsync(NewCameraCommand.StopRecord);
+                    result = await CameraCommandAsync(NewCameraCommand.StopRecord).ConfigureAwait(false);
+                    break;
+                case CameraCommand.SetPhotoCaptureMode:
+                    result = await CommandAsync(MAV_CMD.SET_CAMERA_MODE, 0, 0).ConfigureAwait(false);
+                    await CommandAsync(MAV_CMD.REQUEST_CAMERA_CAPTURE_STATUS, 1).ConfigureAwait(false);
+                    break;
+                case CameraCommand.GetCameraStatus:
+                    result = await CommandAsync(MAV_CMD.REQUEST_CAMERA_CAPTURE_STATUS, 1).ConfigureAwait(false);
+                    break;
+                case CameraCommand.SetCameraTime:
+                    var time = new DateTime(2000 + ack, data[0], data[1], data[2], data[3], data[4], DateTimeKind.Local).ToUniversalTime();
+                    await InternalCopter.SendAsync(MSG.SYSTEM_TIME, MavlinkCodec.Payload(w =>
+                    {
+                        w.Write((ulong)((time - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks / 10)); w.Write(0u);
+                    })).ConfigureAwait(false);
+                    return;
                 default:
-                    return Task.FromResult(0);
+                    return;
             }
+            CameraCommand = command;
+            CameraLength = 0;
+            CameraResponse = result == MAV_RESULT.ACCEPTED ? CameraResponseType.HasReplied : CameraResponseType.Default;
+            OnCameraReplied();
         }
 
+        /// <summary>
+        /// 相机状态(CAMERA_CAPTURE_STATUS): 录像中, 没有剩余容量为SD卡错误, 空闲为就绪
+        /// </summary>
+        private void OnCameraCaptureStatus(MavlinkPacket packet)
+        {
+            var r = packet.Reader();
+            r.ReadBytes(12);
+            float available = r.ReadSingle();
+            byte image = r.ReadByte(), video = r.ReadByte();
+            CameraStatus = video == 1 ? CameraStatusType.CAMERA_STATUS_VIDEO_RECORDING : available <= 0 ? CameraStatusType.CAMERA_STATUS_ERROR : image == 0 ? CameraStatusType.Ready : CameraStatusType.Default;
+            OnCameraReplied();
+        }
+
+        /// <summary>
+        /// SD卡查询(GET_RAW_RW_STATE): REQUEST_STORAGE_INFORMATION, 相机回 STORAGE_INFORMATION(MiB), 卡就绪(status 2)为成功; 其它为拍照/录像命令
+        /// </summary>
         public override async Task<DoCameraCommandResult> DoNewCameraCommandAsync(byte seq, NewCameraCommand command, byte uvCode = 0)
         {
+            if (command == NewCameraCommand.GET_RAW_RW_STATE)
+            {
+                var waiting = InternalCopter.WaitAsync(p => p.MessageId == MSG.STORAGE_INFORMATION, DefaultTimeout);
+                await InternalCopter.DoCommandAsync(MAV_CMD.REQUEST_STORAGE_INFORMATION, 0, 1).ConfigureAwait(false);
+                var reply = await waiting.ConfigureAwait(false);
+                if (reply == null)
+                {
+                    return DoCameraCommandResult.Failed;
+                }
+                var r = reply.Reader();
+                r.ReadUInt32();
+                float total = r.ReadSingle();
+                r.ReadSingle();
+                float available = r.ReadSingle();
+                r.ReadBytes(10);
+                CameraSdCardTotalSize = (int)(total * 1024);
+                CameraSdCardRemainSize = (int)(available * 1024);
+                return r.ReadByte() == 2 ? DoCameraCommandResult.Successful : DoCameraCommandResult.Failed;
+            }
             return await CameraCommandAsync(command).ConfigureAwait(false) == MAV_RESULT.ACCEPTED ? DoCameraCommandResult.Successful : DoCameraCommandResult.Failed;
+        }
+
+        /// <summary>
+        /// 球机云台校准: 经 CAN 透传发给球机的负载板(CAN Id 112, 子命令 4, data[2] 为是否经转接板控制), 板子校准完后以同一 Id 回
+        /// data[1] = 4, data[2] = 1 成功 / 0 失败; 30 秒没有回复为失败
+        /// </summary>
+        public async Task<bool> CalibrateBallPTZ(bool isTransferred)
+        {
+            var reply = await GetCANDataAsync(112, new byte[] { 0, 4, (byte)(isTransferred ? 1 : 0), 0, 0, 0, 0, 0 }, 8, 30000).ConfigureAwait(false);
+            return reply != null && reply[1] == 4 && reply[2] == 1;
         }
 
         private Task<MAV_RESULT?> CameraCommandAsync(NewCameraCommand command)

@@ -232,6 +232,9 @@ namespace PrireRa.Copters
                 case MSG.HOME_POSITION:
                     HomeLocation = new EHLocation(r.ReadInt32() / 1e7, r.ReadInt32() / 1e7, r.ReadInt32() / 1000f);
                     break;
+                case MSG.CAMERA_CAPTURE_STATUS:
+                    OnCameraCaptureStatus(packet);
+                    break;
             }
         }
 
