@@ -23,7 +23,7 @@ namespace DorreVia.Tests.Payloads
     {
         // Mono has no WPF: the video player control the camera base makes on the UI thread fails to load; the
         // test's UI context keeps that failure and runs the rest.
-        private sealed class UiContext : SynchronizationContext
+        internal sealed class UiContext : SynchronizationContext
         {
             public readonly ConcurrentQueue<Exception> Failed = new ConcurrentQueue<Exception>();
             public override void Send(SendOrPostCallback d, object state)

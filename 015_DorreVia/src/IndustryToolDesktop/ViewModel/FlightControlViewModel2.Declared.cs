@@ -41,6 +41,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private bool _IsAllowedLoginBtnEnabled;
         private bool _HasFlightPlanToSelect;
 
+        /// <summary>
+        /// The camera buttons window's data context (FlightControlView4Ex binds it): the selected copter, whose selected payload it shows.
+        /// </summary>
+        public CopterModel DataContext => SelectedCopterEty;
+
         private ICommand _NewTextSubmitedCommand, _PlaybackCommand, _ShowFlightPlansToSelectCommand, _ClosePopupCommand,
             _StartFromHereCommand, _SelectedImportWayLineChangedCommand2, _ReadWaypointsFromCopterCommand, _StartWayLineCommand2,
             _SelectionChangedCommand, _SelectAllCommand, _AddDroneCommand, _DeleteDroneCommand, _ConnectDroneCommand,

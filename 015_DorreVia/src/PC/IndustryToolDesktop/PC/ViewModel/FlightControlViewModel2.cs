@@ -219,6 +219,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 var old = _SelectedCopterEty;
                 if (Set(() => SelectedCopterEty, ref _SelectedCopterEty, value))
                 {
+                    RaisePropertyChanged(nameof(DataContext));
 
                     IsShowedLineTargetMarker = false;
                     if (_SelectedCopterEty != null)

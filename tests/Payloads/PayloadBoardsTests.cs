@@ -1,0 +1,100 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using MavlinkDrone;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using DorreVia.Tests.FlightControl;
+using Xunit;
+
+namespace DorreVia.Tests.Payloads
+{
+    /// <summary>
+    /// The payload boards of a drone on the link: EHCopter2 (as the connection view makes it) to the stand-in drone
+    /// started with payload boards, read into the copter model's payload panels.
+    /// </summary>
+    public class PayloadBoardsTests
+    {
+        // keeps the failures of the WPF parts the camera makes on the UI thread (Mono has no WPF)
+        private static readonly SynchronizationContext Ui = new CameraViewModelTests.UiContext();
+
+        private static async Task<CopterModel> Connect(Drone drone)
+        {
+            // App.OnStartup's language manager (names the ball camera); with no resources it answers "" (as StartChainTests makes it)
+            if (PrireRa.IndustryToolDesktop.App.LangMgr == null)
+                typeof(PrireRa.IndustryToolDesktop.App).GetProperty("LangMgr").SetValue(null, Activator.CreateInstance(typeof(PrireRa.IndustryToolDesktop.MultiLanguageManager), new object[] { null }));
+            // made on the UI context, as the program makes copter models
+            var test = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(Ui);
+            var model = new CopterModel(Ui);
+            SynchronizationContext.SetSynchronizationContext(test);
+            model.Copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+            ConnectionTests.WaitFor(() => model.Copter.IsAbsolutelyConnected, "heartbeat");
+            return model;
+        }
+
+        [Fact]
+        public async Task Connected_drone_gives_the_copter_model_a_panel_for_each_payload_board()
+        {
+            // no position fix (as indoors): with one the copter model moves its map markers, WPF
+            using (var drone = new Drone(0) { Satellites = 3 })
+            {
+                drone.Payloads.AddRange(new[] { "ee444f1c:1.3.450", "90ea8d29", "90ea8d29" });
+                var model = await Connect(drone);
+                await model.InitLoadControlViewModels(CancellationToken.None);
+
+                var ball = Assert.IsType<BallCameraControlViewModel>(model.LoadControlViewModels[0]);
+                Assert.IsType<LoudSpeakerControlViewModel>(model.LoadControlViewModels[1]);
+                Assert.Equal(2, model.LoadControlViewModels.Count);
+                Assert.Same(ball, model.SelectedLoadControlViewModel);
+                Assert.Equal("1.3.450", model.Firmware1.SubFirmwareVersions.Single().FirmwareVersion);
+                Assert.Equal(2, model.Firmware2.SubFirmwareVersions.Count);   // the speaker's two sub-boards
+                Assert.Equal(EHCopter.LoadDeviceState.Reported, model.Firmware2.State);
+
+                // the ball camera's start: its clock set (the drone reports it) and its SD card read
+                Assert.True(ball.IsGettingSDInfoDone);
+                Assert.Equal(32768, ball.CameraSdCardTotalSize);
+                Assert.Equal(32768, ball.CameraSdCardRemainSize);
+                ConnectionTests.WaitFor(() => model.LogInfos.Any(l => l.Content.StartsWith("Camera time " + DateTime.UtcNow.Year)), "camera time");
+                await model.Copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task Ball_camera_calibration_gets_the_boards_answer_and_is_refused_while_armed()
+        {
+            using (var drone = new Drone(0) { Satellites = 3 })
+            {
+                drone.Payloads.Add("ee444f1c");
+                var copter = (EHCopter)(await Connect(drone)).Copter;
+                Assert.True(await copter.CalibrateBallPTZ(false));
+                await copter.UnlockAsync();
+                ConnectionTests.WaitFor(() => copter.IsUnlocked, "armed");
+                Assert.False(await copter.CalibrateBallPTZ(false));
+                await copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task Panorama_photo_sets_photo_mode_reads_the_camera_status_and_shoots_but_not_while_recording()
+        {
+            using (var drone = new Drone(0) { Satellites = 3 })
+            {
+                var model = await Connect(drone);
+                var copter = model.Copter;
+                Assert.True(await new PrireRa.IndustryToolDesktop.Actions.TakePhotoEvent(copter).GoToDo(new CancellationTokenSource()));
+                Assert.Equal(CameraStatusType.Ready, copter.CameraStatus);
+                ConnectionTests.WaitFor(() => model.LogInfos.Any(l => l.Content == "Photo 1"), "the drone's photo");
+
+                // recording: the camera keeps its video mode, so no photo
+                Assert.Equal(DoCameraCommandResult.Successful, await copter.DoNewCameraCommandAsync(1, NewCameraCommand.START_VIDOE_REC));
+                Assert.False(await new PrireRa.IndustryToolDesktop.Actions.TakePhotoEvent(copter).GoToDo(new CancellationTokenSource()));
+                Assert.Equal(CameraStatusType.CAMERA_STATUS_VIDEO_RECORDING, copter.CameraStatus);
+                await copter.DisconnectAsync();
+            }
+        }
+    }
+}
