@@ -148,9 +148,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             base.MessengerInstance.Register<ChangedSpeedUnitMvvmMsg>(this, OnChangedSpeedUnit);
             base.MessengerInstance.Register<MainViewTabControlSelectionChangedMvvmMsg>(this, OnMainViewTabControlSelectionChanged);
             base.MessengerInstance.Register<LocalCultureChangedMvvmMsg>(this, OnChangedLocalCulture);
+            // 异步请求第一批次的参数配置列表（刷新时先清空列表）
+            await _droneParmSettingCollection.RaiseFirstRequestDataAsync();
             try
             {
-                // 将本地缺省的参数配置方案加入列表
+                // 将本地缺省的参数配置方案加入列表，排在用户的方案之前
                 var index = 0;
                 foreach (var item in DroneParmSettingHelper.PreDroneParmSettings)
                 {
@@ -161,8 +163,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
 
             } 
-            // 异步请求第一批次的参数配置列表
-            await _droneParmSettingCollection.RaiseFirstRequestDataAsync();
         }
         /// <summary>
         /// 销毁当前生命周期
@@ -196,14 +196,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
         private void OnChangedLocalCulture(LocalCultureChangedMvvmMsg e)
         {
-            _droneParmSettingCollection.Collection[0].Name = App.LangMgr.GetResource("MacroDefaultDesc1");
-            _droneParmSettingCollection.Collection[0].Description = App.LangMgr.GetResource("MacroDefaultDesc2");
-
-            _droneParmSettingCollection.Collection[1].Name = App.LangMgr.GetResource("MacroDefaultSafety1");
-            _droneParmSettingCollection.Collection[1].Description = App.LangMgr.GetResource("MacroDefaultSafety2");
-
-            _droneParmSettingCollection.Collection[2].Name = App.LangMgr.GetResource("MacroDefaultSafety1") + "(V2.0)";
-            _droneParmSettingCollection.Collection[2].Description = App.LangMgr.GetResource("MacroDefaultSafety2");
+            // 只更新本地缺省的方案（不可修改），用户的方案保留其名称
+            var presets = _droneParmSettingCollection.Collection.Where(s => !s.CanModify).ToList();
+            var texts = DroneParmSettingHelper.PreDroneParmSettings.ToList();
+            for (var i = 0; i < presets.Count && i < texts.Count; i++)
+            {
+                presets[i].Name = texts[i].Name;
+                presets[i].Description = texts[i].Description;
+            }
 
             RaisePropertyChanged("DroneParmSettingCollection");
         }
