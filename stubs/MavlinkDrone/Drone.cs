@@ -1,6 +1,7 @@
 // Stand-in for the drone (an ArduCopter flight controller) that DorreVia's EHCopter talks to over MAVLink v1 (v2 frames for CAN_FRAME):
 // a small simulated quadcopter on a UDP port of 127.0.0.1 (heartbeat, telemetry, commands with ACK,
-// parameters, missions, logs, a payload board on CAN). It answers the last address it heard from.
+// parameters, missions, logs, a payload board on CAN, its versions, receiver pairing, and the forwarding
+// server's copter-id exchange in front of it). It answers the last address it heard from.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +16,7 @@ namespace MavlinkDrone
 {
     public class Drone : IDisposable
     {
-        private const byte SysId = 1, CompId = 1;
+        private const byte SysId = 1, CompId = 1, BatteryComponentId = 180;
         private const uint STABILIZE = 0, AUTO = 3, GUIDED = 4, LOITER = 5, RTL = 6, LAND = 9;
         private static readonly uint[] KnownModes = { 0, 2, 3, 4, 5, 6, 7, 9, 16, 17 };
         private const double MetersPerDegree = 111320;
@@ -53,6 +54,19 @@ namespace MavlinkDrone
         /// <summary>Satellites in the GPS fix it reports (fewer than 4: no position fix, as indoors).</summary>
         public byte Satellites { get; set; } = 14;
 
+        /// <summary>Bootloader version in its AUTOPILOT_VERSION (major &lt;&lt; 12 | minor &lt;&lt; 8 | patch: 2.1.5).</summary>
+        public uint BootloaderVersion { get; set; } = 0x2105;
+
+        /// <summary>Version its battery (component 180) reports in AUTOPILOT_VERSION (22.2 V, type 'A').</summary>
+        public int BatteryVersion { get; set; } = 222 << 8 | 'A';
+
+        /// <summary>Paired with the ground station's radio; unpaired it sends nothing until MAV_CMD_START_RX_PAIR pairs it.</summary>
+        public bool Paired { get; set; } = true;
+
+        /// <summary>Copter id the forwarding server in front of it knows it by; set, it asks the ground station for the id
+        /// ("CopterID?") and passes none of the drone's messages on until it hears "CopterID=" that id. Null: a direct link.</summary>
+        public string CopterId { get; set; }
+
         public Drone(int port, double lat = 22.5431, double lon = 114.0579)
         {
             _udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
@@ -72,8 +86,13 @@ namespace MavlinkDrone
 
         public static void Main(string[] args)
         {
+            // named arguments: unpaired, id=COPTERID; the others are port [lat lon]
+            var named = args.Where(a => a == "unpaired" || a.StartsWith("id=")).ToArray();
+            args = args.Except(named).ToArray();
             int port = args.Length > 0 ? int.Parse(args[0]) : 14550;
             var drone = args.Length > 2 ? new Drone(port, double.Parse(args[1]), double.Parse(args[2])) : new Drone(port);
+            drone.Paired = !named.Contains("unpaired");
+            drone.CopterId = named.Where(a => a.StartsWith("id=")).Select(a => a.Substring(3)).FirstOrDefault();
             Console.WriteLine("MavlinkDrone listening on 127.0.0.1:" + drone.Port);
             Thread.Sleep(Timeout.Infinite);
         }
@@ -112,16 +131,19 @@ namespace MavlinkDrone
                     _gcs = from;
                     foreach (var packet in _parser.Parse(data, 0, data.Length))
                     {
-                        Handle(packet.MessageId, packet.Reader());
+                        if (!LinkMessage(packet))
+                        {
+                            Handle(packet.MessageId, packet.Reader());
+                        }
                     }
                 }
             }
         }
 
-        private void Send(int msgId, Action<BinaryWriter> write)
+        private void Send(int msgId, Action<BinaryWriter> write, byte compId = CompId, bool unlinked = false)
         {
-            if (_gcs == null) return;
-            var frame = MavlinkCodec.Pack(_seq++, SysId, CompId, msgId, MavlinkCodec.Payload(write));
+            if (_gcs == null || !Linked && !unlinked) return;
+            var frame = MavlinkCodec.Pack(_seq++, SysId, compId, msgId, MavlinkCodec.Payload(write));
             try
             {
                 _udp.Send(frame, frame.Length, _gcs);
@@ -267,6 +289,10 @@ namespace MavlinkDrone
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:
                     return _armed ? MAV_RESULT.DENIED : MAV_RESULT.ACCEPTED;
+                case MAV_CMD.REQUEST_MESSAGE:
+                    if ((int)p[0] != MSG.AUTOPILOT_VERSION) return MAV_RESULT.UNSUPPORTED;
+                    SendVersion(CompId, 0, BootloaderVersion);
+                    return MAV_RESULT.ACCEPTED;
                 default:
                     return MAV_RESULT.UNSUPPORTED;
             }
@@ -278,6 +304,8 @@ namespace MavlinkDrone
             if (_mode != mode) Text("Mode " + mode);
             _mode = mode;
             if (mode == GUIDED) _targetAlt = _alt;
+            // as ArduCopter: item 0 is home and never flown, AUTO starts at item 1
+            if (mode == AUTO && _missionCurrent == 0 && _mission.Count > 1) _missionCurrent = 1;
             return MAV_RESULT.ACCEPTED;
         }
 
@@ -442,11 +470,73 @@ namespace MavlinkDrone
             Send(MSG.FILE_TRANSFER_PROTOCOL, w => w.Write(reply));
         }
 
+        private bool Linked => Paired && (CopterId == null || _copterIdHeard == CopterId);
+        private string _copterIdHeard;
+        private int _pairingTicks;
+
+        // AUTOPILOT_VERSION of a component: flight_sw_version, middleware_sw_version (the bootloader's)
+        private void SendVersion(byte compId, uint flightSw, uint bootloader)
+        {
+            Send(MSG.AUTOPILOT_VERSION, w => { w.Write(0UL); w.Write(0UL); w.Write(flightSw); w.Write(bootloader); w.Write(new byte[36]); }, compId);
+        }
+
+        // The link's own messages: the copter id from the ground station (STATUSTEXT "CopterID=ID"), receiver pairing
+        // (START_RX_PAIR, cancelled by COMMAND_CANCEL), and a request to the battery component. Until the link is up
+        // (paired, and the id heard where one is set) the drone still hears the ground station but sends only these answers.
+        private bool LinkMessage(MavlinkPacket packet)
+        {
+            var r = packet.Reader();
+            switch (packet.MessageId)
+            {
+                case MSG.STATUSTEXT:
+                    r.ReadByte();
+                    string text = MavlinkCodec.ReadChars(r, 50);
+                    if (!text.StartsWith("CopterID=")) return false;
+                    _copterIdHeard = text.Substring(9);
+                    return true;
+                case MSG.COMMAND_LONG:
+                    float p1 = r.ReadSingle();
+                    r.ReadBytes(24);
+                    var cmd = (MAV_CMD)r.ReadUInt16();
+                    r.ReadByte();
+                    if (r.ReadByte() == BatteryComponentId)
+                    {
+                        if (cmd == MAV_CMD.REQUEST_MESSAGE && (int)p1 == MSG.AUTOPILOT_VERSION) SendVersion(BatteryComponentId, (uint)BatteryVersion, 0);
+                        return true;
+                    }
+                    if (cmd != MAV_CMD.START_RX_PAIR) return false;
+                    _pairingTicks = 50;
+                    Send(MSG.COMMAND_ACK, w => { w.Write((ushort)cmd); w.Write((byte)MAV_RESULT.IN_PROGRESS); }, CompId, true);
+                    return true;
+                case MSG.COMMAND_CANCEL:
+                    if ((MAV_CMD)r.ReadUInt16() != MAV_CMD.START_RX_PAIR || _pairingTicks == 0) return true;
+                    _pairingTicks = 0;
+                    Send(MSG.COMMAND_ACK, w => { w.Write((ushort)MAV_CMD.START_RX_PAIR); w.Write((byte)MAV_RESULT.CANCELLED); }, CompId, true);
+                    return true;
+            }
+            return false;
+        }
+
+        // Pairing takes 5 s, as a receiver binds; the forwarding server asks for the copter id each second until it has the right one.
+        private void LinkTick()
+        {
+            if (_pairingTicks > 0 && --_pairingTicks == 0)
+            {
+                Paired = true;
+                Send(MSG.COMMAND_ACK, w => { w.Write((ushort)MAV_CMD.START_RX_PAIR); w.Write((byte)MAV_RESULT.ACCEPTED); }, CompId, true);
+            }
+            if (Paired && !Linked && _ticks % 10 == 0)
+            {
+                Send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars("CopterID?", 50)); }, CompId, true);
+            }
+        }
+
         private void Tick()
         {
             lock (_lock)
             {
                 _ticks++;
+                LinkTick();
                 Fly(0.1f);
                 if (_armed && _ticks % 10 == 0)
                 {

@@ -183,6 +183,9 @@ namespace System.Windows
         public object DataContext { get; set; }
 
         public event RoutedEventHandler Loaded { add { } remove { } }
+
+        // no visual tree to be taken out of: an element counts as loaded
+        public bool IsLoaded => true;
     }
 
     // the answer of the program's message box (PrireRaMessageBox.Show)

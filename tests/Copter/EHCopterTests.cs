@@ -8,6 +8,7 @@ using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.FileTransfer;
+using PrireRa.Geography;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
 
@@ -122,6 +123,25 @@ namespace DorreVia.Tests.Copter
             Assert.Equal(30f, back[2].Altitude);
             Assert.Equal(5f, back[2].Param1);
             Assert.Equal((ushort)3, back[3].Sequence);
+        }
+
+        [Fact]
+        public async Task Auto_entered_in_the_air_heads_for_item_1_not_the_initialize_item()
+        {
+            WaitFor(() => _copter.HeartbeatCount > 0 && _copter.Latitude != 0);
+            double lat = _copter.Latitude + 0.0002, lng = _copter.Longitude;
+            var missions = new List<IMission>
+            {
+                new Mission { Command = FlightCommand.Waypoint },   // item 0: the initialize item, at 0,0
+                new Mission { Command = FlightCommand.Waypoint, Latitude = lat, Longitude = lng, Altitude = 5 },
+            };
+            Assert.Equal(MissionReadWriteResultType.Succeeded, (await _copter.WriteMissionListAsync(missions)).Type);
+            await _copter.UnlockAsync();
+            Assert.True(await _copter.TakeOffAsync(5));
+            WaitFor(() => _copter.Altitude > 4.9);
+
+            await _copter.AutoAsync();
+            WaitFor(() => _copter.Mode == FlightMode.AUTO && GeographyUtils.CalcDistance2D(_copter.Latitude, _copter.Longitude, lat, lng) < 1, 30);
         }
 
         [Fact]

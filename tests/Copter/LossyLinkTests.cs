@@ -17,7 +17,7 @@ namespace DorreVia.Tests.Copter
     public class LossyLinkTests
     {
         /// <summary>
-        /// UDP link that loses the first datagram holding the given message (the drone sends one frame a datagram).
+        /// UDP link that loses the first datagram holding the given message, either way (one frame a datagram).
         /// </summary>
         private class LosingConnection : IConnection
         {
@@ -39,7 +39,16 @@ namespace DorreVia.Tests.Copter
             public string SuggestedName => _inner.SuggestedName;
             public void Close() => _inner.Close();
             public Task OpenAsync() => _inner.OpenAsync();
-            public Task WriteAsync(byte[] buffer, int offset, int count) => _inner.WriteAsync(buffer, offset, count);
+
+            public Task WriteAsync(byte[] buffer, int offset, int count)
+            {
+                if (_lost || count < 6 || buffer[offset + 5] != _lose)
+                {
+                    return _inner.WriteAsync(buffer, offset, count);
+                }
+                _lost = true;
+                return Task.FromResult(0);
+            }
 
             public async Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken token)
             {
@@ -77,6 +86,19 @@ namespace DorreVia.Tests.Copter
                 await copter.GetParamListAsync((name, value) => names.Add(name));
                 Assert.Equal(11, names.Count);
                 Assert.Contains("SYSID_THISMAV", names);
+                await copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task A_lost_parameter_list_request_is_sent_again()
+        {
+            using (var drone = new Drone(0))
+            {
+                var copter = await ConnectAsync(drone, MSG.PARAM_REQUEST_LIST);
+                var names = new List<string>();
+                await copter.GetParamListAsync((name, value) => names.Add(name));
+                Assert.Equal(11, names.Count);
                 await copter.DisconnectAsync();
             }
         }

@@ -30,6 +30,7 @@ namespace PrireRa.Protocols.MAVLink
         public const byte VFR_HUD = 74;
         public const byte COMMAND_LONG = 76;
         public const byte COMMAND_ACK = 77;
+        public const byte COMMAND_CANCEL = 80;
         public const byte FILE_TRANSFER_PROTOCOL = 110;
         public const byte SCALED_IMU2 = 116;
         public const byte LOG_REQUEST_LIST = 117;
@@ -37,6 +38,7 @@ namespace PrireRa.Protocols.MAVLink
         public const byte LOG_REQUEST_DATA = 119;
         public const byte LOG_DATA = 120;
         public const byte LOG_REQUEST_END = 122;
+        public const byte AUTOPILOT_VERSION = 148;
         public const byte SENSOR_OFFSETS = 150;
         public const byte GPS_RTCM_DATA = 233;
         public const byte HOME_POSITION = 242;
@@ -65,6 +67,8 @@ namespace PrireRa.Protocols.MAVLink
         MISSION_START = 300,
         COMPONENT_ARM_DISARM = 400,
         GET_HOME_POSITION = 410,
+        START_RX_PAIR = 500,
+        REQUEST_MESSAGE = 512,
         VIDEO_START_CAPTURE = 2500,
         VIDEO_STOP_CAPTURE = 2501,
         AIRFRAME_CONFIGURATION = 2520,
@@ -85,6 +89,7 @@ namespace PrireRa.Protocols.MAVLink
         UNSUPPORTED = 3,
         FAILED = 4,
         IN_PROGRESS = 5,
+        CANCELLED = 6,
     }
 
     public enum MAV_MISSION_RESULT : byte

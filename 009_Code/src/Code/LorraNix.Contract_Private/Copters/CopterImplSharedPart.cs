@@ -51,6 +51,7 @@ namespace PrireRa.Copters
         protected void OnAttitudeChanged() => AttitudeChanged?.Invoke(this, EventArgs.Empty);
         protected void OnDataStreamReceived() => DataStreamReceived?.Invoke(this, new DataStreamReceivedEventArgs());
         protected void OnMissionItemReceived(IMission mission) => MissionItemReceived?.Invoke(this, new MissionItemReceivedEventArgs(mission));
+        protected void OnPairingCompleted(PairingCompletedEventArgs e) => PairingCompleted?.Invoke(this, e);
         protected void OnSystemStatusReceived(SystemStatusReceivedEventArgs e) => SystemStatusReceived?.Invoke(this, e);
         protected void OnBatteryErrorOccurred() => BatteryErrorOccurred?.Invoke(this, BMS.ErrorsInfo);
         protected void OnGotLogData() => GotLogData?.Invoke(this, EventArgs.Empty);

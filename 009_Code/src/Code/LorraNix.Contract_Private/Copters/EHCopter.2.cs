@@ -56,19 +56,52 @@ namespace PrireRa.Copters
         public int CameraSdCardRemainSize { get; protected set; }
 
         /// <summary>
-        /// 转发服务器询问飞机Id(没有此厂家协议时不会触发)
+        /// 转发服务器问飞机Id 的状态文字; 地面站以 CopterIdText + "=" + 飞机Id 回答
+        /// </summary>
+        private const string CopterIdAsk = CopterIdText + "?";
+        private const string CopterIdText = "CopterID";
+
+        /// <summary>
+        /// 电池在 MAVLink 上的组件Id(MAV_COMP_ID_BATTERY)
+        /// </summary>
+        private const byte BatteryComponentId = 180;
+
+        /// <summary>
+        /// 转发服务器询问飞机Id(收到状态文字 CopterIdAsk)
         /// </summary>
         public event EventHandler<string> ReceivedGettingCopterId;
 
         /// <summary>
-        /// 向转发服务器请求飞机Id: 没有此厂家协议, 不发送
+        /// 告诉转发服务器要连的飞机Id(状态文字 "CopterID=Id"); 没有Id(直连飞机)时不发送
         /// </summary>
-        public Task SendCopterIDRequest(string copterId) => Task.FromResult(0);
+        public Task SendCopterIDRequest(string copterId)
+        {
+            if (string.IsNullOrEmpty(copterId))
+            {
+                return Task.FromResult(0);
+            }
+            return InternalCopter.SendAsync(MSG.STATUSTEXT, MavlinkCodec.Payload(w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars(CopterIdText + "=" + copterId, 50)); }));
+        }
 
         /// <summary>
-        /// 读电池版本: 没有此厂家协议, 不发送
+        /// 读电池版本: 向电池组件请求 AUTOPILOT_VERSION(MAV_CMD_REQUEST_MESSAGE), 回复的 flight_sw_version 到达后写入 PowerBattery.BatteryVersion
         /// </summary>
-        public Task RequestBatteryVersion() => Task.FromResult(0);
+        public async Task RequestBatteryVersion()
+        {
+            var waiting = InternalCopter.WaitAsync(p => p.MessageId == MSG.AUTOPILOT_VERSION && p.ComponentId == BatteryComponentId, DefaultTimeout);
+            await InternalCopter.SendAsync(MSG.COMMAND_LONG, MavlinkCodec.Payload(w =>
+            {
+                w.Write((float)MSG.AUTOPILOT_VERSION); w.Write(new byte[24]);
+                w.Write((ushort)MAV_CMD.REQUEST_MESSAGE); w.Write(InternalCopter.TargetSystem); w.Write(BatteryComponentId); w.Write((byte)0);
+            })).ConfigureAwait(false);
+            _ = waiting.ContinueWith(t =>
+            {
+                if (t.Result != null)
+                {
+                    PowerBattery.BatteryVersion = BitConverter.ToInt32(t.Result.Payload, 16);
+                }
+            }, TaskScheduler.Default);
+        }
 
         /// <summary>
         /// 读负载版本: 没有此厂家协议, 返回 null(未读到)
@@ -76,9 +109,49 @@ namespace PrireRa.Copters
         public Task<List<LoadDevice>> GetLoadVersionAsync(int millisecondsTimeout) => Task.FromResult<List<LoadDevice>>(null);
 
         /// <summary>
-        /// 读 Bootloader 版本: 没有此厂家协议, 返回 null(未读到)
+        /// 读 Bootloader 版本: 向飞控请求 AUTOPILOT_VERSION(MAV_CMD_REQUEST_MESSAGE), 版本在 middleware_sw_version; 超时返回 null
         /// </summary>
-        public Task<uint?> RequestBootLoaderVersionAsync(int millisecondsTimeout) => Task.FromResult<uint?>(null);
+        public async Task<uint?> RequestBootLoaderVersionAsync(int millisecondsTimeout)
+        {
+            var waiting = InternalCopter.WaitAsync(p => p.MessageId == MSG.AUTOPILOT_VERSION && p.ComponentId == InternalCopter.TargetComponent, millisecondsTimeout);
+            await InternalCopter.DoCommandAsync(MAV_CMD.REQUEST_MESSAGE, MSG.AUTOPILOT_VERSION).ConfigureAwait(false);
+            var reply = await waiting.ConfigureAwait(false);
+            return reply == null ? (uint?)null : BitConverter.ToUInt32(reply.Payload, 20);
+        }
+
+        /// <summary>
+        /// 配对(MAV_CMD_START_RX_PAIR): 飞机先回 IN_PROGRESS, 配好后回最终结果, 这时触发 PairingCompleted
+        /// </summary>
+        public override async Task StartPairingAsync()
+        {
+            InternalCopter.ReceivedCommandAck -= PairingAckReceived;
+            InternalCopter.ReceivedCommandAck += PairingAckReceived;
+            IsPairing = true;
+            await CommandAsync(MAV_CMD.START_RX_PAIR).ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// 取消配对(COMMAND_CANCEL), 飞机以 CANCELLED 回答配对命令
+        /// </summary>
+        public override Task StopPairingAsync()
+        {
+            return InternalCopter.RequestAsync(MSG.COMMAND_CANCEL, MavlinkCodec.Payload(w => { w.Write((ushort)MAV_CMD.START_RX_PAIR); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); }),
+                p => p.MessageId == MSG.COMMAND_ACK && p.Reader().ReadUInt16() == (ushort)MAV_CMD.START_RX_PAIR, DefaultTimeout);
+        }
+
+        private void PairingAckReceived(object sender, PrireraCopter.CommandAckEventArgs e)
+        {
+            if (e.Command != MAV_CMD.START_RX_PAIR || e.Result == MAV_RESULT.IN_PROGRESS)
+            {
+                return;
+            }
+            InternalCopter.ReceivedCommandAck -= PairingAckReceived;
+            IsPairing = false;
+            if (e.Result != MAV_RESULT.CANCELLED)
+            {
+                OnPairingCompleted(new PairingCompletedEventArgs(e.Result == MAV_RESULT.ACCEPTED, 0, 0));
+            }
+        }
 
         /// <summary>
         /// 读 Home 点; 超时返回 null

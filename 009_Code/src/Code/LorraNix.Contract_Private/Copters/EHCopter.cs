@@ -209,6 +209,10 @@ namespace PrireRa.Copters
                     r.ReadByte();
                     StatusText = MavlinkCodec.ReadChars(r, 50);
                     OnGotLogData();
+                    if (StatusText == CopterIdAsk)
+                    {
+                        ReceivedGettingCopterId?.Invoke(this, StatusText);
+                    }
                     break;
                 case MSG.RAW_IMU:
                     r.ReadUInt64();
@@ -386,7 +390,7 @@ namespace PrireRa.Copters
         }
 
         /// <summary>
-        /// 读全部参数, 每收到一个回调一次; 漏掉的按序号补读
+        /// 读全部参数, 每收到一个回调一次; 漏掉的按序号补读, 一个也没收到时再要列表
         /// </summary>
         public async Task GetParamListAsync(Action<string, float?> callback)
         {
@@ -416,7 +420,12 @@ namespace PrireRa.Copters
             InternalCopter.PacketReceived += handler;
             try
             {
-                await InternalCopter.SendAsync(MSG.PARAM_REQUEST_LIST, MavlinkCodec.Payload(w => { w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); })).ConfigureAwait(false);
+                // 没有收到任何参数(个数未知)时, 像读单个参数一样再要列表
+                var requestList = MavlinkCodec.Payload(w => { w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); });
+                for (int i = 0; i < Retries && count < 0; i++)
+                {
+                    await InternalCopter.RequestAsync(MSG.PARAM_REQUEST_LIST, requestList, p => IsParam(p, null), DefaultTimeout).ConfigureAwait(false);
+                }
                 int last = -1;
                 for (int idle = 0; idle < Retries;)
                 {

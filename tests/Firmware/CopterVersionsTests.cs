@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using MavlinkDrone;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using DorreVia.Tests.FlightControl;
+using Xunit;
+
+namespace DorreVia.Tests.Firmware
+{
+    /// <summary>
+    /// The versions the program reads from the copter over its link (AUTOPILOT_VERSION): the bootloader's, which a
+    /// wireless .bin update needs, and the battery's.
+    /// </summary>
+    public class CopterVersionsTests
+    {
+        static CopterVersionsTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
+
+        private static async Task<CopterModel> ConnectAsync(Drone drone)
+        {
+            var copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+            ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "link");
+            return new CopterModel(new FlightCommandTests.UiContext()) { Copter = copter };
+        }
+
+        [Fact]
+        public async Task Bin_update_reads_a_new_enough_bootloader_and_sends_the_firmware_to_the_drone()
+        {
+            using (var drone = new Drone(0) { BootloaderVersion = 2 << 12 | 1 << 8 | 5 })
+            {
+                var model = await ConnectAsync(drone);
+                var file = Path.ChangeExtension(Path.GetTempFileName(), ".bin");
+                var data = new byte[700];
+                new Random(7).NextBytes(data);
+                File.WriteAllBytes(file, data);
+                var vm = new FCSFirmwareUpdateViewModel { CopterModel = model, FirmwareFilename = file };
+
+                vm.UpdateFirmwareCommand.Execute(null);
+                ConnectionTests.WaitFor(() => vm.SelectedTabIndex == 3, "firmware sent, waiting for the restart");
+                Assert.Equal(data, drone.Files["/Killer.bin"]);
+                File.Delete(file);
+                await model.Copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task Battery_version_comes_from_the_drones_battery()
+        {
+            using (var drone = new Drone(0) { BatteryVersion = 252 << 8 | 'B' })
+            {
+                var model = await ConnectAsync(drone);
+                await model.GetBatteryVersion();
+                ConnectionTests.WaitFor(() => model.Copter.PowerBattery.BatteryVersion == (252 << 8 | 'B'), "battery version");
+                await model.Copter.DisconnectAsync();
+            }
+        }
+    }
+}

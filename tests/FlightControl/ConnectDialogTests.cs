@@ -1,0 +1,87 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using MavlinkDrone;
+using PrireRa.Communication;
+using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop;
+using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using Xunit;
+
+namespace DorreVia.Tests.FlightControl
+{
+    /// <summary>
+    /// What a link needs before the drone's data comes: receiver pairing from the connect dialog, and the copter id
+    /// that the forwarding server asks for.
+    /// </summary>
+    public class ConnectDialogTests
+    {
+        static ConnectDialogTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
+            // the dialog names its connect ways with App.OnStartup's language manager (with no resources: "" for every key)
+            var langMgr = typeof(App).GetProperty("LangMgr");
+            if (langMgr.GetValue(null) == null)
+            {
+                langMgr.SetValue(null, Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
+            }
+        }
+
+        [Fact]
+        public void Pairing_from_the_connect_dialog_pairs_an_unpaired_drone_and_cancel_stops_it()
+        {
+            using (var drone = new Drone(0) { Paired = false })
+            {
+                var prev = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(new FlightCommandTests.UiContext());
+                var vm = new ConnectionViewModel2();
+                var window = new System.Windows.Window { DataContext = vm };
+                vm.ViewLoadedCommand.Execute(window);
+                var shown = Task.Run(() => window.ShowDialog());
+                vm.SelectedConnectWay = new AvailableConnectWay { Type = ConnectTypeSelections.UDP, IpType = UdpIpType.UserDefine, Ip = "127.0.0.1", Port = drone.Port };
+                vm.ConnectCommand.Execute(null);
+                SynchronizationContext.SetSynchronizationContext(prev);
+                ConnectionTests.WaitFor(() => vm.ConnectStep == 1 && vm.SelectedCopter?.Copter != null, "link opened");
+                var copter = vm.SelectedCopter.Copter;
+                PairingCompletedEventArgs completed = null;
+                copter.PairingCompleted += (s, e) => completed = e;
+
+                vm.GoToPairDirectlyCommand.Execute(null);
+                ConnectionTests.WaitFor(() => copter.IsPairing, "pairing started");
+                vm.CancelPairCommand.Execute(null);
+                ConnectionTests.WaitFor(() => !copter.IsPairing, "pairing cancelled");
+                Assert.False(drone.Paired);
+                Assert.Null(completed);
+
+                vm.RePairCommand.Execute(null);
+                ConnectionTests.WaitFor(() => vm.IsConnected && vm.ConnectStep == 3, "paired and connected");
+                Assert.Same(shown, Task.WhenAny(shown, Task.Delay(30000)).Result);   // the dialog closes itself
+                Assert.True(completed.IsSuccessful);
+                Assert.True(drone.Paired);
+                Assert.True(vm.RemainingSecondsToPair > 0);
+                copter.DisconnectAsync().Wait(5000);
+            }
+        }
+
+        [Fact]
+        public async Task Forwarding_servers_copter_id_question_is_answered_by_the_copter_models_id()
+        {
+            using (var drone = new Drone(0) { CopterId = "E2-0042" })
+            {
+                // as the log-in manager puts a server's copter on its model, connected later
+                var model = new CopterModel(new FlightCommandTests.UiContext()) { RequestCopterID = "E2-0042" };
+                var copter = (EHCopter)Activator.CreateInstance(ConnectionTests.EHCopter2, new UdpConnection("127.0.0.1", drone.Port, 0), true, true);
+                model.Copter = copter;
+                int asked = 0;
+                copter.ReceivedGettingCopterId += (s, e) => asked++;
+                await copter.ConnectAsync(AdaptationType.Px4Pilot);
+
+                ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected && copter.Latitude != 0, "the drone's data after the id");
+                Assert.True(asked > 0);
+                await copter.DisconnectAsync();
+            }
+        }
+    }
+}
