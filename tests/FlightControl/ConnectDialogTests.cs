@@ -39,7 +39,7 @@ namespace DorreVia.Tests.FlightControl
                 var vm = new ConnectionViewModel2();
                 var window = new System.Windows.Window { DataContext = vm };
                 vm.ViewLoadedCommand.Execute(window);
-                var shown = Task.Run(() => window.ShowDialog());
+                var shown = Task.Factory.StartNew(() => window.ShowDialog(), TaskCreationOptions.LongRunning);   // modal until the dialog closes itself
                 vm.SelectedConnectWay = new AvailableConnectWay { Type = ConnectTypeSelections.UDP, IpType = UdpIpType.UserDefine, Ip = "127.0.0.1", Port = drone.Port };
                 vm.ConnectCommand.Execute(null);
                 SynchronizationContext.SetSynchronizationContext(prev);
@@ -57,7 +57,7 @@ namespace DorreVia.Tests.FlightControl
 
                 vm.RePairCommand.Execute(null);
                 ConnectionTests.WaitFor(() => vm.IsConnected && vm.ConnectStep == 3, "paired and connected");
-                Assert.Same(shown, Task.WhenAny(shown, Task.Delay(30000)).Result);   // the dialog closes itself
+                Assert.Same(shown, Task.WhenAny(shown, Task.Delay(30000)).Result);
                 Assert.True(completed.IsSuccessful);
                 Assert.True(drone.Paired);
                 Assert.True(vm.RemainingSecondsToPair > 0);
