@@ -26,7 +26,7 @@ namespace PrireRa.CommercialServices.Models
         MoveToPoint, SurveyGridPicture, PlaceHolder, PlaceHolder2, ControlPTZ, TakePicture,
         Loiter, CirclePhoto, SetYawOrCameraAngle, JXBJ,
         None = -1000,
-        // names 015's FlightControlViewModel2 uses (issue 13)
+        // names 015's FlightControlViewModel2 uses
         GoToSpecialHeading,
         KeepingAltitude,
         ReachSpecialAltitude,
@@ -35,7 +35,7 @@ namespace PrireRa.CommercialServices.Models
         reverse_circle,
         turn,
         FACTIONTYPE_TAKEOFF_CAMERAPERP,
-        // names 015's ActionTypeToIconCodeConverter uses (issue 14)
+        // names 015's ActionTypeToIconCodeConverter uses
         指令飞行, 指令飞行_点, 指令飞行_速度, 指令飞行_返航, 指令飞行_定高, 指令飞行_定高点, 指令飞行_降落, 指令飞行_俯视, 指令飞行_优化,
         校准复位, 校准转动, 校准移动, 吊装挂钩,
     }

@@ -104,7 +104,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         #region 飞行辅助
         //起飞
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void Takeoff(UIElement e)
         {
@@ -138,7 +138,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
 
         //中止操控接管
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void CancelMissionAndControl()
         {
@@ -183,7 +183,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         //直接折返
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReturnToHomeDirectly()
         {
@@ -235,7 +235,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void SetCh7Option7Mode()
         {
@@ -267,7 +267,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReturnBack()
         {
@@ -383,7 +383,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void TakeoffWithModeSwitch(UIElement e)
         {
@@ -426,7 +426,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReloadWayline(FrameworkElement e)
         {
@@ -450,7 +450,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 #endif
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void RestoreWayline(FrameworkElement e)
         {
@@ -504,7 +504,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void CirclePatrol(FrameworkElement element)
         {
@@ -523,7 +523,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 #endif
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void StartSweepAndSpraySimulation(FrameworkElement element)
         {
@@ -618,7 +618,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         //投送栓
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void TransferPin(NewNameChangedEventArgs e)
         {
@@ -645,7 +645,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 #endif
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReadCraftModel()
         {
@@ -666,7 +666,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 et.IsShowImportWayLinePopup = false;
         }
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ImportWayLine(WayLine srcWayLine)
         {
@@ -685,7 +685,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 #endif
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ReadWayLinePoolFromCopter()
         {
@@ -705,7 +705,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 #endif
 
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         [MethodImpl(MethodImplOptions.NoInlining)]
         async void ClearLastExceptionAndCancel(UIElement e)
         {

@@ -246,7 +246,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         public ICommand StartFromHereCommand
         {
             get
@@ -483,13 +483,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             this.IsShowingLeftWin = !this.IsShowingLeftWin;
         }
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         private async void btnTakePicForRecord_Click()
         {
             await RecordHelper.CaptureFrameToLocalDisk("Manual");
         }
 #endif
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         private async void btnOpenGif_Click(FrameworkElement e)
         {
             if (RecordHelper.IsRecording)
@@ -498,7 +498,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 #endif
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         private void ButtonOfTestLandGearOnceIntervelLand()
         {
             if (!IsTestingLandGear) {
@@ -529,7 +529,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
         #endregion
 
-#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README, issue 13)
+#if FLIGHTCONTROL_UNBUILT // uncalled; needs members that exist nowhere in the repo (README: parts under #if)
         private async void CloseEmergency()
         {
             if (SelectedCopterEty != null) {

@@ -1,4 +1,4 @@
-// Members of FlightPlanViewModel2 that its six pieces use and none declares (issue 14): written from their use.
+// Members of FlightPlanViewModel2 that its six pieces use and none declares: written from their use.
 using GalaSoft.MvvmLight.Command;
 using GMap.NET;
 using PrireRa.CommercialServices.Models;

@@ -18,7 +18,7 @@ namespace PrireRa.Copters
         Undefined = None,
         P1 = 6,
         E386 = 7,
-        // names 015's FlightControlViewModel2 uses (issue 13)
+        // names 015's FlightControlViewModel2 uses
         APTYPE_IOP,
         Apkit,
         Driver,

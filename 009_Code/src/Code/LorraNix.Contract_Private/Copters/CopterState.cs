@@ -52,7 +52,7 @@ namespace PrireRa.Copters
         UnrecognizedStatus_BeingUpdatedNow,
         UnrecognizedStatus_Crushed,
         UnrecognizedStatus_PrepareForUpdating,
-        // names 015's FlightControlViewModel2 uses (issue 13)
+        // names 015's FlightControlViewModel2 uses
         SimFC,
         Rc_Ready,
         Fc_Ready,

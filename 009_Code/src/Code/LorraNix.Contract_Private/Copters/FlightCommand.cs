@@ -53,7 +53,7 @@ namespace PrireRa.Copters
         MAV_CMD_CUSTOM_DO_CONTROL_CAMERA,
         MAV_CMD_COSTMER_MOVETOPOINT,
         MAV_CMD_COSTMER_SURVERYGRID,
-        // names 015's FlightControlViewModel2 uses (issue 13)
+        // names 015's FlightControlViewModel2 uses
         Action,
         NAV_SCENE,
     }

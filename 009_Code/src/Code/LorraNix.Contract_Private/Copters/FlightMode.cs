@@ -108,7 +108,7 @@ namespace PrireRa.Copters
         XY_HoldAltPointsMode, PhotoMode, PT_Move, OverLookMode, GimbalOverlook, AG_Rotate, AG_HoldAlt, XY_HoldAltPointsMode1,
         USERMode, AG_Leader, XY_Leader, AG_Move, AG_Water, HangLandReady, LandReady, HangPutLanding, auto_power_off,
         HangLoadReady, HangLoading, HangLoadReadyError, HangLoadReadyOk, HangLoadLifting, HangLoadLiftingOk, HangLoadReadyBreak,
-        // names 015's FlightControlViewModel2 uses (issue 13)
+        // names 015's FlightControlViewModel2 uses
         ChannelReturnMode,
         Home,
         IDLE,

@@ -60,7 +60,7 @@ namespace PrireRa.Copters
         Q纯电系列,
         E216, E386, // ParamsCheckingItemModel picks the parameter list to check by these
         X8_UNKNOWN, PRIRERA184Pro, PRIRERA216_PRO, X8_UNKNOWN_PRO, PRIRERA216_X8_UNKNOWN_TEST, EVTOL, // ApTypeAndCopterTypeToParamSettingViewConverter
-        // names 015's FlightControlViewModel2 uses (issue 13)
+        // names 015's FlightControlViewModel2 uses
         AT4N,
         AV230,
         E600,

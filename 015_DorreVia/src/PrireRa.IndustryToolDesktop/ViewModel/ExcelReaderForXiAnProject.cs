@@ -1,6 +1,6 @@
 namespace PrireRa.IndustryToolDesktop.Managers
 {
-    // Interim (issue 14): the Xi'an project's area-sheet reader (registered in ViewModelLocator.cs, read by
+    // The Xi'an project's area-sheet reader (registered in ViewModelLocator.cs, read by
     // MapAndCopterRefViewModelBase2.RedrawXiAnAreaMarkersAsync, which nothing calls) is not in the repo: no areas.
     public class ExcelReaderForXiAnProject
     {

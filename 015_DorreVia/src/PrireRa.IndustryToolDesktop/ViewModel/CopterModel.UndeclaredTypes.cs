@@ -1,5 +1,5 @@
-// Interim: classes that CopterModel.cs and FlightControlViewModel2 name and no built file holds (payload view models: issue 16). Each holds only
-// the members CopterModel calls, and does nothing. Delete each class here when its owner's file comes into the build.
+// Types that CopterModel.cs and FlightControlViewModel2 name and no file of the repo declares (Viewpro30X's own view model file
+// can't compile: README). Each holds only the members they call, and does nothing.
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
@@ -27,7 +27,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         public GeoGuardMonitor(CopterModel copterModel) { }
         public bool IsEnabled { get; set; }
         public bool IsInNoFly { get; set; }
-        // FlightControlViewModel2 (issue 13): pausing a guided flight at the fence
+        // FlightControlViewModel2: pausing a guided flight at the fence
         public bool IsPaused { get; private set; }
         public Task PasueAsync() { IsPaused = true; return Task.CompletedTask; }
         public void Continue() { IsPaused = false; }
