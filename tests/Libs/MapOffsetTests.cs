@@ -7,19 +7,19 @@ namespace DorreVia.Tests.Libs
     public class MapOffsetTests
     {
         [Fact]
-        public void ShippedZeroGridConvertsBothWaysAsIdentity()
+        public void ConvertsWgs84ToGcj02AndBack()
         {
             var resolver = ChinaMapOffsetResolver.Instance;
 
-            // inside the shipped grid (116-117 E, 39-40 N): goes through the grid reader and the zoom-18 pixel math
-            var china = resolver.StandardToChinaMap(39.5123, 116.4567);
+            // Beijing, inside the shipped grids (116-117 E, 39-40 N); the published WGS-84 -> GCJ-02 value is 39.90140, 116.40624
+            var china = resolver.StandardToChinaMap(39.9, 116.4);
+            Assert.InRange(china.Latitude, 39.90135, 39.90145);
+            Assert.InRange(china.Longitude, 116.40619, 116.40629);
             var standard = resolver.ChinaMapToStandard(china.Latitude, china.Longitude);
-            Assert.InRange(Math.Abs(china.Latitude - 39.5123), 0, 1e-5);
-            Assert.InRange(Math.Abs(china.Longitude - 116.4567), 0, 1e-5);
-            Assert.InRange(Math.Abs(standard.Latitude - 39.5123), 0, 2e-5);
-            Assert.InRange(Math.Abs(standard.Longitude - 116.4567), 0, 2e-5);
+            Assert.InRange(standard.Latitude, 39.89997, 39.90003);
+            Assert.InRange(standard.Longitude, 116.39996, 116.40004);
 
-            // outside the grid the point is handed back unchanged
+            // outside the grids the point is handed back unchanged
             var outside = resolver.StandardToChinaMap(48.2, 11.6);
             Assert.Equal(48.2, outside.Latitude);
             Assert.Equal(11.6, outside.Longitude);
