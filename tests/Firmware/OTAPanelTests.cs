@@ -26,14 +26,14 @@ namespace DorreVia.Tests.Firmware
         [Fact]
         public async Task Update_command_sends_the_selected_files_board_by_board_to_the_drone()
         {
-            using (var drone = new Drone(0))
+            using (var drone = new Drone(0) { Satellites = 0 })   // no GPS fix: with one, the copter model would move its map marker, WPF
             {
                 var copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
                 ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "link");
+                var ui = new FlightControlViewModelTests.UiContext();
                 var vm = new OTAPanelViewModel
                 {
-                    // the map markers its location handler moves are WPF: a UI context that keeps what fails under Mono
-                    CopterModel = new CopterModel(new FlightCommandTests.UiContext()) { Copter = copter },
+                    CopterModel = new CopterModel(ui) { Copter = copter },
                     SelectedLoadDevice = new EHCopter.LoadDevice { SNCode = "E002" },
                 };
                 // what ProcessFile takes from its file dialog (WinForms): two boards' files packed as one
@@ -56,6 +56,7 @@ namespace DorreVia.Tests.Firmware
                 Assert.Equal(data.Skip(250), drone.Files["/OTAUpdateFile/E002/2" + ext]);
                 Assert.False(File.Exists(file)); // the packed temporary file is deleted
                 await copter.DisconnectAsync();
+                ui.AssertNoneFailed();
             }
         }
     }

@@ -1,9 +1,12 @@
+using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.Copters;
+using PrireRa.Geography;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using FlightActionType = PrireRa.CommercialServices.Models.FlightActionType;
@@ -27,6 +30,24 @@ namespace DorreVia.Tests.FlightControl
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
         }
 
+        /// <summary>
+        /// Stands for the WPF dispatcher a copter model hands its UI work to: runs it in place and keeps what a handler
+        /// threw, which fails the test (<see cref="AssertNoneFailed"/>) instead of stopping the copter's thread.
+        /// </summary>
+        internal sealed class UiContext : SynchronizationContext
+        {
+            public readonly ConcurrentQueue<Exception> Failed = new ConcurrentQueue<Exception>();
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                try { d(state); } catch (Exception e) { Failed.Enqueue(e); }
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ => Send(d, state));
+
+            public void AssertNoneFailed() => Assert.True(Failed.IsEmpty, "UI work failed: " + string.Join("\n", Failed));
+        }
+
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
         private static FlightControlViewModel2 ViewModelSelecting(CopterModel copterModel, SynchronizationContext ui)
@@ -38,27 +59,49 @@ namespace DorreVia.Tests.FlightControl
         }
 
         [Fact]
-        public async Task Take_off_command_of_the_flight_screen_lifts_the_demo_copter()
+        public async Task Take_off_command_then_hover_return_and_land_fly_the_demo_copter()
         {
-            var ui = new FlightCommandTests.UiContext();
+            var ui = new UiContext();
             var model = new CopterModel(ui) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
             var copter = model.Copter;
             await copter.ConnectAsync();
             var vm = ViewModelSelecting(model, ui);
+            model.IsShowUnlockButton = false;
 
-            await copter.UnlockAsync();
+            await copter.UnlockAsync();   // as SlideToUnlockViewModel sends it
             vm.TakeOffCmd.Execute(10f);
             ConnectionTests.WaitFor(() => copter.Mode == FlightMode.LOITER && copter.Altitude == 10, "take off to 10 m", 30, () => $"{copter.Mode} {copter.Altitude} {copter.IsUnlocked} {model.IsEnabledTakeOffBtn}");
             ConnectionTests.WaitFor(() => model.IsEnabledTakeOffBtn, "take-off button enabled again");
 
+            // hover, return and land as the flight screen calls them after its slider dialog
+            await copter.FlyToAsync(copter.Latitude + 0.002, copter.Longitude);
+            Assert.Equal(FlightMode.GUIDED, copter.Mode);
+            await model.Hover();
+            Assert.Equal(FlightMode.LOITER, copter.Mode);
+            await model.ReturnToLaunch();
+            Assert.Equal(FlightMode.RTL, copter.Mode);
+            ConnectionTests.WaitFor(() => !copter.IsUnlocked, "returned home, landed and locked", 30, () => $"{copter.Mode} {copter.Altitude} {copter.State}");
+            // CopterModel's IsUnlocked handler shows the unlock button again
+            Assert.True(model.IsShowUnlockButton);
+
+            await copter.UnlockAsync();
+            vm.TakeOffCmd.Execute(10f);
+            ConnectionTests.WaitFor(() => copter.Mode == FlightMode.LOITER && copter.Altitude == 10 && model.IsEnabledTakeOffBtn, "second take off");
+            model.IsShowUnlockButton = false;
+            await model.Land();
+            Assert.Equal(FlightMode.LAND, copter.Mode);
+            ConnectionTests.WaitFor(() => !copter.IsUnlocked, "landed and locked");
+            Assert.True(model.IsShowUnlockButton);
+
             await copter.DisconnectAsync();
             model.Dispose();
+            ui.AssertNoneFailed();
         }
 
         [Fact]
         public async Task Way_line_of_a_simple_action_is_written_by_the_flight_screen_then_run_with_its_progress()
         {
-            var ui = new FlightCommandTests.UiContext();
+            var ui = new UiContext();
             var copter = new PrireRa.Copters.FakeCopter(10, 100);
             var model = new CopterModel(ui) { Name = "fake", Copter = copter, MissionQueueManager = new MissionQueueManager() };
             await copter.ConnectAsync();
@@ -84,15 +127,21 @@ namespace DorreVia.Tests.FlightControl
             try
             {
                 Messenger.Default.Send(new TryWritingWayLineFromSimpleActionMvvmMsg { Source = sender, TargetCopterModel = model, Wayline = wayLine, IsDoneThenAutoExecute = true });
-                ConnectionTests.WaitFor(() => done != null, "way-line written", 30, () => string.Join(" | ", ui.Failed.Select(x => x.ToString().Substring(0, 400))) + " " + model.IsEnabledWriteWpList);
+                ConnectionTests.WaitFor(() => done != null, "way-line written", 30, () => string.Join(" | ", ui.Failed) + " " + model.IsEnabledWriteWpList);
                 Assert.Equal(WriteState.Succeed, done.IsSucceeded);
                 Assert.Same(model, done.SrcCopterModel);
                 Assert.Same(sender, done.RequestSender);
-                Assert.Equal(new[] { FlightCommand.TakeOff, FlightCommand.Waypoint, FlightCommand.ReturnToLaunch },
-                    (await copter.ReadMissionListAsync()).Missions.Skip(1).Select(m => m.Command).ToArray());
+                // written as the copter needs it: restart from the first item, take-off where the copter stands
+                Assert.Equal(1f, await copter.GetParamAsync(MissionQueueManager.KEY_MIS_RESTART));
+                var inCopter = (await copter.ReadMissionListAsync()).Missions.Skip(1).ToList();
+                Assert.Equal(new[] { FlightCommand.TakeOff, FlightCommand.Waypoint, FlightCommand.ReturnToLaunch }, inCopter.Select(m => m.Command).ToArray());
+                Assert.Equal(0, inCopter[0].Latitude);
                 // started at once: the queue follows the copter through the way-line, which ends landed at home
                 ConnectionTests.WaitFor(() => model.MissionQueueManager.CurrMissionIndex >= 2, "way-line progress", 30, () => $"{copter.Mode} {model.MissionQueueManager.CurrMissionIndex} {ui.Failed.Count}");
-                ConnectionTests.WaitFor(() => !copter.IsUnlocked, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude}");
+                ConnectionTests.WaitFor(() => !copter.IsUnlocked && wayLine.SubItems.Last().StateType == MissionExStateType.Arrived, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude}");
+                Assert.All(wayLine.SubItems.Take(2), m => Assert.Equal(MissionExStateType.Left, m.StateType));
+                Assert.True(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, lat, lng) < 1);
+                ui.AssertNoneFailed();
             }
             finally
             {

@@ -4,13 +4,18 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using DorreVia.Tests.FlightControl;
+using GalaSoft.MvvmLight.Ioc;
+using PrireRa.Communication;
+using PrireRa.Copters;
 using StandInCamera = CameraDevice.Camera;
-using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
 
 namespace DorreVia.Tests.Payloads
@@ -71,30 +76,54 @@ namespace DorreVia.Tests.Payloads
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, thumbnail.Take(2));
         }
 
-        [Fact]
-        public async Task InfraredPaletteAndAlarmTemperatureOverLteHttp()
+        // the chosen service's forwarding server: it takes the owner of the link ("ConnOwner:<copter id>"), then passes
+        // the link's HTTP on to the camera
+        private async Task<string> ForwardAsync(TcpListener listener, string owner)
         {
-            var client = Activator.CreateInstance(Desktop.GetType("PrireRa.IndustryToolDesktop.Managers.PrireRaLTEHttpClient"), true);
-            Task<Response> Request(string url, string method, string post) =>
-                (Task<Response>)client.GetType().GetMethod("RequestAsync").Invoke(client, new object[] { url, method, Encoding.UTF8, "isuPlayer01", post, null, true, 5000 });
-            // a cold HttpListener's first answer can outlast the client's 2 s read timeout: wait until the stand-in answers
-            using (var warmUp = new HttpClient()) Assert.NotEmpty(await warmUp.GetStringAsync($"http://{_camera.HttpAddress}/control?action=getVideoState"));
-            client.GetType().GetMethod("Init").Invoke(client, null);
+            using (var app = await listener.AcceptTcpClientAsync())
+            using (var camera = new TcpClient())
+            {
+                var head = new byte[owner.Length];
+                for (int n = 0; n < head.Length;) n += await app.GetStream().ReadAsync(head, n, head.Length - n);
+                await camera.ConnectAsync(IPAddress.Loopback, int.Parse(_camera.HttpAddress.Split(':')[1]));
+                _ = camera.GetStream().CopyToAsync(app.GetStream());
+                await app.GetStream().CopyToAsync(camera.GetStream());
+                return Encoding.ASCII.GetString(head);
+            }
+        }
+
+        [Fact]
+        public async Task InfraredCameraThroughTheForwardingServerTakesItsPaletteAndRecords()
+        {
+            var forwarder = new TcpListener(IPAddress.Loopback, 0);
+            forwarder.Start();
+            var forwarding = ForwardAsync(forwarder, "ConnOwner:copter-001");
+            // the copter is linked through the chosen service's extranet server
+            CameraViewModelTests.RegisterAsViewModelLocator();
+            var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
+            services.SelectedConfig = new ServiceNode { ExtranetServer = "127.0.0.1:5250", DataForwardingServerURL = "127.0.0.1:" + ((IPEndPoint)forwarder.LocalEndpoint).Port };
+            var ui = new FlightControlViewModelTests.UiContext();
+            var vm = new InfraredCameraControlViewModel2(ui, new EHCopter.LoadDevice { SNCode = "infrared" });
+            var model = new CopterModel(ui) { Copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false), ConnectParam = "127.0.0.1:5250", RequestCopterID = "copter-001" };
             try
             {
-                // as InfraredCameraControlViewModel2.SetColorBar / GetColorBarAsync / SetAlarmAsync send them
-                var set = await Request($"http://{_camera.HttpAddress}/control?action=getParameters", "POST", "COMMON=SETPALETTE&COMMONVALUE=5");
-                Assert.Equal(HttpStatusCode.OK, set.StatusCode);
-                var get = await Request($"http://{_camera.HttpAddress}/control?action=getParameters", "GET", null);
-                Assert.Contains("COMMONVALUE=5", get.ResponseText);
-                var alarm = await Request($"http://{_camera.HttpAddress}/config?action=autoalarmSetting", "POST", "COMMON=1&TempThreshold=65");
-                Assert.Equal(HttpStatusCode.OK, alarm.StatusCode);
-                Assert.Equal((true, 65), (_camera.AlarmEnabled, _camera.AlarmThreshold));
+                Assert.True(await vm.TryInit(model, CancellationToken.None));
+                // its loop reads the palette and the recording state; a palette chosen and recording started go to the camera
+                CameraViewModelTests.WaitFor(() => vm.ColorBoardID == 0);
+                vm.ColorBoardID = 5;
+                CameraViewModelTests.WaitFor(() => _camera.Palette == 5);
+                vm.StartRecordVideoToSDCommand.Execute(null);
+                CameraViewModelTests.WaitFor(() => vm.IsRecordingVideo);
+                Assert.True(_camera.Recording);
+                ui.AssertNoneFailed();
             }
             finally
             {
-                client.GetType().GetMethod("Dispose").Invoke(client, null);
+                services.SelectedConfig = services.LocalConfig;
+                vm.Dispose();
+                forwarder.Stop();
             }
+            Assert.Equal("ConnOwner:copter-001", await forwarding);
         }
     }
 }

@@ -14,32 +14,20 @@ using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using StandInCamera = CameraDevice.Camera;
-using PrireRa.IndustryToolDesktop.Managers;
+using DorreVia.Tests.FlightControl;
 using Xunit;
 
 namespace DorreVia.Tests.Payloads
 {
     public class CameraViewModelTests
     {
-        // Mono has no WPF: the video player control the camera base makes on the UI thread fails to load; the
-        // test's UI context keeps that failure and runs the rest.
-        private sealed class UiContext : SynchronizationContext
-        {
-            public readonly ConcurrentQueue<Exception> Failed = new ConcurrentQueue<Exception>();
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                try { d(state); } catch (Exception e) { Failed.Enqueue(e); }
-            }
-            public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ => Send(d, state));
-        }
-
         // the camera's HTTP port is 80 on the drone's LAN; here the stand-in's
         private sealed class LanZoomCamera : PrireRaZoomCameraControlViewModel
         {
             public LanZoomCamera(SynchronizationContext ui, EHCopter.LoadDevice device, int httpPort) : base(ui, device) { CameraHttpPort = httpPort; }
         }
 
-        private static void WaitFor(Func<bool> done)
+        internal static void WaitFor(Func<bool> done)
         {
             var until = DateTime.UtcNow.AddSeconds(30);
             while (!done() && DateTime.UtcNow < until) Thread.Sleep(20);
@@ -50,7 +38,8 @@ namespace DorreVia.Tests.Payloads
         {
             using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
-                var vm = new PrireRaZoomCameraControlViewModel(new UiContext(), new EHCopter.LoadDevice { SNCode = "e2f12e37" });
+                var ui = new FlightControlViewModelTests.UiContext();
+                var vm = new PrireRaZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "e2f12e37" });
                 vm.UdpSender.Connect("127.0.0.1", camera.PrireRaPort, 0);
                 try
                 {
@@ -60,6 +49,7 @@ namespace DorreVia.Tests.Payloads
                     vm.StartRecordVideoToSDCommand.Execute(null);
                     WaitFor(() => camera.Recording);
                     Assert.True(camera.Recording);
+                    ui.AssertNoneFailed();
                 }
                 finally
                 {
@@ -74,13 +64,15 @@ namespace DorreVia.Tests.Payloads
         {
             using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
-                var vm = new SYLANEXZoomCameraControlViewModel(new UiContext(), new EHCopter.LoadDevice { SNCode = "0b0c5c26" });
+                var ui = new FlightControlViewModelTests.UiContext();
+                var vm = new SYLANEXZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "0b0c5c26" });
                 vm.UdpSender.Connect("127.0.0.1", camera.ViscaPort, 0);
                 try
                 {
                     vm.StartZoomInCommand.Execute(null);
                     WaitFor(() => camera.Zoom == 2);
                     Assert.Equal(2, camera.Zoom);
+                    ui.AssertNoneFailed();
                 }
                 finally
                 {
@@ -90,17 +82,22 @@ namespace DorreVia.Tests.Payloads
             }
         }
 
+        // the service list the camera view models ask whether the copter goes through a forwarding server
+        internal static void RegisterAsViewModelLocator()
+        {
+            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // as the program's App.config
+            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
+                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig());
+            if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
+                SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
+        }
+
         [Fact]
         public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
         {
             // the service list the camera asks whether the copter goes through a forwarding server (the local node is
             // 127.0.0.1:14550; this copter is linked directly at 127.0.0.1:5250)
-            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
-            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
-                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
-            if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
-                SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
-            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // as the program's App.config
+            RegisterAsViewModelLocator();
             // the copter is on the drone's LAN: the local service chosen, not a cloud node (whose extranet server a login test may have left chosen)
             var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
             services.SelectedConfig = services.LocalConfig;
@@ -108,7 +105,7 @@ namespace DorreVia.Tests.Payloads
             using (var camera = new StandInCamera(5252, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
                 var sn = "album" + Guid.NewGuid().ToString("N").Substring(0, 6);
-                var ui = new UiContext();
+                var ui = new FlightControlViewModelTests.UiContext();
                 var vm = new LanZoomCamera(ui, new EHCopter.LoadDevice { SNCode = sn }, int.Parse(camera.HttpAddress.Split(':')[1]));
                 var copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false);
                 var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:5250" };
@@ -135,6 +132,7 @@ namespace DorreVia.Tests.Payloads
                     vm.RefreshFileListCommand.Execute(null);
                     WaitFor(() => vm.IsAllowedRequestFileCollection && vm.FileCollection.Count == 1 && vm.FileCollection[0] != item); // the list read only once the refresh (which empties it first) is over
                     Assert.True(vm.FileCollection.Single().IsExisted);
+                    ui.AssertNoneFailed();
                 }
                 finally
                 {

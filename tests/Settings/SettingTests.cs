@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -6,28 +7,32 @@ using Xunit;
 
 namespace DorreVia.Tests.Settings
 {
-    /// <summary>
-    /// A software setting (as SoftwareSettingViewModel saves its speed unit, lat/lng format and PTZ auto-middle)
-    /// is written into the program's config file by ConfigHelper and read back from it.
-    /// </summary>
     public class SettingTests
     {
         private static string Stored(string key) =>
             ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value;
 
-        [Fact]
-        public void SettingIsAddedThenChangedInTheConfigFile()
+        // as SoftwareSettingViewModel's constructor reads it at the program's next start (a domain of its own reads the file afresh)
+        private static string ReadAtNextStart()
         {
-            ReportUploadTests.SetSetting("SpeedUnitStr", "m/s");
-            Assert.Equal("m/s", Stored("SpeedUnitStr"));
-            Assert.Equal("m/s", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+            var domain = AppDomain.CreateDomain(nameof(SettingTests), null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("value", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h")));
+            var value = (string)domain.GetData("value");
+            AppDomain.Unload(domain);
+            return value;
+        }
 
-            ReportUploadTests.SetSetting("SpeedUnitStr", "Mph");
+        [Fact]
+        public void SpeedUnitIsSavedIntoTheConfigFileAndReadAtTheNextStart()
+        {
+            // as SoftwareSettingViewModel saves a chosen speed unit, then a changed one
+            ConfigHelper.SaveKeyValue("SpeedUnitStr", "m/s");
+            ConfigHelper.SaveKeyValue("SpeedUnitStr", "Mph");
             Assert.Equal("Mph", Stored("SpeedUnitStr"));
-            Assert.Equal("Mph", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+            Assert.Equal("Mph", ReadAtNextStart());
 
-            ReportUploadTests.SetSetting("SpeedUnitStr", "");
-            Assert.Equal("Km/h", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+            ConfigHelper.SaveKeyValue("SpeedUnitStr", "");
+            Assert.Equal("Km/h", ReadAtNextStart());
         }
 
         [Fact]

@@ -1596,25 +1596,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         #region Commands
 
         // FlightControlViewModel2 (PC piece) calls these after its slider dialog; they do what its other pieces do
-        // with the copter (TakeOff: PrireRa.IndustryToolDesktop piece; Land: .2.cs; Hover: Controls piece)
-
-        public async Task<bool> TakeOff(float altitude)
-        {
-            var copter = this.Copter;
-            if (copter == null || !this.IsEnabledTakeOffBtn)
-            {
-                return false;
-            }
-            if (this.IsAllowModifyChannel6)
-            {
-                copter.DesiredChannel6 = copter.Channel6;
-            }
-            copter.DesiredChannel7 = copter.Channel7;
-            this.IsEnabledTakeOffBtn = false;
-            bool succeed = await copter.TakeOffAsync(altitude);
-            this.IsEnabledTakeOffBtn = true;
-            return succeed;
-        }
+        // with the copter (Land: .2.cs; Hover: Controls piece)
 
         public Task Land() => this.Copter?.LandAsync() ?? Task.FromResult(0);
 
