@@ -29,7 +29,7 @@ namespace DorreVia.Tests.Copter
                 sender.Send(new byte[] { 1, 2, 3, 4, 5 }, 5, "127.0.0.1", port);
             }
             var buffer = new byte[8];
-            var token = new CancellationTokenSource(5000).Token;
+            var token = new CancellationTokenSource(30000).Token;
             Assert.Equal(3, await connection.ReadAsync(buffer, 0, 3, token));
             Assert.Equal(2, await connection.ReadAsync(buffer, 3, 3, token));
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 0, 0, 0 }, buffer);

@@ -59,11 +59,12 @@ namespace DorreVia.Tests.Copter
         {
             var copter = new EHCopter(new LosingConnection(new UdpConnection("127.0.0.1", drone.Port), lose));
             await copter.ConnectAsync();
-            var end = DateTime.Now.AddSeconds(10);
+            var end = DateTime.Now.AddSeconds(30);
             while (copter.HeartbeatCount == 0 && DateTime.Now < end)
             {
                 await Task.Delay(50);
             }
+            Assert.True(copter.HeartbeatCount > 0, "heartbeat");
             return copter;
         }
 

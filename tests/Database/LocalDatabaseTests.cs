@@ -99,31 +99,6 @@ namespace DorreVia.Tests.Database
         }
 
         [Fact]
-        public async Task Way_line_is_saved_loaded_back_and_deleted()
-        {
-            var wayLine = new WayLine { Name = "river" };
-            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 30 });
-            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Name = "A", Latitude = 30.001, Longitude = 114.002, Altitude = 40 });
-            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
-            await SystemEnvir.DataProvider.AddWayLine(null, wayLine);
-
-            // GetWayLineList turns the stored actions back into missions with WayLineHelper, which reaches WPF types
-            // (not under Mono): the stored plan is read with the provider's client, and handed back as GetWayLineList does
-            var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
-            var plan = Assert.Single(await client.GetFlightPlansAsync(1, 10, filterNameChars: "riv"));
-            Assert.Equal("river", plan.Name);
-            var actions = plan.FlightActions.ToList();
-            Assert.Equal(new[] { "TakeOff", "GoTo", "Return" }, actions.Select(a => a.Type.ToString()));
-            var goTo = Assert.IsType<GoToFlightAction>(actions[1]);
-            Assert.Equal(30.001, goTo.Latitude);
-            Assert.Equal(114.002, goTo.Longitude);
-            Assert.Equal(40f, goTo.Altitude);
-
-            await SystemEnvir.DataProvider.DeleteWayLine(null, new WayLine(plan) { Name = plan.Name, EFEntity = plan });
-            Assert.Empty(await Reopen().GetWayLineList(null, 0, 10));
-        }
-
-        [Fact]
         public async Task Favourite_points_are_added_edited_deleted_and_paged()
         {
             for (int i = 0; i < 3; i++)

@@ -8,8 +8,8 @@ using Xunit;
 namespace DorreVia.Tests.Desktop
 {
     /// <summary>
-    /// The licence gate refuses: SoftwareRegisterHelper.InitRegedit reads the stored licence
-    /// (HKCU\software\prireRa\Register\EngineeringCode) and leaves the level at UnRegister.
+    /// The licence gate refuses a stored licence it can't read: SoftwareRegisterHelper.InitRegedit reads it
+    /// (HKCU\software\prireRa\Register\EngineeringCode) and leaves the level at UnRegister (none stored: StartChainTests).
     /// </summary>
     public class LicenceGateTests : IDisposable
     {
@@ -44,13 +44,6 @@ namespace DorreVia.Tests.Desktop
             {
                 key.SetValue(ValueName, text);
             }
-        }
-
-        [Fact]
-        public void NoLicenceStoredFails()
-        {
-            Assert.Equal(RegisterErrorCode.Failed, SoftwareRegisterHelper.InitRegedit());
-            Assert.Equal(LevelType.UnRegister, SoftwareRegisterHelper.LevelType);
         }
 
         [Fact]

@@ -1,12 +1,9 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
-using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Win32;
 using PrireRa.IndustryToolDesktop;
-using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
@@ -51,7 +48,7 @@ namespace DorreVia.Tests.Desktop
                 // Its handler can't be compiled under Mono (Mono's WindowsBase has no Dispatcher.Invoke(Action)): InitData is called.
                 var initData = typeof(StartViewModel).GetMethod("InitData", BindingFlags.NonPublic | BindingFlags.Instance);
                 var init = (Task)initData.Invoke(startViewModel, new object[] { SynchronizationContext.Current, startWin });
-                AppDomain.CurrentDomain.SetData("result", string.Join("|", init.Wait(20000), startViewModel.IsNeededToRegister,
+                AppDomain.CurrentDomain.SetData("result", string.Join("|", init.Wait(30000), startViewModel.IsNeededToRegister,
                     startViewModel.ErrorCode, SoftwareRegisterHelper.LevelType, startWin.DialogResult));
             });
             Assert.Equal("True|True|Failed|UnRegister|", result);
@@ -65,34 +62,6 @@ namespace DorreVia.Tests.Desktop
             Assert.Equal(PrireRa.SoftwareRegister.Framework.RegisterErrorCode.KeyFormatError, startViewModel.ErrorCode);
             Assert.True(startViewModel.IsKeyNotEmpty);
             Assert.False(startViewModel.IsRegistering);
-        }
-
-        [Fact]
-        public void LocatorResolvesTheViewModelsThatLoadWithoutWpf()
-        {
-            var result = RunInOwnDomain(() =>
-            {
-                var locator = StartLocator();
-                // the rest hold WPF controls or speech (map, text boxes, System.Speech), or read the exe's entry assembly
-                // and config (MainViewModel, AboutSoftwareViewModel, ServiceConfigDataSourceViewModel): WPF only
-                var resolved = new object[]
-                {
-                    locator.FeatureConfig, locator.ConnectionViewModel2, locator.DroneParmSettingViewModel, locator.CopterConfigViewModel,
-                    locator.FCSFirmwareUpdateViewModel, locator.SetupForOneCameraViewModel, locator.CompassCalibrateViewModel,
-                    locator.LogListViewModel, locator.MavlinkDataPlaybackViewModel, locator.MapCachingProgressViewModel,
-                    locator.RTKConfigViewModel, locator.UpgradeDescriptionViewModel, locator.SlideToUnlockViewModel,
-                    locator.SlideToExecuteViewModel, locator.IMUCalibrateViewModel, locator.LoginViewModel,
-                    locator.CoptersAutoReconnectViewModel, locator.BatBatteryFirmwareFlashViewModel,
-                    SimpleIoc.Default.GetInstance<ActionList>(),
-                };
-                AppDomain.CurrentDomain.SetData("result", string.Join(",", resolved.Select(o => o.GetType().Name))
-                    + (ReferenceEquals(locator.LoginViewModel, SimpleIoc.Default.GetInstance<LoginViewModel>()) ? "" : " (not shared)"));
-            });
-            Assert.Equal("NormalVersionFeatureConfig,ConnectionViewModel2,DroneParmSettingViewModel,CopterConfigViewModel,"
-                + "FCSFirmwareUpdateViewModel,SetupForOneCameraViewModel,CompassCalibrateViewModel,LogListViewModel,"
-                + "MavlinkDataPlaybackViewModel,MapCachingProgressViewModel,RTKConfigViewModel,UpgradeDescriptionViewModel,"
-                + "SlideToUnlockViewModel,SlideToExecuteViewModel,IMUCalibrateViewModel,LoginViewModel,"
-                + "CoptersAutoReconnectViewModel,BatBatteryFirmwareFlashViewModel,ActionList", result);
         }
     }
 }

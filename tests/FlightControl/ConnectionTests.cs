@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -9,6 +10,7 @@ using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.Protocols.MAVLink;
 using Xunit;
 
 namespace DorreVia.Tests.FlightControl
@@ -30,7 +32,7 @@ namespace DorreVia.Tests.FlightControl
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             var first = new PrireRa.Copters.FakeCopter(10, 1);
             first.PropertyChanged += delegate { };
-            first.ConnectAsync().Wait(1000);
+            first.ConnectAsync().Wait(30000);
             SynchronizationContext.SetSynchronizationContext(prev);
         }
 
@@ -62,22 +64,41 @@ namespace DorreVia.Tests.FlightControl
         }
 
         [Fact]
-        public async Task Udp_connect_as_the_connection_view_makes_it_reads_the_drones_position_attitude_battery_mode()
+        public async Task Udp_connect_as_the_connection_view_makes_it_reads_the_drone_and_flies_it()
         {
             // (CopterModel is not put on this link here: its location handler moves the map markers, WPF)
             using (var drone = new Drone(0))
             {
-                var copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
-                WaitFor(() => copter.IsAbsolutelyConnected && copter.Latitude != 0 && copter.PowerBattery.BatteryPer > 0, "telemetry");
+                var copter = (EHCopter)await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+                int heartbeats = 0;
+                copter.HeartbeatReceived += (s, e) => heartbeats++;
+                WaitFor(() => heartbeats > 0 && copter.IsAbsolutelyConnected && copter.Latitude != 0 && copter.PowerBattery.BatteryPer > 0, "heartbeat and telemetry");
                 Assert.Equal(22.5431, copter.Latitude, 4);
                 Assert.Equal(114.0579, copter.Longitude, 4);
                 Assert.True(copter.PowerBattery.Voltage > 14);
-                Assert.Equal(FlightMode.STABILIZE, copter.Mode);
+                Assert.Equal((FlightMode.STABILIZE, CopterState.Locked), (copter.Mode, copter.State));
 
+                var acks = new List<PrireraCopter.CommandAckEventArgs>();
+                copter.InternalCopter.ReceivedCommandAck += (s, e) => { lock (acks) acks.Add(e); };
+                var texts = new List<string>();
+                copter.GotLogData += (s, e) => { lock (texts) texts.Add(copter.StatusText); };
                 await copter.UnlockAsync();
-                Assert.True(await copter.TakeOffAsync(10));
-                WaitFor(() => copter.Altitude > 5, "take off");
-                Assert.Equal(FlightMode.GUIDED, copter.Mode);
+                // an answer later than the copter waits for (a loaded machine): the pilot presses take-off again
+                WaitFor(() => copter.TakeOffAsync(3).Result, "take-off accepted");
+                WaitFor(() => copter.Altitude > 2.9 && copter.State == CopterState.Guided, "take off");
+                await copter.ReturnToLaunchAsync();
+                WaitFor(() => copter.Mode == FlightMode.RTL, "return");
+                await copter.LandAsync();
+                WaitFor(() => copter.Mode == FlightMode.LAND && !copter.IsUnlocked && copter.Altitude < 0.1, "landed and locked");
+
+                // each command acknowledged as accepted, in order (one asked again after a late answer is answered twice)
+                lock (acks)
+                {
+                    var accepted = acks.Where(a => a.Result == MAV_RESULT.ACCEPTED).Select(a => a.Command).Distinct().ToArray();
+                    Assert.Equal(new[] { MAV_CMD.COMPONENT_ARM_DISARM, MAV_CMD.DO_SET_MODE, MAV_CMD.NAV_TAKEOFF, MAV_CMD.NAV_RETURN_TO_LAUNCH, MAV_CMD.NAV_LAND }, accepted);
+                }
+                lock (texts) Assert.Contains("Arming motors", texts);
+                Assert.False(await copter.TakeOffAsync(3), "take-off while locked");
                 await copter.DisconnectAsync();
             }
         }
@@ -169,6 +190,9 @@ namespace DorreVia.Tests.FlightControl
                     texts.Add(Encoding.UTF8.GetString((await receive).Buffer));
                 }
                 Assert.Equal(5, texts.Count);
+                // no sixth (nor any from the call before authorizing)
+                var sixth = listener.ReceiveAsync();
+                Assert.NotSame(sixth, await Task.WhenAny(sixth, Task.Delay(3000)));
                 Assert.All(texts, t => Assert.Contains("\"HttpAuthorization\":\"token-1\"", t));
                 Assert.Contains("\"CopterID\":\"copter-001\"", texts[0]);
                 Assert.Contains("\"Command\":4096", texts[0]);

@@ -138,7 +138,7 @@ namespace DorreVia.Tests.FlightControl
                 Assert.Equal(0, inCopter[0].Latitude);
                 // started at once: the queue follows the copter through the way-line, which ends landed at home
                 ConnectionTests.WaitFor(() => model.MissionQueueManager.CurrMissionIndex >= 2, "way-line progress", 30, () => $"{copter.Mode} {model.MissionQueueManager.CurrMissionIndex} {ui.Failed.Count}");
-                ConnectionTests.WaitFor(() => !copter.IsUnlocked && wayLine.SubItems.Last().StateType == MissionExStateType.Arrived, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude}");
+                ConnectionTests.WaitFor(() => !copter.IsUnlocked && wayLine.SubItems.Last().StateType == MissionExStateType.Arrived, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude} {copter.IsUnlocked} {string.Join(",", wayLine.SubItems.Select(m => m.StateType))} {model.MissionQueueManager.CurrMissionIndex}");
                 Assert.All(wayLine.SubItems.Take(2), m => Assert.Equal(MissionExStateType.Left, m.StateType));
                 Assert.True(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, lat, lng) < 1);
                 ui.AssertNoneFailed();

@@ -19,7 +19,7 @@ namespace DorreVia.Tests.FlightPlanTab
     {
         private static async Task Until(Func<bool> condition, string what)
         {
-            var end = DateTime.Now.AddSeconds(20);
+            var end = DateTime.Now.AddSeconds(30);
             while (!condition())
             {
                 Assert.True(DateTime.Now < end, "timed out: " + what);

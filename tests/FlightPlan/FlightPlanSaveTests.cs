@@ -14,7 +14,8 @@ namespace DorreVia.Tests.FlightPlanTab
 {
     /// <summary>
     /// The flight-plan tab's save of an edited way-line (FlightPlanViewModel2.SaveWayline: DataProvider.UpdateWayLine), on
-    /// a SQLite file in a temp folder; the stored plan is read back with the provider's client after a reopen.
+    /// a SQLite file in a temp folder; the stored plan is read back with the provider's client after a reopen (GetWayLineList
+    /// turns stored actions back into missions with WayLineHelper, which reaches WPF types), then deleted.
     /// </summary>
     public class FlightPlanSaveTests : IDisposable
     {
@@ -53,11 +54,18 @@ namespace DorreVia.Tests.FlightPlanTab
 
             SystemEnvir.DataProvider.Rebuild();
             var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
-            var plan = Assert.Single(await client.GetFlightPlansAsync(1, 10));
+            var plan = Assert.Single(await client.GetFlightPlansAsync(1, 10, filterNameChars: "edi"));
             Assert.Equal("edited", plan.Name);
             var actions = plan.FlightActions.ToList();
-            Assert.Equal(55f, Assert.IsType<GoToFlightAction>(actions[1]).Altitude);
+            Assert.Equal(new[] { "TakeOff", "GoTo", "Wait" }, actions.Select(a => a.Type.ToString()));
+            var goToBack = Assert.IsType<GoToFlightAction>(actions[1]);
+            Assert.Equal((30.001, 114.002, 55f), (goToBack.Latitude, goToBack.Longitude, goToBack.Altitude));
             Assert.Equal(12f, Assert.IsType<WaitFlightAction>(actions[2]).Seconds);
+
+            // deleted as the way-line list deletes it
+            await SystemEnvir.DataProvider.DeleteWayLine(null, new WayLine(plan) { Name = plan.Name, EFEntity = plan });
+            SystemEnvir.DataProvider.Rebuild();
+            Assert.Empty(await SystemEnvir.DataProvider.GetWayLineList(null, 0, 10));
         }
     }
 }

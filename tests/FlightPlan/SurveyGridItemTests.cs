@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GMap.NET;
@@ -10,34 +11,35 @@ namespace DorreVia.Tests.FlightPlanTab
 {
     /// <summary>
     /// The survey grid the flight-plan tab inserts (FlightPlanViewModel2.OnInsertSurveyCommand): a SurveyGridMissionExCollection
-    /// over four corners around the map centre, 50 m lanes at 20°, added to the selected way-line and written as the copter's list.
+    /// over an area, added to the selected way-line and written as the copter's list.
     /// </summary>
     public class SurveyGridItemTests
     {
+        private const double Lat0 = 22.54, Lng0 = 114.05;   // outside the map's offset grids: map and copter coordinates agree
+        private static readonly double MLat = 6378137.0 * Math.PI / 180, MLng = MLat * Math.Cos(Lat0 * Math.PI / 180);
+
+        private static PointLatLng At(double east, double north) => new PointLatLng { Lat = Lat0 + north / MLat, Lng = Lng0 + east / MLng };
+
         [Fact]
-        public void Survey_grid_item_fills_the_area_with_way_points_written_to_the_copter()
+        public void Survey_grid_item_covers_the_area_with_lanes_at_its_spacing_written_to_the_copter()
         {
-            double lat = 22.54, lng = 114.05;
-            var points = new List<PointLatLng>
-            {
-                new PointLatLng { Lat = lat - 0.0008249999955296516, Lng = lng - 0.0008249999955296516 },
-                new PointLatLng { Lat = lat - 0.0005499999970197678, Lng = lng + 0.0005499999970197678 },
-                new PointLatLng { Lat = lat + 0.0005499999970197678, Lng = lng + 0.0005499999970197678 },
-                new PointLatLng { Lat = lat + 0.0005499999970197678, Lng = lng - 0.0005499999970197678 },
-            };
+            // a 200 m square (metres east and north of its south-west corner), lanes from that corner
             var wayLine = new WayLine();
-            var survey = new SurveyGridMissionExCollection(points, 50f, true, angle: 20f);
+            var survey = new SurveyGridMissionExCollection(new[] { At(0, 0), At(200, 0), At(200, 200), At(0, 200) }, 50f, true, 25, 40, 0, SurveyHelper.StartPosition.左下角);
             wayLine.SubItems.Add(survey);
 
-            Assert.True(survey.Count >= 4);
             var list = new List<IMission>();
             wayLine.ConverterToMissionForWritingIntoCopter(ref list);
-            var waypoints = list.Where(m => m.Command == FlightCommand.Waypoint && m.Latitude != 0).ToList();
-            Assert.True(waypoints.Count >= 4);
-            // inside the corners' box (the map's GCJ-02 corners against WGS-84 way-points: within a few hundred metres)
-            Assert.All(waypoints, m => Assert.InRange(m.Latitude, lat - 0.004, lat + 0.004));
-            Assert.All(waypoints, m => Assert.InRange(m.Longitude, lng - 0.006, lng + 0.006));
-            Assert.All(waypoints, m => Assert.Equal(50f, m.Altitude));
+            var points = list.Where(m => m.Command == FlightCommand.Waypoint && m.Latitude != 0)
+                .Select(m => (East: Math.Round((m.Longitude - Lng0) * MLng, 3), North: Math.Round((m.Latitude - Lat0) * MLat, 3), m.Altitude)).ToList();
+            Assert.True(points.Count >= 10, points.Count.ToString());
+            Assert.All(points, p => Assert.True(p.East >= 0 && p.East <= 200 && p.North >= 0 && p.North <= 200 && p.Altitude == 50, p.ToString()));
+            // lanes fly from edge to edge, every other one back west
+            for (int i = 0; i + 3 < points.Count; i += 2)
+                Assert.Equal(i % 4 == 0 ? (0.0, 200.0) : (200.0, 0.0), (points[i].East, points[i + 1].East));
+            // and lie the item's spacing apart (the lanes slightly turned: a little more along the west edge)
+            var west = points.Where(p => p.East == 0).Select(p => p.North).OrderBy(n => n).ToList();
+            Assert.All(west.Skip(1).Zip(west, (n, before) => n - before), d => Assert.InRange(d, survey.Spacing, survey.Spacing + 0.1));
         }
     }
 }

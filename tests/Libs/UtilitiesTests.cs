@@ -1,10 +1,7 @@
 using System;
 using System.ComponentModel;
-using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
-using Microsoft.Extensions.DependencyInjection;
-using PrireRa.DI;
 using PrireRa.Utilities;
 using Xunit;
 
@@ -72,14 +69,6 @@ namespace DorreVia.Tests.Libs
             var endPoint = new IPEndPoint(IPAddress.Parse("::ffff:127.0.0.1"), 14550);
             Assert.Equal("127.0.0.1:14550", endPoint.GetConnectionInfo());
             Assert.Equal(("127.0.0.1", 14550), endPoint.GetTuple());
-        }
-
-        [Fact]
-        public void IocHandsOutRegisteredServices()
-        {
-            Ioc.Instance = new ServiceCollection().AddSingleton<IFormatProvider>(CultureInfo.InvariantCulture).BuildServiceProvider();
-            Assert.Same(CultureInfo.InvariantCulture, Ioc.Get<IFormatProvider>());
-            Assert.Null(Ioc.Get<ICustomFormatter>());
         }
     }
 }

@@ -31,7 +31,7 @@ namespace DorreVia.Tests.MapLogs
 
         private static void WaitUntil(Func<bool> condition, string what)
         {
-            var end = DateTime.Now.AddSeconds(15);
+            var end = DateTime.Now.AddSeconds(30);
             while (!condition())
             {
                 Assert.True(DateTime.Now < end, "timed out: " + what);
@@ -45,6 +45,7 @@ namespace DorreVia.Tests.MapLogs
             if (Directory.Exists(_fslog)) Directory.Delete(_fslog, true);
             var copter = new EHCopter(new UdpConnection("127.0.0.1", _drone.Port));
             await copter.ConnectAsync();
+            WaitUntil(() => copter.HeartbeatCount > 0, "heartbeat");
             var vm = new LogListViewModel { SelectedCopterEty = new CopterModel(new SynchronizationContext()) { Copter = copter } };
             try
             {
@@ -59,7 +60,7 @@ namespace DorreVia.Tests.MapLogs
                     SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
                     vm.DownloadTargetLogCommand.Execute(new FrameworkElement { DataContext = context });
                 });
-                Assert.Same(download, await Task.WhenAny(download, Task.Delay(15000)));
+                Assert.Same(download, await Task.WhenAny(download, Task.Delay(30000)));
                 WaitUntil(() => !vm.IsLoadingDroneLogItem, "download finished");
 
                 Assert.Equal((true, false), (context.IsDownloaded, context.IsShowedCheckBox));

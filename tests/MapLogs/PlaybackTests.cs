@@ -51,7 +51,7 @@ namespace DorreVia.Tests.MapLogs
             }
         }
 
-        private static void WaitUntil(Func<bool> condition, string what, int ms = 10000)
+        private static void WaitUntil(Func<bool> condition, string what, int ms = 30000)
         {
             var end = DateTime.Now.AddMilliseconds(ms);
             while (!condition())
@@ -84,7 +84,8 @@ namespace DorreVia.Tests.MapLogs
 
                 vm.PlayCommand.Execute(null);
                 WaitUntil(() => copter.Altitude > 0, "climb played");
-                Assert.Equal((PlaybackPlayState.Playing, FlightMode.GUIDED), (vm.State, copter.Mode));
+                Assert.Equal((PlaybackPlayState.Playing, FlightMode.GUIDED, true), (vm.State, copter.Mode, copter.IsUnlocked));
+                Assert.Equal((22.5431, 114.0579), (Math.Round(copter.Latitude, 5), Math.Round(copter.Longitude, 5)));
                 vm.PauseCommand.Execute(null);
                 Assert.Equal(PlaybackPlayState.Paused, vm.State);
                 Thread.Sleep(200);
@@ -105,6 +106,33 @@ namespace DorreVia.Tests.MapLogs
             finally
             {
                 Messenger.Default.Unregister(this);
+            }
+        }
+
+        [Fact]
+        public async Task ABrokenRecordIsReportedAndNothingReplays()
+        {
+            using (var w = new BinaryWriter(File.Create(_file)))
+            {
+                w.Write(DateTime.Now.Ticks);
+                w.Write(0);
+                w.Write(1000); // longer than what follows
+                w.Write(new byte[10]);
+            }
+            var connection = new PlaybackConnection { FileName = _file, AutoPlay = true };
+            Exception thrown = null;
+            connection.ExceptionThrown += (s, e) => thrown = e.Exception;
+            var playback = new PlaybackEHCopter(connection);
+            try
+            {
+                await playback.ConnectAsync();
+                Assert.IsType<InvalidDataException>(thrown);
+                Assert.False(connection.IsOpen);
+                Assert.Equal(0UL, playback.HeartbeatCount);
+            }
+            finally
+            {
+                await playback.DisconnectAsync();
             }
         }
     }

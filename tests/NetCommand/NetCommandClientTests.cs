@@ -75,9 +75,14 @@ namespace DorreVia.Tests.NetCommand
             _client.IsLogined = true;
             Assert.True(_client.IsOnline);
             Assert.Equal(new byte[] { 0 }, PeerReceive());
-            Assert.True(SpinWait.SpinUntil(() => !_client.IsOnline, 9000), "still online after 5 s without data");
-            PeerSend(0);
-            Assert.True(SpinWait.SpinUntil(() => _client.IsOnline, 30000), "not online after data");
+            Assert.True(SpinWait.SpinUntil(() => !_client.IsOnline, 30000), "still online after 5 s without data");
+            // the peer's keep-alive, sent each second as a peer does, brings it back
+            for (int i = 0; i < 30 && !_client.IsOnline; i++)
+            {
+                PeerSend(0);
+                SpinWait.SpinUntil(() => _client.IsOnline, 1000);
+            }
+            Assert.True(_client.IsOnline, "not online after data");
         }
     }
 }

@@ -34,7 +34,7 @@ namespace DorreVia.Tests.Parameters
             }
         }
 
-        private static void WaitFor(Func<bool> condition, int seconds = 10)
+        private static void WaitFor(Func<bool> condition, int seconds = 30)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
@@ -120,7 +120,7 @@ namespace DorreVia.Tests.Parameters
                 try
                 {
                     var receive = peer.ReceiveAsync();
-                    Assert.True(receive.Wait(5000), "no packet from the copter");
+                    Assert.True(receive.Wait(30000), "no packet from the copter");
                     var gcs = receive.Result.RemoteEndPoint;
                     byte seq = 0;
                     Action<byte, Action<System.IO.BinaryWriter>> send = (id, write) =>

@@ -7,13 +7,15 @@ using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using DorreVia.Tests.FlightControl;
 using Xunit;
 
 namespace DorreVia.Tests.Parameters
 {
     /// <summary>
-    /// The parameter view models (FullParamsViewModel, CopterPIDSettingViewModel) are WPF (their base holds a TextBox, the full
-    /// list a CollectionView, compare/save go through file dialogs); these tests run the classes under them as the view models join them.
+    /// The full parameter list (FullParamsViewModel is WPF: a CollectionView, compare/save through file dialogs) runs the
+    /// classes under it as the view model joins them; the PID settings run through CopterPIDSettingViewModel.
     /// </summary>
     public class ParameterTests
     {
@@ -28,8 +30,7 @@ namespace DorreVia.Tests.Parameters
                 await copter.ConnectAsync();
                 try
                 {
-                    var end = DateTime.Now.AddSeconds(10);
-                    while (copter.HeartbeatCount == 0 && DateTime.Now < end) await Task.Delay(50);
+                    ConnectionTests.WaitFor(() => copter.HeartbeatCount > 0, "heartbeat");
                     var list = new List<FullParamModel>();
                     await copter.GetParamListAsync((id, value) =>
                     {
@@ -45,6 +46,11 @@ namespace DorreVia.Tests.Parameters
                     Assert.Null(list.Single(p => p.Name == "SYSID_MYGCS").Intro);
                     Assert.Null(metaData["FS_GCS_ENABLE"].Range);
                     Assert.StartsWith("0:Disabled", metaData["FS_GCS_ENABLE"].Values);
+
+                    // one parameter written and read back by name; a name the drone lacks times out
+                    await copter.SetParamAsync("RTL_ALT", 2000);
+                    Assert.Equal(2000f, await copter.GetParamAsync("RTL_ALT"));
+                    await Assert.ThrowsAsync<TimeoutException>(() => copter.GetParamAsync("NO_SUCH_PARAM", 200));
                 }
                 finally
                 {
@@ -54,23 +60,34 @@ namespace DorreVia.Tests.Parameters
         }
 
         [Fact]
-        public async Task PID_parameters_are_named_for_the_flight_controller_read_and_written_by_name()
+        public async Task PID_settings_read_the_gains_from_the_copter_and_save_the_changed_one()
         {
             using (var copter = new PrireRa.Copters.FakeCopter(10, 100))
             {
                 await copter.ConnectAsync();
                 await copter.SetParamAsync("ATC_RAT_PIT_P", 0.135f);
-                PIDParamsBase pid = new NewPIDParams();
-                Assert.Same(((NewPIDParams)pid).ATC_RAT_PIT_P, pid.AllParams.Single(p => p.Name == "ATC_RAT_PIT_P"));
-                Assert.Equal(pid.AllParams.Count(), pid.AllParams.Select(p => p.Name).Distinct().Count());
-                Assert.Contains(new OldPIDParams().AllParams, p => p.Name == "RATE_RLL_P");
+                var model = new CopterModel(new SynchronizationContext()) { Copter = copter };
+                // the gains of a current firmware, as FlightTimerViewModel gives them to the copter model
+                typeof(CopterModel).GetProperty(nameof(CopterModel.PIDParams)).SetValue(model, new NewPIDParams());
+                var vm = new CopterPIDSettingViewModel { SelectedCopterEty = model };
+                try
+                {
+                    vm.ReadParamsCommand.Execute(null);
+                    ConnectionTests.WaitFor(() => !vm.IsGettingOrSavingParams, "gains read");
+                    var pitch = ((NewPIDParams)vm.SelectedPIDParams).ATC_RAT_PIT_P;
+                    Assert.Equal((0.135f, false), (pitch.Value, pitch.IsModified));
 
-                foreach (var item in pid.AllParams) item.Value = await copter.GetParamAsync(item.Name);
-                Assert.Equal(0.135f, ((NewPIDParams)pid).ATC_RAT_PIT_P.Value);
-                var changed = ((NewPIDParams)pid).ATC_RAT_PIT_P;
-                changed.Value = 0.2f;
-                await copter.SetParamAsync(changed.Name, changed.Value);
-                Assert.Equal(0.2f, await copter.GetParamAsync("ATC_RAT_PIT_P"));
+                    pitch.Value = 0.2f;
+                    Assert.True(pitch.IsModified);
+                    vm.SaveParamsCommand.Execute(null);
+                    ConnectionTests.WaitFor(() => !vm.IsGettingOrSavingParams, "changed gain saved");
+                    Assert.Equal((0.2f, false), (pitch.OldValue, pitch.IsModified));
+                    Assert.Equal(0.2f, await copter.GetParamAsync("ATC_RAT_PIT_P"));
+                }
+                finally
+                {
+                    vm.Dispose();
+                }
             }
         }
     }

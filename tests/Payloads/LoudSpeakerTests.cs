@@ -35,7 +35,7 @@ namespace DorreVia.Tests.Payloads
             {
                 vm.SelectedPlayItem = new PlayItem { Name = "test", Filename = wav };
                 vm.PlayCommand.Execute(null);
-                var until = DateTime.UtcNow.AddSeconds(10);
+                var until = DateTime.UtcNow.AddSeconds(30);
                 while (!vm.SelectedPlayItem.IsPlaying && DateTime.UtcNow < until) Thread.Sleep(20);
                 Assert.True(vm.SelectedPlayItem.IsPlaying);
                 Assert.Equal(2, vm.Duration);

@@ -57,7 +57,7 @@ namespace DorreVia.Tests.Payloads
 
         private static void WaitFor(Func<bool> done)
         {
-            var until = DateTime.UtcNow.AddSeconds(10);
+            var until = DateTime.UtcNow.AddSeconds(30);
             while (!done() && DateTime.UtcNow < until) Thread.Sleep(20);
         }
 

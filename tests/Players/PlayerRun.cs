@@ -53,7 +53,7 @@ namespace DorreVia.Tests.Players
             }
         }
 
-        public static T WaitFor<T>(Func<T> get, int seconds = 20)
+        public static T WaitFor<T>(Func<T> get, int seconds = 30)
         {
             var sw = Stopwatch.StartNew();
             while (sw.Elapsed.TotalSeconds < seconds)

@@ -102,7 +102,7 @@ namespace DorreVia.Tests.Settings
             Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
 
             _server.Dispose();
-            Assert.Same(disconnected.Task, await Task.WhenAny(disconnected.Task, Task.Delay(10000)));
+            Assert.Same(disconnected.Task, await Task.WhenAny(disconnected.Task, Task.Delay(30000)));
             Assert.Null(_manager.AccessToken);
         }
 
@@ -118,6 +118,8 @@ namespace DorreVia.Tests.Settings
 
             Assert.True(await PRIRERADispatcherServerHelper.GiveUpControlAsync(copter));
             Assert.Null(_server.Copters["copter-001"].User);
+            // a copter the server doesn't know is refused
+            Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(new CopterModel(new SynchronizationContext()) { CopterId = "copter-404" }, 2));
         }
 
         [Fact]

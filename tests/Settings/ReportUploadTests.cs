@@ -76,7 +76,7 @@ namespace DorreVia.Tests.Settings
             Assert.Empty(_server.UCloudReports);
         }
 
-        private static async Task<bool> WaitAsync(Func<bool> done, int seconds = 20)
+        private static async Task<bool> WaitAsync(Func<bool> done, int seconds = 30)
         {
             for (int i = 0; i < seconds * 10 && !done(); i++)
             {

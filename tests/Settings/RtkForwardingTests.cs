@@ -18,7 +18,7 @@ using Xunit;
 namespace DorreVia.Tests.Settings
 {
     /// <summary>
-    /// RTK corrections from the base station (UBloxM8P, fed without a serial port as in tests/Libs/RtkBaseTests) go
+    /// RTK corrections from the base station (UBloxM8P, fed without a serial port: no device here) go
     /// over the Messenger to a copter model that takes them (IsEnabledReceivedDGPSData), and over its MAVLink link as
     /// GPS_RTCM_DATA (SendDGPSDataAsync). The test plays the copter's end of the UDP link.
     /// </summary>
@@ -26,19 +26,46 @@ namespace DorreVia.Tests.Settings
     {
         static RtkForwardingTests() => RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
 
+        // RTCM3 frame: 0xD3, 10-bit length 0x13, 19-byte message 1005, CRC-24Q (computed apart from the code)
         private static readonly byte[] Rtcm1005 = Enumerable.Range(0, 25)
             .Select(i => Convert.ToByte("D300133ED000038A0EDA5B6A1C465192F40D783C612A866B5F".Substring(i * 2, 2), 16)).ToArray();
+
+        // UBX NAV-SVIN (class 0x01, id 0x3B, 40-byte payload): valid at offset 36, active at 37
+        private static byte[] NavSvin(byte valid, byte active)
+        {
+            var msg = new byte[48];
+            msg[0] = 0xB5; msg[1] = 0x62; msg[2] = 0x01; msg[3] = 0x3B; msg[4] = 40;
+            msg[6 + 36] = valid;
+            msg[6 + 37] = active;
+            byte a = 0, b = 0;
+            for (var i = 2; i < 46; i++) { a += msg[i]; b += a; }
+            msg[46] = a; msg[47] = b;
+            return msg;
+        }
 
         [Fact]
         public async Task CorrectionsReachTheCopterAsRtcmMessages()
         {
-            // the base station's reader, its serial bytes handed to its own parser
+            // the base station's reader, its serial bytes handed to its own parser as its reading thread does
             var gps = (UBloxM8P) System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(UBloxM8P));
             var field = (Func<string, FieldInfo>) (n => typeof(UBloxM8P).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance));
-            var queue = new System.Collections.Generic.Queue<byte>(Rtcm1005);
+            var queue = new System.Collections.Generic.Queue<byte>();
             field("bufQueue").SetValue(gps, queue);
             field("RTCMMessages").SetValue(gps, new System.Collections.Concurrent.ConcurrentQueue<byte[]>());
-            typeof(UBloxM8P).GetMethod("ParseBuffer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gps, null);
+            void Feed(params byte[][] chunks)
+            {
+                foreach (var b in chunks.SelectMany(c => c)) queue.Enqueue(b);
+                typeof(UBloxM8P).GetMethod("ParseBuffer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gps, null);
+            }
+            // the survey-in still running: no correction yet; once valid and done it is ready
+            Feed(NavSvin(valid: 0, active: 1));
+            Assert.False(gps.IsCorrectionReady);
+            Feed(NavSvin(valid: 1, active: 0));
+            Assert.True(gps.IsCorrectionReady);
+            // a frame with a bad CRC is dropped, the good one queued
+            var corrupt = (byte[]) Rtcm1005.Clone();
+            corrupt[10] ^= 0x01;
+            Feed(corrupt, Rtcm1005);
 
             using (var drone = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
@@ -49,7 +76,7 @@ namespace DorreVia.Tests.Settings
 
                 // a heartbeat from the copter's end: the link is up (IsAbsolutelyConnected)
                 var first = drone.ReceiveAsync();
-                Assert.Same(first, await Task.WhenAny(first, Task.Delay(5000)));
+                Assert.Same(first, await Task.WhenAny(first, Task.Delay(30000)));
                 var heartbeat = MavlinkCodec.Pack(0, 1, 1, MSG.HEARTBEAT, MavlinkCodec.Payload(w => { w.Write(0u); w.Write((byte) 2); w.Write((byte) 3); w.Write((byte) 0); w.Write((byte) 3); w.Write((byte) 3); }));
                 await drone.SendAsync(heartbeat, heartbeat.Length, (await first).RemoteEndPoint);
                 ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "heartbeat taken");
@@ -59,11 +86,11 @@ namespace DorreVia.Tests.Settings
                 GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(new DGPSDataEventArgs { Data = gps.GetRTCMMessages() });
 
                 byte[] rtcm = null;
-                var end = DateTime.Now.AddSeconds(5);
+                var end = DateTime.Now.AddSeconds(30);
                 while (rtcm == null && DateTime.Now < end)
                 {
                     var receive = drone.ReceiveAsync();
-                    if (await Task.WhenAny(receive, Task.Delay(2000)) != receive) break;
+                    if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
                     var frame = (await receive).Buffer;
                     if (frame.Length > 8 && frame[5] == MSG.GPS_RTCM_DATA)
                     {

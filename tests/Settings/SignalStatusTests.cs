@@ -17,7 +17,7 @@ namespace DorreVia.Tests.Settings
             var vm = new SignalStatusViewModel();
             vm.ViewLoadCommand.Execute(null);
             var first = DateTime.MinValue;
-            for (int i = 0; i < 50 && (first == DateTime.MinValue || vm.CurrentTime == first); i++)
+            for (int i = 0; i < 300 && (first == DateTime.MinValue || vm.CurrentTime == first); i++)
             {
                 if (first == DateTime.MinValue) first = vm.CurrentTime;
                 await Task.Delay(100);

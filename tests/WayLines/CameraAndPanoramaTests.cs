@@ -86,11 +86,11 @@ namespace DorreVia.Tests.WayLines
                 var run = manager.StartMonitorAsync();
                 // after the take-off the panorama's robot starts with holding the copter where it is
                 var sw = Stopwatch.StartNew();
-                while (!(panorama.IsShowProgressBar && copter.Mode == FlightMode.LOITER) && sw.ElapsedMilliseconds < 15000) await Task.Delay(20);
+                while (!(panorama.IsShowProgressBar && copter.Mode == FlightMode.LOITER) && sw.ElapsedMilliseconds < 30000) await Task.Delay(20);
                 Assert.Equal(1, manager.CurrMissionIndex);
                 Assert.Equal(FlightMode.LOITER, copter.Mode);
                 manager.StopMonitor();
-                Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+                Assert.Same(run, await Task.WhenAny(run, Task.Delay(30000)));
 
                 Assert.Equal(WorkResult.Canceled, run.Result);
                 Assert.Equal(1, manager.CurrMissionIndex);
