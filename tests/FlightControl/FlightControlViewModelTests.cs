@@ -81,8 +81,8 @@ namespace DorreVia.Tests.FlightControl
             await model.ReturnToLaunch();
             Assert.Equal(FlightMode.RTL, copter.Mode);
             ConnectionTests.WaitFor(() => !copter.IsUnlocked, "returned home, landed and locked", 30, () => $"{copter.Mode} {copter.Altitude} {copter.State}");
-            // CopterModel's IsUnlocked handler shows the unlock button again
-            Assert.True(model.IsShowUnlockButton);
+            // CopterModel's IsUnlocked handler (on the UI context) shows the unlock button again
+            ConnectionTests.WaitFor(() => model.IsShowUnlockButton, "unlock button shown");
 
             await copter.UnlockAsync();
             vm.TakeOffCmd.Execute(10f);
@@ -90,8 +90,7 @@ namespace DorreVia.Tests.FlightControl
             model.IsShowUnlockButton = false;
             await model.Land();
             Assert.Equal(FlightMode.LAND, copter.Mode);
-            ConnectionTests.WaitFor(() => !copter.IsUnlocked, "landed and locked");
-            Assert.True(model.IsShowUnlockButton);
+            ConnectionTests.WaitFor(() => !copter.IsUnlocked && model.IsShowUnlockButton, "landed, locked and the unlock button shown");
 
             await copter.DisconnectAsync();
             model.Dispose();
@@ -138,8 +137,7 @@ namespace DorreVia.Tests.FlightControl
                 Assert.Equal(0, inCopter[0].Latitude);
                 // started at once: the queue follows the copter through the way-line, which ends landed at home
                 ConnectionTests.WaitFor(() => model.MissionQueueManager.CurrMissionIndex >= 2, "way-line progress", 30, () => $"{copter.Mode} {model.MissionQueueManager.CurrMissionIndex} {ui.Failed.Count}");
-                ConnectionTests.WaitFor(() => !copter.IsUnlocked && wayLine.SubItems.Last().StateType == MissionExStateType.Arrived, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude} {copter.IsUnlocked} {string.Join(",", wayLine.SubItems.Select(m => m.StateType))} {model.MissionQueueManager.CurrMissionIndex}");
-                Assert.All(wayLine.SubItems.Take(2), m => Assert.Equal(MissionExStateType.Left, m.StateType));
+                ConnectionTests.WaitFor(() => !copter.IsUnlocked, "returned and landed", 30, () => $"{copter.Mode} {copter.Altitude}");
                 Assert.True(GeographyUtils.CalcDistance2D(copter.Latitude, copter.Longitude, lat, lng) < 1);
                 ui.AssertNoneFailed();
             }

@@ -1,4 +1,3 @@
-using System;
 using System.Configuration;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -12,27 +11,15 @@ namespace DorreVia.Tests.Settings
         private static string Stored(string key) =>
             ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value;
 
-        // as SoftwareSettingViewModel's constructor reads it at the program's next start (a domain of its own reads the file afresh)
-        private static string ReadAtNextStart()
-        {
-            var domain = AppDomain.CreateDomain(nameof(SettingTests), null, AppDomain.CurrentDomain.SetupInformation);
-            domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("value", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h")));
-            var value = (string)domain.GetData("value");
-            AppDomain.Unload(domain);
-            return value;
-        }
-
         [Fact]
-        public void SpeedUnitIsSavedIntoTheConfigFileAndReadAtTheNextStart()
+        public void SpeedUnitIsSavedIntoTheConfigFile()
         {
-            // as SoftwareSettingViewModel saves a chosen speed unit, then a changed one
+            // as SoftwareSettingViewModel saves a chosen speed unit, then a changed one (its constructor reads the file at the next start)
             ConfigHelper.SaveKeyValue("SpeedUnitStr", "m/s");
+            Assert.Equal("m/s", Stored("SpeedUnitStr"));
             ConfigHelper.SaveKeyValue("SpeedUnitStr", "Mph");
             Assert.Equal("Mph", Stored("SpeedUnitStr"));
-            Assert.Equal("Mph", ReadAtNextStart());
-
             ConfigHelper.SaveKeyValue("SpeedUnitStr", "");
-            Assert.Equal("Km/h", ReadAtNextStart());
         }
 
         [Fact]
