@@ -19,11 +19,13 @@ namespace DorreVia.Tests.Firmware
     {
         static CopterVersionsTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
 
-        private static async Task<CopterModel> ConnectAsync(Drone drone)
+        private readonly FlightControlViewModelTests.UiContext _ui = new FlightControlViewModelTests.UiContext();
+
+        private async Task<CopterModel> ConnectAsync(Drone drone)
         {
             var copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
             ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "link");
-            return new CopterModel(new FlightCommandTests.UiContext()) { Copter = copter };
+            return new CopterModel(_ui) { Copter = copter };
         }
 
         [Fact]
@@ -43,6 +45,7 @@ namespace DorreVia.Tests.Firmware
                 Assert.Equal(data, drone.Files["/Killer.bin"]);
                 File.Delete(file);
                 await model.Copter.DisconnectAsync();
+                _ui.AssertNoneFailed();
             }
         }
 
@@ -55,6 +58,7 @@ namespace DorreVia.Tests.Firmware
                 await model.GetBatteryVersion();
                 ConnectionTests.WaitFor(() => model.Copter.PowerBattery.BatteryVersion == (252 << 8 | 'B'), "battery version");
                 await model.Copter.DisconnectAsync();
+                _ui.AssertNoneFailed();
             }
         }
     }

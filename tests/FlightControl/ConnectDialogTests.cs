@@ -35,7 +35,8 @@ namespace DorreVia.Tests.FlightControl
             using (var drone = new Drone(0) { Paired = false })
             {
                 var prev = SynchronizationContext.Current;
-                SynchronizationContext.SetSynchronizationContext(new FlightCommandTests.UiContext());
+                var ui = new FlightControlViewModelTests.UiContext();
+                SynchronizationContext.SetSynchronizationContext(ui);
                 var vm = new ConnectionViewModel2();
                 var window = new System.Windows.Window { DataContext = vm };
                 vm.ViewLoadedCommand.Execute(window);
@@ -62,6 +63,7 @@ namespace DorreVia.Tests.FlightControl
                 Assert.True(drone.Paired);
                 Assert.True(vm.RemainingSecondsToPair > 0);
                 copter.DisconnectAsync().Wait(5000);
+                ui.AssertNoneFailed();
             }
         }
 
@@ -71,7 +73,8 @@ namespace DorreVia.Tests.FlightControl
             using (var drone = new Drone(0) { CopterId = "E2-0042" })
             {
                 // as the log-in manager puts a server's copter on its model, connected later
-                var model = new CopterModel(new FlightCommandTests.UiContext()) { RequestCopterID = "E2-0042" };
+                var ui = new FlightControlViewModelTests.UiContext();
+                var model = new CopterModel(ui) { RequestCopterID = "E2-0042" };
                 var copter = (EHCopter)Activator.CreateInstance(ConnectionTests.EHCopter2, new UdpConnection("127.0.0.1", drone.Port, 0), true, true);
                 model.Copter = copter;
                 int asked = 0;
@@ -81,6 +84,7 @@ namespace DorreVia.Tests.FlightControl
                 ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected && copter.Latitude != 0, "the drone's data after the id");
                 Assert.True(asked > 0);
                 await copter.DisconnectAsync();
+                ui.AssertNoneFailed();
             }
         }
     }

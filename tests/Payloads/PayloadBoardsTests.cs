@@ -18,8 +18,7 @@ namespace DorreVia.Tests.Payloads
     /// </summary>
     public class PayloadBoardsTests
     {
-        // keeps the failures of the WPF parts the camera makes on the UI thread (Mono has no WPF)
-        private static readonly SynchronizationContext Ui = new CameraViewModelTests.UiContext();
+        private static readonly FlightControlViewModelTests.UiContext Ui = new FlightControlViewModelTests.UiContext();
 
         private static async Task<CopterModel> Connect(Drone drone)
         {
@@ -60,6 +59,7 @@ namespace DorreVia.Tests.Payloads
                 Assert.Equal(32768, ball.CameraSdCardRemainSize);
                 ConnectionTests.WaitFor(() => model.LogInfos.Any(l => l.Content.StartsWith("Camera time " + DateTime.UtcNow.Year)), "camera time");
                 await model.Copter.DisconnectAsync();
+                Ui.AssertNoneFailed();
             }
         }
 

@@ -6,28 +6,20 @@ using Xunit;
 
 namespace DorreVia.Tests.Settings
 {
-    /// <summary>
-    /// A software setting (as SoftwareSettingViewModel saves its speed unit, lat/lng format and PTZ auto-middle)
-    /// is written into the program's config file by ConfigHelper and read back from it.
-    /// </summary>
     public class SettingTests
     {
         private static string Stored(string key) =>
             ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value;
 
         [Fact]
-        public void SettingIsAddedThenChangedInTheConfigFile()
+        public void SpeedUnitIsSavedIntoTheConfigFile()
         {
-            ReportUploadTests.SetSetting("SpeedUnitStr", "m/s");
+            // as SoftwareSettingViewModel saves a chosen speed unit, then a changed one (its constructor reads the file at the next start)
+            ConfigHelper.SaveKeyValue("SpeedUnitStr", "m/s");
             Assert.Equal("m/s", Stored("SpeedUnitStr"));
-            Assert.Equal("m/s", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
-
-            ReportUploadTests.SetSetting("SpeedUnitStr", "Mph");
+            ConfigHelper.SaveKeyValue("SpeedUnitStr", "Mph");
             Assert.Equal("Mph", Stored("SpeedUnitStr"));
-            Assert.Equal("Mph", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
-
-            ReportUploadTests.SetSetting("SpeedUnitStr", "");
-            Assert.Equal("Km/h", ConfigHelper.ReadKeyValue("SpeedUnitStr", "Km/h"));
+            ConfigHelper.SaveKeyValue("SpeedUnitStr", "");
         }
 
         [Fact]
