@@ -31,7 +31,7 @@ namespace DorreVia.Tests.Firmware
         [Fact]
         public async Task Bin_update_reads_a_new_enough_bootloader_and_sends_the_firmware_to_the_drone()
         {
-            using (var drone = new Drone(0) { BootloaderVersion = 2 << 12 | 1 << 8 | 5 })
+            using (var drone = new Drone(0) { BootloaderVersion = 2 << 12 | 1 << 8 | 5, Satellites = 3 })
             {
                 var model = await ConnectAsync(drone);
                 var file = Path.ChangeExtension(Path.GetTempFileName(), ".bin");
@@ -52,7 +52,7 @@ namespace DorreVia.Tests.Firmware
         [Fact]
         public async Task Battery_version_comes_from_the_drones_battery()
         {
-            using (var drone = new Drone(0) { BatteryVersion = 252 << 8 | 'B' })
+            using (var drone = new Drone(0) { BatteryVersion = 252 << 8 | 'B', Satellites = 3 })
             {
                 var model = await ConnectAsync(drone);
                 await model.GetBatteryVersion();

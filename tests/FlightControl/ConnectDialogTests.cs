@@ -32,7 +32,7 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public void Pairing_from_the_connect_dialog_pairs_an_unpaired_drone_and_cancel_stops_it()
         {
-            using (var drone = new Drone(0) { Paired = false })
+            using (var drone = new Drone(0) { Paired = false, Satellites = 3 })
             {
                 var prev = SynchronizationContext.Current;
                 var ui = new FlightControlViewModelTests.UiContext();
@@ -70,7 +70,7 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Forwarding_servers_copter_id_question_is_answered_by_the_copter_models_id()
         {
-            using (var drone = new Drone(0) { CopterId = "E2-0042" })
+            using (var drone = new Drone(0) { CopterId = "E2-0042", Satellites = 3 })
             {
                 // as the log-in manager puts a server's copter on its model, connected later
                 var ui = new FlightControlViewModelTests.UiContext();
