@@ -32,6 +32,13 @@ namespace PrireRa.IndustryToolDesktop
                 WindowState = WindowState.Maximized,
             };
             WinMain.Deactivated += (s, e) => Messenger.Default.Send(new MainWindowDeactivedMvvmMsg());
+            WinMain.KeyDown += (s, e) => Messenger.Default.Send(new MainWindowKeyDownMvvmMsg { Args = e });
+            WinMain.Closing += (s, e) =>
+            {
+                var closing = new MainWindowClosingMvvmMsg();
+                Messenger.Default.Send(closing);
+                e.Cancel = closing.Cancel;
+            };
             MainWindow = WinMain;
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             WinMain.Show();

@@ -16,6 +16,14 @@ namespace PrireRa.IndustryToolDesktop.Views
         public CopterListView4()
         {
             InitializeComponent();
+            Loaded += CopterListView4_Loaded;
+        }
+
+        // the list's first request: the drones stored in the database (FlightControlViewModel2, the list's DataContext)
+        private void CopterListView4_Loaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= CopterListView4_Loaded;
+            (DataContext as ViewModel.FlightControlViewModel2)?.OnCollectionView_FirstRequestDataAsync();
         }
         private void ListBox_ManipulationBoundaryFeedback(object sender, ManipulationBoundaryFeedbackEventArgs e)
         {

@@ -821,7 +821,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_IncreaseGuidedAltCommand = new RelayCommand(
                     () =>
                     {
- 
+                        IncreaseGuidedAltitude();
                     }));
             }
         }
@@ -838,7 +838,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     ?? (_DecreaseGuidedAltCommand = new RelayCommand(
                     () =>
                     {
- 
+                        DecreaseGuidedAltitude();
                     }));
             }
         }
