@@ -9,7 +9,44 @@ namespace System.Windows
 
     public class RoutedEventArgs : EventArgs
     {
+        public RoutedEventArgs()
+        {
+        }
+
+        public RoutedEventArgs(RoutedEvent routedEvent)
+        {
+            RoutedEvent = routedEvent;
+        }
+
+        public RoutedEvent RoutedEvent { get; set; }
     }
+
+    // an event an element raises by RaiseEvent (the program's message box's buttons: Click)
+    public sealed class RoutedEvent
+    {
+        public RoutedEvent(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
+    // the program's message box's texts
+    public struct FontWeight
+    {
+        internal int Weight;
+    }
+
+    public static class FontWeights
+    {
+        public static FontWeight Bold => new FontWeight { Weight = 700 };
+    }
+
+    public enum TextWrapping { WrapWithOverflow, NoWrap, Wrap }
+
+    // how the program's dialogs size themselves
+    public enum SizeToContent { Manual, Width, Height, WidthAndHeight }
 }
 
 namespace System.Windows.Media
@@ -35,6 +72,15 @@ namespace System.Windows.Media
         public Color Color { get; }
     }
 
+    // the named brushes the program's dialogs paint with
+    public static class Brushes
+    {
+        public static SolidColorBrush Transparent => new SolidColorBrush(new Color());
+        public static SolidColorBrush White => new SolidColorBrush(Color.FromRgb(255, 255, 255));
+        public static SolidColorBrush Gray => new SolidColorBrush(Color.FromRgb(128, 128, 128));
+        public static SolidColorBrush Red => new SolidColorBrush(Color.FromRgb(255, 0, 0));
+    }
+
     // what the map-marker factory (MarkUpdateHelper.CreateGmapMarker) builds its picture markers from
     public enum Stretch { None, Fill, Uniform, UniformToFill }
 
@@ -44,9 +90,28 @@ namespace System.Windows.Media
 
     public struct Color
     {
-        public byte A, R, G, B;
+        public byte A { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
 
         public static Color FromRgb(byte r, byte g, byte b) => new Color { A = 255, R = r, G = g, B = b };
+    }
+}
+
+namespace System.Windows.Media.Effects
+{
+    // the shadow of the program's dialog frame (WinCommon4)
+    public abstract class Effect
+    {
+    }
+
+    public sealed class DropShadowEffect : Effect
+    {
+        public Color Color { get; set; }
+        public double BlurRadius { get; set; }
+        public double ShadowDepth { get; set; }
+        public double Opacity { get; set; }
     }
 }
 
@@ -73,6 +138,23 @@ namespace System.Windows
         public event Input.MouseButtonEventHandler MouseLeftButtonDown, MouseLeftButtonUp;
         public event EventHandler<Input.TouchEventArgs> TouchDown, TouchMove, TouchUp;
         public event Input.StylusDownEventHandler PreviewStylusDown;
+
+        // the flight screen's map control (MyGMapControl) sets these, and its view model unhooks these handlers on disposal
+        public bool Focusable { get; set; }
+        public bool IsManipulationEnabled { get; set; }
+        public event Input.MouseEventHandler PreviewMouseMove;
+        public event Input.KeyEventHandler PreviewKeyDown;
+
+        // the program's message box: its frame's shadow, whether the main window is on screen (never, here) to own it,
+        // and its buttons' Click, raised here as WPF raises an element's routed event
+        public Media.Effects.Effect Effect { get; set; }
+        public bool IsVisible => false;
+
+        public void RaiseEvent(RoutedEventArgs e) => OnEventRaised(e);
+
+        protected virtual void OnEventRaised(RoutedEventArgs e)
+        {
+        }
     }
 }
 
@@ -91,6 +173,7 @@ namespace System.Windows.Input
     public delegate void MouseEventHandler(object sender, MouseEventArgs e);
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
     public delegate void StylusDownEventHandler(object sender, StylusDownEventArgs e);
+    public delegate void KeyEventHandler(object sender, KeyEventArgs e);
     public class ManipulationStartingEventArgs : RoutedEventArgs { }
     public class ManipulationStartedEventArgs : RoutedEventArgs { }
     public class ManipulationDeltaEventArgs : RoutedEventArgs { }

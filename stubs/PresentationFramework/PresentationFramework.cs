@@ -1,7 +1,8 @@
 // Stand-in for WPF's PresentationFramework (Mono runs no WPF): collection synchronisation for the bindings,
 // which only a WPF binding would read, is kept as a lock per collection; the element classes a way-line collection's
 // map marker is built from (sizes only: nothing is drawn); a collection's default view keeps its sort descriptions;
-// a window is shown modally until it is closed, with no visual tree.
+// a window is shown modally until it is closed, with no visual tree, and is among the application's windows while
+// open; the program's message box is built from plain element classes (properties only: no layout, nothing drawn).
 using System.Collections;
 using System.Linq;
 using System.Xml.Linq;
@@ -87,6 +88,8 @@ namespace System.Windows.Controls
     // the base of the map control a copter's map context names, and of 005's video player control (no WPF control runs here)
     public class Control : FrameworkElement
     {
+        public event Input.MouseButtonEventHandler MouseDoubleClick;
+        public Media.Brush Background { get; set; }
     }
 
     public class ContentControl : Control
@@ -117,9 +120,69 @@ namespace System.Windows.Controls
     public class Panel : FrameworkElement
     {
         public UIElementCollection Children { get; } = new UIElementCollection();
+        public Media.Brush Background { get; set; }
     }
 
     public class Grid : Panel
+    {
+        public RowDefinitionCollection RowDefinitions { get; } = new RowDefinitionCollection();
+
+        // no layout runs here: an element's row is not kept
+        public static void SetRow(UIElement element, int value)
+        {
+        }
+    }
+
+    public class RowDefinition
+    {
+        public GridLength Height { get; set; } = new GridLength(1, GridUnitType.Star);
+    }
+
+    public sealed class RowDefinitionCollection : System.Collections.Generic.List<RowDefinition>
+    {
+        public new void Add(RowDefinition value) => base.Add(value);
+        public new RowDefinition this[int index] => base[index];
+    }
+
+    // the program's message box (PrireRaMessageBox) and its dialog frame (WinCommon4) are built from these
+    public enum Orientation { Horizontal, Vertical }
+
+    public class StackPanel : Panel
+    {
+        public Orientation Orientation { get; set; } = Orientation.Vertical;
+    }
+
+    public class DockPanel : Panel
+    {
+    }
+
+    public class TextBlock : FrameworkElement
+    {
+        public string Text { get; set; }
+        public double FontSize { get; set; }
+        public FontWeight FontWeight { get; set; }
+        public Media.Brush Foreground { get; set; }
+        public TextWrapping TextWrapping { get; set; }
+    }
+
+    public class Border : FrameworkElement
+    {
+        public Media.Brush Background { get; set; }
+        public Media.Brush BorderBrush { get; set; }
+        public Thickness BorderThickness { get; set; }
+        public CornerRadius CornerRadius { get; set; }
+    }
+
+    public class Button : Primitives.ButtonBase
+    {
+    }
+
+    // the named parts of the map's GO mark (MarkOfGo) and of its altitude ruler (SlideRuler)
+    public class ItemsControl : Control
+    {
+    }
+
+    public class ScrollViewer : ContentControl
     {
     }
 
@@ -142,12 +205,54 @@ namespace System.Windows.Controls
     }
 }
 
+namespace System.Windows.Controls.Primitives
+{
+    public class ButtonBase : ContentControl
+    {
+        public static readonly RoutedEvent ClickEvent = new RoutedEvent("Click");
+
+        public event RoutedEventHandler Click;
+
+        protected override void OnEventRaised(RoutedEventArgs e)
+        {
+            if (e.RoutedEvent == ClickEvent)
+                Click?.Invoke(this, e);
+        }
+    }
+
+    public class UniformGrid : Panel
+    {
+    }
+}
+
+namespace System.Windows.Documents
+{
+    public static class TextElement
+    {
+        // nothing is drawn here: the inherited text colour is not kept
+        public static void SetForeground(DependencyObject element, Media.Brush value)
+        {
+        }
+    }
+}
+
 namespace System.Windows
 {
     // the base of the program's App, whose static language manager the copter model's status-text path reads
     public class Application
     {
+        public Application()
+        {
+            Current = this;
+        }
+
+        // the application of this domain (made by a test that needs one), its windows and its resources by key
+        public static Application Current { get; private set; }
+        public Window MainWindow { get; set; }
+        public WindowCollection Windows { get; } = new WindowCollection();
         public ResourceDictionary Resources { get; set; }
+
+        public object TryFindResource(object resourceKey) => Resources?[resourceKey];
 
         protected virtual void OnStartup(StartupEventArgs e)
         {
@@ -178,11 +283,64 @@ namespace System.Windows
         // unset, as in WPF, until the markup or the code gives a size
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
+        public double MinWidth { get; set; }
+        public double MaxWidth { get; set; } = double.PositiveInfinity;
+        public Thickness Margin { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
+        public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
+        public bool UseLayoutRounding { get; set; }
         public object Tag { get; set; }   // the survey grid's marks carry their marker
 
         public object DataContext { get; set; }
 
         public event RoutedEventHandler Loaded { add { } remove { } }
+    }
+
+    public enum HorizontalAlignment { Left, Center, Right, Stretch }
+    public enum VerticalAlignment { Top, Center, Bottom, Stretch }
+    public enum GridUnitType { Auto, Pixel, Star }
+
+    public struct Thickness
+    {
+        public Thickness(double uniformLength) : this(uniformLength, uniformLength, uniformLength, uniformLength)
+        {
+        }
+
+        public Thickness(double left, double top, double right, double bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public double Left { get; }
+        public double Top { get; }
+        public double Right { get; }
+        public double Bottom { get; }
+    }
+
+    public struct CornerRadius
+    {
+        public CornerRadius(double uniformRadius)
+        {
+            TopLeft = uniformRadius;
+        }
+
+        public double TopLeft { get; }
+    }
+
+    public struct GridLength
+    {
+        public GridLength(double value, GridUnitType type)
+        {
+            Value = value;
+            GridUnitType = type;
+        }
+
+        public static GridLength Auto => new GridLength(1, GridUnitType.Auto);
+        public double Value { get; }
+        public GridUnitType GridUnitType { get; }
     }
 
     // the answer of the program's message box (PrireRaMessageBox.Show)
@@ -213,13 +371,35 @@ namespace System.Windows
         CenterOwner,
     }
 
+    public enum WindowStyle { None, SingleBorderWindow, ThreeDBorderWindow, ToolWindow }
+    public enum ResizeMode { NoResize, CanMinimize, CanResize, CanResizeWithGrip }
+
+    // the open windows of the application (a window joins when made, leaves when closed)
+    public sealed class WindowCollection : IEnumerable
+    {
+        private readonly Collections.Generic.List<Window> _windows = new Collections.Generic.List<Window>();
+
+        public IEnumerator GetEnumerator() { lock (_windows) return _windows.ToList().GetEnumerator(); }
+        internal void Add(Window window) { lock (_windows) _windows.Add(window); }
+        internal void Remove(Window window) { lock (_windows) _windows.RemoveAll(w => ReferenceEquals(w, window)); }
+    }
+
     public class Window : Controls.ContentControl
     {
         private readonly ManualResetEventSlim _closed = new ManualResetEventSlim();
 
+        public Window()
+        {
+            Application.Current?.Windows.Add(this);
+        }
+
         public Window Owner { get; set; }
         public WindowStartupLocation WindowStartupLocation { get; set; }
         public bool? DialogResult { get; set; }
+        public SizeToContent SizeToContent { get; set; }
+        public WindowStyle WindowStyle { get; set; }
+        public ResizeMode ResizeMode { get; set; }
+        public bool AllowsTransparency { get; set; }
 
         public event CancelEventHandler Closing;
 
@@ -232,6 +412,7 @@ namespace System.Windows
             Closing?.Invoke(this, e);
             if (!e.Cancel)
             {
+                Application.Current?.Windows.Remove(this);
                 _closed.Set();
             }
         }

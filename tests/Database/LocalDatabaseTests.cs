@@ -49,10 +49,9 @@ namespace DorreVia.Tests.Database
             return SystemEnvir.DataProvider;
         }
 
-        [Fact]
-        public async Task Drones_are_added_paged_renamed_and_deleted()
+        // as ViewModelLocator registers them; a listed drone takes its PTZ auto-middle from the settings
+        internal static void RegisterWhatListedDronesRead()
         {
-            // as ViewModelLocator registers them; a listed drone takes its PTZ auto-middle from the settings
             if (!SimpleIoc.Default.IsRegistered<SoftwareSettingViewModel>()) SimpleIoc.Default.Register(() =>
             {
                 // made without its constructor, whose culture setter holds the System.Speech voice that Mono lacks
@@ -63,6 +62,12 @@ namespace DorreVia.Tests.Database
             });
             // WPF's brushes don't run under Mono: no colour source, which the provider allows (themeSource?.GetNext())
             if (!SimpleIoc.Default.IsRegistered<CopterThemeColorSource>()) SimpleIoc.Default.Register<CopterThemeColorSource>(() => null);
+        }
+
+        [Fact]
+        public async Task Drones_are_added_paged_renamed_and_deleted()
+        {
+            RegisterWhatListedDronesRead();
             var db = SystemEnvir.DataProvider;
             var ehCopter2 = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.EHCopter2");
             foreach (var id in new[] { "A1", "B2" })

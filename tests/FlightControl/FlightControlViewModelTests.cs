@@ -1,16 +1,28 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
+using GMap.NET.WindowsPresentation;
+using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.Copters;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using FlightActionType = PrireRa.CommercialServices.Models.FlightActionType;
 using PrireRa.IndustryToolDesktop.Actions;
+using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop;
 using PrireRa.IndustryToolDesktop.ViewModel;
+using PrireRa.IndustryToolDesktop.Views;
+using DorreVia.Tests.Database;
 using Xunit;
 
 namespace DorreVia.Tests.FlightControl
@@ -35,6 +47,110 @@ namespace DorreVia.Tests.FlightControl
             typeof(FlightControlViewModel2).GetField("_SelectedCopterEty", Private).SetValue(vm, copterModel);
             typeof(MapAndCopterRefViewModelBase2).GetField("_uiContext", Private).SetValue(vm, ui);
             return vm;
+        }
+
+        [Fact]
+        public async Task Copter_list_first_request_lists_the_drones_stored_in_the_database()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "dorrevia-list-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            ApplicationDbContext.DataSource = Path.Combine(folder, "DorreVia.db");
+            SystemEnvir.DataProvider.Rebuild();
+            SystemEnvir.DataProvider.Init();
+            try
+            {
+                LocalDatabaseTests.RegisterWhatListedDronesRead();
+                foreach (var id in new[] { "D1", "D2" })
+                    await SystemEnvir.DataProvider.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "stored " + id, CopterId = id, Copter = (ICopter)Activator.CreateInstance(ConnectionTests.FakeCopter2, 10, 2, null) });
+                SystemEnvir.DataProvider.Rebuild();   // read back from the file, as at the next start
+
+                // the list the constructor makes (InitCopterListManage), then the copter list view's first request
+                var vm = ViewModelSelecting(null, new SynchronizationContext());
+                typeof(FlightControlViewModel2).GetProperty(nameof(FlightControlViewModel2.CollectionViewModel)).SetValue(vm, new GetCopterPagedListViewModel());
+                vm.OnCollectionView_FirstRequestDataAsync();
+                var listed = vm.CollectionViewModel.Collection;
+                ConnectionTests.WaitFor(() => !vm.CollectionViewModel.IsFetchData && listed.Count == 2, "stored drones listed", 30, () => listed.Count.ToString());
+                Assert.Equal(new[] { ("D1", "stored D1", 1), ("D2", "stored D2", 2) }, listed.Select(c => (c.CopterId, c.Name, c.CopterIndex)));
+                Assert.All(listed, c => Assert.IsType(ConnectionTests.FakeCopter2, c.Copter));
+                Assert.Same(listed[1], vm.CollectionViewModel.FindShowedCopter("D2"));
+            }
+            finally
+            {
+                SystemEnvir.DataProvider.Rebuild();
+                try { Directory.Delete(folder, true); } catch (IOException) { }
+            }
+        }
+
+        [Fact]
+        public void Main_window_closing_asks_and_on_yes_disconnects_the_connected_copters()
+        {
+            // an application of its own (the message box takes the application's windows and resources), and the
+            // configuration file the map position is written to at closing
+            var setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.ConfigurationFile = Path.Combine(Path.GetTempPath(), "dorrevia-close-" + Guid.NewGuid().ToString("N") + ".config");
+            var domain = AppDomain.CreateDomain(nameof(Main_window_closing_asks_and_on_yes_disconnects_the_connected_copters), null, setup);
+            try
+            {
+                domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("result", CloseMainWindowTwice().GetAwaiter().GetResult()));
+                // answered No: the window stays open, the copter connected; answered Yes: it closes, the copter disconnected
+                Assert.Equal("Cancel=True Connected=True | Cancel=False Connected=False", domain.GetData("result"));
+                Assert.Contains("NoConnected", File.ReadAllText(setup.ConfigurationFile));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(setup.ConfigurationFile);
+            }
+        }
+
+        private static async Task<string> CloseMainWindowTwice()
+        {
+            new System.Windows.Application();
+            typeof(App).GetProperty("LangMgr").SetValue(null, Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
+            SimpleIoc.Default.Register<MapCachingProgressViewModel>();
+            SimpleIoc.Default.Register<LoginManager>();
+            var ui = new SynchronizationContext();
+
+            // the constructor's steps that Mono can run (its map marks it can't): map, timers, copter list, closing message
+            var vm = (FlightControlViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightControlViewModel2));
+            var map = new MyGMapControl();
+            var mapBase = typeof(MapAndCopterRefViewModelBase2);
+            mapBase.GetField("_uiContext", Private).SetValue(vm, ui);
+            mapBase.GetField("_mapView", Private).SetValue(vm, map);
+            mapBase.GetProperty("Markers").SetValue(vm, map.Markers);
+            mapBase.GetField("_placemarkers", Private).SetValue(vm, new ObservableCollection<GMapMarker>());
+            mapBase.GetField("_doubleTouchTimer", Private).SetValue(vm, new DispatcherTimer());
+            typeof(FlightControlViewModel2).GetField("_timer", Private).SetValue(vm, new DispatcherTimer());
+            mapBase.GetMethod("InitRefetchMap", Private).Invoke(vm, null);
+            typeof(FlightControlViewModel2).GetProperty(nameof(FlightControlViewModel2.CollectionViewModel)).SetValue(vm, new GetCopterPagedListViewModel());
+            typeof(FlightControlViewModel2).GetProperty(nameof(FlightControlViewModel2.LoginManager)).SetValue(vm, SimpleIoc.Default.GetInstance<LoginManager>());
+            Messenger.Default.Register(vm, (Action<MainWindowClosingMvvmMsg>)Delegate.CreateDelegate(typeof(Action<MainWindowClosingMvvmMsg>), vm, "OnMainWindowClosing"));
+
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
+            var model = new CopterModel(ui) { Name = "fake", CopterId = "F1", Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+            await model.Copter.ConnectAsync();
+            vm.CollectionViewModel.Collection.Add(model);
+
+            // the main window's Closing (App.Start.cs) sends the message; the question is answered by its button
+            string Close(string answer)
+            {
+                System.Windows.Window box = null;
+                var answering = Task.Run(() =>
+                {
+                    // the message box's frame (WinCommon4) holds its panel: the text, then the row of buttons
+                    ConnectionTests.WaitFor(() => (box = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(w => w.GetType().Name == "WinCommon4")) != null, "the question");
+                    var panel = (StackPanel)box.GetType().GetProperty("Content", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).GetValue(box);
+                    var buttons = (StackPanel)panel.Children.Last();
+                    buttons.Children.OfType<Button>().Single(b => (string)b.Content == answer).RaiseEvent(new System.Windows.RoutedEventArgs(ButtonBase.ClickEvent));
+                });
+                // unanswered, the box is closed so that the closing returns and the failure is seen
+                answering.ContinueWith(t => box?.Close(), TaskContinuationOptions.OnlyOnFaulted);
+                var closing = new MainWindowClosingMvvmMsg();
+                Messenger.Default.Send(closing);
+                answering.Wait();
+                return $"Cancel={closing.Cancel} Connected={model.Copter.IsConnected}";
+            }
+            return Close("No") + " | " + Close("Yes");
         }
 
         [Fact]
