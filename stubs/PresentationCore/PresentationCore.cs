@@ -130,6 +130,13 @@ namespace System.Windows
     // the element type the view models' commands take (login and firmware views) and a camera's video view field
     public class UIElement : DependencyObject
     {
+        // as WPF's, an element made on a thread gives that thread its dispatcher (Mono's WindowsBase makes one only when
+        // asked for, and an element's Dispatcher is null until then)
+        public UIElement()
+        {
+            _ = Threading.Dispatcher.CurrentDispatcher;
+        }
+
         public Visibility Visibility { get; set; }
         public bool IsHitTestVisible { get; set; } = true;   // the survey grid's marks
         public bool IsEnabled { get; set; } = true;          // the flight screen's start button, off while it starts
