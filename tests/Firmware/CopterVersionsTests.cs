@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using MavlinkDrone;
 using PrireRa.Communication;
@@ -40,8 +41,14 @@ namespace DorreVia.Tests.Firmware
                 File.WriteAllBytes(file, data);
                 var vm = new FCSFirmwareUpdateViewModel { CopterModel = model, FirmwareFilename = file };
 
+                // the dialog's button runs the command on the UI thread: what its steps throw (such as the program's message
+                // box when the autopilot doesn't answer its bootloader version within a second) is kept by the UI context
+                var test = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(_ui);
                 vm.UpdateFirmwareCommand.Execute(null);
-                ConnectionTests.WaitFor(() => vm.SelectedTabIndex == 3, "firmware sent, waiting for the restart");
+                SynchronizationContext.SetSynchronizationContext(test);
+                ConnectionTests.WaitFor(() => vm.SelectedTabIndex == 3, "firmware sent, waiting for the restart", 30,
+                    () => $"tab {vm.SelectedTabIndex} {vm.Result} " + string.Join(" | ", _ui.Failed));
                 Assert.Equal(data, drone.Files["/Killer.bin"]);
                 File.Delete(file);
                 await model.Copter.DisconnectAsync();

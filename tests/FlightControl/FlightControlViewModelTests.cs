@@ -63,6 +63,29 @@ namespace DorreVia.Tests.FlightControl
 
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
+        /// <summary>
+        /// Answers the program's message box (PrireRaMessageBox) by its button, from another thread as its user would. The
+        /// box's window is among the application's windows: the domain gets one, as the program has its App, if it has none.
+        /// </summary>
+        internal static Task AnswerMessageBox(string answer)
+        {
+            if (System.Windows.Application.Current == null)
+                new System.Windows.Application();
+            System.Windows.Window box = null;
+            var answering = Task.Run(() =>
+            {
+                // the message box's frame (WinCommon4) holds its panel, once built: the text, then the row of buttons
+                StackPanel panel = null;
+                ConnectionTests.WaitFor(() => (box = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(w => w.GetType().Name == "WinCommon4")) != null
+                    && (panel = (StackPanel)box.GetType().GetProperty("Content", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).GetValue(box)) != null, "the message box");
+                var buttons = (StackPanel)panel.Children.Last();
+                buttons.Children.OfType<Button>().Single(b => (string)b.Content == answer).RaiseEvent(new System.Windows.RoutedEventArgs(ButtonBase.ClickEvent));
+            });
+            // unanswered, the box is closed so that its caller goes on and the failure is seen
+            answering.ContinueWith(t => box?.Close(), TaskContinuationOptions.OnlyOnFaulted);
+            return answering;
+        }
+
         private static FlightControlViewModel2 ViewModelSelecting(CopterModel copterModel, SynchronizationContext ui)
         {
             var vm = (FlightControlViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightControlViewModel2));
@@ -156,17 +179,7 @@ namespace DorreVia.Tests.FlightControl
             // the main window's Closing (App.Start.cs) sends the message; the question is answered by its button
             string Close(string answer)
             {
-                System.Windows.Window box = null;
-                var answering = Task.Run(() =>
-                {
-                    // the message box's frame (WinCommon4) holds its panel: the text, then the row of buttons
-                    ConnectionTests.WaitFor(() => (box = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(w => w.GetType().Name == "WinCommon4")) != null, "the question");
-                    var panel = (StackPanel)box.GetType().GetProperty("Content", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).GetValue(box);
-                    var buttons = (StackPanel)panel.Children.Last();
-                    buttons.Children.OfType<Button>().Single(b => (string)b.Content == answer).RaiseEvent(new System.Windows.RoutedEventArgs(ButtonBase.ClickEvent));
-                });
-                // unanswered, the box is closed so that the closing returns and the failure is seen
-                answering.ContinueWith(t => box?.Close(), TaskContinuationOptions.OnlyOnFaulted);
+                var answering = AnswerMessageBox(answer);
                 var closing = new MainWindowClosingMvvmMsg();
                 Messenger.Default.Send(closing);
                 answering.Wait();
@@ -302,10 +315,12 @@ namespace DorreVia.Tests.FlightControl
                 Assert.True(model.IsShowImportWayLinePopup);
                 var listed = Assert.Single(vm.CollectionViewModelOfFlightPlan.Collection);
 
-                // one is picked: written to the selected copter, the popup closes
+                // one is picked: written to the selected copter, the popup closes, and the message box that says so is closed
+                var answered = AnswerMessageBox("Close");
                 vm.SelectedImportWayLineChangedCommand2.Execute(listed);
                 ConnectionTests.WaitFor(() => model.WayLine != null && model.IsEnabledWriteWpList, "way-line written", 30,
                     () => string.Join(" | ", ui.Failed.Select(x => x.Message)));
+                await answered;
                 Assert.False(model.IsShowImportWayLinePopup);
                 Assert.Equal(new[] { FlightCommand.TakeOff, FlightCommand.Waypoint, FlightCommand.ReturnToLaunch },
                     (await copter.ReadMissionListAsync()).Missions.Skip(1).Select(m => m.Command).ToArray());
