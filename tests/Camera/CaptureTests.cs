@@ -53,19 +53,13 @@ namespace DorreVia.Tests.Camera
         }
 
         [Fact]
-        public void OpenDeliversFramesThroughGotBitmapUntilClose()
+        public void OpenDeliversFramesThroughGotBitmapAndRecordsThemToTheFile()
         {
-            Assert.Equal(new System.Drawing.Size(320, 240), Run(Setting(1), false, null, 3));
-        }
-
-        [Fact]
-        public void RecordingWritesTheDeliveredFramesToTheFile()
-        {
-            string file = Path.Combine(Path.GetTempPath(), "capture-test-" + System.Guid.NewGuid().ToString("N") + ".avi"); // not shared with another run on the machine
+            string file = Path.Combine(Path.GetTempPath(), "capture-test-" + System.Guid.NewGuid().ToString("N") + ".avi");
             try
             {
-                var size = Run(Setting(2), true, file, 3);
-                Assert.True(new FileInfo(file).Length > 3 * size.Width * size.Height * 3, "the three 24-bit frames are in the file");
+                Assert.Equal(new System.Drawing.Size(320, 240), Run(Setting(1), true, file, 3));
+                Assert.True(new FileInfo(file).Length > 3 * 320 * 240 * 3, "the three 24-bit frames are in the file");
             }
             finally
             {

@@ -2,15 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.FileTransfer;
 using PrireRa.Geography;
-using PrireRa.Protocols.MAVLink;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.Copter
 {
@@ -23,23 +22,13 @@ namespace DorreVia.Tests.Copter
         {
             _copter = new EHCopter(new UdpConnection("127.0.0.1", _drone.Port));
             Assert.True(_copter.ConnectAsync().Wait(30000));
-            WaitFor(() => _copter.HeartbeatCount > 0);   // the drone answers
+            WaitFor(() => _copter.HeartbeatCount > 0, "the drone answers");
         }
 
         public void Dispose()
         {
             _copter.DisconnectAsync().Wait(30000);
             _drone.Dispose();
-        }
-
-        private void WaitFor(Func<bool> condition, int seconds = 30)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, $"timed out: {_copter.State} {_copter.Mode} alt {_copter.Altitude} unlocked {_copter.IsUnlocked}");
-                Thread.Sleep(50);
-            }
         }
 
         [Fact]
@@ -69,7 +58,7 @@ namespace DorreVia.Tests.Copter
         [Fact]
         public async Task Auto_entered_in_the_air_heads_for_item_1_not_the_initialize_item()
         {
-            WaitFor(() => _copter.Latitude != 0);
+            WaitFor(() => _copter.Latitude != 0, "position");
             double lat = _copter.Latitude + 0.0002, lng = _copter.Longitude;
             var missions = new List<IMission>
             {
@@ -79,10 +68,10 @@ namespace DorreVia.Tests.Copter
             Assert.Equal(MissionReadWriteResultType.Succeeded, (await _copter.WriteMissionListAsync(missions)).Type);
             await _copter.UnlockAsync();
             Assert.True(await _copter.TakeOffAsync(5));
-            WaitFor(() => _copter.Altitude > 4.9);
+            WaitFor(() => _copter.Altitude > 4.9, "take-off");
 
             await _copter.AutoAsync();
-            WaitFor(() => _copter.Mode == FlightMode.AUTO && GeographyUtils.CalcDistance2D(_copter.Latitude, _copter.Longitude, lat, lng) < 1, 30);
+            WaitFor(() => _copter.Mode == FlightMode.AUTO && GeographyUtils.CalcDistance2D(_copter.Latitude, _copter.Longitude, lat, lng) < 1, "item 1 reached");
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,19 +9,11 @@ namespace DorreVia.Tests.Copter
 {
     public class LinkTests
     {
-        private static int FreePort()
-        {
-            using (var probe = new UdpClient(0))
-            {
-                return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
-            }
-        }
-
         [Fact]
         public async Task Udp_connection_hands_out_one_datagram_over_several_reads()
         {
-            int port = FreePort();
-            var connection = new UdpConnection("127.0.0.1", FreePort(), port);
+            int port = Payloads.Ports.FreeUdp();
+            var connection = new UdpConnection("127.0.0.1", Payloads.Ports.FreeUdp(), port);
             await connection.OpenAsync();
             using (var sender = new UdpClient())
             {
@@ -39,7 +30,7 @@ namespace DorreVia.Tests.Copter
         [Fact]
         public async Task Mission_read_without_an_answer_ends_in_timeout()
         {
-            var copter = new EHCopter(new UdpConnection("127.0.0.1", FreePort()), false, false);
+            var copter = new EHCopter(new UdpConnection("127.0.0.1", Payloads.Ports.FreeUdp()), false, false);
             await copter.ConnectAsync();
             var result = await copter.ReadMissionListAsync(300);
             Assert.Equal(MissionReadWriteResultType.Timeout, result.Type);

@@ -8,6 +8,7 @@ using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.Copter
 {
@@ -64,42 +65,22 @@ namespace DorreVia.Tests.Copter
             }
         }
 
-        private static async Task<EHCopter> ConnectAsync(Drone drone, byte lose)
-        {
-            var copter = new EHCopter(new LosingConnection(new UdpConnection("127.0.0.1", drone.Port), lose));
-            await copter.ConnectAsync();
-            var end = DateTime.Now.AddSeconds(30);
-            while (copter.HeartbeatCount == 0 && DateTime.Now < end)
-            {
-                await Task.Delay(50);
-            }
-            Assert.True(copter.HeartbeatCount > 0, "heartbeat");
-            return copter;
-        }
+        private static Task<EHCopter> ConnectAsync(Drone drone, byte lose) =>
+            ConnectToDrone(new LosingConnection(new UdpConnection("127.0.0.1", drone.Port), lose));
 
-        [Fact]
-        public async Task A_lost_parameter_is_read_again_by_index()
+        // a lost value is read again by its index, a lost list request is sent again
+        [Theory]
+        [InlineData(MSG.PARAM_VALUE)]
+        [InlineData(MSG.PARAM_REQUEST_LIST)]
+        public async Task A_lost_parameter_or_parameter_list_request_is_asked_for_again(byte lose)
         {
             using (var drone = new Drone(0))
             {
-                var copter = await ConnectAsync(drone, MSG.PARAM_VALUE);
+                var copter = await ConnectAsync(drone, lose);
                 var names = new List<string>();
                 await copter.GetParamListAsync((name, value) => names.Add(name));
                 Assert.Equal(11, names.Count);
                 Assert.Contains("SYSID_THISMAV", names);
-                await copter.DisconnectAsync();
-            }
-        }
-
-        [Fact]
-        public async Task A_lost_parameter_list_request_is_sent_again()
-        {
-            using (var drone = new Drone(0))
-            {
-                var copter = await ConnectAsync(drone, MSG.PARAM_REQUEST_LIST);
-                var names = new List<string>();
-                await copter.GetParamListAsync((name, value) => names.Add(name));
-                Assert.Equal(11, names.Count);
                 await copter.DisconnectAsync();
             }
         }

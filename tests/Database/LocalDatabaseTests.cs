@@ -4,16 +4,15 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
-using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
 using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.Communication;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
+using DorreVia.Tests.FlightControl;
 using Xunit;
 using Record = PrireRa.CommercialServices.Models.Record;
 using FlightMode = PrireRa.CommercialServices.Models.FlightMode;
@@ -21,19 +20,18 @@ using FlightMode = PrireRa.CommercialServices.Models.FlightMode;
 namespace DorreVia.Tests.Database
 {
     /// <summary>
-    /// The program's local SQLite store as its view models reach it: SystemEnvir.DataProvider (SQLiteDataBaseProvider over
-    /// SQLiteClient and ApplicationDbContext), on a database file in a temp folder. Rebuild() opens a fresh context on the
-    /// file, so what is read after it comes from the disk, as after a restart.
+    /// The program's local SQLite store (SystemEnvir.DataProvider: SQLiteDataBaseProvider over SQLiteClient and
+    /// ApplicationDbContext) on a database file in a temp folder of its own, for one test.
     /// </summary>
-    public class LocalDatabaseTests : IDisposable
+    public class TempDatabase : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "dorrevia-db-" + Guid.NewGuid().ToString("N"));
 
-        public LocalDatabaseTests()
+        public TempDatabase()
         {
             Directory.CreateDirectory(_folder);
             ApplicationDbContext.DataSource = Path.Combine(_folder, "DorreVia.db");
-            Reopen();
+            SystemEnvir.DataProvider.Rebuild();
             SystemEnvir.DataProvider.Init();
         }
 
@@ -42,7 +40,14 @@ namespace DorreVia.Tests.Database
             SystemEnvir.DataProvider.Rebuild();
             try { Directory.Delete(_folder, true); } catch (IOException) { }
         }
+    }
 
+    /// <summary>
+    /// The local store as the view models reach it. Rebuild() opens a fresh context on the file, so what is read after
+    /// it comes from the disk, as after a restart.
+    /// </summary>
+    public class LocalDatabaseTests : TempDatabase
+    {
         private static IDataProvider Reopen()
         {
             SystemEnvir.DataProvider.Rebuild();
@@ -69,14 +74,12 @@ namespace DorreVia.Tests.Database
         {
             RegisterWhatListedDronesRead();
             var db = SystemEnvir.DataProvider;
-            var ehCopter2 = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.EHCopter2");
             foreach (var id in new[] { "A1", "B2" })
             {
                 var link = new UdpConnection("127.0.0.1", 14550);
-                await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone " + id, CopterId = id, ConnectParam = "127.0.0.1:14550", Copter = (ICopter)Activator.CreateInstance(ehCopter2, link, true, true), RequestCopterID = "req-" + id, Adaptation = AdaptationType.Px4Pilot });
+                await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone " + id, CopterId = id, ConnectParam = "127.0.0.1:14550", Copter = (ICopter)Activator.CreateInstance(ConnectionTests.EHCopter2, link, true, true), RequestCopterID = "req-" + id, Adaptation = AdaptationType.Px4Pilot });
             }
-            var fake = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Models.FakeCopter2");
-            await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone C3", CopterId = "C3", Copter = (ICopter)Activator.CreateInstance(fake, 10, 2, null) });
+            await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone C3", CopterId = "C3", Copter = (ICopter)Activator.CreateInstance(ConnectionTests.FakeCopter2, 10, 2, null) });
 
             var first = await Reopen().GetDroneList(null, 0, 2);
             var second = await SystemEnvir.DataProvider.GetDroneList(null, 1, 2);
@@ -88,12 +91,12 @@ namespace DorreVia.Tests.Database
             // the copter-id request and the adaptation ride in ConnectParam after the address
             Assert.Equal("req-B2", first[1].RequestCopterID);
             Assert.Equal(AdaptationType.Px4Pilot, first[1].Adaptation);
-            Assert.Equal(fake, second[0].Copter.GetType());
+            Assert.Equal(ConnectionTests.FakeCopter2, second[0].Copter.GetType());
             Assert.True(first[1].ImageViewModel.IsPTZYawSliderAutoResetToMiddle);
             Assert.False(first[1].ImageViewModel.IsPTZPitchSliderAutoResetToMiddle);
             Assert.Equal(new[] { "drone B2" }, (await SystemEnvir.DataProvider.GetDroneList(null, 0, 10, filterNameChars: "B")).Select(c => c.Name));
 
-            // renamed and deleted as the drone list does it, on the models of a page
+            // renamed and deleted as the drone list does it
             first[1].Name = "renamed";
             await SystemEnvir.DataProvider.UpdateDrone(null, first[1]);
             await SystemEnvir.DataProvider.DeleteDrone(null, first[0]);

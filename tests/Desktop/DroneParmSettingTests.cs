@@ -1,13 +1,12 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using GalaSoft.MvvmLight.Messaging;
-using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.IndustryToolDesktop;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
+using DorreVia.Tests.Database;
 using Xunit;
 
 namespace DorreVia.Tests.Desktop
@@ -21,15 +20,10 @@ namespace DorreVia.Tests.Desktop
         [Fact]
         public void FixedPresetsStayFirstAfterTheFirstRequestAndOnlyTheyTakeTheNewCulturesTexts()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "dorrevia-tab3-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
             var domain = AppDomain.CreateDomain(nameof(DroneParmSettingTests), null, AppDomain.CurrentDomain.SetupInformation);
-            domain.SetData("folder", folder);
             domain.DoCallBack(() =>
             {
-                ApplicationDbContext.DataSource = Path.Combine((string)AppDomain.CurrentDomain.GetData("folder"), "DorreVia.db");
-                SystemEnvir.DataProvider.Rebuild();
-                SystemEnvir.DataProvider.Init();
+                var database = new TempDatabase();
                 SystemEnvir.DataProvider.AddDroneParmSetting(null, new DroneParmSetting { Name = "survey", Description = "mine", TakeOffHeight = 30 }).Wait();
 
                 // App.OnStartup's language manager over the texts of a culture (by reflection: the tests compile against
@@ -50,11 +44,9 @@ namespace DorreVia.Tests.Desktop
                 setText("MacroDefaultDesc1", "Standard");
                 Messenger.Default.Send(new LocalCultureChangedMvvmMsg { CultrueName = "en-US" });
                 AppDomain.CurrentDomain.SetData("result", first + "|" + listed());
+                database.Dispose();
             });
-            var result = (string)domain.GetData("result");
-            try { Directory.Delete(folder, true); } catch (IOException) { }
-
-            Assert.Equal("Default*,Safety*,Safety(V2.0)*,survey|Standard*,Safety*,Safety(V2.0)*,survey", result);
+            Assert.Equal("Default*,Safety*,Safety(V2.0)*,survey|Standard*,Safety*,Safety(V2.0)*,survey", domain.GetData("result"));
         }
     }
 }

@@ -26,10 +26,9 @@ namespace DorreVia.Tests.Desktop
 
         // App.OnStartup's language manager; with no resources it answers "" for every key (by reflection: the tests
         // compile against the WPF stand-ins, whose ResourceDictionary is not the one 015 names)
-        private static ViewModelLocator StartLocator()
+        internal static void StartLanguageManager()
         {
-            typeof(App).GetProperty("LangMgr").SetValue(null, Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
-            return new ViewModelLocator();
+            if (App.LangMgr == null) typeof(App).GetProperty("LangMgr").SetValue(null, Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
         }
 
         [Fact]
@@ -41,11 +40,12 @@ namespace DorreVia.Tests.Desktop
             }
             var result = RunInOwnDomain(() =>
             {
-                StartLocator();
+                StartLanguageManager();
+                new ViewModelLocator();
                 var startViewModel = new StartViewModel();
                 var startWin = new System.Windows.Window();
-                // ViewLoadedCommand runs InitData, then closes the window with DialogResult true only on RegisterSucceed.
-                // Its handler can't be compiled under Mono (Mono's WindowsBase has no Dispatcher.Invoke(Action)): InitData is called.
+                // ViewLoadedCommand's InitData (its handler can't be compiled under Mono, whose WindowsBase has no
+                // Dispatcher.Invoke(Action)); it closes the window with DialogResult true only on RegisterSucceed
                 var initData = typeof(StartViewModel).GetMethod("InitData", BindingFlags.NonPublic | BindingFlags.Instance);
                 var init = (Task)initData.Invoke(startViewModel, new object[] { SynchronizationContext.Current, startWin });
                 AppDomain.CurrentDomain.SetData("result", string.Join("|", init.Wait(30000), startViewModel.IsNeededToRegister,

@@ -1,8 +1,6 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using MavlinkDrone;
 using PrireRa.Communication;
@@ -10,8 +8,9 @@ using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.UserToolkit.Lib;
-using DorreVia.Tests.FlightControl;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
+using static DorreVia.Tests.FlightControl.FlightControlViewModelTests;
 
 namespace DorreVia.Tests.Firmware
 {
@@ -21,16 +20,14 @@ namespace DorreVia.Tests.Firmware
     /// </summary>
     public class OTAPanelTests
     {
-        static OTAPanelTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
-
         [Fact]
         public async Task Update_command_sends_the_selected_files_board_by_board_to_the_drone()
         {
             using (var drone = new Drone(0) { Satellites = 0 })   // no GPS fix: with one, the copter model would move its map marker, WPF
             {
-                var copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
-                ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "link");
-                var ui = new FlightControlViewModelTests.UiContext();
+                var copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+                WaitFor(() => copter.IsAbsolutelyConnected, "link");
+                var ui = new UiContext();
                 var vm = new OTAPanelViewModel
                 {
                     CopterModel = new CopterModel(ui) { Copter = copter },
@@ -48,7 +45,7 @@ namespace DorreVia.Tests.Firmware
                 Field("_isCombinedFile", true);
 
                 vm.UpdateFirmwareCommand.Execute(null);
-                ConnectionTests.WaitFor(() => vm.SelectedTabIndex == 4, "update done", 60);
+                WaitFor(() => vm.SelectedTabIndex == 4, "update done", 60);
                 Assert.Equal(FirmwareUpdateResult.Succeeded, vm.Result);
                 Assert.True(vm.IsUpdatedSuccessfully);
                 var ext = Path.GetExtension(file);

@@ -4,11 +4,12 @@ using System.Threading.Tasks;
 using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop;
-using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
+using DorreVia.Tests.Desktop;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
+using static DorreVia.Tests.FlightControl.FlightControlViewModelTests;
 
 namespace DorreVia.Tests.FlightControl
 {
@@ -21,12 +22,8 @@ namespace DorreVia.Tests.FlightControl
         static ConnectDialogTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
-            // the dialog names its connect ways with App.OnStartup's language manager (with no resources: "" for every key)
-            var langMgr = typeof(App).GetProperty("LangMgr");
-            if (langMgr.GetValue(null) == null)
-            {
-                langMgr.SetValue(null, Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
-            }
+            // the dialog names its connect ways with App.OnStartup's language manager
+            StartChainTests.StartLanguageManager();
         }
 
         [Fact]
@@ -35,7 +32,7 @@ namespace DorreVia.Tests.FlightControl
             using (var drone = new Drone(0) { Paired = false, Satellites = 3 })
             {
                 var prev = SynchronizationContext.Current;
-                var ui = new FlightControlViewModelTests.UiContext();
+                var ui = new UiContext();
                 SynchronizationContext.SetSynchronizationContext(ui);
                 var vm = new ConnectionViewModel2();
                 var window = new System.Windows.Window { DataContext = vm };
@@ -44,20 +41,20 @@ namespace DorreVia.Tests.FlightControl
                 vm.SelectedConnectWay = new AvailableConnectWay { Type = ConnectTypeSelections.UDP, IpType = UdpIpType.UserDefine, Ip = "127.0.0.1", Port = drone.Port };
                 vm.ConnectCommand.Execute(null);
                 SynchronizationContext.SetSynchronizationContext(prev);
-                ConnectionTests.WaitFor(() => vm.ConnectStep == 1 && vm.SelectedCopter?.Copter != null, "link opened");
+                WaitFor(() => vm.ConnectStep == 1 && vm.SelectedCopter?.Copter != null, "link opened");
                 var copter = vm.SelectedCopter.Copter;
                 PairingCompletedEventArgs completed = null;
                 copter.PairingCompleted += (s, e) => completed = e;
 
                 vm.GoToPairDirectlyCommand.Execute(null);
-                ConnectionTests.WaitFor(() => copter.IsPairing, "pairing started");
+                WaitFor(() => copter.IsPairing, "pairing started");
                 vm.CancelPairCommand.Execute(null);
-                ConnectionTests.WaitFor(() => !copter.IsPairing, "pairing cancelled");
+                WaitFor(() => !copter.IsPairing, "pairing cancelled");
                 Assert.False(drone.Paired);
                 Assert.Null(completed);
 
                 vm.RePairCommand.Execute(null);
-                ConnectionTests.WaitFor(() => vm.IsConnected && vm.ConnectStep == 3, "paired and connected");
+                WaitFor(() => vm.IsConnected && vm.ConnectStep == 3, "paired and connected");
                 Assert.Same(shown, Task.WhenAny(shown, Task.Delay(30000)).Result);
                 Assert.True(completed.IsSuccessful);
                 Assert.True(drone.Paired);
@@ -73,7 +70,7 @@ namespace DorreVia.Tests.FlightControl
             using (var drone = new Drone(0) { CopterId = "E2-0042", Satellites = 3 })
             {
                 // as the log-in manager puts a server's copter on its model, connected later
-                var ui = new FlightControlViewModelTests.UiContext();
+                var ui = new UiContext();
                 var model = new CopterModel(ui) { RequestCopterID = "E2-0042" };
                 var copter = (EHCopter)Activator.CreateInstance(ConnectionTests.EHCopter2, new UdpConnection("127.0.0.1", drone.Port, 0), true, true);
                 model.Copter = copter;
@@ -81,7 +78,7 @@ namespace DorreVia.Tests.FlightControl
                 copter.ReceivedGettingCopterId += (s, e) => asked++;
                 await copter.ConnectAsync(AdaptationType.Px4Pilot);
 
-                ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected && copter.Latitude != 0, "the drone's data after the id");
+                WaitFor(() => copter.IsAbsolutelyConnected && copter.Latitude != 0, "the drone's data after the id");
                 Assert.True(asked > 0);
                 await copter.DisconnectAsync();
                 ui.AssertNoneFailed();

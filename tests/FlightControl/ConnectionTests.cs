@@ -45,12 +45,50 @@ namespace DorreVia.Tests.FlightControl
             return copter;
         }
 
+        // the library's copter on a link to the stand-in drone, once the drone's heartbeat came
+        internal static async Task<EHCopter> ConnectToDrone(IConnection connection)
+        {
+            var copter = new EHCopter(connection);
+            await copter.ConnectAsync();
+            WaitFor(() => copter.HeartbeatCount > 0, "heartbeat");
+            return copter;
+        }
+
         // as ConnectionViewModel2.ConnectFakeCommand
         internal static async Task<CopterModel> ConnectFake()
         {
             var model = new CopterModel(new SynchronizationContext()) { Copter = (ICopter)Activator.CreateInstance(FakeCopter2, 10, 2, null) };
             await model.Copter.ConnectAsync();
             return model;
+        }
+
+        /// <summary>The copter's end of a UDP link: MAVLink frames to the ground station that sent the first datagram.</summary>
+        internal sealed class CopterEnd : IDisposable
+        {
+            public readonly UdpClient Socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            private IPEndPoint _gcs;
+            private byte _seq;
+
+            public UdpConnection Link() => new UdpConnection("127.0.0.1", ((IPEndPoint)Socket.Client.LocalEndPoint).Port, 0);
+
+            public void Send(byte msgId, Action<System.IO.BinaryWriter> write)
+            {
+                if (_gcs == null)
+                {
+                    var first = Socket.ReceiveAsync();
+                    Assert.True(first.Wait(30000), "no datagram from the ground station");
+                    _gcs = first.Result.RemoteEndPoint;
+                }
+                var frame = MavlinkCodec.Pack(_seq++, 1, 1, msgId, MavlinkCodec.Payload(write));
+                Socket.Send(frame, frame.Length, _gcs);
+            }
+
+            // in LOITER (custom mode 5)
+            public void Heartbeat() => Send(MSG.HEARTBEAT, w => { w.Write(5u); w.Write((byte)2); w.Write((byte)3); w.Write((byte)0); w.Write((byte)3); w.Write((byte)3); });
+
+            public void Text(byte severity, string text) => Send(MSG.STATUSTEXT, w => { w.Write(severity); w.Write(MavlinkCodec.Chars(text, 50)); });
+
+            public void Dispose() => Socket.Dispose();
         }
 
         internal static void WaitFor(Func<bool> condition, string what, int seconds = 30, Func<string> extra = null)
@@ -66,7 +104,7 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Udp_connect_as_the_connection_view_makes_it_reads_the_drone_and_flies_it()
         {
-            // (CopterModel is not put on this link here: its location handler moves the map markers, WPF)
+            // no CopterModel on this link: its location handler moves the map markers, WPF
             using (var drone = new Drone(0))
             {
                 var copter = (EHCopter)await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
@@ -106,33 +144,20 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Copter_model_shows_the_links_heartbeats_and_status_texts_and_flags_compass_errors()
         {
-            // the test plays the copter's side of a UDP link: MAVLink heartbeats and status texts, no position
-            using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            // the copter's side of a UDP link: MAVLink heartbeats and status texts, no position
+            using (var peer = new CopterEnd())
             {
-                int port = ((IPEndPoint)peer.Client.LocalEndPoint).Port;
                 var model = new CopterModel(new SynchronizationContext());
                 int marks = 0;
                 model.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(CopterModel.IsShowHeartbeatMark)) marks++; };
-                model.Copter = await ConnectCopter(new UdpConnection("127.0.0.1", port, 0));
-                var heartbeat = peer.ReceiveAsync();
-                Assert.Same(heartbeat, await Task.WhenAny(heartbeat, Task.Delay(30000)));
-                var gcs = (await heartbeat).RemoteEndPoint;   // the ground station's heartbeat
-                byte seq = 0;
-                void Send(byte msgId, Action<System.IO.BinaryWriter> write)
-                {
-                    var frame = PrireRa.Protocols.MAVLink.MavlinkCodec.Pack(seq++, 1, 1, msgId, PrireRa.Protocols.MAVLink.MavlinkCodec.Payload(write));
-                    peer.Send(frame, frame.Length, gcs);
-                }
-                void Heartbeat() => Send(0, w => { w.Write(5u); w.Write((byte)2); w.Write((byte)3); w.Write((byte)0); w.Write((byte)3); w.Write((byte)3); });
-                void Text(string text) => Send(253, w => { w.Write((byte)4); w.Write(PrireRa.Protocols.MAVLink.MavlinkCodec.Chars(text, 50)); });
-
-                Heartbeat();
-                Heartbeat();
+                model.Copter = await ConnectCopter(peer.Link());
+                peer.Heartbeat();
+                peer.Heartbeat();
                 WaitFor(() => marks >= 2, "heartbeat marks");
                 Assert.Equal(FlightMode.LOITER, model.Copter.Mode);
 
-                Text("PreArm: Compass not calibrated");
-                Text("EKF variance");
+                peer.Text(4, "PreArm: Compass not calibrated");
+                peer.Text(4, "EKF variance");
                 // the log list is filled on the UI context, the warning flags on the link's thread after it
                 WaitFor(() => model.LogInfos.Count == 2 && model.HasCompassError && model.IsShowedRedWarning, "status texts in the log list and the warning flags");
                 Assert.Equal("EKF variance", model.LogInfos[0].Content);
@@ -170,10 +195,9 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Heartbeat_json_goes_five_times_over_the_copters_link_only_when_authorized()
         {
-            using (var listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (var peer = new CopterEnd())
             {
-                int port = ((IPEndPoint)listener.Client.LocalEndPoint).Port;
-                var copter = (EHCopter)Activator.CreateInstance(EHCopter2, new UdpConnection("127.0.0.1", port, 0), false, false);
+                var copter = (EHCopter)Activator.CreateInstance(EHCopter2, peer.Link(), false, false);
                 await copter.ConnectAsync();
                 var model = new CopterModel(new SynchronizationContext()) { Copter = copter, RequestCopterID = "copter-001" };
 
@@ -181,17 +205,17 @@ namespace DorreVia.Tests.FlightControl
                 model.IsConnectedFromAuthorized = true;
                 model.StartHeartbeatJsonLoopIfNeeded("token-1");
 
-                var texts = new System.Collections.Generic.List<string>();
+                var texts = new List<string>();
                 var end = DateTime.Now.AddSeconds(30);
                 while (texts.Count < 5 && DateTime.Now < end)
                 {
-                    var receive = listener.ReceiveAsync();
+                    var receive = peer.Socket.ReceiveAsync();
                     if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
                     texts.Add(Encoding.UTF8.GetString((await receive).Buffer));
                 }
                 Assert.Equal(5, texts.Count);
                 // no sixth (nor any from the call before authorizing)
-                var sixth = listener.ReceiveAsync();
+                var sixth = peer.Socket.ReceiveAsync();
                 Assert.NotSame(sixth, await Task.WhenAny(sixth, Task.Delay(3000)));
                 Assert.All(texts, t => Assert.Contains("\"HttpAuthorization\":\"token-1\"", t));
                 Assert.Contains("\"CopterID\":\"copter-001\"", texts[0]);
@@ -200,13 +224,13 @@ namespace DorreVia.Tests.FlightControl
                 await copter.DisconnectAsync();
             }
         }
-            [Fact]
+        [Fact]
         public async Task Auto_reconnect_connects_the_copters_that_lost_their_link()
         {
             var linked = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
             var lost = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
             await linked.Copter.ConnectAsync();
-            var vm = new PrireRa.IndustryToolDesktop.ViewModel.CoptersAutoReconnectViewModel { CopterList = new System.Collections.Generic.List<CopterModel> { linked, lost } };
+            var vm = new PrireRa.IndustryToolDesktop.ViewModel.CoptersAutoReconnectViewModel { CopterList = new List<CopterModel> { linked, lost } };
 
             Assert.True(await vm.ReconnectAsync());
             Assert.True(lost.Copter.IsConnected);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -9,6 +8,8 @@ using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
+using static DorreVia.Tests.FakeCopter.FakeCopterTests;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.FlightPlanTab
 {
@@ -17,24 +18,12 @@ namespace DorreVia.Tests.FlightPlanTab
     /// </summary>
     public class CircleActionTests
     {
-        private static async Task Until(Func<bool> condition, string what)
-        {
-            var end = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out: " + what);
-                await Task.Delay(50);
-            }
-        }
-
         [Fact]
         public async Task Circle_action_sets_radius_and_rate_then_circles_only_above_15_m()
         {
             using (var drone = new Drone(0))
             {
-                var copter = new EHCopter(new UdpConnection("127.0.0.1", drone.Port));
-                await copter.ConnectAsync();
-                await Until(() => copter.HeartbeatCount > 0, "heartbeat");
+                var copter = await ConnectToDrone(new UdpConnection("127.0.0.1", drone.Port));
                 // the copter goes in behind the model's setter: the handlers that setter hooks move map markers (WPF), which
                 // throws on the link's receive thread under Mono
                 var model = new CopterModel(new SynchronizationContext());
@@ -51,13 +40,13 @@ namespace DorreVia.Tests.FlightPlanTab
                 await copter.SetParamAsync("PILOT_SPEED_UP", 2000);
                 await copter.UnlockAsync();
                 Assert.True(await copter.TakeOffAsync(16));
-                await Until(() => copter.Altitude >= 15, "climb");
+                await WaitUntil(() => copter.Altitude >= 15, "climb");
                 execute.Execute(null);
-                await Until(() => (bool)circle.GetType().GetProperty("IsExecuteCircleAction").GetValue(circle), "circling");
+                await WaitUntil(() => (bool)circle.GetType().GetProperty("IsExecuteCircleAction").GetValue(circle), "circling");
 
                 Assert.Equal(3500f, await copter.GetParamAsync("CIRCLE_RADIUS"));
                 Assert.Equal(40f, await copter.GetParamAsync("CIRCLE_RATE"));
-                await Until(() => copter.Mode == FlightMode.CIRCLE, "circle mode");
+                await WaitUntil(() => copter.Mode == FlightMode.CIRCLE, "circle mode");
                 await copter.DisconnectAsync();
             }
         }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using PrireRa.CommercialServices.Clients.Interfaces;
@@ -8,33 +7,18 @@ using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
+using DorreVia.Tests.Database;
 using Xunit;
 
 namespace DorreVia.Tests.FlightPlanTab
 {
     /// <summary>
-    /// The flight-plan tab's save of an edited way-line (FlightPlanViewModel2.SaveWayline: DataProvider.UpdateWayLine), on
-    /// a SQLite file in a temp folder; the stored plan is read back with the provider's client after a reopen (GetWayLineList
-    /// turns stored actions back into missions with WayLineHelper, which reaches WPF types), then deleted.
+    /// The flight-plan tab's save of an edited way-line (FlightPlanViewModel2.SaveWayline: DataProvider.UpdateWayLine); the
+    /// stored plan is read back with the provider's client after a reopen (GetWayLineList turns stored actions back into
+    /// missions with WayLineHelper, which reaches WPF types), then deleted.
     /// </summary>
-    public class FlightPlanSaveTests : IDisposable
+    public class FlightPlanSaveTests : TempDatabase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "dorrevia-fp-" + Guid.NewGuid().ToString("N"));
-
-        public FlightPlanSaveTests()
-        {
-            Directory.CreateDirectory(_folder);
-            ApplicationDbContext.DataSource = Path.Combine(_folder, "DorreVia.db");
-            SystemEnvir.DataProvider.Rebuild();
-            SystemEnvir.DataProvider.Init();
-        }
-
-        public void Dispose()
-        {
-            SystemEnvir.DataProvider.Rebuild();
-            try { Directory.Delete(_folder, true); } catch (IOException) { }
-        }
-
         [Fact]
         public async Task Edited_action_parameters_and_altitude_are_saved_into_the_same_plan()
         {

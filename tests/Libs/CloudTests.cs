@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using CloudServer;
 using PrireRa.Copter.ClientSdk;
@@ -11,19 +9,13 @@ using Xunit;
 
 namespace DorreVia.Tests.Libs
 {
-    // The SDK's URLs are static (InitializaConfiguration): these tests share one class so they run one after another.
     public class CloudTests : IDisposable
     {
         private const string Scopes = "user_management copter_gateway copter_status";
-        private readonly Server _server;
+        private readonly Server _server = Settings.CloudLoginTests.StartServer();
 
         public CloudTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint) probe.LocalEndpoint).Port;
-            probe.Stop();
-            _server = new Server(port).Start();
             InitializaConfiguration.CopterGatewayUrl = _server.Root + "/gateway";
             InitializaConfiguration.StatusUrl = _server.Root + "/status";
             InitializaConfiguration.UserManagementUrl = _server.Root + "/user";

@@ -6,10 +6,10 @@ using System.Threading.Tasks;
 using System.Windows;
 using MavlinkDrone;
 using PrireRa.Communication;
-using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.MapLogs
 {
@@ -19,7 +19,7 @@ namespace DorreVia.Tests.MapLogs
     /// </summary>
     public class LogListTests : IDisposable
     {
-        // no GPS fix (on the ground indoors): with one, the copter model would move its map marker, WPF
+        // no GPS fix: with one, the copter model would move its map marker, WPF
         private readonly Drone _drone = new Drone(0) { Satellites = 0 };
         private readonly string _fslog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FSLOG");
 
@@ -29,28 +29,16 @@ namespace DorreVia.Tests.MapLogs
             if (Directory.Exists(_fslog)) Directory.Delete(_fslog, true);
         }
 
-        private static void WaitUntil(Func<bool> condition, string what)
-        {
-            var end = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out: " + what);
-                Thread.Sleep(20);
-            }
-        }
-
         [Fact]
         public async Task ListAndDownloadALogIntoFslog()
         {
             if (Directory.Exists(_fslog)) Directory.Delete(_fslog, true);
-            var copter = new EHCopter(new UdpConnection("127.0.0.1", _drone.Port));
-            await copter.ConnectAsync();
-            WaitUntil(() => copter.HeartbeatCount > 0, "heartbeat");
+            var copter = await ConnectToDrone(new UdpConnection("127.0.0.1", _drone.Port));
             var vm = new LogListViewModel { SelectedCopterEty = new CopterModel(new SynchronizationContext()) { Copter = copter } };
             try
             {
                 vm.RefreshDroneListCommand.Execute(null);
-                WaitUntil(() => !vm.IsLoadingDroneLogList, "drone's log list");
+                WaitFor(() => !vm.IsLoadingDroneLogList, "drone's log list");
                 var context = Assert.Single(vm.DroneLogFileItems);
                 Assert.Equal((false, true), (context.IsDownloaded, context.IsShowedCheckBox));
 
@@ -61,7 +49,7 @@ namespace DorreVia.Tests.MapLogs
                     vm.DownloadTargetLogCommand.Execute(new FrameworkElement { DataContext = context });
                 });
                 Assert.Same(download, await Task.WhenAny(download, Task.Delay(30000)));
-                WaitUntil(() => !vm.IsLoadingDroneLogItem, "download finished");
+                WaitFor(() => !vm.IsLoadingDroneLogItem, "download finished");
 
                 Assert.Equal((true, false), (context.IsDownloaded, context.IsShowedCheckBox));
                 Assert.Equal(_fslog, Path.GetDirectoryName(context.Filename));
@@ -77,7 +65,7 @@ namespace DorreVia.Tests.MapLogs
                 // a file cut short is not a downloaded log: the drone's list offers it again
                 File.WriteAllBytes(context.Filename, new byte[item.Size - 1]);
                 vm.RefreshDroneListCommand.Execute(null);
-                WaitUntil(() => !vm.IsLoadingDroneLogList, "drone's log list again");
+                WaitFor(() => !vm.IsLoadingDroneLogList, "drone's log list again");
                 Assert.Equal((false, true), (vm.DroneLogFileItems.Single().IsDownloaded, vm.DroneLogFileItems.Single().IsShowedCheckBox));
             }
             finally

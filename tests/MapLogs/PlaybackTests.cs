@@ -11,6 +11,7 @@ using PrireRa.Protocols.MAVLink;
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.MapLogs
 {
@@ -51,16 +52,6 @@ namespace DorreVia.Tests.MapLogs
             }
         }
 
-        private static void WaitUntil(Func<bool> condition, string what, int ms = 30000)
-        {
-            var end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out: " + what);
-                Thread.Sleep(20);
-            }
-        }
-
         [Fact]
         public async Task ReplayWithPlayPauseAndStop()
         {
@@ -72,10 +63,10 @@ namespace DorreVia.Tests.MapLogs
             var win = new Window();
             try
             {
-                vm.ViewLoadedCommand.Execute(win);                // the view's Loaded: the playback copter goes to the flight screen
+                vm.ViewLoadedCommand.Execute(win);   // the playback copter goes to the flight screen
                 var copter = Assert.IsType<PlaybackEHCopter>(started.Copter);
 
-                // LoadFileCommand after its file dialog (which no test can answer): the file, loaded paused at the start
+                // LoadFileCommand after its file dialog: the file, loaded paused at the start
                 var connection = Assert.IsType<PlaybackConnection>(copter.Connection);
                 connection.FileName = _file;
                 connection.AutoPlay = false;
@@ -83,7 +74,7 @@ namespace DorreVia.Tests.MapLogs
                 Assert.Equal((PlaybackPlayState.Paused, 40, 0), (vm.State, connection.MaxPosition, vm.Position));
 
                 vm.PlayCommand.Execute(null);
-                WaitUntil(() => copter.Altitude > 0, "climb played");
+                WaitFor(() => copter.Altitude > 0, "climb played");
                 Assert.Equal((PlaybackPlayState.Playing, FlightMode.GUIDED, true), (vm.State, copter.Mode, copter.IsUnlocked));
                 Assert.Equal((22.5431, 114.0579), (Math.Round(copter.Latitude, 5), Math.Round(copter.Longitude, 5)));
                 vm.PauseCommand.Execute(null);
@@ -94,12 +85,12 @@ namespace DorreVia.Tests.MapLogs
                 Assert.Equal(pausedAt, vm.Position);
                 Assert.True(pausedAt < 40, $"paused at {pausedAt}");
 
-                vm.SliderMouseLeftButtonUpCommand.Execute(null);  // the slider let go: play on from its position
-                WaitUntil(() => vm.Position == 40, "end of the file");
-                WaitUntil(() => copter.Altitude == 39, "last record decoded");
+                vm.SliderMouseLeftButtonUpCommand.Execute(null);   // the slider let go: play on from its position
+                WaitFor(() => vm.Position == 40, "end of the file");
+                WaitFor(() => copter.Altitude == 39, "last record decoded");
 
-                win.Close();                                      // the window closing stops the playback and frees the copter
-                WaitUntil(() => stopped != null, "playback copter released");
+                win.Close();   // stops the playback and frees the copter
+                WaitFor(() => stopped != null, "playback copter released");
                 Assert.Same(started, stopped);
                 Assert.Equal((PlaybackPlayState.Stopped, false), (vm.State, copter.IsConnected));
             }

@@ -1,13 +1,10 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
-using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.Parameters
 {
@@ -31,16 +28,6 @@ namespace DorreVia.Tests.Parameters
                 OnScaleImu2Received();
                 MagX = (short)Math.Round(mag[0]); MagY = (short)Math.Round(mag[1]); MagZ = (short)Math.Round(mag[2]);
                 OnSensorDataReceived();
-            }
-        }
-
-        private static void WaitFor(Func<bool> condition, int seconds = 30)
-        {
-            var end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Thread.Sleep(20);
             }
         }
 
@@ -71,12 +58,12 @@ namespace DorreVia.Tests.Parameters
                         new[] { c2[0] + 400 * u[0], c2[1] + 400 * u[1], c2[2] + 400 * u[2] });
                 }
                 Assert.Equal(CompassCalibrationStepState.Result, vm.Step);
-                WaitFor(() => !vm.IsCalculation);
+                WaitFor(() => !vm.IsCalculation, "fitted");
 
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_X"), 10 - 100 - 1, 10 - 100 + 1);
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_Y"), 20 + 50 - 1, 20 + 50 + 1);
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_Z"), 30 - 30 - 1, 30 - 30 + 1);
-                WaitFor(() => copter.GetParamAsync("COMPASS_OFS2_Z").Result != 0);
+                WaitFor(() => copter.GetParamAsync("COMPASS_OFS2_Z").Result != 0, "second compass set");
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS2_X"), 5 + 40 - 1, 5 + 40 + 1);
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS2_Y"), -60 - 1, -60 + 1);
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS2_Z"), -80 - 1, -80 + 1);
@@ -109,9 +96,9 @@ namespace DorreVia.Tests.Parameters
         [Fact]
         public async Task A_drones_sensor_stream_and_calibration_texts_reach_the_calibration_view_models()
         {
-            using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (var peer = new CopterEnd())
             {
-                var copter = new EHCopter(new UdpConnection("127.0.0.1", ((IPEndPoint)peer.Client.LocalEndPoint).Port));
+                var copter = new EHCopter(peer.Link());
                 var imu = new IMUCalibrateViewModel { SelectedCopter = copter };
                 int samples = 0, offsets = 0;
                 copter.SensorDataReceived += (s, e) => samples++;
@@ -119,19 +106,10 @@ namespace DorreVia.Tests.Parameters
                 await copter.ConnectAsync();
                 try
                 {
-                    var receive = peer.ReceiveAsync();
-                    Assert.True(receive.Wait(30000), "no packet from the copter");
-                    var gcs = receive.Result.RemoteEndPoint;
-                    byte seq = 0;
-                    Action<byte, Action<System.IO.BinaryWriter>> send = (id, write) =>
-                    {
-                        var frame = MavlinkCodec.Pack(seq++, 1, 1, id, MavlinkCodec.Payload(write));
-                        peer.Send(frame, frame.Length, gcs);
-                    };
-                    send(MSG.RAW_IMU, w => { w.Write(0UL); foreach (short v in new short[] { 1, 2, -1000, 0, 0, 0, 301, -302, 303 }) w.Write(v); });
-                    send(MSG.SENSOR_OFFSETS, w => { w.Write(new byte[36]); w.Write((short)-11); w.Write((short)12); w.Write((short)-13); });
-                    send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars("STEP3: PLACE STILL WITH NOSE UP", 50)); });
-                    WaitFor(() => imu.Step == 3);
+                    peer.Send(MSG.RAW_IMU, w => { w.Write(0UL); foreach (short v in new short[] { 1, 2, -1000, 0, 0, 0, 301, -302, 303 }) w.Write(v); });
+                    peer.Send(MSG.SENSOR_OFFSETS, w => { w.Write(new byte[36]); w.Write((short)-11); w.Write((short)12); w.Write((short)-13); });
+                    peer.Text(6, "STEP3: PLACE STILL WITH NOSE UP");
+                    WaitFor(() => imu.Step == 3, "step 3");
                     Assert.True(imu.IsNextButtonEnabled);
                     Assert.Equal(1, samples);
                     Assert.Equal(1, offsets);
@@ -139,8 +117,8 @@ namespace DorreVia.Tests.Parameters
                     Assert.Equal(-302, copter.MagY);
                     Assert.Equal(-13f, copter.MagOftZ);
 
-                    send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars("Calibration failed!", 50)); });
-                    WaitFor(() => imu.IsShowedResultView);
+                    peer.Text(6, "Calibration failed!");
+                    WaitFor(() => imu.IsShowedResultView, "result");
                     Assert.False(imu.IsResultSuccess);
                 }
                 finally

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,21 +16,16 @@ namespace DorreVia.Tests.Parameters
             public VersionedCopter(uint version) : base(10, 100) { FirmwareVersion = version; }
         }
 
-        private readonly CloudServer.Server _cdn;
+        private readonly CloudServer.Server _cdn = Settings.CloudLoginTests.StartServer();
         private readonly string _cdnRoot = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
         public FirmwareTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             Directory.CreateDirectory(Path.Combine(_cdnRoot, "Firmware"));
             File.WriteAllText(Path.Combine(_cdnRoot, "Firmware/uav_1_upgrade.json"), "{\"version\":13000,\"firmware\":\"/Firmware/uav_1.px4\",\"param\":\"/Firmware/uav_1_param.csv\"}");
             File.WriteAllBytes(Path.Combine(_cdnRoot, "Firmware/uav_1.px4"), Px4(Encoding.ASCII.GetBytes("firmware image of board 9")));
             File.WriteAllText(Path.Combine(_cdnRoot, "Firmware/uav_1_param.csv"), "WPNAV_SPEED,800\nRTL_ALT,3000.5\n");
-            // the firmware CDN: the cloud stand-in serving the folder
-            _cdn = new CloudServer.Server(port) { CdnRoot = _cdnRoot }.Start();
+            _cdn.CdnRoot = _cdnRoot;   // the firmware CDN: the cloud stand-in serving the folder
             HttpAddressConfig.CopterCdnServerDomain = _cdn.Root;
         }
 

@@ -5,11 +5,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using MavlinkDrone;
 using PrireRa.Communication;
-using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
-using DorreVia.Tests.FlightControl;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.Parameters
 {
@@ -26,11 +25,9 @@ namespace DorreVia.Tests.Parameters
             metaData.InitData();
             using (var drone = new Drone(0))
             {
-                var copter = new EHCopter(new UdpConnection("127.0.0.1", drone.Port));
-                await copter.ConnectAsync();
+                var copter = await ConnectToDrone(new UdpConnection("127.0.0.1", drone.Port));
                 try
                 {
-                    ConnectionTests.WaitFor(() => copter.HeartbeatCount > 0, "heartbeat");
                     var list = new List<FullParamModel>();
                     await copter.GetParamListAsync((id, value) =>
                     {
@@ -73,14 +70,14 @@ namespace DorreVia.Tests.Parameters
                 try
                 {
                     vm.ReadParamsCommand.Execute(null);
-                    ConnectionTests.WaitFor(() => !vm.IsGettingOrSavingParams, "gains read");
+                    WaitFor(() => !vm.IsGettingOrSavingParams, "gains read");
                     var pitch = ((NewPIDParams)vm.SelectedPIDParams).ATC_RAT_PIT_P;
                     Assert.Equal((0.135f, false), (pitch.Value, pitch.IsModified));
 
                     pitch.Value = 0.2f;
                     Assert.True(pitch.IsModified);
                     vm.SaveParamsCommand.Execute(null);
-                    ConnectionTests.WaitFor(() => !vm.IsGettingOrSavingParams, "changed gain saved");
+                    WaitFor(() => !vm.IsGettingOrSavingParams, "changed gain saved");
                     Assert.Equal((0.2f, false), (pitch.OldValue, pitch.IsModified));
                     Assert.Equal(0.2f, await copter.GetParamAsync("ATC_RAT_PIT_P"));
                 }

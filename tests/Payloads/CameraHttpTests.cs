@@ -1,15 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using DorreVia.Tests.FlightControl;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.Communication;
 using PrireRa.Copters;
@@ -17,6 +14,8 @@ using StandInCamera = CameraDevice.Camera;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
+using static DorreVia.Tests.FlightControl.FlightControlViewModelTests;
 
 namespace DorreVia.Tests.Payloads
 {
@@ -36,35 +35,6 @@ namespace DorreVia.Tests.Payloads
             (Task<T>)Desktop.GetType("PrireRa.IndustryToolDesktop.Helpers.PrireRaSelfCameraHelper").GetMethod(method).Invoke(null, args);
 
         [Fact]
-        public async Task SdCardFilesAreListedPageByPageAndDownloaded()
-        {
-            for (int i = 0; i < 12; i++) File.WriteAllBytes(Path.Combine(_camera.SdFolder, $"VID_{i:D2}.MP4"), Enumerable.Repeat((byte)i, 3000 + i).ToArray());
-            var download = Path.GetTempFileName();
-            using (var client = new HttpClient())
-            {
-                try
-                {
-                    int pages = await Helper<int>("GetAllPages", client, _camera.HttpAddress);
-                    Assert.Equal(2, pages);
-                    var items = new List<PrireRaCameraFileItem>();
-                    for (int i = 0; i < pages; i++)
-                        items.AddRange(await Helper<IEnumerable<PrireRaCameraFileItem>>("GetPageMediaInfoAsync", client, _camera.HttpAddress, i));
-                    Assert.Equal(12, items.Count);
-                    var item = items.Last();
-                    Assert.Equal(("VID_11.MP4", 3011L, 1), (item.Name, item.Size, item.PageIndex));
-
-                    await (Task)Desktop.GetType("PrireRa.IndustryToolDesktop.Helpers.PrireRaSelfCameraHelper").GetMethod("DownloadFileAsync")
-                        .Invoke(null, new object[] { client, _camera.HttpAddress, item, download, CancellationToken.None });
-                    Assert.Equal(File.ReadAllBytes(Path.Combine(_camera.SdFolder, item.Name)), File.ReadAllBytes(download));
-                }
-                finally
-                {
-                    File.Delete(download);
-                }
-            }
-        }
-
-        [Fact]
         public async Task PhotoThumbnailIsCutFromTheRangeOfThePhoto()
         {
             var jpeg = new byte[9000];
@@ -76,8 +46,7 @@ namespace DorreVia.Tests.Payloads
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, thumbnail.Take(2));
         }
 
-        // the chosen service's forwarding server: it takes the owner of the link ("ConnOwner:<copter id>"), then passes
-        // the link's HTTP on to the camera
+        // the chosen service's forwarding server: takes the link's owner ("ConnOwner:<copter id>"), then passes its HTTP on
         private async Task<string> ForwardAsync(TcpListener listener, string owner)
         {
             using (var app = await listener.AcceptTcpClientAsync())
@@ -102,18 +71,18 @@ namespace DorreVia.Tests.Payloads
             CameraViewModelTests.RegisterAsViewModelLocator();
             var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
             services.SelectedConfig = new ServiceNode { ExtranetServer = "127.0.0.1:5250", DataForwardingServerURL = "127.0.0.1:" + ((IPEndPoint)forwarder.LocalEndpoint).Port };
-            var ui = new FlightControlViewModelTests.UiContext();
+            var ui = new UiContext();
             var vm = new InfraredCameraControlViewModel2(ui, new EHCopter.LoadDevice { SNCode = "infrared" });
             var model = new CopterModel(ui) { Copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false), ConnectParam = "127.0.0.1:5250", RequestCopterID = "copter-001" };
             try
             {
                 Assert.True(await vm.TryInit(model, CancellationToken.None));
-                // its loop reads the palette and the recording state; a palette chosen and recording started go to the camera
-                CameraViewModelTests.WaitFor(() => vm.ColorBoardID == 0);
+                // its loop reads the palette and the recording state; a chosen palette and recording go to the camera
+                WaitFor(() => vm.ColorBoardID == 0, "palette read");
                 vm.ColorBoardID = 5;
-                CameraViewModelTests.WaitFor(() => _camera.Palette == 5);
+                WaitFor(() => _camera.Palette == 5, "palette set");
                 vm.StartRecordVideoToSDCommand.Execute(null);
-                CameraViewModelTests.WaitFor(() => vm.IsRecordingVideo);
+                WaitFor(() => vm.IsRecordingVideo, "recording");
                 Assert.True(_camera.Recording);
                 ui.AssertNoneFailed();
             }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
@@ -30,15 +32,15 @@ namespace DorreVia.Tests.Payloads
         public void ThroughTheForwardingServerTheSenderKeepsSendingItsCopterAndDevice()
         {
             // SYLANEXZoomCameraControlViewModel.TryInit on a forwarding server that serves several devices
-            using (var server = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            using (var server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
                 server.Client.ReceiveTimeout = 30000;
                 var sender = new ViscaSender();
-                sender.Connect("127.0.0.1", ((System.Net.IPEndPoint)server.Client.LocalEndPoint).Port, 0);
+                sender.Connect("127.0.0.1", ((IPEndPoint)server.Client.LocalEndPoint).Port, 0);
                 sender.StartSendingHeartbeatLoop("EH-0042", 11);
                 try
                 {
-                    var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+                    var from = new IPEndPoint(IPAddress.Any, 0);
                     var first = server.Receive(ref from);
                     var second = server.Receive(ref from);
                     Assert.Equal(new byte[] { (byte)'E', (byte)'H', (byte)'-', (byte)'0', (byte)'0', (byte)'4', (byte)'2', 11 }, first);
@@ -56,17 +58,17 @@ namespace DorreVia.Tests.Payloads
     {
         public static int FreeTcp()
         {
-            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
-            var port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return port;
         }
 
         public static int FreeUdp()
         {
-            using var u = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0));
-            return ((System.Net.IPEndPoint)u.Client.LocalEndPoint).Port;
+            using var u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            return ((IPEndPoint)u.Client.LocalEndPoint).Port;
         }
 
         public static string TempFolder() => Path.Combine(Path.GetTempPath(), "camera-sd-" + Guid.NewGuid().ToString("N"));

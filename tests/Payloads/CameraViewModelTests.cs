@@ -13,8 +13,9 @@ using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Models.CameraContents;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using StandInCamera = CameraDevice.Camera;
-using DorreVia.Tests.FlightControl;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
+using static DorreVia.Tests.FlightControl.FlightControlViewModelTests;
 
 namespace DorreVia.Tests.Payloads
 {
@@ -26,28 +27,17 @@ namespace DorreVia.Tests.Payloads
             public LanZoomCamera(SynchronizationContext ui, EHCopter.LoadDevice device, int httpPort) : base(ui, device) { CameraHttpPort = httpPort; }
         }
 
-        internal static void WaitFor(Func<bool> done)
-        {
-            var until = DateTime.UtcNow.AddSeconds(30);
-            while (!done() && DateTime.UtcNow < until) Thread.Sleep(20);
-        }
-
-        [Fact]
-        public void ZoomAndRecordCommandsReachTheCamera()
+        // a camera view model linked to one of the stand-in camera's UDP ports
+        private static void OnCamera<T>(Func<UiContext, T> create, Func<StandInCamera, int> port, Action<T, StandInCamera> use) where T : LoadControlViewModelBase
         {
             using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
-                var ui = new FlightControlViewModelTests.UiContext();
-                var vm = new PrireRaZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "e2f12e37" });
-                vm.UdpSender.Connect("127.0.0.1", camera.PrireRaPort, 0);
+                var ui = new UiContext();
+                var vm = create(ui);
+                vm.UdpSender.Connect("127.0.0.1", port(camera), 0);
                 try
                 {
-                    vm.ZoomInCommand.Execute(null);
-                    WaitFor(() => camera.Zoom == 2);
-                    Assert.Equal(2, camera.Zoom);
-                    vm.StartRecordVideoToSDCommand.Execute(null);
-                    WaitFor(() => camera.Recording);
-                    Assert.True(camera.Recording);
+                    use(vm, camera);
                     ui.AssertNoneFailed();
                 }
                 finally
@@ -59,32 +49,28 @@ namespace DorreVia.Tests.Payloads
         }
 
         [Fact]
-        public void SylanexZoomsInOverVisca()
-        {
-            using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
+        public void ZoomAndRecordCommandsReachTheCamera() =>
+            OnCamera(ui => new PrireRaZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "e2f12e37" }), c => c.PrireRaPort, (vm, camera) =>
             {
-                var ui = new FlightControlViewModelTests.UiContext();
-                var vm = new SYLANEXZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "0b0c5c26" });
-                vm.UdpSender.Connect("127.0.0.1", camera.ViscaPort, 0);
-                try
-                {
-                    vm.StartZoomInCommand.Execute(null);
-                    WaitFor(() => camera.Zoom == 2);
-                    Assert.Equal(2, camera.Zoom);
-                    ui.AssertNoneFailed();
-                }
-                finally
-                {
-                    vm.UdpSender.Disconnect();
-                    Directory.Delete(camera.SdFolder, true);
-                }
-            }
-        }
+                vm.ZoomInCommand.Execute(null);
+                WaitFor(() => camera.Zoom == 2, "zoomed in");
+                vm.StartRecordVideoToSDCommand.Execute(null);
+                WaitFor(() => camera.Recording, "recording");
+            });
 
-        // the service list the camera view models ask whether the copter goes through a forwarding server
+        [Fact]
+        public void SylanexZoomsInOverVisca() =>
+            OnCamera(ui => new SYLANEXZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "0b0c5c26" }), c => c.ViscaPort, (vm, camera) =>
+            {
+                vm.StartZoomInCommand.Execute(null);
+                WaitFor(() => camera.Zoom == 2, "zoomed in");
+            });
+
+        // as the program's App.config and ViewModelLocator: the service list (the camera view models ask it whether the
+        // copter goes through a forwarding server) names its nodes in the culture
         internal static void RegisterAsViewModelLocator()
         {
-            DorreVia.Tests.Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // as the program's App.config
+            Settings.ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
             if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
                 SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig());
             if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
@@ -92,19 +78,17 @@ namespace DorreVia.Tests.Payloads
         }
 
         [Fact]
-        public async Task AlbumListsTheSdCardAndDownloadsAPhoto()
+        public async Task AlbumListsTheSdCardPageByPageAndDownloadsAPhoto()
         {
-            // the service list the camera asks whether the copter goes through a forwarding server (the local node is
-            // 127.0.0.1:14550; this copter is linked directly at 127.0.0.1:5250)
+            // a copter linked directly on the drone's LAN: the local service chosen (a login test may have left a cloud node)
             RegisterAsViewModelLocator();
-            // the copter is on the drone's LAN: the local service chosen, not a cloud node (whose extranet server a login test may have left chosen)
             var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
             services.SelectedConfig = services.LocalConfig;
             // the camera answers on its LAN address at UDP 5252, as TryInit connects it
             using (var camera = new StandInCamera(5252, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
                 var sn = "album" + Guid.NewGuid().ToString("N").Substring(0, 6);
-                var ui = new FlightControlViewModelTests.UiContext();
+                var ui = new UiContext();
                 var vm = new LanZoomCamera(ui, new EHCopter.LoadDevice { SNCode = sn }, int.Parse(camera.HttpAddress.Split(':')[1]));
                 var copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false);
                 var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:5250" };
@@ -113,24 +97,29 @@ namespace DorreVia.Tests.Payloads
                 {
                     Assert.True(await vm.TryInit(model, CancellationToken.None));
                     vm.TakePhotoToSDCommand.Execute(null);
-                    WaitFor(() => Directory.GetFiles(camera.SdFolder).Length == 1);
+                    WaitFor(() => Directory.GetFiles(camera.SdFolder).Length == 1, "photo on the card");
                     File.WriteAllText(Path.Combine(camera.SdFolder, "log.txt"), "not a photo or video");  // not listed
+                    for (int i = 0; i < 11; i++) File.WriteAllBytes(Path.Combine(camera.SdFolder, $"VID_{i:D2}.avi"), new byte[3000 + i]);
 
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.IsAllowedRequestFileCollection);   // set again once the list is read
-                    var item = vm.FileCollection.Single();
+                    WaitFor(() => vm.IsAllowedRequestFileCollection, "list read");
+                    // ten to a page, by name: the photo first, the last video and the log on the second page
+                    Assert.Equal(12, vm.FileCollection.Count);
+                    var last = vm.FileCollection.Last();
+                    Assert.Equal(("VID_10.avi", 3010L, 1), (last.Name, last.Size, last.PageIndex));
+                    var item = vm.FileCollection[0];
                     Assert.StartsWith("IMG_", item.Name);
                     Assert.False(item.IsExisted);
 
                     item.IsSelected = true;
                     vm.DownloadSelectedFilesCommand.Execute(null);
-                    WaitFor(() => item.IsExisted);
+                    WaitFor(() => item.IsExisted, "downloaded");
                     Assert.Equal(File.ReadAllBytes(Path.Combine(camera.SdFolder, item.Name)), File.ReadAllBytes(Path.Combine(downloads, item.Name)));
 
                     // listed again, the photo counts as downloaded (same time and size as on the card)
                     vm.RefreshFileListCommand.Execute(null);
-                    WaitFor(() => vm.IsAllowedRequestFileCollection && vm.FileCollection.Count == 1 && vm.FileCollection[0] != item); // the list read only once the refresh (which empties it first) is over
-                    Assert.True(vm.FileCollection.Single().IsExisted);
+                    WaitFor(() => vm.IsAllowedRequestFileCollection && vm.FileCollection.Count == 12 && vm.FileCollection[0] != item, "listed again");
+                    Assert.True(vm.FileCollection[0].IsExisted);
                     ui.AssertNoneFailed();
                 }
                 finally

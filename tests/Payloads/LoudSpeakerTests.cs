@@ -35,9 +35,7 @@ namespace DorreVia.Tests.Payloads
             {
                 vm.SelectedPlayItem = new PlayItem { Name = "test", Filename = wav };
                 vm.PlayCommand.Execute(null);
-                var until = DateTime.UtcNow.AddSeconds(30);
-                while (!vm.SelectedPlayItem.IsPlaying && DateTime.UtcNow < until) Thread.Sleep(20);
-                Assert.True(vm.SelectedPlayItem.IsPlaying);
+                FlightControl.ConnectionTests.WaitFor(() => vm.SelectedPlayItem.IsPlaying, "playing");
                 Assert.Equal(2, vm.Duration);
                 vm.PauseCommand.Execute(null);
                 Assert.True(vm.IsBtnContinueEnabled);

@@ -7,8 +7,11 @@ using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
-using DorreVia.Tests.FlightControl;
+using PrireRa.IndustryToolDesktop.Actions;
+using DorreVia.Tests.Desktop;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
+using static DorreVia.Tests.FlightControl.FlightControlViewModelTests;
 
 namespace DorreVia.Tests.Payloads
 {
@@ -18,20 +21,18 @@ namespace DorreVia.Tests.Payloads
     /// </summary>
     public class PayloadBoardsTests
     {
-        private static readonly FlightControlViewModelTests.UiContext Ui = new FlightControlViewModelTests.UiContext();
+        private static readonly UiContext Ui = new UiContext();
 
         private static async Task<CopterModel> Connect(Drone drone)
         {
-            // App.OnStartup's language manager (names the ball camera); with no resources it answers "" (as StartChainTests makes it)
-            if (PrireRa.IndustryToolDesktop.App.LangMgr == null)
-                typeof(PrireRa.IndustryToolDesktop.App).GetProperty("LangMgr").SetValue(null, Activator.CreateInstance(typeof(PrireRa.IndustryToolDesktop.MultiLanguageManager), new object[] { null }));
+            StartChainTests.StartLanguageManager();   // names the ball camera
             // made on the UI context, as the program makes copter models
             var test = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(Ui);
             var model = new CopterModel(Ui);
             SynchronizationContext.SetSynchronizationContext(test);
-            model.Copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
-            ConnectionTests.WaitFor(() => model.Copter.IsAbsolutelyConnected, "heartbeat");
+            model.Copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+            WaitFor(() => model.Copter.IsAbsolutelyConnected, "heartbeat");
             return model;
         }
 
@@ -57,7 +58,7 @@ namespace DorreVia.Tests.Payloads
                 Assert.True(ball.IsGettingSDInfoDone);
                 Assert.Equal(32768, ball.CameraSdCardTotalSize);
                 Assert.Equal(32768, ball.CameraSdCardRemainSize);
-                ConnectionTests.WaitFor(() => model.LogInfos.Any(l => l.Content.StartsWith("Camera time " + DateTime.UtcNow.Year)), "camera time");
+                WaitFor(() => model.LogInfos.Any(l => l.Content.StartsWith("Camera time " + DateTime.UtcNow.Year)), "camera time");
                 await model.Copter.DisconnectAsync();
                 Ui.AssertNoneFailed();
             }
@@ -72,7 +73,7 @@ namespace DorreVia.Tests.Payloads
                 var copter = (EHCopter)(await Connect(drone)).Copter;
                 Assert.True(await copter.CalibrateBallPTZ(false));
                 await copter.UnlockAsync();
-                ConnectionTests.WaitFor(() => copter.IsUnlocked, "armed");
+                WaitFor(() => copter.IsUnlocked, "armed");
                 Assert.False(await copter.CalibrateBallPTZ(false));
                 await copter.DisconnectAsync();
             }
@@ -85,13 +86,13 @@ namespace DorreVia.Tests.Payloads
             {
                 var model = await Connect(drone);
                 var copter = model.Copter;
-                Assert.True(await new PrireRa.IndustryToolDesktop.Actions.TakePhotoEvent(copter).GoToDo(new CancellationTokenSource()));
+                Assert.True(await new TakePhotoEvent(copter).GoToDo(new CancellationTokenSource()));
                 Assert.Equal(CameraStatusType.Ready, copter.CameraStatus);
-                ConnectionTests.WaitFor(() => model.LogInfos.Any(l => l.Content == "Photo 1"), "the drone's photo");
+                WaitFor(() => model.LogInfos.Any(l => l.Content == "Photo 1"), "the drone's photo");
 
                 // recording: the camera keeps its video mode, so no photo
                 Assert.Equal(DoCameraCommandResult.Successful, await copter.DoNewCameraCommandAsync(1, NewCameraCommand.START_VIDOE_REC));
-                Assert.False(await new PrireRa.IndustryToolDesktop.Actions.TakePhotoEvent(copter).GoToDo(new CancellationTokenSource()));
+                Assert.False(await new TakePhotoEvent(copter).GoToDo(new CancellationTokenSource()));
                 Assert.Equal(CameraStatusType.CAMERA_STATUS_VIDEO_RECORDING, copter.CameraStatus);
                 await copter.DisconnectAsync();
             }

@@ -9,13 +9,13 @@ using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.Payloads
 {
     public class PayloadCommandTests
     {
-        // The copter the payload view models talk to. EHCopter has no CAN pass-through of its own (the vendor's
-        // frame is not in the repo), so this one takes the CAN frames as the payload boards would and answers them.
+        // The copter the payload view models talk to, its CAN pass-through answered as the payload boards would.
         private sealed class CanCopter : EHCopter
         {
             public readonly List<(byte Cmd, byte[] Data)> Sent = new List<(byte, byte[])>();
@@ -52,13 +52,7 @@ namespace DorreVia.Tests.Payloads
         private static void Run(ICommand command, CanCopter copter, int frames)
         {
             command.Execute(null);
-            WaitFor(() => copter.Count >= frames);
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            var until = DateTime.UtcNow.AddSeconds(30);
-            while (!done() && DateTime.UtcNow < until) Thread.Sleep(20);
+            WaitFor(() => copter.Count >= frames, frames + " frames");
         }
 
         [Fact]
@@ -99,9 +93,8 @@ namespace DorreVia.Tests.Payloads
             Assert.True(vm.IsSupportedStateFeedBack);
             Assert.True(vm.IsUnhooked);
             Run(vm.LockOnCommand, copter, 3);
-            WaitFor(() => !vm.IsUnhooked);
+            WaitFor(() => !vm.IsUnhooked, "locked on");
             Assert.Equal(new byte[] { 0, 0, 4, 1, 0, 0, 0x47, 0x54 }, copter.Sent[1].Data);
-            Assert.False(vm.IsUnhooked);
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using DorreVia.Tests.Players;
 using PrireRa.ImageControl;
 using PrireRa.IndustryToolDesktop.Models;

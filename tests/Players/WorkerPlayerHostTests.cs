@@ -41,7 +41,7 @@ namespace DorreVia.Tests.Players
             {
                 // the window embedding (user32 FindWindow/SetParent) is Windows-only: under Mono that task stops there,
                 // the reading of the player's output goes on
-                var embedding = host.StartProcessAndPlay($"rtmp://127.0.0.1:{source.LocalEndpoint.ToString().Split(':')[1]}/live");
+                host.StartProcessAndPlay($"rtmp://127.0.0.1:{source.LocalEndpoint.ToString().Split(':')[1]}/live");
                 PlayerRun.WaitFor(() => { lock (events) return events.Contains("TimeoutReached"); }, 30);
                 lock (events)
                 {

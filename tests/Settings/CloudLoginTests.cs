@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
@@ -35,11 +33,7 @@ namespace DorreVia.Tests.Settings
 
         internal static Server StartServer()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint) probe.LocalEndpoint).Port;
-            probe.Stop();
-            return new Server(port).Start();
+            return new Server(Payloads.Ports.FreeTcp()).Start();
         }
 
         // the node as the stand-in's /servicelist gives it
@@ -60,9 +54,9 @@ namespace DorreVia.Tests.Settings
             _server.Dispose();
         }
 
-        private static async Task<bool> WaitAsync(Func<bool> done)
+        internal static async Task<bool> WaitAsync(Func<bool> done, int seconds = 30)
         {
-            for (int i = 0; i < 300 && !done(); i++)
+            for (int i = 0; i < seconds * 10 && !done(); i++)
             {
                 await Task.Delay(100);
             }
@@ -72,18 +66,6 @@ namespace DorreVia.Tests.Settings
         private bool Online(int beats)
         {
             return _server.OnlineUsers.TryGetValue("pilot", out var n) && n >= beats;
-        }
-
-        [Fact]
-        public async Task LoginKeepsHeartbeatUntilLogout()
-        {
-            Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
-            Assert.Equal("pilot", _manager.Username);
-            Assert.True(await WaitAsync(() => Online(2)));
-
-            _manager.Logout();
-            Assert.Null(_manager.AccessToken);
-            Assert.True(await WaitAsync(() => !Online(1)));
         }
 
         [Fact]
@@ -118,18 +100,10 @@ namespace DorreVia.Tests.Settings
 
             Assert.True(await PRIRERADispatcherServerHelper.GiveUpControlAsync(copter));
             Assert.Null(_server.Copters["copter-001"].User);
-            // a copter the server doesn't know is refused
+            // a copter the server doesn't know is refused, and one held at a higher level
             Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(new CopterModel(new SynchronizationContext()) { CopterId = "copter-404" }, 2));
-        }
-
-        [Fact]
-        public async Task ControlHeldAtHigherLevelIsRefused()
-        {
             _server.Copters["copter-001"].User = "observer";
             _server.Copters["copter-001"].Level = 1;
-            Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
-            var copter = new CopterModel(new SynchronizationContext()) { CopterId = "copter-001" };
-
             Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(copter, 2));
             Assert.False(await PRIRERADispatcherServerHelper.GiveUpControlAsync(copter));
             Assert.Equal("observer", _server.Copters["copter-001"].User);
@@ -142,11 +116,7 @@ namespace DorreVia.Tests.Settings
             ReportUploadTests.SetSetting("_ServiceConfigListURL", _server.Root + "/servicelist");
             ConfigHelper.SaveKeyValue("username", "");
             ConfigHelper.SaveKeyValue("DataUrl", "");
-            ReportUploadTests.SetSetting("_DefaultCultureName", "en-us"); // as the program's App.config: the service list names its nodes in it
-            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
-                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
-            if (!SimpleIoc.Default.IsRegistered<ServiceConfigDataSourceViewModel>())
-                SimpleIoc.Default.Register<ServiceConfigDataSourceViewModel>();
+            Payloads.CameraViewModelTests.RegisterAsViewModelLocator();
             if (!SimpleIoc.Default.IsRegistered<LoginManager>())
                 SimpleIoc.Default.Register<LoginManager>();
             var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
@@ -160,11 +130,13 @@ namespace DorreVia.Tests.Settings
             var view = Activator.CreateInstance(Type.GetType("System.Windows.UIElement, PresentationCore, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true));
             vm.SubmitCommand.Execute(view);
             Assert.True(await WaitAsync(() => logined == true && !vm.IsRequesting));
-            Assert.True(await WaitAsync(() => Online(1)));
+            Assert.Equal("pilot", vm.LoginManager.Username);
+            Assert.True(await WaitAsync(() => Online(2)));   // the user heartbeat goes on
             Assert.Equal("pilot", System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["username"].Value);
 
             vm.LogoutCommand.Execute(null);
             Assert.False(logined);
+            Assert.Null(vm.LoginManager.AccessToken);
             Assert.True(await WaitAsync(() => !Online(1)));
             Messenger.Default.Unregister(this);
             services.SelectedConfig = services.LocalConfig; // the shared list back on the local node, which other tests read

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
-using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -76,15 +75,6 @@ namespace DorreVia.Tests.Settings
             Assert.Empty(_server.UCloudReports);
         }
 
-        private static async Task<bool> WaitAsync(Func<bool> done, int seconds = 30)
-        {
-            for (int i = 0; i < seconds * 10 && !done(); i++)
-            {
-                await Task.Delay(100);
-            }
-            return done();
-        }
-
         [Fact]
         public async Task CopterModelReportsTakeOffThroughItsUploader()
         {
@@ -96,11 +86,11 @@ namespace DorreVia.Tests.Settings
             uploader.DroneRegId = "REG-01";
             uploader.FlightId = "flight-7";
             uploader.BeginProcess();
-            Assert.True(await WaitAsync(() => uploader.IsConnected), "verified");
+            Assert.True(await CloudLoginTests.WaitAsync(() => uploader.IsConnected), "verified");
 
             await copter.UnlockAsync();
             await copter.TakeOffAsync(10);
-            Assert.True(await WaitAsync(() => _server.UCloudReports.Any(m => (int) m["msg_id"] == 21)), "take-off reported");
+            Assert.True(await CloudLoginTests.WaitAsync(() => _server.UCloudReports.Any(m => (int) m["msg_id"] == 21)), "take-off reported");
             Assert.Equal(11, (int) _server.UCloudReports[0]["msg_id"]);
 
             uploader.StopProcess();
@@ -130,11 +120,11 @@ namespace DorreVia.Tests.Settings
             {
                 var model = await CopterModelLoggingInAsync(relay, "pw");
                 var uploader = model.PrireRaServerReportUploader;
-                Assert.True(await WaitAsync(() => uploader.IsConnected), "logged in");
+                Assert.True(await CloudLoginTests.WaitAsync(() => uploader.IsConnected), "logged in");
                 Assert.Equal("EHA-11111", uploader.NickName);
 
                 // every fourth heartbeat of the copter: one 60-byte frame, 0x24, user id, position
-                Assert.True(await WaitAsync(() => !relay.Frames.IsEmpty), "frame sent");
+                Assert.True(await CloudLoginTests.WaitAsync(() => !relay.Frames.IsEmpty), "frame sent");
                 relay.Frames.TryPeek(out var frame);
                 Assert.Equal("EHA-11111", frame.Item1);
                 Assert.Equal(60, frame.Item2.Length);
@@ -156,7 +146,7 @@ namespace DorreVia.Tests.Settings
                 var model = await CopterModelLoggingInAsync(relay, "wrong");
                 var uploader = model.PrireRaServerReportUploader;
 
-                Assert.False(await WaitAsync(() => uploader.IsConnected, 5));
+                Assert.False(await CloudLoginTests.WaitAsync(() => uploader.IsConnected, 5));
                 model.PrireRaServerReportUploader.Add(UploadAction.Track);
                 Assert.True(relay.Frames.IsEmpty);
 

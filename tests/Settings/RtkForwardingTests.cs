@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using DorreVia.Tests.FlightControl;
-using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.GPS;
 using PrireRa.IndustryToolDesktop.Managers;
@@ -20,12 +16,10 @@ namespace DorreVia.Tests.Settings
     /// <summary>
     /// RTK corrections from the base station (UBloxM8P, fed without a serial port: no device here) go
     /// over the Messenger to a copter model that takes them (IsEnabledReceivedDGPSData), and over its MAVLink link as
-    /// GPS_RTCM_DATA (SendDGPSDataAsync). The test plays the copter's end of the UDP link.
+    /// GPS_RTCM_DATA (SendDGPSDataAsync), to the copter's end of the UDP link that the test plays.
     /// </summary>
     public class RtkForwardingTests
     {
-        static RtkForwardingTests() => RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
-
         // RTCM3 frame: 0xD3, 10-bit length 0x13, 19-byte message 1005, CRC-24Q (computed apart from the code)
         private static readonly byte[] Rtcm1005 = Enumerable.Range(0, 25)
             .Select(i => Convert.ToByte("D300133ED000038A0EDA5B6A1C465192F40D783C612A866B5F".Substring(i * 2, 2), 16)).ToArray();
@@ -46,7 +40,7 @@ namespace DorreVia.Tests.Settings
         [Fact]
         public async Task CorrectionsReachTheCopterAsRtcmMessages()
         {
-            // the base station's reader, its serial bytes handed to its own parser as its reading thread does
+            // the base station's reader; its serial bytes handed to its parser as its reading thread does
             var gps = (UBloxM8P) System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(UBloxM8P));
             var field = (Func<string, FieldInfo>) (n => typeof(UBloxM8P).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance));
             var queue = new System.Collections.Generic.Queue<byte>();
@@ -67,18 +61,13 @@ namespace DorreVia.Tests.Settings
             corrupt[10] ^= 0x01;
             Feed(corrupt, Rtcm1005);
 
-            using (var drone = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (var drone = new ConnectionTests.CopterEnd())
             {
-                int port = ((IPEndPoint) drone.Client.LocalEndPoint).Port;
-                var copter = (EHCopter) Activator.CreateInstance(ConnectionTests.EHCopter2, new UdpConnection("127.0.0.1", port, 0), true, true);
+                var copter = (EHCopter) Activator.CreateInstance(ConnectionTests.EHCopter2, drone.Link(), true, true);
                 await copter.ConnectAsync();
                 var model = new CopterModel(new SynchronizationContext()) { Copter = copter, IsEnabledReceivedDGPSData = true };
 
-                // a heartbeat from the copter's end: the link is up (IsAbsolutelyConnected)
-                var first = drone.ReceiveAsync();
-                Assert.Same(first, await Task.WhenAny(first, Task.Delay(30000)));
-                var heartbeat = MavlinkCodec.Pack(0, 1, 1, MSG.HEARTBEAT, MavlinkCodec.Payload(w => { w.Write(0u); w.Write((byte) 2); w.Write((byte) 3); w.Write((byte) 0); w.Write((byte) 3); w.Write((byte) 3); }));
-                await drone.SendAsync(heartbeat, heartbeat.Length, (await first).RemoteEndPoint);
+                drone.Heartbeat();   // the link is up (IsAbsolutelyConnected)
                 ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "heartbeat taken");
 
                 // as RTKConfigViewModel hands on what its DGPS connector read (it can't be made under Mono: USBPluginMonitor
@@ -89,7 +78,7 @@ namespace DorreVia.Tests.Settings
                 var end = DateTime.Now.AddSeconds(30);
                 while (rtcm == null && DateTime.Now < end)
                 {
-                    var receive = drone.ReceiveAsync();
+                    var receive = drone.Socket.ReceiveAsync();
                     if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
                     var frame = (await receive).Buffer;
                     if (frame.Length > 8 && frame[5] == MSG.GPS_RTCM_DATA)

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using CloudServer;
-using GalaSoft.MvvmLight.Ioc;
-using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
 
@@ -19,12 +17,8 @@ namespace DorreVia.Tests.Settings
         public ServiceListTests()
         {
             ReportUploadTests.SetSetting("_ServiceConfigListURL", _server.Root + "/servicelist");
-            ReportUploadTests.SetSetting("_DefaultCultureName", "en-us");
             ReportUploadTests.SetSetting("_DefaultConfigServerNo", ""); // no service chosen yet (a login test chooses one)
-            if (!SimpleIoc.Default.IsRegistered<FeatureConfigBase>())
-            {
-                SimpleIoc.Default.Register<FeatureConfigBase>(() => new NormalVersionFeatureConfig()); // as ViewModelLocator
-            }
+            Payloads.CameraViewModelTests.RegisterAsViewModelLocator();
         }
 
         public void Dispose()
@@ -38,10 +32,7 @@ namespace DorreVia.Tests.Settings
         {
             var vm = new ServiceConfigDataSourceViewModel();
             vm.RefreshServiceListCommand.Execute(null);
-            for (int i = 0; i < 300 && (vm.IsGettingServiceList || vm.Configs.Count < 2); i++)
-            {
-                await Task.Delay(100);
-            }
+            Assert.True(await CloudLoginTests.WaitAsync(() => !vm.IsGettingServiceList && vm.Configs.Count > 1));
 
             var node = vm.Configs.First();
             Assert.Equal("1", node.No);

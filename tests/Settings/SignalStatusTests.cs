@@ -16,15 +16,10 @@ namespace DorreVia.Tests.Settings
         {
             var vm = new SignalStatusViewModel();
             vm.ViewLoadCommand.Execute(null);
-            var first = DateTime.MinValue;
-            for (int i = 0; i < 300 && (first == DateTime.MinValue || vm.CurrentTime == first); i++)
-            {
-                if (first == DateTime.MinValue) first = vm.CurrentTime;
-                await Task.Delay(100);
-            }
+            Assert.True(await CloudLoginTests.WaitAsync(() => vm.CurrentTime > DateTime.MinValue));
+            var first = vm.CurrentTime;
+            Assert.True(await CloudLoginTests.WaitAsync(() => vm.CurrentTime > first));
             vm.Dispose();
-
-            Assert.True(vm.CurrentTime > first && first > DateTime.MinValue);
             Assert.InRange(vm.BatteryRemainPercent, 1, 100);
         }
     }

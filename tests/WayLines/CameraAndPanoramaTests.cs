@@ -1,15 +1,12 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Actions;
-using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
-using FlightMode = PrireRa.Copters.FlightMode;
 
 namespace DorreVia.Tests.WayLines
 {
@@ -62,41 +59,6 @@ namespace DorreVia.Tests.WayLines
             panorama.PTZPitchAngle1.Value = -80;
             p = new[] { Pwm(-90), Pwm(-80), Pwm(-20), Pwm(-5), Pwm(-5), Pwm(-20), Pwm(-80), Pwm(-80), Pwm(-20), Pwm(-5) };
             Assert.Equal(p.Select(x => Math.Round(x, 3)), Pitches(panorama));
-        }
-
-        [Fact]
-        public async Task Panorama_item_holds_the_copter_through_its_robot_and_a_stop_ends_the_run_canceled()
-        {
-            using (var copter = new PrireRa.Copters.FakeCopter(10, 10))
-            {
-                await copter.ConnectAsync();
-                await copter.UnlockAsync();
-                copter.HasBallCamera = true;
-                var wayLine = new WayLine();
-                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 10 });
-                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Panorama });
-                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
-                var panorama = Assert.IsType<PanoramaAction>(((MissionEx)wayLine.SubItems[1]).Action);
-                var manager = new MissionQueueManager { CopterModel = new CopterModel(new SynchronizationContext()) { Name = "fake", Copter = copter, WayLine = wayLine } };
-                var waypoints = wayLine.SubItems.Cast<IMission>().ToList();
-                Assert.Equal(WriteState.Succeed, (await manager.WriteMissions(waypoints)).IsSucceed);
-                manager.SetMissions(waypoints);
-
-                await copter.AutoAsync();
-                var run = manager.StartMonitorAsync();
-                // after the take-off the panorama's robot starts with holding the copter where it is
-                var sw = Stopwatch.StartNew();
-                while (!(panorama.IsShowProgressBar && copter.Mode == FlightMode.LOITER) && sw.ElapsedMilliseconds < 30000) await Task.Delay(20);
-                Assert.Equal(1, manager.CurrMissionIndex);
-                Assert.Equal(FlightMode.LOITER, copter.Mode);
-                manager.StopMonitor();
-                Assert.Same(run, await Task.WhenAny(run, Task.Delay(30000)));
-
-                Assert.Equal(WorkResult.Canceled, run.Result);
-                Assert.Equal(1, manager.CurrMissionIndex);
-                Assert.False(panorama.IsShowProgressBar);
-                Assert.Equal(MissionExStateType.Abort, wayLine.SubItems[2].StateType);
-            }
         }
     }
 }

@@ -7,6 +7,8 @@ using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using Xunit;
+using static DorreVia.Tests.FakeCopter.FakeCopterTests;
+using FlightMode = PrireRa.Copters.FlightMode;
 
 namespace DorreVia.Tests.WayLines
 {
@@ -15,6 +17,16 @@ namespace DorreVia.Tests.WayLines
     /// </summary>
     public class WayLineRunTests
     {
+        private static async Task<(MissionQueueManager, Task<WorkResult>)> Run(ICopter copter, WayLine wayLine)
+        {
+            var manager = new MissionQueueManager { CopterModel = new CopterModel(new SynchronizationContext()) { Name = "fake", Copter = copter, WayLine = wayLine } };
+            var waypoints = wayLine.SubItems.Cast<IMission>().ToList();
+            Assert.Equal(WriteState.Succeed, (await manager.WriteMissions(waypoints)).IsSucceed);
+            manager.SetMissions(waypoints);
+            await copter.AutoAsync();
+            return (manager, manager.StartMonitorAsync());
+        }
+
         [Fact]
         public async Task Landing_during_take_off_cancels_the_run()
         {
@@ -26,20 +38,41 @@ namespace DorreVia.Tests.WayLines
                 wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 10 });
                 wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Latitude = copter.Latitude + 0.002, Longitude = copter.Longitude, Altitude = 20 });
                 wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
-                var manager = new MissionQueueManager { CopterModel = new CopterModel(new SynchronizationContext()) { Name = "fake", Copter = copter, WayLine = wayLine } };
-                var waypoints = wayLine.SubItems.Cast<IMission>().ToList();
-                Assert.Equal(WriteState.Succeed, (await manager.WriteMissions(waypoints)).IsSucceed);
-                manager.SetMissions(waypoints);
-
-                await copter.AutoAsync();
-                var run = manager.StartMonitorAsync();
-                var sw = System.Diagnostics.Stopwatch.StartNew();
-                while (copter.Altitude < 0.5 && sw.ElapsedMilliseconds < 30000) await Task.Delay(20);
+                var (manager, run) = await Run(copter, wayLine);
+                await WaitUntil(() => copter.Altitude >= 0.5, "climbing");
                 await copter.LandAsync();
                 Assert.Same(run, await Task.WhenAny(run, Task.Delay(30000)));
 
                 Assert.Equal(WorkResult.Canceled, run.Result);
                 Assert.Equal(0, manager.CurrMissionIndex);
+            }
+        }
+
+        [Fact]
+        public async Task Panorama_item_holds_the_copter_through_its_robot_and_a_stop_ends_the_run_canceled()
+        {
+            using (var copter = new PrireRa.Copters.FakeCopter(10, 10))
+            {
+                await copter.ConnectAsync();
+                await copter.UnlockAsync();
+                copter.HasBallCamera = true;
+                var wayLine = new WayLine();
+                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 10 });
+                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Panorama });
+                wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.Return });
+                var panorama = Assert.IsType<PanoramaAction>(((MissionEx)wayLine.SubItems[1]).Action);
+                var (manager, run) = await Run(copter, wayLine);
+                // after the take-off the panorama's robot starts with holding the copter where it is
+                await WaitUntil(() => panorama.IsShowProgressBar && copter.Mode == FlightMode.LOITER, "panorama holding");
+                Assert.Equal(1, manager.CurrMissionIndex);
+                Assert.Equal(FlightMode.LOITER, copter.Mode);
+                manager.StopMonitor();
+                Assert.Same(run, await Task.WhenAny(run, Task.Delay(30000)));
+
+                Assert.Equal(WorkResult.Canceled, run.Result);
+                Assert.Equal(1, manager.CurrMissionIndex);
+                Assert.False(panorama.IsShowProgressBar);
+                Assert.Equal(MissionExStateType.Abort, wayLine.SubItems[2].StateType);
             }
         }
     }
