@@ -79,6 +79,7 @@ namespace DorreVia.Tests.Payloads
                 Assert.True(await vm.TryInit(model, CancellationToken.None));
                 // its loop reads the palette and the recording state; a chosen palette and recording go to the camera
                 WaitFor(() => vm.ColorBoardID == 0, "palette read");
+                Thread.Sleep(1000);   // the read palette is sent back to the camera first (the setter sends every change)
                 vm.ColorBoardID = 5;
                 WaitFor(() => _camera.Palette == 5, "palette set");
                 vm.StartRecordVideoToSDCommand.Execute(null);

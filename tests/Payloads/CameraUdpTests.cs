@@ -40,9 +40,15 @@ namespace DorreVia.Tests.Payloads
                 sender.StartSendingHeartbeatLoop("EH-0042", 11);
                 try
                 {
-                    var from = new IPEndPoint(IPAddress.Any, 0);
-                    var first = server.Receive(ref from);
-                    var second = server.Receive(ref from);
+                    // two datagrams from one source (other tests' strays to a reused port come from elsewhere)
+                    IPEndPoint firstFrom = null, from = new IPEndPoint(IPAddress.Any, 0);
+                    byte[] first = null, second;
+                    while (true)
+                    {
+                        second = server.Receive(ref from);
+                        if (from.Equals(firstFrom)) break;
+                        (first, firstFrom) = (second, from);
+                    }
                     Assert.Equal(new byte[] { (byte)'E', (byte)'H', (byte)'-', (byte)'0', (byte)'0', (byte)'4', (byte)'2', 11 }, first);
                     Assert.Equal(first, second);
                 }
