@@ -1,11 +1,7 @@
 using System;
 using System.IO;
-using System.Threading;
 using System.Threading.Tasks;
 using MavlinkDrone;
-using PrireRa.Communication;
-using PrireRa.Copters;
-using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using DorreVia.Tests.FlightControl;
 using Xunit;
@@ -18,23 +14,14 @@ namespace DorreVia.Tests.Firmware
     /// </summary>
     public class CopterVersionsTests
     {
-        static CopterVersionsTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
-
         private readonly FlightControlViewModelTests.UiContext _ui = new FlightControlViewModelTests.UiContext();
-
-        private async Task<CopterModel> ConnectAsync(Drone drone)
-        {
-            var copter = await ConnectionTests.ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
-            ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "link");
-            return new CopterModel(_ui) { Copter = copter };
-        }
 
         [Fact]
         public async Task Bin_update_reads_a_new_enough_bootloader_and_sends_the_firmware_to_the_drone()
         {
             using (var drone = new Drone(0) { BootloaderVersion = 2 << 12 | 1 << 8 | 5, Satellites = 3 })
             {
-                var model = await ConnectAsync(drone);
+                var model = await ConnectionTests.ConnectModel(drone, _ui);
                 var file = Path.ChangeExtension(Path.GetTempFileName(), ".bin");
                 var data = new byte[700];
                 new Random(7).NextBytes(data);
@@ -43,10 +30,7 @@ namespace DorreVia.Tests.Firmware
 
                 // the dialog's button runs the command on the UI thread: what its steps throw (such as the program's message
                 // box when the autopilot doesn't answer its bootloader version within a second) is kept by the UI context
-                var test = SynchronizationContext.Current;
-                SynchronizationContext.SetSynchronizationContext(_ui);
-                vm.UpdateFirmwareCommand.Execute(null);
-                SynchronizationContext.SetSynchronizationContext(test);
+                ConnectionTests.OnContext(_ui, () => vm.UpdateFirmwareCommand.Execute(null));
                 ConnectionTests.WaitFor(() => vm.SelectedTabIndex == 3, "firmware sent, waiting for the restart", 30,
                     () => $"tab {vm.SelectedTabIndex} {vm.Result} " + string.Join(" | ", _ui.Failed));
                 Assert.Equal(data, drone.Files["/Killer.bin"]);
@@ -61,7 +45,7 @@ namespace DorreVia.Tests.Firmware
         {
             using (var drone = new Drone(0) { BatteryVersion = 252 << 8 | 'B', Satellites = 3 })
             {
-                var model = await ConnectAsync(drone);
+                var model = await ConnectionTests.ConnectModel(drone, _ui);
                 await model.GetBatteryVersion();
                 ConnectionTests.WaitFor(() => model.Copter.PowerBattery.BatteryVersion == (252 << 8 | 'B'), "battery version");
                 await model.Copter.DisconnectAsync();

@@ -28,12 +28,21 @@ namespace DorreVia.Tests.FlightControl
         {
             // The copter layer posts its property changes to the context it first sees (UIOperationDispatcher), in the
             // program the WPF dispatcher's; here a plain context, caught before a link's receive thread raises one.
+            OnContext(new SynchronizationContext(), () =>
+            {
+                var first = new PrireRa.Copters.FakeCopter(10, 1);
+                first.PropertyChanged += delegate { };
+                first.ConnectAsync().Wait(30000);
+            });
+        }
+
+        // runs what the program runs on its UI thread, with that thread's context current
+        internal static void OnContext(SynchronizationContext context, Action action)
+        {
             var prev = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            var first = new PrireRa.Copters.FakeCopter(10, 1);
-            first.PropertyChanged += delegate { };
-            first.ConnectAsync().Wait(30000);
-            SynchronizationContext.SetSynchronizationContext(prev);
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { action(); }
+            finally { SynchronizationContext.SetSynchronizationContext(prev); }
         }
 
         // as ConnectionViewModel2.ConnectCopter
@@ -43,6 +52,17 @@ namespace DorreVia.Tests.FlightControl
             await copter.ConnectAsync(AdaptationType.Px4Pilot);
             await copter.SendCopterIDRequest(null);
             return copter;
+        }
+
+        // a copter model made on the UI context, as the program makes them, with the copter that ConnectCopter links to the
+        // stand-in drone, once the link is up
+        internal static async Task<CopterModel> ConnectModel(Drone drone, SynchronizationContext ui)
+        {
+            CopterModel model = null;
+            OnContext(ui, () => model = new CopterModel(ui));
+            model.Copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
+            WaitFor(() => model.Copter.IsAbsolutelyConnected, "link");
+            return model;
         }
 
         // the library's copter on a link to the stand-in drone, once the drone's heartbeat came

@@ -11,19 +11,16 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using GMap.NET.WindowsPresentation;
-using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.Copters;
 using PrireRa.Geography;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
 using FlightActionType = PrireRa.CommercialServices.Models.FlightActionType;
-using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.IndustryToolDesktop;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
-using PrireRa.IndustryToolDesktop;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.IndustryToolDesktop.Views;
 using DorreVia.Tests.Database;
@@ -97,12 +94,7 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Copter_list_first_request_lists_the_drones_stored_in_the_database()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "dorrevia-list-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ApplicationDbContext.DataSource = Path.Combine(folder, "DorreVia.db");
-            SystemEnvir.DataProvider.Rebuild();
-            SystemEnvir.DataProvider.Init();
-            try
+            using (new TempDatabase())
             {
                 LocalDatabaseTests.RegisterWhatListedDronesRead();
                 foreach (var id in new[] { "D1", "D2" })
@@ -118,11 +110,6 @@ namespace DorreVia.Tests.FlightControl
                 Assert.Equal(new[] { ("D1", "stored D1", 1), ("D2", "stored D2", 2) }, listed.Select(c => (c.CopterId, c.Name, c.CopterIndex)));
                 Assert.All(listed, c => Assert.IsType(ConnectionTests.FakeCopter2, c.Copter));
                 Assert.Same(listed[1], vm.CollectionViewModel.FindShowedCopter("D2"));
-            }
-            finally
-            {
-                SystemEnvir.DataProvider.Rebuild();
-                try { Directory.Delete(folder, true); } catch (IOException) { }
             }
         }
 
@@ -284,11 +271,7 @@ namespace DorreVia.Tests.FlightControl
         public async Task Stored_way_line_is_listed_picked_written_and_started_by_the_flight_screen()
         {
             // the way-lines saved on the flight-plan tab: a SQLite file in a temp folder
-            var folder = Path.Combine(Path.GetTempPath(), "dorrevia-fc-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ApplicationDbContext.DataSource = Path.Combine(folder, "DorreVia.db");
-            SystemEnvir.DataProvider.Rebuild();
-            SystemEnvir.DataProvider.Init();
+            var database = new TempDatabase();
             // App.OnStartup's language manager, which names the listed way-lines' actions (with no resources: "")
             var langMgr = typeof(App).GetProperty("LangMgr");
             var langMgrBefore = langMgr.GetValue(null);
@@ -335,9 +318,8 @@ namespace DorreVia.Tests.FlightControl
             {
                 await copter.DisconnectAsync();
                 model.Dispose();
-                SystemEnvir.DataProvider.Rebuild();
+                database.Dispose();
                 langMgr.SetValue(null, langMgrBefore);
-                try { Directory.Delete(folder, true); } catch (IOException) { }
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MavlinkDrone;
-using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -26,14 +25,7 @@ namespace DorreVia.Tests.Payloads
         private static async Task<CopterModel> Connect(Drone drone)
         {
             StartChainTests.StartLanguageManager();   // names the ball camera
-            // made on the UI context, as the program makes copter models
-            var test = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(Ui);
-            var model = new CopterModel(Ui);
-            SynchronizationContext.SetSynchronizationContext(test);
-            model.Copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
-            WaitFor(() => model.Copter.IsAbsolutelyConnected, "heartbeat");
-            return model;
+            return await ConnectModel(drone, Ui);
         }
 
         [Fact]

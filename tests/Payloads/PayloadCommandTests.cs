@@ -42,10 +42,7 @@ namespace DorreVia.Tests.Payloads
             var vm = create(Ui, device);
             // made on the UI context, as the program makes copter models: its report uploader's EhNet takes an
             // AsyncOperation of the context it is made on, which xunit's context would count as a pending async void
-            var test = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(Ui);
-            vm.SelectedCopterModel = new CopterModel(Ui) { Copter = copter };
-            SynchronizationContext.SetSynchronizationContext(test);
+            OnContext(Ui, () => vm.SelectedCopterModel = new CopterModel(Ui) { Copter = copter });
             return vm;
         }
 
