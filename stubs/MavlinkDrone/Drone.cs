@@ -334,9 +334,9 @@ namespace MavlinkDrone
             _climb = _groundSpeed = 0;
         }
 
-        private void Text(string text)
+        private void Text(string text, bool unlinked = false)
         {
-            Send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars(text, 50)); });
+            Send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars(text, 50)); }, CompId, unlinked);
         }
 
         private void SendParam(int index)
@@ -586,15 +586,21 @@ namespace MavlinkDrone
                     }
                     if (cmd != MAV_CMD.START_RX_PAIR) return false;
                     _pairingTicks = 50;
-                    Send(MSG.COMMAND_ACK, w => { w.Write((ushort)cmd); w.Write((byte)MAV_RESULT.IN_PROGRESS); }, CompId, true);
+                    PairingAck(MAV_RESULT.IN_PROGRESS);
                     return true;
                 case MSG.COMMAND_CANCEL:
                     if ((MAV_CMD)r.ReadUInt16() != MAV_CMD.START_RX_PAIR || _pairingTicks == 0) return true;
                     _pairingTicks = 0;
-                    Send(MSG.COMMAND_ACK, w => { w.Write((ushort)MAV_CMD.START_RX_PAIR); w.Write((byte)MAV_RESULT.CANCELLED); }, CompId, true);
+                    PairingAck(MAV_RESULT.CANCELLED);
                     return true;
             }
             return false;
+        }
+
+        // the answer to START_RX_PAIR, sent while the link is not up yet
+        private void PairingAck(MAV_RESULT result)
+        {
+            Send(MSG.COMMAND_ACK, w => { w.Write((ushort)MAV_CMD.START_RX_PAIR); w.Write((byte)result); }, CompId, true);
         }
 
         // Pairing takes 5 s, as a receiver binds; the forwarding server asks for the copter id each second until it has the right one.
@@ -603,11 +609,11 @@ namespace MavlinkDrone
             if (_pairingTicks > 0 && --_pairingTicks == 0)
             {
                 Paired = true;
-                Send(MSG.COMMAND_ACK, w => { w.Write((ushort)MAV_CMD.START_RX_PAIR); w.Write((byte)MAV_RESULT.ACCEPTED); }, CompId, true);
+                PairingAck(MAV_RESULT.ACCEPTED);
             }
             if (Paired && !Linked && _ticks % 10 == 0)
             {
-                Send(MSG.STATUSTEXT, w => { w.Write((byte)6); w.Write(MavlinkCodec.Chars("CopterID?", 50)); }, CompId, true);
+                Text("CopterID?", true);
             }
         }
 

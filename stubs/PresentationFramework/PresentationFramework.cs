@@ -140,8 +140,6 @@ namespace System.Windows.Controls
 
     public sealed class RowDefinitionCollection : System.Collections.Generic.List<RowDefinition>
     {
-        public new void Add(RowDefinition value) => base.Add(value);
-        public new RowDefinition this[int index] => base[index];
     }
 
     // the program's message box (PrireRaMessageBox) and its dialog frame (WinCommon4) are built from these
