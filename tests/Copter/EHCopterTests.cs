@@ -41,10 +41,10 @@ namespace DorreVia.Tests.Copter
                 new Mission { Command = FlightCommand.Waypoint, Latitude = 22.5441234, Longitude = 114.0591234, Altitude = 30, Param1 = 5 },
                 new Mission { Command = FlightCommand.ReturnToLaunch },
             };
-            var written = await _copter.WriteMissionListAsync(missions);
+            var written = await _copter.WriteMissionListAsync(missions, 30000);
             Assert.Equal(MissionReadWriteResultType.Succeeded, written.Type);
 
-            var read = await _copter.ReadMissionListAsync();
+            var read = await _copter.ReadMissionListAsync(30000);
             Assert.Equal(MissionReadWriteResultType.Succeeded, read.Type);
             var back = read.Missions.ToList();
             Assert.Equal(missions.Select(m => m.Command), back.Select(m => m.Command));
@@ -65,7 +65,7 @@ namespace DorreVia.Tests.Copter
                 new Mission { Command = FlightCommand.Waypoint },   // item 0: the initialize item, at 0,0
                 new Mission { Command = FlightCommand.Waypoint, Latitude = lat, Longitude = lng, Altitude = 5 },
             };
-            Assert.Equal(MissionReadWriteResultType.Succeeded, (await _copter.WriteMissionListAsync(missions)).Type);
+            Assert.Equal(MissionReadWriteResultType.Succeeded, (await _copter.WriteMissionListAsync(missions, 30000)).Type);
             await _copter.UnlockAsync();
             Assert.True(await _copter.TakeOffAsync(5));
             WaitFor(() => _copter.Altitude > 4.9, "take-off");
