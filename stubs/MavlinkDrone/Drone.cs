@@ -73,7 +73,7 @@ namespace MavlinkDrone
             Port = ((IPEndPoint)_udp.Client.LocalEndPoint).Port;
             _lat = _homeLat = lat;
             _lon = _homeLon = lon;
-            foreach (var p in new[] { "SYSID_THISMAV=1", "SYSID_MYGCS=255", "RTL_ALT=1500", "WPNAV_SPEED=500", "PILOT_SPEED_UP=250", "LAND_SPEED=50", "BATT_CAPACITY=10000", "FENCE_ENABLE=0", "ARMING_CHECK=1", "CIRCLE_RADIUS=1000", "CIRCLE_RATE=20" })
+            foreach (var p in new[] { "SYSID_THISMAV=1", "SYSID_MYGCS=255", "RTL_ALT=1500", "WPNAV_SPEED=500", "WPNAV_SPEED_UP=250", "WPNAV_SPEED_DN=150", "RTL_ALT_FINAL=0", "FS_GCS_ENABLE=0", "PILOT_SPEED_UP=250", "LAND_SPEED=50", "BATT_CAPACITY=10000", "FENCE_ENABLE=0", "ARMING_CHECK=1", "CIRCLE_RADIUS=1000", "CIRCLE_RATE=20" })
             {
                 var kv = p.Split('=');
                 _paramNames.Add(kv[0]);

@@ -33,6 +33,13 @@ namespace System.Windows.Data
         }
     }
 
+    // the setting panel's converters (the airframe's parameter view)
+    public interface IMultiValueConverter
+    {
+        object Convert(object[] values, Type targetType, object parameter, CultureInfo culture);
+        object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture);
+    }
+
     public static class CollectionViewSource
     {
         private static readonly ConditionalWeakTable<object, CollectionView> Views = new ConditionalWeakTable<object, CollectionView>();

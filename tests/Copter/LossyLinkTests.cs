@@ -79,7 +79,7 @@ namespace DorreVia.Tests.Copter
                 var copter = await ConnectAsync(drone, lose);
                 var names = new List<string>();
                 await copter.GetParamListAsync((name, value) => names.Add(name));
-                Assert.Equal(11, names.Count);
+                Assert.Equal(15, names.Count);
                 Assert.Contains("SYSID_THISMAV", names);
                 await copter.DisconnectAsync();
             }

@@ -10,6 +10,7 @@ using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
 
@@ -149,15 +150,38 @@ namespace DorreVia.Tests.FlightControl
                 await copter.LandAsync();
                 WaitFor(() => copter.Mode == FlightMode.LAND && !copter.IsUnlocked && copter.Altitude < 0.1, "landed and locked");
 
-                // each command acknowledged as accepted, in order (one asked again after a late answer is answered twice)
+                // each command acknowledged as accepted, in order (one asked again after a late answer is answered twice; the
+                // firmware version request the link makes itself aside)
                 lock (acks)
                 {
-                    var accepted = acks.Where(a => a.Result == MAV_RESULT.ACCEPTED).Select(a => a.Command).Distinct().ToArray();
+                    var accepted = acks.Where(a => a.Result == MAV_RESULT.ACCEPTED && a.Command != MAV_CMD.REQUEST_MESSAGE).Select(a => a.Command).Distinct().ToArray();
                     Assert.Equal(new[] { MAV_CMD.COMPONENT_ARM_DISARM, MAV_CMD.DO_SET_MODE, MAV_CMD.NAV_TAKEOFF, MAV_CMD.NAV_RETURN_TO_LAUNCH, MAV_CMD.NAV_LAND }, accepted);
                 }
                 lock (texts) Assert.Contains("Arming motors", texts);
                 Assert.False(await copter.TakeOffAsync(3), "take-off while locked");
                 await copter.DisconnectAsync();
+            }
+        }
+
+        [Fact]
+        public async Task Connect_check_reads_a_multirotors_parameter_set_and_its_airframe_gets_its_parameter_view()
+        {
+            var ui = new FlightControlViewModelTests.UiContext();
+            using (var drone = new Drone(0) { Satellites = 3 })
+            {
+                var model = await ConnectModel(drone, ui);
+                // the connect check's window (WinCopterExamine, shown by Connect and "+") runs it once loaded, then closes
+                var window = new System.Windows.Window();
+                OnContext(ui, () => new CopterExamineViewModel { SelectedCopterEty = model }.LoadedCommand.Execute(window));
+                WaitFor(() => window.DialogResult != null, "the connect check", 60, () => string.Join(" | ", ui.Failed));
+                Assert.True(window.DialogResult);
+                Assert.Equal(500f, Assert.IsType<OldFCDroneCommonParams>(model.FSParamsCache).WPNAV_SPEED.Value);
+                // the setting panel's parameter view for the autopilot and airframe the copter reports
+                var paramView = typeof(CopterModel).Assembly.GetType("PrireRa.IndustryToolDesktop.Converters.ApTypeAndCopterTypeToParamSettingViewConverter");
+                Assert.Equal("DroneParamSettingView", paramView.GetMethod("Convert").Invoke(Activator.CreateInstance(paramView),
+                    new object[] { new object[] { model.Copter.ApType, model.Copter.CopterType }, typeof(object), null, null })?.GetType().Name);
+                await model.Copter.DisconnectAsync();
+                ui.AssertNoneFailed();
             }
         }
 

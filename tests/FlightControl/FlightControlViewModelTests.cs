@@ -126,7 +126,19 @@ namespace DorreVia.Tests.FlightControl
                 domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("result", CloseMainWindowTwice().GetAwaiter().GetResult()));
                 // answered No: the window stays open, the copter connected; answered Yes: it closes, the copter disconnected
                 Assert.Equal("Cancel=True Connected=True | Cancel=False Connected=False", domain.GetData("result"));
-                Assert.Contains("NoConnected", File.ReadAllText(setup.ConfigurationFile));
+                // the next start's map (its MapViewLoaded) opens where this one closed
+                var next = AppDomain.CreateDomain("next start", null, setup);
+                next.DoCallBack(() =>
+                {
+                    var vm = (FlightControlViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightControlViewModel2));
+                    var map = new MyGMapControl();
+                    typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, map);
+                    // after the position its base takes the Xi'an areas, WPF polygons Mono can't make (none here)
+                    try { typeof(FlightControlViewModel2).GetMethod("MapViewLoaded", Private).Invoke(vm, null); }
+                    catch (TargetInvocationException e) when (e.InnerException is ArgumentNullException) { }
+                    AppDomain.CurrentDomain.SetData("map", $"{map.Position.Lat} {map.Position.Lng} {map.Zoom}");
+                });
+                Assert.Equal("22.6 114.1 15", next.GetData("map"));
             }
             finally
             {
@@ -145,7 +157,7 @@ namespace DorreVia.Tests.FlightControl
 
             // the constructor's steps that Mono can run (its map marks it can't): map, timers, copter list, closing message
             var vm = (FlightControlViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightControlViewModel2));
-            var map = new MyGMapControl();
+            var map = new MyGMapControl { Position = new GMap.NET.PointLatLng(22.6, 114.1), Zoom = 15 };
             var mapBase = typeof(MapAndCopterRefViewModelBase2);
             mapBase.GetField("_uiContext", Private).SetValue(vm, ui);
             mapBase.GetField("_mapView", Private).SetValue(vm, map);

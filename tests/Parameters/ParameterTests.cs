@@ -35,7 +35,7 @@ namespace DorreVia.Tests.Parameters
                         if (metaData.TryGetValue(full.Name, out ParameterMetaDataSource.Item item)) full.Intro = item;
                         list.Add(full);
                     });
-                    Assert.Equal(11, list.Count);
+                    Assert.Equal(15, list.Count);
                     var rtlAlt = list.Single(p => p.Name == "RTL_ALT");
                     Assert.Equal(1500f, rtlAlt.Value);
                     Assert.Equal("RTL Altitude", rtlAlt.Intro.DisplayName);

@@ -113,6 +113,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     SelectedFSParams = model.FSParamsCache;
                 }
+                if (model.CopterMapContext.CopterMarker == null)
+                {
+                    AddMarkersForCopterModel(model);
+                }
                 CollectionViewModel.Collecttion_Sort();
                 HandleMarkersVisibilityIfConnectedChanged();
             }

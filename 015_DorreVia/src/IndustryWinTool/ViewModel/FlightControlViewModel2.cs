@@ -411,9 +411,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             Markers.Add(_lineTargetMarker);
 
             var goMarkerShape = new MarkOfGo();
-            goMarkerShape.PreviewMouseLeftButtonDown += MarkerGo_MouseDownOrTouchUp;
+            goMarkerShape.PreviewMouseLeftButtonDown += OnGoMarkerConfirmClicked;
             goMarkerShape.PreviewMouseLeftButtonUp += MarkerGo_PreviewMouseLeftButtonUp;
-            goMarkerShape.PreviewTouchUp += MarkerGo_MouseDownOrTouchUp;
+            goMarkerShape.PreviewTouchUp += OnGoMarkerConfirmClicked;
             goMarkerShape.PreviewTouchDown += MarkerGo_PreviewTouchDown;
             goMarkerShape.SliderOfAltStartedChanged += MarkerGo_SliderOfAltStartedChanged;
             goMarkerShape.SliderOfAltEndedChanged += MarkerGo_SliderOfAltEndedChanged;
@@ -456,8 +456,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     if (goMarker.Shape is MarkOfGo goMarkerShape)
                     {
-                        goMarkerShape.PreviewMouseLeftButtonDown -= MarkerGo_MouseDownOrTouchUp;
-                        goMarkerShape.PreviewTouchUp -= MarkerGo_MouseDownOrTouchUp;
+                        goMarkerShape.PreviewMouseLeftButtonDown -= OnGoMarkerConfirmClicked;
+                        goMarkerShape.PreviewTouchUp -= OnGoMarkerConfirmClicked;
                         goMarkerShape.PreviewTouchDown -= MarkerGo_PreviewTouchDown;
                         goMarkerShape.PreviewMouseLeftButtonUp -= MarkerGo_PreviewMouseLeftButtonUp;
                         goMarkerShape.SliderOfAltStartedChanged -= MarkerGo_SliderOfAltStartedChanged;
@@ -481,7 +481,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         protected override void MapViewLoaded()
         {
             //瞬间定位人
-            if (ReadDefaultMapPositionFromConfig("DefaultLocation") == false)
+            if (ReadDefaultMapPositionFromConfig("NoConnected") == false)
             {
                 LocatePeopleCommand.Execute(null);
             }

@@ -26,7 +26,9 @@ namespace PrireRa.Copters
         Industrial,
         Tree,
         VTOL,
-        MultiRotor,
-        Rtk2, APV410, // ApTypeAndCopterTypeToParamSettingViewConverter (015): multirotor and fixed-wing/VTOL autopilots
+        // the multirotor and fixed-wing/VTOL autopilots, as the heartbeat reports them, under the names the desktop
+        // (015: FlightTimerViewModel, ApTypeAndCopterTypeToParamSettingViewConverter) reads
+        MultiRotor = QuadRotor,
+        Rtk2 = QuadRotor, APV410 = FixedWing,
     }
 }

@@ -137,6 +137,8 @@ namespace PrireRa.Copters
                     InternalCopter.TargetComponent = packet.ComponentId;
                     _lastHeartbeat = DateTime.Now;
                     ApType = type == 1 ? ApType.FixedWing : type == 4 ? ApType.Helicopter : ApType.QuadRotor;
+                    // 机型: 同一 MAV_TYPE, 不明厂家的多旋翼为 X8_UNKNOWN
+                    CopterType = type == 1 ? PrireRaCopterType.FixedWing : type == 4 ? PrireRaCopterType.Helicopter : PrireRaCopterType.X8_UNKNOWN;
                     Mode = (FlightMode)(customMode + (ApType == ApType.FixedWing ? 500 : ApType == ApType.Helicopter ? 600 : 0));
                     IsUnlocked = (baseMode & MAV_MODE_FLAG.SAFETY_ARMED) != 0;
                     ArmState = IsUnlocked ? ArmStateType.ARM_NORMAL : ArmStateType.DISARMED;
@@ -146,6 +148,18 @@ namespace PrireRa.Copters
                     IsAbsolutelyConnected = true;
                     OnHeartbeatReceived();
                     _ = EnsureChannelsSetAsync();
+                    if (FirmwareVersion == null)
+                    {
+                        // 固件版本: 飞控的 AUTOPILOT_VERSION, 每个心跳请求一次直到收到
+                        _ = InternalCopter.DoCommandAsync(MAV_CMD.REQUEST_MESSAGE, MSG.AUTOPILOT_VERSION);
+                    }
+                    break;
+                case MSG.AUTOPILOT_VERSION:
+                    if (packet.ComponentId == InternalCopter.TargetComponent)
+                    {
+                        r.ReadBytes(16);
+                        FirmwareVersion = r.ReadUInt32();
+                    }
                     break;
                 case MSG.SYS_STATUS:
                     uint present = r.ReadUInt32(), enabled = r.ReadUInt32(), health = r.ReadUInt32();
