@@ -465,8 +465,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                     string cmd = null;
                     string assemble = missionCollectionAction.GetType().Namespace;
-                    assemble= assemble.Replace("Actions", "MissionExs");
-                    cmd = $"{assemble}.{missionEx.ActionType}MissionEx";
+                    assemble= assemble.Replace("Actions", "Models");
+                    cmd = $"{assemble}.{missionEx.ActionType}MissionExCollection";
 
                     object[] lap = new object[] { MapView.Position.Lat, MapView.Position.Lng, missionEx.Altitude };
                     var mem = Assembly.GetExecutingAssembly()?.CreateInstance(cmd, false, BindingFlags.Default, null, lap, null, null) as MissionExCollectionBase;
