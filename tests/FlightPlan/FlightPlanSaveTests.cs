@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
@@ -7,8 +9,11 @@ using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using PrireRa.IndustryToolDesktop.Views;
 using DorreVia.Tests.Database;
 using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
 
 namespace DorreVia.Tests.FlightPlanTab
 {
@@ -50,6 +55,23 @@ namespace DorreVia.Tests.FlightPlanTab
             await SystemEnvir.DataProvider.DeleteWayLine(null, new WayLine(plan) { Name = plan.Name, EFEntity = plan });
             SystemEnvir.DataProvider.Rebuild();
             Assert.Empty(await SystemEnvir.DataProvider.GetWayLineList(null, 0, 10));
+        }
+
+        [Fact]
+        public async Task Way_line_renamed_in_the_list_is_stored_under_its_new_name()
+        {
+            var wayLine = new WayLine { Name = "way-line 1" };
+            Assert.True(await SystemEnvir.DataProvider.AddWayLine(null, wayLine));
+
+            // the tab's view model (made without its map base's constructor: WPF's map control) with the way-line selected in
+            // its list, whose item's RenameTextBlock submits the new name
+            var vm = (FlightPlanViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightPlanViewModel2));
+            typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, wayLine);
+            vm.RenameWayLineCommand.Execute(new NewNameChangedEventArgs("way-line 1", "river bank"));
+            WaitFor(() => !wayLine.IsModified, "way-line saved");
+
+            var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
+            Assert.Equal("river bank", Assert.Single(await client.GetFlightPlansAsync(1, 10)).Name);
         }
     }
 }
