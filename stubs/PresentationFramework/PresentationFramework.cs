@@ -1,8 +1,9 @@
 // Stand-in for WPF's PresentationFramework (Mono runs no WPF): collection synchronisation for the bindings,
 // which only a WPF binding would read, is kept as a lock per collection; the element classes a way-line collection's
-// map marker is built from (sizes only: nothing is drawn); a collection's default view keeps its sort descriptions;
-// a window is shown modally until it is closed, with no visual tree, and is among the application's windows while
-// open; the program's message box is built from plain element classes (properties only: no layout, nothing drawn).
+// map marker is built from (sizes only: nothing is drawn); a collection's default view keeps its sort descriptions
+// and filter; a window is shown modally until it is closed, with no visual tree, and is among the application's
+// windows while open; the program's message box is built from plain element classes (properties only: no layout,
+// nothing drawn).
 using System.Collections;
 using System.Linq;
 using System.Xml.Linq;
@@ -53,7 +54,7 @@ namespace System.Windows.Data
         public CultureInfo Culture { get; set; }
         public object CurrentItem => null;
         public int CurrentPosition => -1;
-        public Predicate<object> Filter { get => null; set => throw new NotSupportedException(); }
+        public Predicate<object> Filter { get; set; }
         public ObservableCollection<GroupDescription> GroupDescriptions => null;
         public ReadOnlyObservableCollection<object> Groups => null;
         public bool IsCurrentAfterLast => false;

@@ -1,10 +1,12 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using GalaSoft.MvvmLight.Ioc;
 using MavlinkDrone;
-using PrireRa.Communication;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
@@ -13,45 +15,65 @@ using static DorreVia.Tests.FlightControl.ConnectionTests;
 namespace DorreVia.Tests.Parameters
 {
     /// <summary>
-    /// The full parameter list (FullParamsViewModel is WPF: a CollectionView, compare/save through file dialogs) runs the
-    /// classes under it as the view model joins them; the PID settings run through CopterPIDSettingViewModel.
+    /// The all-parameters tab (FullParamsViewModel: read, compare with an .ini through its file dialog, edit a value) on
+    /// the stand-in drone; the PID settings run through CopterPIDSettingViewModel.
     /// </summary>
     public class ParameterTests
     {
-        [Fact]
-        public async Task Full_parameter_list_is_read_from_the_drone_and_described_by_the_shipped_metadata()
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        // the view's "Compare with .ini" on the window's thread, which its file dialog (Mono's own, on an X display) holds
+        // until it is answered with the file's path
+        private static void CompareWith(FullParamsViewModel vm, string ini)
         {
-            var metaData = new ParameterMetaDataSource();
-            metaData.InitData();
+            Players.PlayerRun.EnsureDisplay();
+            var ui = new Thread(() => vm.ParamCompareCommand.Execute(null)) { IsBackground = true };
+            ui.Start();
+            var form = Players.PlayerRun.WaitFor(() => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible));
+            var dialog = form.GetType().GetField("owner", Private).GetValue(form);
+            form.Invoke(new Action(() =>
+            {
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(dialog)).Text = ini;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(dialog)).PerformClick();
+            }));
+            Assert.True(ui.Join(30000), "compare");
+        }
+
+        [Fact]
+        public async Task All_parameters_are_read_with_their_metadata_a_compare_writes_nothing_and_an_edited_value_is_written()
+        {
+            if (!SimpleIoc.Default.IsRegistered<ParameterMetaDataSource>()) SimpleIoc.Default.Register<ParameterMetaDataSource>();
+            SimpleIoc.Default.GetInstance<ParameterMetaDataSource>().InitData();   // as StartViewModel
+            var ini = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ini");
+            File.WriteAllText(ini, "RTL_ALT,3000\n");
             using (var drone = new Drone(0))
             {
-                var copter = await ConnectToDrone(new UdpConnection("127.0.0.1", drone.Port));
+                var model = await ConnectModel(drone, new FlightControl.FlightControlViewModelTests.UiContext());
+                var vm = new FullParamsViewModel { SelectedCopterEty = model };
                 try
                 {
-                    var list = new List<FullParamModel>();
-                    await copter.GetParamListAsync((id, value) =>
-                    {
-                        var full = new FullParamModel { Name = id, Value = value.GetValueOrDefault(0), OldValue = value.GetValueOrDefault(0) };
-                        if (metaData.TryGetValue(full.Name, out ParameterMetaDataSource.Item item)) full.Intro = item;
-                        list.Add(full);
-                    });
-                    Assert.Equal(11, list.Count);
-                    var rtlAlt = list.Single(p => p.Name == "RTL_ALT");
-                    Assert.Equal(1500f, rtlAlt.Value);
-                    Assert.Equal("RTL Altitude", rtlAlt.Intro.DisplayName);
-                    Assert.Equal("0 8000", rtlAlt.Intro.Range);
-                    Assert.Null(list.Single(p => p.Name == "SYSID_MYGCS").Intro);
-                    Assert.Null(metaData["FS_GCS_ENABLE"].Range);
-                    Assert.StartsWith("0:Disabled", metaData["FS_GCS_ENABLE"].Values);
+                    vm.ReadParamsCommand.Execute(null);
+                    WaitFor(() => !vm.IsGettingOrSavingParams, "parameters read");
+                    Assert.Equal(11, vm.ParamList.Count);
+                    var rtlAlt = vm.ParamList.Single(p => p.Name == "RTL_ALT");
+                    Assert.Equal((1500f, "RTL Altitude", "0 8000"), (rtlAlt.Value, rtlAlt.Intro.DisplayName, rtlAlt.Intro.Range));
+                    Assert.Null(vm.ParamList.Single(p => p.Name == "SYSID_MYGCS").Intro);
 
-                    // one parameter written and read back by name; a name the drone lacks times out
-                    await copter.SetParamAsync("RTL_ALT", 2000);
-                    Assert.Equal(2000f, await copter.GetParamAsync("RTL_ALT"));
-                    await Assert.ThrowsAsync<TimeoutException>(() => copter.GetParamAsync("NO_SUCH_PARAM", 200));
+                    // the drone's value changed since the list was read: the compare shows the .ini's and writes nothing
+                    await model.Copter.SetParamAsync("RTL_ALT", 1800);
+                    CompareWith(vm, ini);
+                    Assert.Equal(3000f, rtlAlt.ComparedValue);
+                    Assert.Equal(1800f, await model.Copter.GetParamAsync("RTL_ALT"));
+
+                    rtlAlt.Value = 2000;
+                    WaitFor(() => !vm.IsGettingOrSavingParams, "edited value written");
+                    Assert.Equal(2000f, await model.Copter.GetParamAsync("RTL_ALT"));
                 }
                 finally
                 {
-                    await copter.DisconnectAsync();
+                    vm.Dispose();
+                    File.Delete(ini);
+                    await model.Copter.DisconnectAsync();
                 }
             }
         }

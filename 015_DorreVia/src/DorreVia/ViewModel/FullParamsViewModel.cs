@@ -254,7 +254,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(FullParamModel.Value) || !IsGettingOrSavingParams)
+            if (e.PropertyName == nameof(FullParamModel.Value) && !IsGettingOrSavingParams)
             {
                 var item = sender as FullParamModel;
                 WriteOneParam(SelectedCopterEty.Copter as EHCopter, item, item.Value);

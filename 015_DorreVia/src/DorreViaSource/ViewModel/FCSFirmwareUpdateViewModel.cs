@@ -591,7 +591,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         var heartbeatBeginning = ehCopter.HeartbeatCount;
 
-                        while (ehCopter.HeartbeatCount - heartbeatBeginning > 5)
+                        while (ehCopter.HeartbeatCount - heartbeatBeginning < 5)
                         {
                             await Task.Delay(200);
                         }
