@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using CloudServer;
 using PrireRa.Copter.ClientSdk;
 using PrireRa.Copter.ClientSdk.Model;
-using PrireRa.VersionControl.Client;
 using Xunit;
 
 namespace DorreVia.Tests.Libs
@@ -42,14 +41,6 @@ namespace DorreVia.Tests.Libs
             Assert.Equal("copter-001", copter.CopterUuid);
             Assert.Equal(39.9042, copter.Position.Latitude);
             Assert.Equal(OperationLevel.Idle, copter.ControlInformation.OperationLevel);
-        }
-
-        [Fact]
-        public async Task VersionCheckSeesNewerVersionOnServer()
-        {
-            var (needUpdate, latest) = await VersionCheckerHelper.NeedUpdateAsync(_server.Root + "/version/latest", "DorreVia", "1.1.9.0", 30000);
-            Assert.True(needUpdate);
-            Assert.Equal("1.2.0.0", latest.Version);
         }
     }
 }

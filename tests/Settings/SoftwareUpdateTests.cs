@@ -10,8 +10,8 @@ using Xunit;
 namespace DorreVia.Tests.Settings
 {
     /// <summary>
-    /// UpgradeManager (as AboutSoftwareViewModel drives it): ask the version service, then download the
-    /// installer, cut and resumed, from the cloud stand-in.
+    /// UpgradeManager (as AboutSoftwareViewModel drives it): ask the version service (VersionCheckerHelper,
+    /// VersionInfo.NeedUpdate), then download the installer, cut and resumed, from the cloud stand-in.
     /// </summary>
     public class SoftwareUpdateTests : IDisposable
     {
@@ -27,15 +27,18 @@ namespace DorreVia.Tests.Settings
         [Fact]
         public async Task NewerVersionIsFoundAndItsCutDownloadResumed()
         {
-            _server.Versions["DorreVia"] = "1.3.0.0";
+            _server.Versions["DorreVia"] = "1.2.10.0";
             var package = Enumerable.Range(0, 300000).Select(i => (byte) (i * 7)).ToArray();
             _server.Packages["DorreVia"] = package;
             File.Delete(_file);
             var manager = new UpgradeManager("DorreVia", _server.Root);
 
-            var (isNew, info) = await manager.CheckIfNewVersionExisted("1.2.10.0");
+            // versions compare part by part as numbers, not as text; the same or a later one is no update
+            Assert.False((await manager.CheckIfNewVersionExisted("1.2.10.0")).Item1);
+            Assert.False((await manager.CheckIfNewVersionExisted("1.10.0.0")).Item1);
+            var (isNew, info) = await manager.CheckIfNewVersionExisted("1.2.9.5");
             Assert.True(isNew);
-            Assert.Equal("1.3.0.0", info.Version);
+            Assert.Equal("1.2.10.0", info.Version);
 
             var cts = new CancellationTokenSource();
             Assert.False(await manager.Download(info.Url, _file, p => { if (p >= 30) cts.Cancel(); }, cts));
@@ -46,14 +49,6 @@ namespace DorreVia.Tests.Settings
             Assert.True(await manager.Download(info.Url, _file, p => { if (first < 0) first = p; }, new CancellationTokenSource()));
             Assert.True(first >= 30, "resumed from the cut");
             Assert.Equal(package, File.ReadAllBytes(_file));
-        }
-
-        [Fact]
-        public async Task SameOrOlderVersionIsNoUpdate()
-        {
-            var manager = new UpgradeManager("DorreVia", _server.Root);
-            Assert.False((await manager.CheckIfNewVersionExisted("1.2.0.0")).Item1);
-            Assert.False((await manager.CheckIfNewVersionExisted("1.10.0.0")).Item1);
         }
     }
 }
