@@ -36,20 +36,19 @@ namespace DorreVia.Tests.WayLines
             Assert.Equal(114.001, list[4].Longitude);
 
             wayLine.RefreshInnerFlightPlan();
-            // back, as RefreshMissionsByEfEty does per stored action (it also names each item through the WPF App's
-            // language manager, which can't load here): MissionEx by action type, then the action reads its values
+            // back, as the database's way-line list loads a stored plan (the language manager names its items)
+            Desktop.StartChainTests.StartLanguageManager();
             var stored = new FlightPlan { FlightActionsStorage = wayLine.EFEntity.FlightActionsStorage };
-            var back = stored.FlightActions.Select(a =>
-            {
-                var m = new MissionEx { ActionType = a.Type };
-                m.Action.SetValueByFlightAction(a, m);
-                return m;
-            }).ToList();
+            var loaded = new WayLine(stored) { EFEntity = stored };
+            loaded.RefreshMissionsByEfEty();
+            var back = loaded.SubItems.Cast<MissionEx>().ToList();
             Assert.Equal(new[] { FlightActionType.TakeOff, FlightActionType.GoTo, FlightActionType.TakePhoto, FlightActionType.GoTo, FlightActionType.Return }, back.Select(m => m.ActionType).ToArray());
             Assert.Equal(new[] { typeof(TakeOffAction), typeof(GoToAction), typeof(TakePhotoAction), typeof(GoToAction), typeof(ReturnAction) }, back.Select(m => m.Action.GetType()).ToArray());
             Assert.Equal(30.003, back[3].Latitude);
             Assert.Equal(50f, back[3].Altitude);
             Assert.Equal(FlightCommand.ReturnToLaunch, back[4].Command);
+            // take-off at the first point, return from the last
+            Assert.Equal((30.001, 30.003), (back[0].Latitude, back[4].Latitude));
         }
 
         [Fact]
