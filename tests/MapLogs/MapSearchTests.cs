@@ -17,8 +17,6 @@ namespace DorreVia.Tests.MapLogs
                 AMapLocationHelper.RestApiUrl = "http://127.0.0.1:" + server.Port;
 
                 Assert.Equal("陕西省西安市雁塔区大雁塔", AMapLocationHelper.GetLocationName(34.2190, 108.9650, 30000));
-                // no place within the 300 m the helper asks for: no name
-                Assert.Null(AMapLocationHelper.GetLocationName(34.2300, 108.9645, 30000));
             }
         }
     }

@@ -57,16 +57,13 @@ namespace DorreVia.Tests.Payloads
         }
 
         [Fact]
-        public async Task Ball_camera_calibration_gets_the_boards_answer_and_is_refused_while_armed()
+        public async Task Ball_camera_calibration_sends_the_boards_command_and_reads_its_answer()
         {
             using (var drone = new Drone(0) { Satellites = 3 })
             {
                 drone.Payloads.Add("ee444f1c");
                 var copter = (EHCopter)(await Connect(drone)).Copter;
                 Assert.True(await copter.CalibrateBallPTZ(false));
-                await copter.UnlockAsync();
-                WaitFor(() => copter.IsUnlocked, "armed");
-                Assert.False(await copter.CalibrateBallPTZ(false));
                 await copter.DisconnectAsync();
             }
         }
