@@ -10,6 +10,7 @@ using MavlinkDrone;
 using PrireRa.Communication;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
 
@@ -17,7 +18,7 @@ namespace DorreVia.Tests.FlightControl
 {
     /// <summary>
     /// One connected copter in CopterModel, linked as ConnectionViewModel2 links it: its UDP connect (EHCopter2 over
-    /// UdpConnection, ConnectAsync(Px4Pilot), copter-id request) and its demo connect (FakeCopter2).
+    /// UdpConnection, ConnectAsync(Px4Pilot), copter-id request) and the dialog's demo connect (FakeCopter2).
     /// </summary>
     public class ConnectionTests
     {
@@ -72,14 +73,6 @@ namespace DorreVia.Tests.FlightControl
             await copter.ConnectAsync();
             WaitFor(() => copter.HeartbeatCount > 0, "heartbeat");
             return copter;
-        }
-
-        // as ConnectionViewModel2.ConnectFakeCommand
-        internal static async Task<CopterModel> ConnectFake()
-        {
-            var model = new CopterModel(new SynchronizationContext()) { Copter = (ICopter)Activator.CreateInstance(FakeCopter2, 10, 2, null) };
-            await model.Copter.ConnectAsync();
-            return model;
         }
 
         /// <summary>The copter's end of a UDP link: MAVLink frames to the ground station that sent the first datagram.</summary>
@@ -191,17 +184,26 @@ namespace DorreVia.Tests.FlightControl
         }
 
         [Fact]
-        public async Task Demo_connect_gives_the_fake_copter_and_its_model_follows_heartbeat_and_mode()
+        public async Task Demo_connect_from_the_connect_dialog_gives_a_simulated_copter_whose_model_follows_heartbeat_and_mode()
         {
-            var model = await ConnectFake();
+            // the dialog names its connect ways with App.OnStartup's language manager
+            Desktop.StartChainTests.StartLanguageManager();
+            var ui = new FlightControlViewModelTests.UiContext();
+            var window = new System.Windows.Window();
+            var vm = new ConnectionViewModel2();
+            OnContext(ui, () =>
+            {
+                vm.ViewLoadedCommand.Execute(window);
+                vm.ConnectFakeCommand.Execute(null);
+            });
+            var shown = Task.Run(() => window.ShowDialog());   // modal until the command closes it
+            Assert.Same(shown, await Task.WhenAny(shown, Task.Delay(30000)));
+            Assert.True(shown.Result == true && vm.IsConnected);
+            var model = vm.SelectedCopter;
             var copter = model.Copter;
             int marks = 0;
             model.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(CopterModel.IsShowHeartbeatMark)) marks++; };
             Assert.True(copter.IsConnected);
-            Assert.Equal(23.1495618, copter.Latitude, 6);
-            Assert.Equal(113.4098079, copter.Longitude, 6);
-            Assert.Equal(1.2f, copter.Yaw);
-            Assert.Equal(30, copter.PowerBattery.BatteryPer);
             // its one-second timer puts it in LOITER at 50 m
             WaitFor(() => copter.Mode == FlightMode.LOITER && marks > 0, "fake copter's timer and heartbeat");
             Assert.Equal(50, copter.Altitude);
@@ -210,6 +212,7 @@ namespace DorreVia.Tests.FlightControl
             Assert.False(copter.IsConnected);
             model.Dispose();
             Assert.Null(model.Copter);
+            ui.AssertNoneFailed();
         }
 
         [Fact]

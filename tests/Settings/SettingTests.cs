@@ -14,10 +14,12 @@ namespace DorreVia.Tests.Settings
         [Fact]
         public void SpeedUnitIsSavedIntoTheConfigFile()
         {
-            // as SoftwareSettingViewModel saves a chosen speed unit, then a changed one (its constructor reads the file at the next start)
-            ConfigHelper.SaveKeyValue("SpeedUnitStr", "m/s");
+            // the settings tab's speed unit, chosen then changed (its constructor reads the file at the next start; made
+            // without it here, as it sends every stored setting to the camera panels that other tests' drones leave open)
+            var vm = (SoftwareSettingViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SoftwareSettingViewModel));
+            vm.SpeedUnitStr = "m/s";
             Assert.Equal("m/s", Stored("SpeedUnitStr"));
-            ConfigHelper.SaveKeyValue("SpeedUnitStr", "Mph");
+            vm.SpeedUnitStr = "Mph";
             Assert.Equal("Mph", Stored("SpeedUnitStr"));
             ConfigHelper.SaveKeyValue("SpeedUnitStr", "");
         }

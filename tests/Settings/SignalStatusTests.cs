@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Microsoft.WindowsAPICodePack.ApplicationServices;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
 
@@ -20,7 +21,10 @@ namespace DorreVia.Tests.Settings
             var first = vm.CurrentTime;
             Assert.True(await CloudLoginTests.WaitAsync(() => vm.CurrentTime > first));
             vm.Dispose();
-            Assert.InRange(vm.BatteryRemainPercent, 1, 100);
+            // the level the Code Pack reads from this machine's battery; it throws where there is none
+            int level = 100;
+            try { level = PowerManager.BatteryLifePercent; } catch (InvalidOperationException) { }
+            Assert.Equal(level, vm.BatteryRemainPercent);
         }
     }
 }
