@@ -67,6 +67,8 @@ namespace DorreVia.Tests.FlightPlanTab
 
             item.ActionType = FlightActionType.SurveyGrid;   // the action chosen in the item's combo box
 
+            // the item's change reaches the handler through the UI context the copter layer first met (posted, in a full run)
+            FlightControl.ConnectionTests.WaitFor(() => !(wayLine.SubItems[1] is MissionEx), "the item replaced");
             var survey = Assert.IsType<SurveyGridMissionExCollection>(wayLine.SubItems[1]);
             Assert.Same(survey, vm.SelectedMissionEx);
             ui.AssertNoneFailed();
