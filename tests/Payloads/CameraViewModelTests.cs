@@ -42,6 +42,9 @@ namespace DorreVia.Tests.Payloads
                 }
                 finally
                 {
+                    // its requests answered (their sends ended) before the sender closes
+                    var pending = (System.Collections.ICollection)typeof(UdpSenderBase).GetField("_mapContext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(vm.UdpSender);
+                    WaitFor(() => pending.Count == 0, "requests answered");
                     vm.UdpSender.Disconnect();
                     Directory.Delete(camera.SdFolder, true);
                 }
@@ -124,6 +127,9 @@ namespace DorreVia.Tests.Payloads
                 }
                 finally
                 {
+                    // its requests answered (their sends ended) before the sender closes
+                    var pending = (System.Collections.ICollection)typeof(UdpSenderBase).GetField("_mapContext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(vm.UdpSender);
+                    WaitFor(() => pending.Count == 0, "requests answered");
                     vm.UdpSender.Disconnect();
                     Directory.Delete(camera.SdFolder, true);
                     if (Directory.Exists(downloads)) Directory.Delete(downloads, true);
