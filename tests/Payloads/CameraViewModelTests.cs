@@ -27,6 +27,14 @@ namespace DorreVia.Tests.Payloads
             public LanZoomCamera(SynchronizationContext ui, EHCopter.LoadDevice device, int httpPort) : base(ui, device) { CameraHttpPort = httpPort; }
         }
 
+        // its requests answered (their sends ended) before the sender closes
+        private static void CloseSender(LoadControlViewModelBase vm)
+        {
+            var pending = (System.Collections.ICollection)typeof(UdpSenderBase).GetField("_mapContext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(vm.UdpSender);
+            WaitFor(() => pending.Count == 0, "requests answered");
+            vm.UdpSender.Disconnect();
+        }
+
         // a camera view model linked to one of the stand-in camera's UDP ports
         private static void OnCamera<T>(Func<UiContext, T> create, Func<StandInCamera, int> port, Action<T, StandInCamera> use) where T : LoadControlViewModelBase
         {
@@ -42,10 +50,7 @@ namespace DorreVia.Tests.Payloads
                 }
                 finally
                 {
-                    // its requests answered (their sends ended) before the sender closes
-                    var pending = (System.Collections.ICollection)typeof(UdpSenderBase).GetField("_mapContext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(vm.UdpSender);
-                    WaitFor(() => pending.Count == 0, "requests answered");
-                    vm.UdpSender.Disconnect();
+                    CloseSender(vm);
                     Directory.Delete(camera.SdFolder, true);
                 }
             }
@@ -127,10 +132,7 @@ namespace DorreVia.Tests.Payloads
                 }
                 finally
                 {
-                    // its requests answered (their sends ended) before the sender closes
-                    var pending = (System.Collections.ICollection)typeof(UdpSenderBase).GetField("_mapContext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(vm.UdpSender);
-                    WaitFor(() => pending.Count == 0, "requests answered");
-                    vm.UdpSender.Disconnect();
+                    CloseSender(vm);
                     Directory.Delete(camera.SdFolder, true);
                     if (Directory.Exists(downloads)) Directory.Delete(downloads, true);
                 }
