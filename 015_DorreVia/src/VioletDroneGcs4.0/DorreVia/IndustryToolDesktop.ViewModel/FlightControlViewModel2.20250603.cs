@@ -35,6 +35,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private async void ExecuteActionCommand()
         {
             _cts?.Cancel();
+            _cts = new System.Threading.CancellationTokenSource();
             await _action.DoWork(SelectedCopter, null, _cts);
         }
 
