@@ -36,6 +36,7 @@ namespace MavlinkDrone
         private readonly double _homeLat, _homeLon;
         private float _alt, _targetAlt, _climb, _groundSpeed, _heading;
         private double? _goLat, _goLon;
+        private bool _paused;
         private float _battery = 100;
         private int _streamRate, _photos;
         private bool _recording;
@@ -66,6 +67,13 @@ namespace MavlinkDrone
         /// <summary>Copter id the forwarding server in front of it knows it by; set, it asks the ground station for the id
         /// ("CopterID?") and passes none of the drone's messages on until it hears "CopterID=" that id. Null: a direct link.</summary>
         public string CopterId { get; set; }
+
+        /// <summary>Landing gear position last commanded by AIRFRAME_CONFIGURATION (0 down, 1 up); null before any.</summary>
+        public float? LandingGear { get; private set; }
+
+        /// <summary>Last PWM output command (DO_LAND_START, as this firmware takes it): channel, enabled, pulse width and
+        /// seconds, second pulse width and seconds.</summary>
+        public float[] PwmOutput { get; private set; }
 
         public Drone(int port, double lat = 22.5431, double lon = 114.0579)
         {
@@ -311,6 +319,16 @@ namespace MavlinkDrone
                     if ((int)p[0] != MSG.AUTOPILOT_VERSION) return MAV_RESULT.UNSUPPORTED;
                     SendVersion(CompId, 0, BootloaderVersion);
                     return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.DO_PAUSE_CONTINUE:
+                    if (_mode != GUIDED) return MAV_RESULT.FAILED;
+                    _paused = p[0] == 0;
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.AIRFRAME_CONFIGURATION:
+                    LandingGear = p[1];
+                    return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.DO_LAND_START:
+                    PwmOutput = p.Take(6).ToArray();
+                    return MAV_RESULT.ACCEPTED;
                 default:
                     return MAV_RESULT.UNSUPPORTED;
             }
@@ -321,6 +339,7 @@ namespace MavlinkDrone
             if (!KnownModes.Contains(mode)) return MAV_RESULT.DENIED;
             if (_mode != mode) Text("Mode " + mode);
             _mode = mode;
+            _paused = false;
             if (mode == GUIDED) _targetAlt = _alt;
             // as ArduCopter: item 0 is home and never flown, AUTO starts at item 1
             if (mode == AUTO && _missionCurrent == 0 && _mission.Count > 1) _missionCurrent = 1;
@@ -654,6 +673,7 @@ namespace MavlinkDrone
             switch (_mode)
             {
                 case GUIDED:
+                    if (_paused) break;
                     Climb(_targetAlt, up, dt);
                     if (_goLat.HasValue && _climb == 0) MoveTo(_goLat.Value, _goLon.Value, speed, dt);
                     break;

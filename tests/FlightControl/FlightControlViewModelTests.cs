@@ -83,7 +83,7 @@ namespace DorreVia.Tests.FlightControl
             return answering;
         }
 
-        private static FlightControlViewModel2 ViewModelSelecting(CopterModel copterModel, SynchronizationContext ui)
+        internal static FlightControlViewModel2 ViewModelSelecting(CopterModel copterModel, SynchronizationContext ui)
         {
             var vm = (FlightControlViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightControlViewModel2));
             typeof(FlightControlViewModel2).GetField("_SelectedCopterEty", Private).SetValue(vm, copterModel);
