@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using PrireRa.CommercialServices.Clients.Interfaces;
+using PrireRa.CommercialServices.Models;
+using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
+using PrireRa.IndustryToolDesktop.Helpers;
+using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
+using PrireRa.IndustryToolDesktop.Views;
+using DorreVia.Tests.Database;
+using Xunit;
+using static DorreVia.Tests.FlightControl.ConnectionTests;
+
+namespace DorreVia.Tests.FlightPlanTab
+{
+    /// <summary>
+    /// The flight-plan tab's favourite points panel (favourites into the way-line, a favourite's edit saved or cancelled)
+    /// and the way-line list's "Export as file" / "Import from file", through FlightPlanViewModel2's commands.
+    /// </summary>
+    public class FlightPlanCommandTests : TempDatabase
+    {
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+        private const double Lat0 = 22.54, Lng0 = 114.05;   // outside the map's offset grids: map and copter coordinates agree
+
+        // the tab's view model without its map base's constructor (WPF's map control, not under Mono): its map, its
+        // item limit and the selected way-line as its constructor and list set them
+        private static FlightPlanViewModel2 ViewModel(WayLine selected)
+        {
+            var vm = (FlightPlanViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightPlanViewModel2));
+            typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, new MyGMapControl());
+            typeof(FlightPlanViewModel2).GetField("countForLoadWayLineListView", Private).SetValue(vm, (int)ushort.MaxValue);
+            typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", Private).SetValue(vm, selected);
+            return vm;
+        }
+
+        private static IClient Client() =>
+            (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
+
+        [Fact]
+        public async Task Favourite_points_put_into_the_way_line_are_saved_with_it_when_the_item_panel_is_left()
+        {
+            var wayLine = new WayLine { Name = "patrol" };
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 30 });
+            var item = new MissionEx { ActionType = FlightActionType.GoTo, Latitude = 22.5, Longitude = 114, Altitude = 20 };
+            wayLine.SubItems.Add(item);
+            Assert.True(await SystemEnvir.DataProvider.AddWayLine(null, wayLine));
+            var vm = ViewModel(wayLine);
+            vm.SelectedMissionEx = item;
+
+            // "Selected item to this point" moves the selected item, "Add to the way-line" adds one after it
+            vm.FavoriteCollectionSelectedChangedCommand.Execute(new FavoritePoint { Name = "gate", Latitude = Lat0, Longitude = Lng0, Altitude = 35 });
+            typeof(FlightPlanViewModel2).GetField("_SelectedFavoritePoint", Private)
+                .SetValue(vm, new FavoritePoint { Name = "yard", Latitude = Lat0 + 0.001, Longitude = Lng0, Altitude = 45 });
+            vm.AddFavoritePointToMissionCommand.Execute(null);
+            vm.LostFocusCommand.Execute(null);
+            WaitFor(() => !wayLine.IsModified, "way-line saved");
+
+            var goTos = Assert.Single(await Client().GetFlightPlansAsync(1, 10)).FlightActions.Skip(1).Cast<GoToFlightAction>();
+            Assert.Equal(new[] { (Lat0, Lng0, 35f), (Lat0 + 0.001, Lng0, 45f) }, goTos.Select(g => (Math.Round(g.Latitude, 6), Math.Round(g.Longitude, 6), g.Altitude)));
+        }
+
+        [Fact]
+        public async Task Favourite_point_edit_is_undone_by_cancel_and_stored_by_save()
+        {
+            var point = new FavoritePoint { Name = "gate", Latitude = Lat0, Longitude = Lng0, Altitude = 35 };
+            Assert.True(await SystemEnvir.DataProvider.AddFavWayPoint(null, point));
+            var vm = ViewModel(null);
+            typeof(FlightPlanViewModel2).GetField("_SelectedFavoritePoint", Private).SetValue(vm, point);
+
+            point.Latitude = 22.6;
+            vm.CancelFavoritePointChangeCommand.Execute(null);
+            Assert.Equal(Lat0, point.Latitude);
+
+            point.Altitude = 60;
+            vm.SaveFavoritePointChangeCommand.Execute(null);
+            SystemEnvir.DataProvider.Rebuild();
+            var stored = Assert.Single(await SystemEnvir.DataProvider.GetFavWayPointList(null, 0, 10));
+            Assert.Equal((Lat0, 60f), (stored.Latitude, stored.Altitude));
+        }
+
+        // a command of the tab run on a window's thread, which its file dialog (Mono's own, on an X display) holds until it
+        // is answered with the file's path
+        private static void AnswerFileDialog(System.Windows.Input.ICommand command, string file)
+        {
+            Players.PlayerRun.EnsureDisplay();
+            var ui = new Thread(() => command.Execute(null)) { IsBackground = true };
+            ui.Start();
+            var form = Players.PlayerRun.WaitFor(() => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible));
+            var dialog = form.GetType().GetField("owner", Private).GetValue(form);
+            form.Invoke(new Action(() =>
+            {
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(dialog)).Text = file;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(dialog)).PerformClick();
+            }));
+            Assert.True(ui.Join(30000), "file dialog answered");
+        }
+
+        [Fact]
+        public async Task Way_line_exported_as_file_is_imported_back_as_a_stored_way_line()
+        {
+            Desktop.StartChainTests.StartLanguageManager();
+            var wayLine = new WayLine { Name = "river" };
+            wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.GoTo, Latitude = Lat0, Longitude = Lng0, Altitude = 40 });
+            Assert.True(await SystemEnvir.DataProvider.AddWayLine(null, wayLine));
+            var vm = ViewModel(wayLine);
+            vm.CollectionViewModel = new GetWayLinePagedListViewModel();
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + WayLineHelper.WAYLINE_FILE_EXT);
+            try
+            {
+                AnswerFileDialog(vm.ExportWaylineAsFileCommand, file);
+                Assert.True(File.Exists(file));
+
+                AnswerFileDialog(vm.ImportWaylineFromFileCommand, file);
+                WaitFor(() => vm.CollectionViewModel.Collection.Count == 1, "imported way-line listed");
+                var plans = await Client().GetFlightPlansAsync(1, 10);
+                Assert.Equal(new[] { "river", Path.GetFileNameWithoutExtension(file) }, plans.Select(p => p.Name).OrderBy(n => n != "river"));
+                Assert.Equal(plans[0].FlightActionsStorage, plans[1].FlightActionsStorage);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
