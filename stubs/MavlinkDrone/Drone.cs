@@ -305,6 +305,10 @@ namespace MavlinkDrone
                 case MAV_CMD.UAVCAN_GET_NODE_INFO:
                     SendPayloadBoards();
                     return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.AIRFRAME_CONFIGURATION:
+                    // as ArduCopter's landing gear: 0 deploys it, 1 retracts it
+                    Text(p[1] == 0 ? "LandingGear: DEPLOY" : "LandingGear: RETRACT");
+                    return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:
                     return _armed ? MAV_RESULT.DENIED : MAV_RESULT.ACCEPTED;
                 case MAV_CMD.REQUEST_MESSAGE:
