@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -24,6 +25,7 @@ using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.IndustryToolDesktop.Views;
 using DorreVia.Tests.Database;
+using MavlinkDrone;
 using Xunit;
 
 namespace DorreVia.Tests.FlightControl
@@ -331,6 +333,105 @@ namespace DorreVia.Tests.FlightControl
                 await copter.DisconnectAsync();
                 model.Dispose();
                 database.Dispose();
+                langMgr.SetValue(null, langMgrBefore);
+            }
+        }
+
+        // a copter model on a UI context, linked to a stand-in drone of its own; unlinked after the test, whose UI work must not fail
+        private static async Task OnDroneCopter(Func<CopterModel, UiContext, Task> test)
+        {
+            var ui = new UiContext();
+            using (var drone = new Drone(0))
+            {
+                var model = await ConnectionTests.ConnectModel(drone, ui);
+                await test(model, ui);
+                await model.Copter.DisconnectAsync();
+                model.Dispose();
+                ui.AssertNoneFailed();
+            }
+        }
+
+        [Fact]
+        public Task Stick_button_pushes_the_drones_rc_override_then_back_to_the_middle() => OnDroneCopter((model, ui) =>
+        {
+            var copter = model.Copter;
+            var vm = ViewModelSelecting(model, ui);
+            vm.SelectedCopter = copter;   // as the copter list's selection sets it
+            ConnectionTests.WaitFor(() => copter.Channel3 == 1000, "throttle at rest");
+
+            // Up: the throttle pushed (the drone's RC_CHANNELS report it), then the sticks back to the middle
+            vm.UpCmd.Execute(null);
+            ConnectionTests.WaitFor(() => copter.Channel3 == 1700, "throttle up", 30, () => copter.Channel3.ToString());
+            ConnectionTests.WaitFor(() => copter.Channel3 == 1500 && copter.Channel1 == 1500, "sticks back to the middle");
+            return Task.CompletedTask;
+        });
+
+        [Fact]
+        public Task Landing_gear_test_lowers_then_raises_the_drones_landing_gear() => OnDroneCopter((model, ui) =>
+        {
+            var copter = (EHCopter)model.Copter;
+            var texts = new ConcurrentQueue<string>();
+            copter.GotLogData += (s, e) => texts.Enqueue(copter.StatusText);
+            var vm = ViewModelSelecting(model, ui);
+
+            vm.LoopCountOfTestingLandGear = 1000;   // the last of its 1000 rounds: one round
+            vm.FrameTestCmd.Execute(null);
+            Assert.True(vm.IsTestingLandGear);
+            ConnectionTests.WaitFor(() => !vm.IsTestingLandGear, "landing-gear round done");
+            Assert.Equal(new[] { "LandingGear: DEPLOY", "LandingGear: RETRACT" }, texts.Where(t => t.StartsWith("LandingGear")));
+            return Task.CompletedTask;
+        });
+
+        [Fact]
+        public Task Stop_on_a_listed_copter_stops_its_way_line_and_hovers() => OnDroneCopter(async (model, ui) =>
+        {
+            var copter = model.Copter;
+            ConnectionTests.WaitFor(() => copter.Latitude != 0, "position");
+            Assert.Equal(MissionReadWriteResultType.Succeeded, (await copter.WriteMissionListAsync(new List<IMission> { Mission.CreateInitializeMission(),
+                new Mission { Command = FlightCommand.TakeOff, Altitude = 5 },
+                new Mission { Command = FlightCommand.Waypoint, Latitude = copter.Latitude + 0.01, Longitude = copter.Longitude, Altitude = 5 } }, 30000)).Type);
+            await copter.UnlockAsync();
+            ConnectionTests.WaitFor(() => copter.IsUnlocked, "unlocked");
+            await copter.AutoAsync();
+            ConnectionTests.WaitFor(() => copter.Mode == FlightMode.AUTO && copter.Altitude > 1, "on its way-line");
+
+            ViewModelSelecting(null, ui).StopCmd.Execute(new ListBoxItem { DataContext = model });
+            ConnectionTests.WaitFor(() => copter.Mode == FlightMode.LOITER, "hovering", 30, () => copter.Mode.ToString());
+        });
+
+        [Fact]
+        public async Task Locate_on_a_listed_copter_selects_it_and_centres_the_map_on_it()
+        {
+            // App.OnStartup's language manager, for the tip the program shows (with no resources: "")
+            var langMgr = typeof(App).GetProperty("LangMgr");
+            var langMgrBefore = langMgr.GetValue(null);
+            langMgr.SetValue(null, langMgrBefore ?? Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
+            try
+            {
+                await OnDroneCopter(async (model, ui) =>
+                {
+                    var copter = (CopterImplSharedPart)model.Copter;
+                    ConnectionTests.WaitFor(() => copter.IsPosValid, "GPS position");
+                    // its map mark at the copter, as AddMarkersForCopterModel puts it; the list that shows it, one selected
+                    var mark = new GMap.NET.PointLatLng(copter.Latitude, copter.Longitude);
+                    model.CopterMapContext.CopterMarker = new CpGMapMarker(mark);
+                    var vm = ViewModelSelecting(null, ui);
+                    var map = new MyGMapControl();
+                    typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, map);
+                    typeof(FlightControlViewModel2).GetProperty(nameof(FlightControlViewModel2.CollectionViewModel)).SetValue(vm, new GetCopterPagedListViewModel());
+                    model.CopterId = "L1";
+                    vm.CollectionViewModel.Collection.Add(model);
+                    vm.SelectedCopterEties = new List<CopterModel> { model };
+
+                    var answered = AnswerMessageBox("Close");
+                    vm.OpenComMapCmd.Execute(model);
+                    await answered;
+                    Assert.Same(model, vm.SelectedCopterEty);
+                    Assert.Equal(mark, map.Position);
+                });
+            }
+            finally
+            {
                 langMgr.SetValue(null, langMgrBefore);
             }
         }
