@@ -313,6 +313,11 @@ namespace MavlinkDrone
                 case MAV_CMD.UAVCAN_GET_NODE_INFO:
                     SendPayloadBoards();
                     return MAV_RESULT.ACCEPTED;
+                case MAV_CMD.AIRFRAME_CONFIGURATION:
+                    // as ArduCopter's landing gear: 0 deploys it, 1 retracts it
+                    LandingGear = p[1];
+                    Text(p[1] == 0 ? "LandingGear: DEPLOY" : "LandingGear: RETRACT");
+                    return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:
                     return _armed ? MAV_RESULT.DENIED : MAV_RESULT.ACCEPTED;
                 case MAV_CMD.REQUEST_MESSAGE:
@@ -322,9 +327,6 @@ namespace MavlinkDrone
                 case MAV_CMD.DO_PAUSE_CONTINUE:
                     if (_mode != GUIDED) return MAV_RESULT.FAILED;
                     _paused = p[0] == 0;
-                    return MAV_RESULT.ACCEPTED;
-                case MAV_CMD.AIRFRAME_CONFIGURATION:
-                    LandingGear = p[1];
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.DO_LAND_START:
                     PwmOutput = p.Take(6).ToArray();
