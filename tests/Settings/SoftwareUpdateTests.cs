@@ -5,13 +5,15 @@ using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
 using PrireRa.IndustryToolDesktop.Managers;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
 
 namespace DorreVia.Tests.Settings
 {
     /// <summary>
-    /// UpgradeManager (as AboutSoftwareViewModel drives it): ask the version service (VersionCheckerHelper,
-    /// VersionInfo.NeedUpdate), then download the installer, cut and resumed, from the cloud stand-in.
+    /// The settings page's software update: its check through AboutSoftwareViewModel, and UpgradeManager (as that view
+    /// model drives it) asking the version service (VersionCheckerHelper, VersionInfo.NeedUpdate), then downloading the
+    /// installer, cut and resumed, from the cloud stand-in.
     /// </summary>
     public class SoftwareUpdateTests : IDisposable
     {
@@ -49,6 +51,35 @@ namespace DorreVia.Tests.Settings
             Assert.True(await manager.Download(info.Url, _file, p => { if (first < 0) first = p; }, new CancellationTokenSource()));
             Assert.True(first >= 30, "resumed from the cut");
             Assert.Equal(package, File.ReadAllBytes(_file));
+        }
+
+        [Fact]
+        public void CheckButtonFindsTheNewerVersion()
+        {
+            // the program's version is its entry assembly's: the check runs in a domain whose entry assembly is the
+            // desktop's exe (handed to ExecuteAssembly; its Main stops before it starts, the WPF stand-ins having no
+            // Application.Run)
+            _server.Versions["DorreVia"] = "1.2.10.0";
+            ReportUploadTests.SetSetting("upgradeSoftwareName", "DorreVia");
+            ReportUploadTests.SetSetting("versionCheckingService", _server.Root);
+            try
+            {
+                var domain = AppDomain.CreateDomain(nameof(CheckButtonFindsTheNewerVersion), null, AppDomain.CurrentDomain.SetupInformation);
+                Assert.Throws<MissingMethodException>(() => domain.ExecuteAssembly(typeof(PrireRa.IndustryToolDesktop.App).Assembly.Location));
+                domain.DoCallBack(() =>
+                {
+                    var vm = new AboutSoftwareViewModel();
+                    vm.CheckIfNewVersionCommand.Execute(null);
+                    CloudLoginTests.WaitAsync(() => vm.IsNewVersion && !vm.IsChecking).Wait();
+                    AppDomain.CurrentDomain.SetData("result", $"{vm.CurrVersion} {vm.NewVersion}");
+                });
+                Assert.Equal("0.0.0.0 1.2.10.0", domain.GetData("result"));
+            }
+            finally
+            {
+                ReportUploadTests.SetSetting("upgradeSoftwareName", "");
+                ReportUploadTests.SetSetting("versionCheckingService", "");
+            }
         }
     }
 }
