@@ -6,17 +6,20 @@ using System.Threading.Tasks;
 using DorreVia.Tests.FlightControl;
 using PrireRa.Copters;
 using PrireRa.GPS;
+using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
+using PrireRa.IndustryToolDesktop.ViewModel;
 using PrireRa.Protocols.MAVLink;
 using Xunit;
 
 namespace DorreVia.Tests.Settings
 {
     /// <summary>
-    /// RTK corrections from the base station (UBloxM8P, fed without a serial port: no device here) go
-    /// over the Messenger to a copter model that takes them (IsEnabledReceivedDGPSData), and over its MAVLink link as
-    /// GPS_RTCM_DATA (SendDGPSDataAsync), to the copter's end of the UDP link that the test plays.
+    /// RTK corrections from the base station (UBloxM8P, fed without a serial port: no device here) go from the RTK
+    /// page's view model, while its box is checked (IsEnabledDPGS), over the Messenger to a copter model that takes them
+    /// (IsEnabledReceivedDGPSData), and over its MAVLink link as GPS_RTCM_DATA (SendDGPSDataAsync), to the copter's end
+    /// of the UDP link that the test plays.
     /// </summary>
     public class RtkForwardingTests
     {
@@ -70,9 +73,16 @@ namespace DorreVia.Tests.Settings
                 drone.Heartbeat();   // the link is up (IsAbsolutelyConnected)
                 ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "heartbeat taken");
 
-                // as RTKConfigViewModel hands on what its DGPS connector read (it can't be made under Mono: USBPluginMonitor
-                // holds a WPF HwndSource)
-                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(new DGPSDataEventArgs { Data = gps.GetRTCMMessages() });
+                // the RTK page's view model hands on what its DGPS connector read only while its box is checked: the
+                // first frame the copter gets is the one sent after checking it
+                if (!GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.IsRegistered<USBPluginMonitor>())
+                    GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.Register<USBPluginMonitor>(true);
+                var rtk = new RTKConfigViewModel();
+                var connector = typeof(RTKConfigViewModel).GetField("_dgpsConnector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rtk);
+                var read = (EventHandler<DGPSDataEventArgs>) connector.GetType().GetField("GotDGPSData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(connector);
+                read(connector, new DGPSDataEventArgs { Data = corrupt });
+                rtk.IsEnabledDPGS = true;
+                read(connector, new DGPSDataEventArgs { Data = gps.GetRTCMMessages() });
 
                 byte[] rtcm = null;
                 var end = DateTime.Now.AddSeconds(30);
@@ -88,6 +98,7 @@ namespace DorreVia.Tests.Settings
                 }
                 Assert.Equal(Rtcm1005, rtcm);
 
+                rtk.Dispose();
                 model.Dispose();
                 await copter.DisconnectAsync();
             }
