@@ -67,6 +67,13 @@ namespace DorreVia.Tests.MapLogs
                 vm.RefreshDroneListCommand.Execute(null);
                 WaitFor(() => !vm.IsLoadingDroneLogList, "drone's log list again");
                 Assert.Equal((false, true), (vm.DroneLogFileItems.Single().IsDownloaded, vm.DroneLogFileItems.Single().IsShowedCheckBox));
+
+                // the progress window's and the list's Cancel: the copter ends a cancelled download or list in the
+                // TaskCanceledException the view model catches to end its loading and restart the data streams
+                var cancelled = new CancellationTokenSource();
+                cancelled.Cancel();
+                await Assert.ThrowsAsync<TaskCanceledException>(() => copter.GetLogFile(item, _fslog, "cancelled", false, cancelled));
+                await Assert.ThrowsAsync<TaskCanceledException>(() => copter.GetLogFileInfoList(cancelled, r => Task.CompletedTask));
             }
             finally
             {

@@ -625,7 +625,7 @@ namespace PrireRa.Copters
             {
                 await InternalCopter.SendAsync(MSG.LOG_REQUEST_LIST, MavlinkCodec.Payload(w => { w.Write((ushort)0); w.Write(ushort.MaxValue); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); })).ConfigureAwait(false);
                 await Task.WhenAny(done.Task, Task.Delay(DefaultTimeout, cts.Token)).ConfigureAwait(false);
-                cts.Token.ThrowIfCancellationRequested();
+                ThrowIfCanceled(cts);
                 if (!done.Task.IsCompleted && total != 0)
                 {
                     throw new TimeoutException(nameof(GetLogFileInfoList));
@@ -638,6 +638,15 @@ namespace PrireRa.Copters
             foreach (var item in items.Values.OrderBy(i => i.Id))
             {
                 await callback(item).ConfigureAwait(false);
+            }
+        }
+
+        /// <summary>A cancelled log list or download ends in TaskCanceledException, which the log list's view model catches.</summary>
+        private static void ThrowIfCanceled(CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested)
+            {
+                throw new TaskCanceledException();
             }
         }
 
@@ -691,7 +700,7 @@ namespace PrireRa.Copters
                     int before = gotCount;
                     await InternalCopter.SendAsync(MSG.LOG_REQUEST_DATA, MavlinkCodec.Payload(w => { w.Write(ofsToAsk); w.Write(countToAsk); w.Write(item.Id); w.Write(InternalCopter.TargetSystem); w.Write(InternalCopter.TargetComponent); })).ConfigureAwait(false);
                     await Task.WhenAny(done.Task, Task.Delay(1000, cts.Token)).ConfigureAwait(false);
-                    cts.Token.ThrowIfCancellationRequested();
+                    ThrowIfCanceled(cts);
                     idle = gotCount == before ? idle + 1 : 0;
                     if (idle >= Retries)
                     {
