@@ -338,6 +338,12 @@ namespace PrireRa.IndustryToolDesktop.Views
             var scv = sender as ScrollViewer;
             if (scv != null)
             {
+                // marks rebuilt: the row goes back under the current value instead of setting it
+                if (e.ExtentWidthChange != 0)
+                {
+                    scv.ScrollToHorizontalOffset((Value - Minimum) * scv.ExtentWidth / (_endIndex - _startIndex));
+                    return;
+                }
                 _bSetValueByScroll = true;
                 try
                 {
