@@ -76,6 +76,23 @@ namespace DorreVia.Tests.Payloads
         }
 
         [Fact]
+        public void BallCameraSendsItsTransferredYawThenPitchWhilePressed()
+        {
+            var copter = new CanCopter();
+            BallCameraControlViewModel vm = null;
+            // made on the UI thread, whose dispatcher its timers tick on
+            PayloadPanelCommandTests.OnDispatcher(() => vm = Payload((c, d) => new BallCameraControlViewModel(c, d), copter, "ee444f1c"));
+            bool Sent(byte cmd, byte[] data) { lock (copter.Sent) return copter.Sent.Exists(f => f.Cmd == cmd && f.Data.SequenceEqual(data)); }
+
+            PayloadPanelCommandTests.OnDispatcher(() => { vm.YawChannelOnTransfered = 1600; vm.PreviewMouseDownOnTransferedYawCommand.Execute(null); });
+            WaitFor(() => Sent(37, new byte[] { 0x40, 0x06, 0, 0, 0, 0, 0, 0 }), "yaw 1600");
+            PayloadPanelCommandTests.OnDispatcher(() => vm.PreviewMouseUpOnTransferedYawCommand.Execute(null));
+            PayloadPanelCommandTests.OnDispatcher(() => { vm.PitchChannelOnTransfered = 1300; vm.PreviewMouseDownOnTransferedPitchCommand.Execute(null); });
+            WaitFor(() => Sent(36, new byte[] { 0x14, 0x05, 0, 0, 0, 0, 0, 0 }), "pitch 1300");
+            PayloadPanelCommandTests.OnDispatcher(() => vm.PreviewMouseUpOnTransferedPitchCommand.Execute(null));
+        }
+
+        [Fact]
         public async Task UnhookReadsItsStateAndLocksOn()
         {
             var copter = new CanCopter();
