@@ -2,8 +2,8 @@
    called by 015's LoudSpeakerControlViewModel through Managers/LCAudioThrDll.cs. It keeps a player per parameter
    block: the file (or memory buffer) given to lc_init is measured from its WAV header, lc_play runs a clock over that
    duration (pause, continue, seek, stop, wait, volume), sound-card/stream sources run until stopped, lc_addip/delip
-   keep the unicast receivers. No sound leaves the machine, and the end-of-play window message (WM_MSG_COMPLETED to
-   hWnd) is not posted: a library on Linux can't post to a WinForms window. */
+   keep the unicast receivers (lc_receivers lists them). No sound leaves the machine, and the end-of-play window
+   message (WM_MSG_COMPLETED to hWnd) is not posted: a library on Linux can't post to a WinForms window. */
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -121,6 +121,15 @@ int lc_rec_muxinfo(void *info, int *number) { *number = 0; return 0; }
 int lc_record_start(PlayParam *pp, const char *filename) { return -1; }  /* no sound card here */
 int lc_record_stop(PlayParam *pp) { return 0; }
 int lc_record_status(PlayParam *pp) { return 0; }
-int lc_addip(PlayParam *pp, uint32_t ip) { ((Player *)pp)->ips++; return 0; }
-int lc_delip(PlayParam *pp, uint32_t ip) { Player *p = (Player *)pp; if (p->ips) p->ips--; return 0; }
+/* the unicast receivers: what the speakers on the network would hear; lc_addip answers their number (> 0) */
+static uint32_t receivers[16]; static int nreceivers;
+int lc_addip(PlayParam *pp, uint32_t ip) { ((Player *)pp)->ips++; if (nreceivers < 16) receivers[nreceivers++] = ip; return nreceivers; }
+int lc_delip(PlayParam *pp, uint32_t ip)
+{
+    Player *p = (Player *)pp; if (p->ips) p->ips--;
+    for (int i = 0; i < nreceivers; i++) if (receivers[i] == ip) { receivers[i] = receivers[--nreceivers]; break; }
+    return 0;
+}
+/* not in the SDK: the receivers now, for the tests */
+int lc_receivers(uint32_t *ips, int max) { int n = nreceivers < max ? nreceivers : max; memcpy(ips, receivers, n * sizeof *ips); return n; }
 int lc_inputdata(PlayParam *pp, const uint8_t *buf, int len) { return len; }

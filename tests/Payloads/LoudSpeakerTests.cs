@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.Copters;
@@ -25,8 +27,8 @@ namespace DorreVia.Tests.Payloads
             return path;
         }
 
-        [Fact]
-        public void LoudspeakerPlaysAWavFileThroughTheAudioSdkAndPauses()
+        // the speaker's panel playing a 2.5 s WAV file
+        private static void Playing(Action<LoudSpeakerControlViewModel> use)
         {
             var wav = WriteWav();
             // CopterModel maps the speaker's serial code to this view model (as PrireRaSpeakerControlViewModel)
@@ -36,17 +38,44 @@ namespace DorreVia.Tests.Payloads
                 vm.SelectedPlayItem = new PlayItem { Name = "test", Filename = wav };
                 vm.PlayCommand.Execute(null);
                 FlightControl.ConnectionTests.WaitFor(() => vm.SelectedPlayItem.IsPlaying, "playing");
-                Assert.Equal(2, vm.Duration);
-                vm.PauseCommand.Execute(null);
-                Assert.True(vm.IsBtnContinueEnabled);
-                vm.StopCommand.Execute(null);
-                Assert.True(vm.IsStopping);
+                use(vm);
             }
             finally
             {
                 File.Delete(wav);
             }
         }
+
+        [Fact]
+        public void LoudspeakerPlaysAWavFileThroughTheAudioSdkAndPauses() => Playing(vm =>
+        {
+            Assert.Equal(2, vm.Duration);
+            vm.PauseCommand.Execute(null);
+            Assert.True(vm.IsBtnContinueEnabled);
+            vm.StopCommand.Execute(null);
+            Assert.True(vm.IsStopping);
+        });
+
+        // the stand-in SDK's unicast receivers (not an SDK call)
+        [DllImport("LCAudioThrDll", EntryPoint = "lc_receivers")]
+        private static extern int Receivers(uint[] ips, int max);
+
+        private static uint[] Receivers()
+        {
+            var ips = new uint[16];
+            return ips.Take(Receivers(ips, ips.Length)).ToArray();
+        }
+
+        [Fact]
+        public void LoudspeakerPlayingUnicastAddsThenDeletesAReceiver() => Playing(vm =>
+        {
+            vm.ExtendIP = "127.0.0.1";
+            vm.UnicastAddIPCommand.Execute(null);
+            Assert.Equal(new uint[] { 0x0100007F }, Receivers());
+            vm.UnicastDelIPCommand.Execute(null);
+            Assert.Empty(Receivers());
+            vm.StopCommand.Execute(null);
+        });
 
         [Fact]
         public async Task CopterModelGivesACopterWithoutLoadReportsItsLoudspeaker()
