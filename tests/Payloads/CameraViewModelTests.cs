@@ -67,6 +67,15 @@ namespace DorreVia.Tests.Payloads
             });
 
         [Fact]
+        public void GetKbpsReadsTheCamerasVideoRate() =>
+            OnCamera(ui => new PrireRaZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "e2f12e37" }), c => c.PrireRaPort, (vm, camera) =>
+            {
+                camera.VideoKbps = 6500;
+                vm.GetVideoKbpsCommand.Execute(null);
+                WaitFor(() => vm.VideoKbps == 6500, "video rate read", 30, () => vm.VideoKbps?.ToString());
+            });
+
+        [Fact]
         public void SylanexZoomsInOverVisca() =>
             OnCamera(ui => new SYLANEXZoomCameraControlViewModel(ui, new EHCopter.LoadDevice { SNCode = "0b0c5c26" }), c => c.ViscaPort, (vm, camera) =>
             {
