@@ -367,19 +367,21 @@ namespace DorreVia.Tests.FlightControl
         });
 
         [Fact]
-        public Task Landing_gear_test_lowers_then_raises_the_drones_landing_gear() => OnDroneCopter((model, ui) =>
+        public Task Landing_gear_test_lowers_then_raises_the_drones_landing_gear_until_stopped() => OnDroneCopter(async (model, ui) =>
         {
             var copter = (EHCopter)model.Copter;
             var texts = new ConcurrentQueue<string>();
             copter.GotLogData += (s, e) => texts.Enqueue(copter.StatusText);
             var vm = ViewModelSelecting(model, ui);
 
-            vm.LoopCountOfTestingLandGear = 1000;   // the last of its 1000 rounds: one round
             vm.FrameTestCmd.Execute(null);
             Assert.True(vm.IsTestingLandGear);
-            ConnectionTests.WaitFor(() => !vm.IsTestingLandGear, "landing-gear round done");
+            ConnectionTests.WaitFor(() => texts.Contains("LandingGear: RETRACT"), "landing gear lowered and raised");
+            // "Stop the test": the loop ends within its 3 s wait, before it lowers the gear again
+            vm.StopTestLoopLandGearCommand.Execute(null);
+            await Task.Delay(4500);
             Assert.Equal(new[] { "LandingGear: DEPLOY", "LandingGear: RETRACT" }, texts.Where(t => t.StartsWith("LandingGear")));
-            return Task.CompletedTask;
+            Assert.False(vm.IsTestingLandGear);
         });
 
         [Fact]

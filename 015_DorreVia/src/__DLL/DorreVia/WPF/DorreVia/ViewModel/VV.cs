@@ -229,6 +229,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     () =>
                     {
                         IsTestingLandGear = false;
+                        ButtonOfCancelLoopLandGear();
                     }));
             }
         }
