@@ -254,14 +254,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             get
             {
-                return new RelayCommand<CopterModel>(OpenComMapCtrl2, x => x.Copter.IsConnected && x.Copter.IsAbsolutelyConnected && !x.IsConnectedFromAuthorized
+                return new GalaSoft.MvvmLight.CommandWpf.RelayCommand<CopterModel>(OpenComMapCtrl2, x => x.Copter.IsConnected && x.Copter.IsAbsolutelyConnected && !x.IsConnectedFromAuthorized
                     && x.Copter is EHCopter2 frame && frame.Connection is UdpConnection);
             }
         }
 
         public ICommand FrameTestCmd
         {
-            get { return new RelayCommand(OpenFrameTest, IsConnectedFromComOrUdp); }
+            get { return new GalaSoft.MvvmLight.CommandWpf.RelayCommand(OpenFrameTest, IsConnectedFromComOrUdp); }
         }
 
         public ICommand CloseFrameComCmd
