@@ -23,6 +23,7 @@ namespace DorreVia.Tests.FlightPlanTab
     /// The flight-plan tab's favourite points panel (favourites into the way-line, a favourite's edit saved or cancelled)
     /// and the way-line list's "Export as file" / "Import from file", through FlightPlanViewModel2's commands.
     /// </summary>
+    [Collection("Players")]   // Mono's file dialog on the X display, as the players
     public class FlightPlanCommandTests : TempDatabase
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -84,23 +85,6 @@ namespace DorreVia.Tests.FlightPlanTab
             Assert.Equal((Lat0, 60f), (stored.Latitude, stored.Altitude));
         }
 
-        // a command of the tab run on a window's thread, which its file dialog (Mono's own, on an X display) holds until it
-        // is answered with the file's path
-        private static void AnswerFileDialog(System.Windows.Input.ICommand command, string file)
-        {
-            Players.PlayerRun.EnsureDisplay();
-            var ui = new Thread(() => command.Execute(null)) { IsBackground = true };
-            ui.Start();
-            var form = Players.PlayerRun.WaitFor(() => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible));
-            var dialog = form.GetType().GetField("owner", Private).GetValue(form);
-            form.Invoke(new Action(() =>
-            {
-                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(dialog)).Text = file;
-                ((Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(dialog)).PerformClick();
-            }));
-            Assert.True(ui.Join(30000), "file dialog answered");
-        }
-
         [Fact]
         public async Task Way_line_exported_as_file_is_imported_back_as_a_stored_way_line()
         {
@@ -113,10 +97,12 @@ namespace DorreVia.Tests.FlightPlanTab
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + WayLineHelper.WAYLINE_FILE_EXT);
             try
             {
-                AnswerFileDialog(vm.ExportWaylineAsFileCommand, file);
+                Players.PlayerRun.AnswerFileDialog(vm.ExportWaylineAsFileCommand, file);
                 Assert.True(File.Exists(file));
+                // nothing selected, as when the tab opens: leaving an edited way-line re-marks it through the main window
+                typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", Private).SetValue(vm, null);
 
-                AnswerFileDialog(vm.ImportWaylineFromFileCommand, file);
+                Players.PlayerRun.AnswerFileDialog(vm.ImportWaylineFromFileCommand, file);
                 WaitFor(() => vm.CollectionViewModel.Collection.Count == 1, "imported way-line listed");
                 var plans = await Client().GetFlightPlansAsync(1, 10);
                 Assert.Equal(new[] { "river", Path.GetFileNameWithoutExtension(file) }, plans.Select(p => p.Name).OrderBy(n => n != "river"));

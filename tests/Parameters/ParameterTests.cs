@@ -18,26 +18,10 @@ namespace DorreVia.Tests.Parameters
     /// The all-parameters tab (FullParamsViewModel: read, compare with an .ini through its file dialog, edit a value) on
     /// the stand-in drone; the PID settings run through CopterPIDSettingViewModel.
     /// </summary>
+    [Collection("Players")]   // Mono's file dialog on the X display, as the players
     public class ParameterTests
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        // the view's "Compare with .ini" on the window's thread, which its file dialog (Mono's own, on an X display) holds
-        // until it is answered with the file's path
-        private static void CompareWith(FullParamsViewModel vm, string ini)
-        {
-            Players.PlayerRun.EnsureDisplay();
-            var ui = new Thread(() => vm.ParamCompareCommand.Execute(null)) { IsBackground = true };
-            ui.Start();
-            var form = Players.PlayerRun.WaitFor(() => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible));
-            var dialog = form.GetType().GetField("owner", Private).GetValue(form);
-            form.Invoke(new Action(() =>
-            {
-                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(dialog)).Text = ini;
-                ((Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(dialog)).PerformClick();
-            }));
-            Assert.True(ui.Join(30000), "compare");
-        }
 
         [Fact]
         public async Task All_parameters_are_read_with_their_metadata_a_compare_writes_nothing_and_an_edited_value_is_written()
@@ -61,7 +45,7 @@ namespace DorreVia.Tests.Parameters
 
                     // the drone's value changed since the list was read: the compare shows the .ini's and writes nothing
                     await model.Copter.SetParamAsync("RTL_ALT", 1800);
-                    CompareWith(vm, ini);
+                    Players.PlayerRun.AnswerFileDialog(vm.ParamCompareCommand, ini);   // "Compare with .ini"
                     Assert.Equal(3000f, rtlAlt.ComparedValue);
                     Assert.Equal(1800f, await model.Copter.GetParamAsync("RTL_ALT"));
 

@@ -53,6 +53,24 @@ namespace DorreVia.Tests.Players
             }
         }
 
+        // a view model's command run on a window's thread, which its file dialog (Mono's own, on the X display) holds until
+        // it is answered with the file's path
+        public static void AnswerFileDialog(System.Windows.Input.ICommand command, string file)
+        {
+            const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+            EnsureDisplay();
+            var ui = new Thread(() => command.Execute(null)) { IsBackground = true };
+            ui.Start();
+            var form = WaitFor(() => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible));
+            var dialog = form.GetType().GetField("owner", Private).GetValue(form);
+            form.Invoke(new Action(() =>
+            {
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(dialog)).Text = file;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(dialog)).PerformClick();
+            }));
+            Assert.True(ui.Join(30000), "file dialog answered");
+        }
+
         public static T WaitFor<T>(Func<T> get, int seconds = 30)
         {
             var sw = Stopwatch.StartNew();
