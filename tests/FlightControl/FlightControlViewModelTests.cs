@@ -338,13 +338,15 @@ namespace DorreVia.Tests.FlightControl
         }
 
         // a copter model on a UI context, linked to a stand-in drone of its own; unlinked after the test, whose UI work must not fail
-        private static async Task OnDroneCopter(Func<CopterModel, UiContext, Task> test)
+        private static Task OnDroneCopter(Func<CopterModel, UiContext, Task> test) => OnDroneCopter((drone, model, ui) => test(model, ui));
+
+        internal static async Task OnDroneCopter(Func<Drone, CopterModel, UiContext, Task> test)
         {
             var ui = new UiContext();
             using (var drone = new Drone(0))
             {
                 var model = await ConnectionTests.ConnectModel(drone, ui);
-                await test(model, ui);
+                await test(drone, model, ui);
                 await model.Copter.DisconnectAsync();
                 model.Dispose();
                 ui.AssertNoneFailed();
