@@ -29,12 +29,13 @@ namespace DorreVia.Tests.FlightPlanTab
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
         private const double Lat0 = 22.54, Lng0 = 114.05;   // outside the map's offset grids: map and copter coordinates agree
 
-        // the tab's view model without its map base's constructor (WPF's map control, not under Mono): its map, its
-        // item limit and the selected way-line as its constructor and list set them
+        // the tab's view model without its map base's constructor (WPF's map control, not under Mono): its map, its marks
+        // (not drawn: WPF's shapes), its item limit and the selected way-line as its constructor and list set them
         private static FlightPlanViewModel2 ViewModel(WayLine selected)
         {
             var vm = (FlightPlanViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightPlanViewModel2));
             typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, new MyGMapControl());
+            vm.GetType().GetProperty(nameof(vm.Markers)).SetValue(vm, new System.Collections.ObjectModel.ObservableCollection<GMap.NET.WindowsPresentation.GMapMarker>());
             typeof(FlightPlanViewModel2).GetField("countForLoadWayLineListView", Private).SetValue(vm, (int)ushort.MaxValue);
             typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", Private).SetValue(vm, selected);
             return vm;
@@ -99,11 +100,13 @@ namespace DorreVia.Tests.FlightPlanTab
             {
                 Players.PlayerRun.AnswerFileDialog(vm.ExportWaylineAsFileCommand, file);
                 Assert.True(File.Exists(file));
-                // nothing selected, as when the tab opens: leaving an edited way-line re-marks it through the main window
-                typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", Private).SetValue(vm, null);
+                // the imported way-line is selected, which queues its re-marking on the main window's dispatcher
+                if (System.Windows.Application.Current == null) new System.Windows.Application();
+                System.Windows.Application.Current.MainWindow = System.Windows.Application.Current.MainWindow ?? new System.Windows.Window();
 
                 Players.PlayerRun.AnswerFileDialog(vm.ImportWaylineFromFileCommand, file);
                 WaitFor(() => vm.CollectionViewModel.Collection.Count == 1, "imported way-line listed");
+                WaitFor(() => vm.SelectedWayLine == vm.CollectionViewModel.Collection[0], "imported way-line selected");
                 var plans = await Client().GetFlightPlansAsync(1, 10);
                 Assert.Equal(new[] { "river", Path.GetFileNameWithoutExtension(file) }, plans.Select(p => p.Name).OrderBy(n => n != "river"));
                 Assert.Equal(plans[0].FlightActionsStorage, plans[1].FlightActionsStorage);
