@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
+using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
 using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.Communication;
@@ -34,6 +35,10 @@ namespace DorreVia.Tests.Database
             SystemEnvir.DataProvider.Rebuild();
             SystemEnvir.DataProvider.Init();
         }
+
+        // the program's own client of the store (SQLiteClient, internal to it) on the same file
+        internal static IClient Client() =>
+            (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
 
         public void Dispose()
         {

@@ -6,9 +6,7 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
-using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -40,9 +38,6 @@ namespace DorreVia.Tests.FlightPlanTab
             typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", Private).SetValue(vm, selected);
             return vm;
         }
-
-        private static IClient Client() =>
-            (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
 
         [Fact]
         public async Task Favourite_points_put_into_the_way_line_are_saved_with_it_when_the_item_panel_is_left()

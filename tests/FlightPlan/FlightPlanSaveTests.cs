@@ -3,9 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using PrireRa.CommercialServices.Clients.Interfaces;
 using PrireRa.CommercialServices.Models;
-using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.IndustryToolDesktop.Actions;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -42,7 +40,7 @@ namespace DorreVia.Tests.FlightPlanTab
             Assert.True(await SystemEnvir.DataProvider.UpdateWayLine(null, wayLine));
 
             SystemEnvir.DataProvider.Rebuild();
-            var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
+            var client = Client();
             var plan = Assert.Single(await client.GetFlightPlansAsync(1, 10, filterNameChars: "edi"));
             Assert.Equal("edited", plan.Name);
             var actions = plan.FlightActions.ToList();
@@ -70,7 +68,7 @@ namespace DorreVia.Tests.FlightPlanTab
             vm.RenameWayLineCommand.Execute(new NewNameChangedEventArgs("way-line 1", "river bank"));
             WaitFor(() => !wayLine.IsModified, "way-line saved");
 
-            var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
+            var client = Client();
             Assert.Equal("river bank", Assert.Single(await client.GetFlightPlansAsync(1, 10)).Name);
         }
     }

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using DorreVia.Tests.Database;
 using MavlinkDrone;
-using PrireRa.CommercialServices.Clients.Interfaces;
-using PrireRa.CommericalServices.SQLiteDataAccess.EntityFramework;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
@@ -85,7 +83,7 @@ namespace DorreVia.Tests.Payloads
 
                 // the address box (RenameTextBlock4) submits its text
                 model.ImageViewModel.NewImageUrlSubmited4Command.Execute(new NewNameChangedEventArgs(null, "rtsp://127.0.0.1:8554/live"));
-                var client = (IClient)Activator.CreateInstance(typeof(ApplicationDbContext).Assembly.GetType("PrireRa.IndustryToolDesktop.Managers.SQLiteClient"));
+                var client = TempDatabase.Client();
                 WaitFor(() => client.FindCopterAsync("V1").Result.StreamUrl == "rtsp://127.0.0.1:8554/live", "stored address");
             }
         }
