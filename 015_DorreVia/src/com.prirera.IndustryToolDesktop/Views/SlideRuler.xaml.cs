@@ -120,9 +120,7 @@ namespace PrireRa.IndustryToolDesktop.Views
             var sli = s as SlideRuler;
             if (sli != null && sli._isLoaded && !sli._bSetValueByScroll)
             {
-              var sv = sli._scrollViewer;
-              double hor = ((float)e.NewValue - sli.Minimum) * (sv.ExtentWidth) / (sli._endIndex - sli._startIndex);
-              sv.ScrollToHorizontalOffset(hor);
+              sli.ScrollToValue(sli._scrollViewer, (float)e.NewValue);
             }
         }));
         /// <summary>
@@ -332,6 +330,13 @@ namespace PrireRa.IndustryToolDesktop.Views
             _isLoaded = true;
         }
         #endregion
+        // the row scrolled so that the value stands under the middle
+        void ScrollToValue(ScrollViewer sv, float value)
+        {
+            double hor = (value - Minimum) * (sv.ExtentWidth) / (_endIndex - _startIndex);
+            sv.ScrollToHorizontalOffset(hor);
+        }
+
         #region 响应ScrollViewer滚动事件，计算当前里程数
         void ScrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
@@ -341,7 +346,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                 // marks rebuilt: the row goes back under the current value instead of setting it
                 if (e.ExtentWidthChange != 0)
                 {
-                    scv.ScrollToHorizontalOffset((Value - Minimum) * scv.ExtentWidth / (_endIndex - _startIndex));
+                    ScrollToValue(scv, Value);
                     return;
                 }
                 _bSetValueByScroll = true;
