@@ -68,9 +68,6 @@ namespace MavlinkDrone
         /// ("CopterID?") and passes none of the drone's messages on until it hears "CopterID=" that id. Null: a direct link.</summary>
         public string CopterId { get; set; }
 
-        /// <summary>Landing gear position last commanded by AIRFRAME_CONFIGURATION (0 down, 1 up); null before any.</summary>
-        public float? LandingGear { get; private set; }
-
         /// <summary>Last PWM output command (DO_LAND_START, as this firmware takes it): channel, enabled, pulse width and
         /// seconds, second pulse width and seconds.</summary>
         public float[] PwmOutput { get; private set; }
@@ -315,7 +312,6 @@ namespace MavlinkDrone
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.AIRFRAME_CONFIGURATION:
                     // as ArduCopter's landing gear: 0 deploys it, 1 retracts it
-                    LandingGear = p[1];
                     Text(p[1] == 0 ? "LandingGear: DEPLOY" : "LandingGear: RETRACT");
                     return MAV_RESULT.ACCEPTED;
                 case MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN:

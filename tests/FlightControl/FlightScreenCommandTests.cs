@@ -58,7 +58,7 @@ namespace DorreVia.Tests.FlightControl
             vm.SelectedCopter = model.Copter;
 
             vm.OpenLandGearCommand.Execute(null);
-            WaitFor(() => drone.LandingGear == 0, "landing gear down");
+            WaitFor(() => model.Copter.StatusText == "LandingGear: DEPLOY", "landing gear down");   // as the drone reports it
             WaitFor(() => vm.IsCanOperationTheFeet, "gear button enabled again");
             return Task.CompletedTask;
         });
