@@ -152,7 +152,7 @@ namespace DorreVia.Tests.FlightControl
         private static async Task<string> CloseMainWindowTwice()
         {
             new System.Windows.Application();
-            typeof(App).GetProperty("LangMgr").SetValue(null, Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
+            Desktop.StartChainTests.StartLanguageManager();
             SimpleIoc.Default.Register<MapCachingProgressViewModel>();
             SimpleIoc.Default.Register<LoginManager>();
             var ui = new SynchronizationContext();
@@ -287,9 +287,7 @@ namespace DorreVia.Tests.FlightControl
             // the way-lines saved on the flight-plan tab: a SQLite file in a temp folder
             var database = new TempDatabase();
             // App.OnStartup's language manager, which names the listed way-lines' actions (with no resources: "")
-            var langMgr = typeof(App).GetProperty("LangMgr");
-            var langMgrBefore = langMgr.GetValue(null);
-            langMgr.SetValue(null, langMgrBefore ?? Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
+            Desktop.StartChainTests.StartLanguageManager();
             var ui = new UiContext();
             var copter = new PrireRa.Copters.FakeCopter(10, 100);
             var model = new CopterModel(ui) { Name = "fake", Copter = copter, MissionQueueManager = new MissionQueueManager() };
@@ -333,7 +331,6 @@ namespace DorreVia.Tests.FlightControl
                 await copter.DisconnectAsync();
                 model.Dispose();
                 database.Dispose();
-                langMgr.SetValue(null, langMgrBefore);
             }
         }
 
@@ -407,37 +404,28 @@ namespace DorreVia.Tests.FlightControl
         public async Task Locate_on_a_listed_copter_selects_it_and_centres_the_map_on_it()
         {
             // App.OnStartup's language manager, for the tip the program shows (with no resources: "")
-            var langMgr = typeof(App).GetProperty("LangMgr");
-            var langMgrBefore = langMgr.GetValue(null);
-            langMgr.SetValue(null, langMgrBefore ?? Activator.CreateInstance(typeof(MultiLanguageManager), new object[] { null }));
-            try
+            Desktop.StartChainTests.StartLanguageManager();
+            await OnDroneCopter(async (model, ui) =>
             {
-                await OnDroneCopter(async (model, ui) =>
-                {
-                    var copter = (CopterImplSharedPart)model.Copter;
-                    ConnectionTests.WaitFor(() => copter.IsPosValid, "GPS position");
-                    // its map mark at the copter, as AddMarkersForCopterModel puts it; the list that shows it, one selected
-                    var mark = new GMap.NET.PointLatLng(copter.Latitude, copter.Longitude);
-                    model.CopterMapContext.CopterMarker = new CpGMapMarker(mark);
-                    var vm = ViewModelSelecting(null, ui);
-                    var map = new MyGMapControl();
-                    typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, map);
-                    typeof(FlightControlViewModel2).GetProperty(nameof(FlightControlViewModel2.CollectionViewModel)).SetValue(vm, new GetCopterPagedListViewModel());
-                    model.CopterId = "L1";
-                    vm.CollectionViewModel.Collection.Add(model);
-                    vm.SelectedCopterEties = new List<CopterModel> { model };
+                var copter = (CopterImplSharedPart)model.Copter;
+                ConnectionTests.WaitFor(() => copter.IsPosValid, "GPS position");
+                // its map mark at the copter, as AddMarkersForCopterModel puts it; the list that shows it, one selected
+                var mark = new GMap.NET.PointLatLng(copter.Latitude, copter.Longitude);
+                model.CopterMapContext.CopterMarker = new CpGMapMarker(mark);
+                var vm = ViewModelSelecting(null, ui);
+                var map = new MyGMapControl();
+                typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, map);
+                typeof(FlightControlViewModel2).GetProperty(nameof(FlightControlViewModel2.CollectionViewModel)).SetValue(vm, new GetCopterPagedListViewModel());
+                model.CopterId = "L1";
+                vm.CollectionViewModel.Collection.Add(model);
+                vm.SelectedCopterEties = new List<CopterModel> { model };
 
-                    var answered = AnswerMessageBox("Close");
-                    vm.OpenComMapCmd.Execute(model);
-                    await answered;
-                    Assert.Same(model, vm.SelectedCopterEty);
-                    Assert.Equal(mark, map.Position);
-                });
-            }
-            finally
-            {
-                langMgr.SetValue(null, langMgrBefore);
-            }
+                var answered = AnswerMessageBox("Close");
+                vm.OpenComMapCmd.Execute(model);
+                await answered;
+                Assert.Same(model, vm.SelectedCopterEty);
+                Assert.Equal(mark, map.Position);
+            });
         }
     }
 }
