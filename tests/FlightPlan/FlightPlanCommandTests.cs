@@ -29,7 +29,7 @@ namespace DorreVia.Tests.FlightPlanTab
 
         // the tab's view model without its map base's constructor (WPF's map control, not under Mono): its map, its marks
         // (not drawn: WPF's shapes), its item limit and the selected way-line as its constructor and list set them
-        private static FlightPlanViewModel2 ViewModel(WayLine selected)
+        internal static FlightPlanViewModel2 ViewModel(WayLine selected)
         {
             var vm = (FlightPlanViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightPlanViewModel2));
             typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, new MyGMapControl());

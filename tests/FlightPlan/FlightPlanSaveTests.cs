@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using PrireRa.CommercialServices.Models;
 using PrireRa.IndustryToolDesktop.Actions;
@@ -61,10 +59,8 @@ namespace DorreVia.Tests.FlightPlanTab
             var wayLine = new WayLine { Name = "way-line 1" };
             Assert.True(await SystemEnvir.DataProvider.AddWayLine(null, wayLine));
 
-            // the tab's view model (made without its map base's constructor: WPF's map control) with the way-line selected in
-            // its list, whose item's RenameTextBlock submits the new name
-            var vm = (FlightPlanViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightPlanViewModel2));
-            typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, wayLine);
+            // the tab's view model with the way-line selected in its list, whose item's RenameTextBlock submits the new name
+            var vm = FlightPlanCommandTests.ViewModel(wayLine);
             vm.RenameWayLineCommand.Execute(new NewNameChangedEventArgs("way-line 1", "river bank"));
             WaitFor(() => !wayLine.IsModified, "way-line saved");
 

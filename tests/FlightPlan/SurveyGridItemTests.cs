@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 using GMap.NET;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
-using PrireRa.IndustryToolDesktop.Views;
 using Xunit;
 using static DorreVia.Tests.FlightControl.FlightControlViewModelTests;
 
@@ -51,18 +49,16 @@ namespace DorreVia.Tests.FlightPlanTab
         [Fact]
         public void Item_whose_action_is_changed_to_survey_grid_becomes_a_survey_grid_in_its_place()
         {
-            // the tab's view model without its map base's constructor (WPF's map control, not under Mono): its map and UI
-            // context, the selected way-line, and its items hooked to the handler as AddMissionExToWayline hooks them
-            const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-            var vm = (FlightPlanViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightPlanViewModel2));
-            var ui = new UiContext();
-            typeof(MapAndCopterRefViewModelBase2).GetField("_uiContext", Private).SetValue(vm, ui);
-            typeof(MapAndCopterRefViewModelBase2).GetField("_mapView", Private).SetValue(vm, new MyGMapControl { Position = At(0, 0) });
+            // the tab's view model with its UI context, the selected way-line, and its items hooked to the handler as
+            // AddMissionExToWayline hooks them
             var wayLine = new WayLine();
             wayLine.SubItems.Add(new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 30 });
             var item = new MissionEx { ActionType = FlightActionType.GoTo, Latitude = Lat0, Longitude = Lng0, Altitude = 40 };
             wayLine.SubItems.Add(item);
-            typeof(FlightPlanViewModel2).GetField("_SelectedWayLine", Private).SetValue(vm, wayLine);
+            var vm = FlightPlanCommandTests.ViewModel(wayLine);
+            var ui = new UiContext();
+            typeof(MapAndCopterRefViewModelBase2).GetField("_uiContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, ui);
+            vm.MapView.Position = At(0, 0);
             item.PropertyChanged += (System.ComponentModel.PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(System.ComponentModel.PropertyChangedEventHandler), vm, "MissionEx_PropertyChanged");
 
             item.ActionType = FlightActionType.SurveyGrid;   // the action chosen in the item's combo box
