@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PrireRa.CommercialServices.Clients.Interfaces;
@@ -82,9 +81,9 @@ namespace DorreVia.Tests.Database
             foreach (var id in new[] { "A1", "B2" })
             {
                 var link = new UdpConnection("127.0.0.1", 14550);
-                await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone " + id, CopterId = id, ConnectParam = "127.0.0.1:14550", Copter = (ICopter)Activator.CreateInstance(ConnectionTests.EHCopter2, link, true, true), RequestCopterID = "req-" + id, Adaptation = AdaptationType.Px4Pilot });
+                await db.AddDrone(null, new CopterModel(UiContext.Shared) { Name = "drone " + id, CopterId = id, ConnectParam = "127.0.0.1:14550", Copter = (ICopter)Activator.CreateInstance(ConnectionTests.EHCopter2, link, true, true), RequestCopterID = "req-" + id, Adaptation = AdaptationType.Px4Pilot });
             }
-            await db.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "drone C3", CopterId = "C3", Copter = (ICopter)Activator.CreateInstance(ConnectionTests.FakeCopter2, 10, 2, null) });
+            await db.AddDrone(null, new CopterModel(UiContext.Shared) { Name = "drone C3", CopterId = "C3", Copter = (ICopter)Activator.CreateInstance(ConnectionTests.FakeCopter2, 10, 2, null) });
 
             var first = await Reopen().GetDroneList(null, 0, 2);
             var second = await SystemEnvir.DataProvider.GetDroneList(null, 1, 2);

@@ -14,7 +14,7 @@ namespace DorreVia.Tests.Firmware
     /// </summary>
     public class CopterVersionsTests
     {
-        private readonly FlightControlViewModelTests.UiContext _ui = new FlightControlViewModelTests.UiContext();
+        private readonly UiContext _ui = UiContext.Shared;
 
         [Fact]
         public async Task Bin_update_reads_a_new_enough_bootloader_and_sends_the_firmware_to_the_drone()

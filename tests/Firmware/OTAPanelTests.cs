@@ -27,7 +27,7 @@ namespace DorreVia.Tests.Firmware
             {
                 var copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
                 WaitFor(() => copter.IsAbsolutelyConnected, "link");
-                var ui = new UiContext();
+                var ui = UiContext.Shared;
                 var vm = new OTAPanelViewModel
                 {
                     CopterModel = new CopterModel(ui) { Copter = copter },

@@ -32,7 +32,7 @@ namespace DorreVia.Tests.FlightControl
             using (var drone = new Drone(0) { Paired = false, Satellites = 3 })
             {
                 var prev = SynchronizationContext.Current;
-                var ui = new UiContext();
+                var ui = UiContext.Shared;
                 SynchronizationContext.SetSynchronizationContext(ui);
                 var vm = new ConnectionViewModel2();
                 var window = new System.Windows.Window { DataContext = vm };
@@ -70,7 +70,7 @@ namespace DorreVia.Tests.FlightControl
             using (var drone = new Drone(0) { CopterId = "E2-0042", Satellites = 3 })
             {
                 // as the log-in manager puts a server's copter on its model, connected later
-                var ui = new UiContext();
+                var ui = UiContext.Shared;
                 var model = new CopterModel(ui) { RequestCopterID = "E2-0042" };
                 var copter = (EHCopter)Activator.CreateInstance(ConnectionTests.EHCopter2, new UdpConnection("127.0.0.1", drone.Port, 0), true, true);
                 model.Copter = copter;

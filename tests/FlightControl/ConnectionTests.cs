@@ -28,8 +28,8 @@ namespace DorreVia.Tests.FlightControl
         static ConnectionTests()
         {
             // The copter layer posts its property changes to the context it first sees (UIOperationDispatcher), in the
-            // program the WPF dispatcher's; here a plain context, caught before a link's receive thread raises one.
-            OnContext(new SynchronizationContext(), () =>
+            // program the WPF dispatcher's; here the tests' UI context, caught before a link's receive thread raises one.
+            OnContext(UiContext.Shared, () =>
             {
                 var first = new PrireRa.Copters.FakeCopter(10, 1);
                 first.PropertyChanged += delegate { };
@@ -55,12 +55,12 @@ namespace DorreVia.Tests.FlightControl
             return copter;
         }
 
-        // a copter model made on the UI context, as the program makes them, with the copter that ConnectCopter links to the
-        // stand-in drone, once the link is up
+        // a copter model made on the UI thread, as the program makes them (its DispatcherTimers tick there), with the copter
+        // that ConnectCopter links to the stand-in drone, once the link is up
         internal static async Task<CopterModel> ConnectModel(Drone drone, SynchronizationContext ui)
         {
             CopterModel model = null;
-            OnContext(ui, () => model = new CopterModel(ui));
+            ui.Send(_ => model = new CopterModel(ui), null);
             model.Copter = await ConnectCopter(new UdpConnection("127.0.0.1", drone.Port, 0));
             WaitFor(() => model.Copter.IsAbsolutelyConnected, "link");
             return model;
@@ -158,7 +158,7 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Connect_check_reads_a_multirotors_parameter_set_and_its_airframe_gets_its_parameter_view()
         {
-            var ui = new FlightControlViewModelTests.UiContext();
+            var ui = UiContext.Shared;
             using (var drone = new Drone(0) { Satellites = 3 })
             {
                 var model = await ConnectModel(drone, ui);
@@ -183,7 +183,7 @@ namespace DorreVia.Tests.FlightControl
             // the copter's side of a UDP link: MAVLink heartbeats and status texts, no position
             using (var peer = new CopterEnd())
             {
-                var model = new CopterModel(new SynchronizationContext());
+                var model = new CopterModel(UiContext.Shared);
                 int marks = 0;
                 model.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(CopterModel.IsShowHeartbeatMark)) marks++; };
                 model.Copter = await ConnectCopter(peer.Link());
@@ -211,7 +211,7 @@ namespace DorreVia.Tests.FlightControl
         {
             // the dialog names its connect ways with App.OnStartup's language manager
             Desktop.StartChainTests.StartLanguageManager();
-            var ui = new FlightControlViewModelTests.UiContext();
+            var ui = UiContext.Shared;
             var window = new System.Windows.Window();
             var vm = new ConnectionViewModel2();
             OnContext(ui, () =>
@@ -245,7 +245,7 @@ namespace DorreVia.Tests.FlightControl
             {
                 var copter = (EHCopter)Activator.CreateInstance(EHCopter2, peer.Link(), false, false);
                 await copter.ConnectAsync();
-                var model = new CopterModel(new SynchronizationContext()) { Copter = copter, RequestCopterID = "copter-001" };
+                var model = new CopterModel(UiContext.Shared) { Copter = copter, RequestCopterID = "copter-001" };
 
                 model.StartHeartbeatJsonLoopIfNeeded("token-1");   // not authorized: nothing
                 model.IsConnectedFromAuthorized = true;
@@ -273,14 +273,14 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Auto_reconnect_connects_the_copters_that_lost_their_link()
         {
-            var linked = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
-            var lost = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
+            var linked = new CopterModel(UiContext.Shared) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
+            var lost = new CopterModel(UiContext.Shared) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
             await linked.Copter.ConnectAsync();
             var vm = new PrireRa.IndustryToolDesktop.ViewModel.CoptersAutoReconnectViewModel { CopterList = new List<CopterModel> { linked, lost } };
 
             Assert.True(await vm.ReconnectAsync());
             Assert.True(lost.Copter.IsConnected);
-            vm.CopterList.Add(new CopterModel(new SynchronizationContext()));   // a model without a copter can't be reconnected
+            vm.CopterList.Add(new CopterModel(UiContext.Shared));   // a model without a copter can't be reconnected
             Assert.False(await vm.ReconnectAsync());
             linked.Dispose();
             lost.Dispose();

@@ -42,24 +42,6 @@ namespace DorreVia.Tests.FlightControl
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ConnectionTests).TypeHandle);
         }
 
-        /// <summary>
-        /// Stands for the WPF dispatcher a copter model hands its UI work to: runs it in place and keeps what a handler
-        /// threw, which fails the test (<see cref="AssertNoneFailed"/>) instead of stopping the copter's thread.
-        /// </summary>
-        internal sealed class UiContext : SynchronizationContext
-        {
-            public readonly ConcurrentQueue<Exception> Failed = new ConcurrentQueue<Exception>();
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                try { d(state); } catch (Exception e) { Failed.Enqueue(e); }
-            }
-
-            public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ => Send(d, state));
-
-            public void AssertNoneFailed() => Assert.True(Failed.IsEmpty, "UI work failed: " + string.Join("\n", Failed));
-        }
-
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
         /// <summary>
@@ -100,11 +82,11 @@ namespace DorreVia.Tests.FlightControl
             {
                 LocalDatabaseTests.RegisterWhatListedDronesRead();
                 foreach (var id in new[] { "D1", "D2" })
-                    await SystemEnvir.DataProvider.AddDrone(null, new CopterModel(new SynchronizationContext()) { Name = "stored " + id, CopterId = id, Copter = (ICopter)Activator.CreateInstance(ConnectionTests.FakeCopter2, 10, 2, null) });
+                    await SystemEnvir.DataProvider.AddDrone(null, new CopterModel(UiContext.Shared) { Name = "stored " + id, CopterId = id, Copter = (ICopter)Activator.CreateInstance(ConnectionTests.FakeCopter2, 10, 2, null) });
                 SystemEnvir.DataProvider.Rebuild();   // read back from the file, as at the next start
 
                 // the list the constructor makes (InitCopterListManage), then the copter list view's first request
-                var vm = ViewModelSelecting(null, new SynchronizationContext());
+                var vm = ViewModelSelecting(null, UiContext.Shared);
                 typeof(FlightControlViewModel2).GetProperty(nameof(FlightControlViewModel2.CollectionViewModel)).SetValue(vm, new GetCopterPagedListViewModel());
                 vm.OnCollectionView_FirstRequestDataAsync();
                 var listed = vm.CollectionViewModel.Collection;
@@ -155,7 +137,7 @@ namespace DorreVia.Tests.FlightControl
             Desktop.StartChainTests.StartLanguageManager();
             SimpleIoc.Default.Register<MapCachingProgressViewModel>();
             SimpleIoc.Default.Register<LoginManager>();
-            var ui = new SynchronizationContext();
+            var ui = UiContext.Shared;
 
             // the constructor's steps that Mono can run (its map marks it can't): map, timers, copter list, closing message
             var vm = (FlightControlViewModel2)FormatterServices.GetUninitializedObject(typeof(FlightControlViewModel2));
@@ -192,7 +174,7 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Take_off_command_then_hover_return_and_land_fly_the_demo_copter()
         {
-            var ui = new UiContext();
+            var ui = UiContext.Shared;
             var model = new CopterModel(ui) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
             var copter = model.Copter;
             await copter.ConnectAsync();
@@ -231,7 +213,7 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public async Task Way_line_of_a_simple_action_is_written_by_the_flight_screen_then_run_with_its_progress()
         {
-            var ui = new UiContext();
+            var ui = UiContext.Shared;
             var copter = new PrireRa.Copters.FakeCopter(10, 100);
             var model = new CopterModel(ui) { Name = "fake", Copter = copter, MissionQueueManager = new MissionQueueManager() };
             await copter.ConnectAsync();
@@ -288,7 +270,7 @@ namespace DorreVia.Tests.FlightControl
             var database = new TempDatabase();
             // App.OnStartup's language manager, which names the listed way-lines' actions (with no resources: "")
             Desktop.StartChainTests.StartLanguageManager();
-            var ui = new UiContext();
+            var ui = UiContext.Shared;
             var copter = new PrireRa.Copters.FakeCopter(10, 100);
             var model = new CopterModel(ui) { Name = "fake", Copter = copter, MissionQueueManager = new MissionQueueManager() };
             await copter.ConnectAsync();
@@ -339,7 +321,7 @@ namespace DorreVia.Tests.FlightControl
 
         internal static async Task OnDroneCopter(Func<Drone, CopterModel, UiContext, Task> test)
         {
-            var ui = new UiContext();
+            var ui = UiContext.Shared;
             using (var drone = new Drone(0))
             {
                 var model = await ConnectionTests.ConnectModel(drone, ui);

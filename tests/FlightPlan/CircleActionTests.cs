@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MavlinkDrone;
@@ -26,7 +25,7 @@ namespace DorreVia.Tests.FlightPlanTab
                 var copter = await ConnectToDrone(new UdpConnection("127.0.0.1", drone.Port));
                 // the copter goes in behind the model's setter: the handlers that setter hooks move map markers (WPF), which
                 // throws on the link's receive thread under Mono
-                var model = new CopterModel(new SynchronizationContext());
+                var model = new CopterModel(UiContext.Shared);
                 typeof(CopterModel).GetField("_Copter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, copter);
                 var circle = model.SimpleActionViewModels.Single(v => v.GetType().Name == "CircelSimpleAction");
                 var execute = (ICommand)circle.GetType().GetProperty("ExecuteCircleActionCommand").GetValue(circle);

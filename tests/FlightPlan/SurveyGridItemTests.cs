@@ -56,7 +56,7 @@ namespace DorreVia.Tests.FlightPlanTab
             var item = new MissionEx { ActionType = FlightActionType.GoTo, Latitude = Lat0, Longitude = Lng0, Altitude = 40 };
             wayLine.SubItems.Add(item);
             var vm = FlightPlanCommandTests.ViewModel(wayLine);
-            var ui = new UiContext();
+            var ui = UiContext.Shared;
             typeof(MapAndCopterRefViewModelBase2).GetField("_uiContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, ui);
             vm.MapView.Position = At(0, 0);
             item.PropertyChanged += (System.ComponentModel.PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(System.ComponentModel.PropertyChangedEventHandler), vm, "MissionEx_PropertyChanged");

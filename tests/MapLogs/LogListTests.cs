@@ -34,7 +34,7 @@ namespace DorreVia.Tests.MapLogs
         {
             if (Directory.Exists(_fslog)) Directory.Delete(_fslog, true);
             var copter = await ConnectToDrone(new UdpConnection("127.0.0.1", _drone.Port));
-            var vm = new LogListViewModel { SelectedCopterEty = new CopterModel(new SynchronizationContext()) { Copter = copter } };
+            var vm = new LogListViewModel { SelectedCopterEty = new CopterModel(UiContext.Shared) { Copter = copter } };
             try
             {
                 vm.RefreshDroneListCommand.Execute(null);
@@ -43,11 +43,7 @@ namespace DorreVia.Tests.MapLogs
                 Assert.Equal((false, true), (context.IsDownloaded, context.IsShowedCheckBox));
 
                 // the row's download button; the command waits in the progress window until the download closes it
-                var download = Task.Run(() =>
-                {
-                    SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-                    vm.DownloadTargetLogCommand.Execute(new FrameworkElement { DataContext = context });
-                });
+                var download = Task.Run(() => OnContext(UiContext.Shared, () => vm.DownloadTargetLogCommand.Execute(new FrameworkElement { DataContext = context })));
                 Assert.Same(download, await Task.WhenAny(download, Task.Delay(30000)));
                 WaitFor(() => !vm.IsLoadingDroneLogItem, "download finished");
 

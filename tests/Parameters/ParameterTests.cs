@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using GalaSoft.MvvmLight.Ioc;
@@ -32,7 +31,7 @@ namespace DorreVia.Tests.Parameters
             File.WriteAllText(ini, "RTL_ALT,3000\n");
             using (var drone = new Drone(0))
             {
-                var model = await ConnectModel(drone, new FlightControl.FlightControlViewModelTests.UiContext());
+                var model = await ConnectModel(drone, UiContext.Shared);
                 var vm = new FullParamsViewModel { SelectedCopterEty = model };
                 try
                 {
@@ -69,7 +68,7 @@ namespace DorreVia.Tests.Parameters
             {
                 await copter.ConnectAsync();
                 await copter.SetParamAsync("ATC_RAT_PIT_P", 0.135f);
-                var model = new CopterModel(new SynchronizationContext()) { Copter = copter };
+                var model = new CopterModel(UiContext.Shared) { Copter = copter };
                 // the gains of a current firmware, as FlightTimerViewModel gives them to the copter model
                 typeof(CopterModel).GetProperty(nameof(CopterModel.PIDParams)).SetValue(model, new NewPIDParams());
                 var vm = new CopterPIDSettingViewModel { SelectedCopterEty = model };

@@ -71,7 +71,7 @@ namespace DorreVia.Tests.Payloads
             CameraViewModelTests.RegisterAsViewModelLocator();
             var services = SimpleIoc.Default.GetInstance<ServiceConfigDataSourceViewModel>();
             services.SelectedConfig = new ServiceNode { ExtranetServer = "127.0.0.1:5250", DataForwardingServerURL = "127.0.0.1:" + ((IPEndPoint)forwarder.LocalEndpoint).Port };
-            var ui = new UiContext();
+            var ui = UiContext.Shared;
             var vm = new InfraredCameraControlViewModel2(ui, new EHCopter.LoadDevice { SNCode = "infrared" });
             var model = new CopterModel(ui) { Copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false), ConnectParam = "127.0.0.1:5250", RequestCopterID = "copter-001" };
             try

@@ -40,7 +40,7 @@ namespace DorreVia.Tests.Payloads
         {
             using (var camera = new StandInCamera(0, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
-                var ui = new UiContext();
+                var ui = UiContext.Shared;
                 var vm = create(ui);
                 vm.UdpSender.Connect("127.0.0.1", port(camera), 0);
                 try
@@ -105,7 +105,7 @@ namespace DorreVia.Tests.Payloads
             using (var camera = new StandInCamera(5252, 0, Ports.FreeTcp(), Ports.TempFolder()).Start())
             {
                 var sn = "album" + Guid.NewGuid().ToString("N").Substring(0, 6);
-                var ui = new UiContext();
+                var ui = UiContext.Shared;
                 var vm = new LanZoomCamera(ui, new EHCopter.LoadDevice { SNCode = sn }, int.Parse(camera.HttpAddress.Split(':')[1]));
                 var copter = new EHCopter(new TcpConnection("127.0.0.1", 1), false, false);
                 var model = new CopterModel(ui) { Copter = copter, ConnectParam = "127.0.0.1:5250" };

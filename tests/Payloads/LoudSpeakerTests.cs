@@ -32,7 +32,7 @@ namespace DorreVia.Tests.Payloads
         {
             var wav = WriteWav();
             // CopterModel maps the speaker's serial code to this view model (as PrireRaSpeakerControlViewModel)
-            var vm = new LoudSpeakerControlViewModel(new SynchronizationContext(), new EHCopter.LoadDevice { SNCode = "90ea8d29" });
+            var vm = new LoudSpeakerControlViewModel(UiContext.Shared, new EHCopter.LoadDevice { SNCode = "90ea8d29" });
             try
             {
                 vm.SelectedPlayItem = new PlayItem { Name = "test", Filename = wav };
@@ -81,7 +81,7 @@ namespace DorreVia.Tests.Payloads
         public async Task CopterModelGivesACopterWithoutLoadReportsItsLoudspeaker()
         {
             // copters that report no payload boards get the speaker (CopterModel: "查漏补缺"), at the .12 address
-            var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
+            var model = new CopterModel(UiContext.Shared) { Copter = new PrireRa.Copters.FakeCopter(10, 1) };
             await model.InitLoadControlViewModels(CancellationToken.None);
             var speaker = Assert.IsType<LoudSpeakerControlViewModel>(Assert.Single(model.LoadControlViewModels));
             Assert.Same(speaker, model.SelectedLoadControlViewModel);

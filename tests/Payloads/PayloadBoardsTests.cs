@@ -20,7 +20,7 @@ namespace DorreVia.Tests.Payloads
     /// </summary>
     public class PayloadBoardsTests
     {
-        private static readonly UiContext Ui = new UiContext();
+        private static readonly UiContext Ui = UiContext.Shared;
 
         private static async Task<CopterModel> Connect(Drone drone)
         {

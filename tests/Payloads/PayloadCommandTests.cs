@@ -32,7 +32,7 @@ namespace DorreVia.Tests.Payloads
             public int Count { get { lock (Sent) return Sent.Count; } }
         }
 
-        private static readonly SynchronizationContext Ui = new SynchronizationContext();
+        private static readonly SynchronizationContext Ui = UiContext.Shared;
 
         private static T Payload<T>(Func<SynchronizationContext, EHCopter.LoadDevice, T> create, CanCopter copter, string sn, string firmware = null)
             where T : LoadControlViewModelBase

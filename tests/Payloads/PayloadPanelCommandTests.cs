@@ -1,7 +1,5 @@
 using System;
-using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Threading;
 using DorreVia.Tests.Database;
 using MavlinkDrone;
 using PrireRa.Copters;
@@ -21,26 +19,12 @@ namespace DorreVia.Tests.Payloads
     /// </summary>
     public class PayloadPanelCommandTests
     {
-        private static readonly Lazy<Dispatcher> UiThread = new Lazy<Dispatcher>(() =>
-        {
-            Dispatcher dispatcher = null;
-            var ready = new ManualResetEventSlim();
-            new Thread(() => { dispatcher = Dispatcher.CurrentDispatcher; ready.Set(); Dispatcher.Run(); }) { IsBackground = true }.Start();
-            ready.Wait();
-            return dispatcher;
-        });
-
-        // runs on a thread that runs a WPF dispatcher, as the program's UI thread: the DispatcherTimers the view models
-        // make there tick there (Mono's Dispatcher.Invoke from another thread doesn't return)
+        // runs on the UI thread, as the program runs a button's command: the DispatcherTimers the view models make there
+        // tick there; what it threw fails the caller
         internal static void OnDispatcher(Action action)
         {
             Exception failed = null;
-            var done = new ManualResetEventSlim();
-            UiThread.Value.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
-            {
-                try { action(); } catch (Exception e) { failed = e; } finally { done.Set(); }
-            }));
-            Assert.True(done.Wait(30000), "the dispatcher's thread ran nothing");
+            UiContext.Shared.Send(_ => { try { action(); } catch (Exception e) { failed = e; } }, null);
             if (failed != null) throw new AggregateException(failed);
         }
 
@@ -50,9 +34,8 @@ namespace DorreVia.Tests.Payloads
             // no position fix (as indoors): with one the copter model moves its map markers, WPF
             using (var drone = new Drone(0) { Satellites = 3 })
             {
-                var ui = new UiContext();
-                CopterModel model = null;
-                OnDispatcher(() => model = ConnectModel(drone, ui).Result);
+                var ui = UiContext.Shared;
+                var model = await ConnectModel(drone, ui);
                 var image = model.ImageViewModel;
                 var copter = model.Copter;
 
@@ -78,7 +61,7 @@ namespace DorreVia.Tests.Payloads
         {
             using (new TempDatabase())
             {
-                var model = new CopterModel(new SynchronizationContext()) { Name = "video", CopterId = "V1", Copter = (ICopter)Activator.CreateInstance(FakeCopter2, 10, 2, null) };
+                var model = new CopterModel(UiContext.Shared) { Name = "video", CopterId = "V1", Copter = (ICopter)Activator.CreateInstance(FakeCopter2, 10, 2, null) };
                 await SystemEnvir.DataProvider.AddDrone(null, model);
 
                 // the address box (RenameTextBlock4) submits its text

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
 using GalaSoft.MvvmLight.Ioc;
@@ -92,7 +91,7 @@ namespace DorreVia.Tests.Settings
         public async Task ApplyForAndGiveUpControl()
         {
             Assert.Equal(LoginErrorResultType.NoError, await _manager.LoginAsync("pilot", "pilot123"));
-            var copter = new CopterModel(new SynchronizationContext()) { CopterId = "copter-001" };
+            var copter = new CopterModel(UiContext.Shared) { CopterId = "copter-001" };
 
             Assert.True(await PRIRERADispatcherServerHelper.ApplyControlAsync(copter, 2));
             Assert.Equal("pilot", _server.Copters["copter-001"].User);
@@ -101,7 +100,7 @@ namespace DorreVia.Tests.Settings
             Assert.True(await PRIRERADispatcherServerHelper.GiveUpControlAsync(copter));
             Assert.Null(_server.Copters["copter-001"].User);
             // a copter the server doesn't know is refused, and one held at a higher level
-            Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(new CopterModel(new SynchronizationContext()) { CopterId = "copter-404" }, 2));
+            Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(new CopterModel(UiContext.Shared) { CopterId = "copter-404" }, 2));
             _server.Copters["copter-001"].User = "observer";
             _server.Copters["copter-001"].Level = 1;
             Assert.False(await PRIRERADispatcherServerHelper.ApplyControlAsync(copter, 2));

@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using CloudServer;
 using PrireRa.IndustryToolDesktop.Helpers;
@@ -79,7 +78,7 @@ namespace DorreVia.Tests.Settings
         public async Task CopterModelReportsTakeOffThroughItsUploader()
         {
             SystemEnvir.InternetChecker.BeginCheckingInternetEnvir(); // as StartViewModel does: uploads wait for a network
-            var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+            var model = new CopterModel(UiContext.Shared) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
             var copter = model.Copter;
             await copter.ConnectAsync();
             var uploader = model.UCloudReportUploader;
@@ -104,7 +103,7 @@ namespace DorreVia.Tests.Settings
             relay.Users["EHA-11111"] = "pw";
             SystemEnvir.InternetChecker.BeginCheckingInternetEnvir();
             SetSetting("PrireRaServerIp", "127.0.0.1:" + relay.Port);
-            var model = new CopterModel(new SynchronizationContext()) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
+            var model = new CopterModel(UiContext.Shared) { Copter = new PrireRa.Copters.FakeCopter(10, 10) };
             SetSetting("PrireRaServerIp", "");
             await model.Copter.ConnectAsync();
             model.PrireRaServerReportUploader.UserID = "EHA-11111";

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using DorreVia.Tests.FlightControl;
 using PrireRa.Copters;
@@ -68,7 +67,7 @@ namespace DorreVia.Tests.Settings
             {
                 var copter = (EHCopter) Activator.CreateInstance(ConnectionTests.EHCopter2, drone.Link(), true, true);
                 await copter.ConnectAsync();
-                var model = new CopterModel(new SynchronizationContext()) { Copter = copter, IsEnabledReceivedDGPSData = true };
+                var model = new CopterModel(UiContext.Shared) { Copter = copter, IsEnabledReceivedDGPSData = true };
 
                 drone.Heartbeat();   // the link is up (IsAbsolutelyConnected)
                 ConnectionTests.WaitFor(() => copter.IsAbsolutelyConnected, "heartbeat taken");

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.CommercialServices.Models;
 using PrireRa.Copters;
@@ -19,7 +18,7 @@ namespace DorreVia.Tests.WayLines
     {
         private static async Task<(MissionQueueManager, Task<WorkResult>)> Run(ICopter copter, WayLine wayLine)
         {
-            var manager = new MissionQueueManager { CopterModel = new CopterModel(new SynchronizationContext()) { Name = "fake", Copter = copter, WayLine = wayLine } };
+            var manager = new MissionQueueManager { CopterModel = new CopterModel(UiContext.Shared) { Name = "fake", Copter = copter, WayLine = wayLine } };
             var waypoints = wayLine.SubItems.Cast<IMission>().ToList();
             Assert.Equal(WriteState.Succeed, (await manager.WriteMissions(waypoints)).IsSucceed);
             manager.SetMissions(waypoints);
