@@ -64,6 +64,9 @@ namespace MavlinkDrone
         /// <summary>Paired with the ground station's radio; unpaired it sends nothing until MAV_CMD_START_RX_PAIR pairs it.</summary>
         public bool Paired { get; set; } = true;
 
+        /// <summary>Seconds a receiver pairing takes, from MAV_CMD_START_RX_PAIR to its acceptance.</summary>
+        public int PairingSeconds { get; set; } = 5;
+
         /// <summary>Copter id the forwarding server in front of it knows it by; set, it asks the ground station for the id
         /// ("CopterID?") and passes none of the drone's messages on until it hears "CopterID=" that id. Null: a direct link.</summary>
         public string CopterId { get; set; }
@@ -602,7 +605,7 @@ namespace MavlinkDrone
                         return true;
                     }
                     if (cmd != MAV_CMD.START_RX_PAIR) return false;
-                    _pairingTicks = 50;
+                    _pairingTicks = PairingSeconds * 10;
                     PairingAck(MAV_RESULT.IN_PROGRESS);
                     return true;
                 case MSG.COMMAND_CANCEL:
@@ -620,7 +623,7 @@ namespace MavlinkDrone
             Send(MSG.COMMAND_ACK, w => { w.Write((ushort)MAV_CMD.START_RX_PAIR); w.Write((byte)result); }, CompId, true);
         }
 
-        // Pairing takes 5 s, as a receiver binds; the forwarding server asks for the copter id each second until it has the right one.
+        // Pairing takes PairingSeconds, as a receiver binds; the forwarding server asks for the copter id each second until it has the right one.
         private void LinkTick()
         {
             if (_pairingTicks > 0 && --_pairingTicks == 0)

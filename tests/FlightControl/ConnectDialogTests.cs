@@ -29,7 +29,8 @@ namespace DorreVia.Tests.FlightControl
         [Fact]
         public void Pairing_from_the_connect_dialog_pairs_an_unpaired_drone_and_cancel_stops_it()
         {
-            using (var drone = new Drone(0) { Paired = false, Satellites = 3 })
+            // the first pairing outlasts the test, so that its Cancel comes first however loaded the machine
+            using (var drone = new Drone(0) { Paired = false, Satellites = 3, PairingSeconds = 3600 })
             {
                 var prev = SynchronizationContext.Current;
                 var ui = UiContext.Shared;
@@ -53,6 +54,7 @@ namespace DorreVia.Tests.FlightControl
                 Assert.False(drone.Paired);
                 Assert.Null(completed);
 
+                drone.PairingSeconds = 5;
                 vm.RePairCommand.Execute(null);
                 WaitFor(() => vm.IsConnected && vm.ConnectStep == 3, "paired and connected");
                 Assert.Same(shown, Task.WhenAny(shown, Task.Delay(30000)).Result);
