@@ -13,15 +13,15 @@ using static DorreVia.Tests.FlightControl.ConnectionTests;
 namespace DorreVia.Tests.FlightControl
 {
     /// <summary>
-    /// The flight screen's buttons beside the operations (OperationView4Ex) and over the parameter view
-    /// (ParamSettingAndLoadDeviceCombineView), on a copter linked to the stand-in drone.
+    /// The flight screen's buttons beside the operations (OperationView4Ex) and in the airframe's parameter view
+    /// (DroneParamSettingView), on a copter linked to the stand-in drone.
     /// </summary>
     public class FlightScreenCommandTests
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
         [Fact]
-        public Task Reload_reads_the_airframe_parameters_from_the_drone() => FlightControlViewModelTests.OnDroneCopter((drone, model, ui) =>
+        public Task Parameter_view_read_reads_the_airframe_parameters_from_the_drone() => FlightControlViewModelTests.OnDroneCopter((drone, model, ui) =>
         {
             var vm = FlightControlViewModelTests.ViewModelSelecting(model, ui);
             // the constructor's parameter list, and the set FlightTimerViewModel gives an old flight controller, shown
@@ -29,7 +29,7 @@ namespace DorreVia.Tests.FlightControl
             var set = new OldFCDroneCommonParams();
             model.FSParamsCache = vm.SelectedFSParams = set;
 
-            vm.ReloadControlCommand.Execute(null);
+            vm.ReadParamsCommand.Execute(null);   // the airframe's parameter view (DroneParamSettingView): Read
             WaitFor(() => vm.IsGetParamListSuccess, "parameters read", 30, () => string.Join(" | ", ui.Failed));
             Assert.Equal((500f, 250f, 0f), (set.WPNAV_SPEED.Value, set.WPNAV_SPEED_UP.Value, set.FS_GCS_ENABLE.Value));
             return Task.CompletedTask;

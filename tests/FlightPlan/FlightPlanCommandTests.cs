@@ -19,7 +19,7 @@ namespace DorreVia.Tests.FlightPlanTab
 {
     /// <summary>
     /// The flight-plan tab's favourite points panel (favourites into the way-line, a favourite's edit saved or cancelled)
-    /// and the way-line list's "Export as file" / "Import from file", through FlightPlanViewModel2's commands.
+    /// and the way-line buttons "Export" / "Import", through FlightPlanViewModel2's commands.
     /// </summary>
     [Collection("Players")]   // Mono's file dialog on the X display, as the players
     public class FlightPlanCommandTests : TempDatabase
@@ -93,13 +93,13 @@ namespace DorreVia.Tests.FlightPlanTab
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + WayLineHelper.WAYLINE_FILE_EXT);
             try
             {
-                Players.PlayerRun.AnswerFileDialog(vm.ExportWaylineAsFileCommand, file);
+                Players.PlayerRun.AnswerFileDialog(vm.ExportCommand, file);
                 Assert.True(File.Exists(file));
                 // the imported way-line is selected, which queues its re-marking on the main window's dispatcher
                 if (System.Windows.Application.Current == null) new System.Windows.Application();
                 System.Windows.Application.Current.MainWindow = System.Windows.Application.Current.MainWindow ?? new System.Windows.Window();
 
-                Players.PlayerRun.AnswerFileDialog(vm.ImportWaylineFromFileCommand, file);
+                Players.PlayerRun.AnswerFileDialog(vm.ImportWaylineCommand, file);
                 WaitFor(() => vm.CollectionViewModel.Collection.Count == 1, "imported way-line listed");
                 WaitFor(() => vm.SelectedWayLine == vm.CollectionViewModel.Collection[0], "imported way-line selected");
                 var plans = await Client().GetFlightPlansAsync(1, 10);
