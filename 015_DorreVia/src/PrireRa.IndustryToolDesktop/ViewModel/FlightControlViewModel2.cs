@@ -6,7 +6,7 @@ using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Win32;
 using System;
@@ -254,14 +254,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             get
             {
-                return new GalaSoft.MvvmLight.CommandWpf.RelayCommand<CopterModel>(OpenComMapCtrl2, x => x.Copter.IsConnected && x.Copter.IsAbsolutelyConnected && !x.IsConnectedFromAuthorized
+                return new RelayCommand<CopterModel>(OpenComMapCtrl2, x => x.Copter.IsConnected && x.Copter.IsAbsolutelyConnected && !x.IsConnectedFromAuthorized
                     && x.Copter is EHCopter2 frame && frame.Connection is UdpConnection);
             }
         }
 
         public ICommand FrameTestCmd
         {
-            get { return new GalaSoft.MvvmLight.CommandWpf.RelayCommand(OpenFrameTest, IsConnectedFromComOrUdp); }
+            get { return new RelayCommand(OpenFrameTest, IsConnectedFromComOrUdp); }
         }
 
         public ICommand CloseFrameComCmd

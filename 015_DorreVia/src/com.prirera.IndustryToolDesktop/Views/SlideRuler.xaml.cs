@@ -330,20 +330,20 @@ namespace PrireRa.IndustryToolDesktop.Views
             _isLoaded = true;
         }
         #endregion
-        // the row scrolled so that the value stands under the middle
+        #region 滚动刻度，使值位于中间
         void ScrollToValue(ScrollViewer sv, float value)
         {
             double hor = (value - Minimum) * (sv.ExtentWidth) / (_endIndex - _startIndex);
             sv.ScrollToHorizontalOffset(hor);
         }
-
+        #endregion
         #region 响应ScrollViewer滚动事件，计算当前里程数
         void ScrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             var scv = sender as ScrollViewer;
             if (scv != null)
             {
-                // marks rebuilt: the row goes back under the current value instead of setting it
+                // 刻度重建后：滚回当前值的位置，而不是由滚动改变值
                 if (e.ExtentWidthChange != 0)
                 {
                     ScrollToValue(scv, Value);

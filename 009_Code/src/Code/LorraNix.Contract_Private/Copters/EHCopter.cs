@@ -641,7 +641,9 @@ namespace PrireRa.Copters
             }
         }
 
-        /// <summary>A cancelled log list or download ends in TaskCanceledException, which the log list's view model catches.</summary>
+        /// <summary>
+        /// 取消了的日志列表或日志下载以 TaskCanceledException 结束, 日志列表的视图模型捕获的正是它
+        /// </summary>
         private static void ThrowIfCanceled(CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested)
