@@ -18,6 +18,7 @@ namespace CameraControl
         private volatile bool m_bGotOne = false;
         private int m_Dropped;
         private bool m_bRunning;
+        private bool m_bPaused;
         private int _videoWidth;
         private int _videoHeight;
         private int _stride;
@@ -91,8 +92,15 @@ namespace CameraControl
         {
             lock (this)
             {
+                // Resume a paused graph instead of building another one
+                if (m_bPaused)
+                {
+                    DsError.ThrowExceptionForHR(m_mediaCtrl.Run());
+                    m_bPaused = false;
+                    m_bRunning = true;
+                }
                 // Don't try to assign a device if one is already assigned
-                if (!m_bRunning)
+                else if (!m_bRunning)
                 {
                     if (isRecording && !string.IsNullOrEmpty(filename) && System.IO.File.Exists(filename))
                     {
@@ -134,6 +142,7 @@ namespace CameraControl
             {
                 DsError.ThrowExceptionForHR(m_mediaCtrl.Pause());
                 m_bRunning = false;
+                m_bPaused = true;
             }
         }
 
@@ -142,10 +151,11 @@ namespace CameraControl
         {
             lock (this)
             {
-                if (m_bRunning)
+                if (m_bRunning || m_bPaused)
                 {
                     _cancelTokenSource.Cancel();
                     m_bRunning = false;
+                    m_bPaused = false;
                     try
                     {
                         // Stop the graph
@@ -996,9 +1006,11 @@ namespace CameraControl
 
                     pTestRaw = DsFindPin.ByCategory(capFilter, PinCategory.Capture, 0);
                     pTest = DsFindPin.ByDirection(smartTee, PinDirection.Input, 0);
+                    DsError.ThrowExceptionForHR(m_FilterGraph.Connect(pTestRaw, pTest));
 
                     pOutRaw = DsFindPin.ByName(smartTee, "Preview");
                     pCaptureOut = pTestRaw;
+                    Marshal.ReleaseComObject(capFilter);
                     capFilter = smartTee;
                 }
                 finally
@@ -1164,7 +1176,11 @@ namespace CameraControl
             var gch = GCHandle.Alloc(savedArray, GCHandleType.Pinned);
             long ptr = gch.AddrOfPinnedObject().ToInt64();
             ptr += ((mStride - 1) * bppX);
-            var mMap = new Bitmap(mWidth, mStride, -bppX, PixelFormat.Format24bppRgb, new IntPtr(ptr));
+            Bitmap mMap;
+            using (var pinnedMap = new Bitmap(mWidth, mStride, -bppX, PixelFormat.Format24bppRgb, new IntPtr(ptr)))
+            {
+                mMap = new Bitmap(pinnedMap);
+            }
             gch.Free();
 
             return mMap;
