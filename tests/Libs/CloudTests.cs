@@ -27,12 +27,14 @@ namespace DorreVia.Tests.Libs
         {
             var login = await InitializaConfiguration.GetAccessTokenAsync(_server.Root, "xgcs", "secret", "pilot", "pilot123", Scopes);
             Assert.False(login.IsError, login.Error);
-            InitializaConfiguration.AccessToken = login.AccessToken;
+            InitializaConfiguration.AccessToken = "expired";   // the first polls are refused, then the token is renewed
             var received = new TaskCompletionSource<IEnumerable<PrireRa.Copter.ClientSdk.Model.Copter>>();
             var client = new CopterStatusClient();
             client.MessageReceived += (s, copters) => received.TrySetResult(copters);
 
             client.GetStatus(600, new List<string> { "copter-001" }, "tests");
+            await Task.Delay(2000);
+            InitializaConfiguration.AccessToken = login.AccessToken;
             var done = await Task.WhenAny(received.Task, Task.Delay(30000));
             client.StopStatus();
 

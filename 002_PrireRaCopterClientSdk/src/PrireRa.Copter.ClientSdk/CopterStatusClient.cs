@@ -57,10 +57,17 @@ namespace PrireRa.Copter.ClientSdk
             {
                 while (!_cts.IsCancellationRequested)
                 {
-                    var result = _client.Post0(request, url).Result;
-                    if (JsonParseToCopters(result, out IEnumerable<Model.Copter> list))
+                    try
                     {
-                        OnMessageReceived(list);
+                        var result = _client.Post0(request, url).Result;
+                        if (JsonParseToCopters(result, out IEnumerable<Model.Copter> list))
+                        {
+                            OnMessageReceived(list);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine(e);
                     }
                     try
                     {
@@ -100,7 +107,12 @@ namespace PrireRa.Copter.ClientSdk
         private bool JsonParseToCopters(string json, out IEnumerable<Model.Copter> list)
         {
             var copters = new List<Model.Copter>();
-            var arr = JObject.Parse(json)["data"]["copters"] as JArray;
+            var arr = JObject.Parse(json).SelectToken("data.copters") as JArray;
+            if (arr == null)
+            {
+                list = null;
+                return false;
+            }
             foreach (var item in arr)
             {
                 //arr 的每个 item 初始化给 copter
