@@ -267,10 +267,13 @@ namespace PrireRa.GPS
 			}
 
 			byte len = bufQueue.Dequeue();
-			if (bufQueue.Count < 40)
+			while (bufQueue.Count < 40)
 			{
 				// Not enough data for UBX_NAV_SVIN
-				return;
+				if (Read(40 - bufQueue.Count) <= 0)
+				{
+					return;
+				}
 			}
 			DequeueBuf(36);
 			len = bufQueue.Dequeue();
@@ -320,7 +323,7 @@ namespace PrireRa.GPS
 			}
 			
 			byte reserved = bufQueue.Dequeue();
-			if (bufQueue.Count < 20)
+			if (bufQueue.Count < 22)
 			{
 				return;
 			}

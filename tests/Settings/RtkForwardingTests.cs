@@ -56,6 +56,8 @@ namespace DorreVia.Tests.Settings
             // the survey-in still running: no correction yet; once valid and done it is ready
             Feed(NavSvin(valid: 0, active: 1));
             Assert.False(gps.IsCorrectionReady);
+            // a CFG-PRT reply (class 0x06, id 0x00, 20-byte payload) read before its 2 checksum bytes: its reading thread goes on
+            Feed(new byte[] { 0xB5, 0x62, 0x06, 0x00, 20, 0 }.Concat(new byte[20]).ToArray());
             Feed(NavSvin(valid: 1, active: 0));
             Assert.True(gps.IsCorrectionReady);
             // a frame with a bad CRC is dropped, the good one queued
