@@ -566,10 +566,16 @@ namespace PrireRa.ImageControl
         {
             if (procCtx != null && procCtx.PipeStream != null)
             {
-                procCtx.PipeStream.WaitForConnection();
-                var sr = new StreamReader(procCtx.PipeStream);
+                var ps = procCtx.PipeStream;
                 Task.Run(() =>
                 {
+                    StreamReader sr;
+                    try
+                    {
+                        ps.WaitForConnection();
+                        sr = new StreamReader(ps);
+                    }
+                    catch (Exception) { return; }
                     while (!procCtx.Cts.IsCancellationRequested)
                     {
                         string data = null;
@@ -708,7 +714,7 @@ namespace PrireRa.ImageControl
 
                     pc.Timer.Stop();
                     pc.TimeoutReached -= Process_TimeoutReached;
-                    pc.PipeStream?.Disconnect();
+                    if (pc.PipeStream != null && pc.PipeStream.IsConnected) pc.PipeStream.Disconnect();
                     pc.PipeStream?.Dispose();
                 }
                 IsPlaying = false;
@@ -777,13 +783,14 @@ namespace PrireRa.ImageControl
             if (process != null)
             {
                 UnregisterProcessEvent(process);
-                if (IsPlaying && _processContextCurr.Process == process)
+                var pc = _processContextCurr;
+                if (IsPlaying && pc != null && pc.Process == process && !(pc.Cts?.IsCancellationRequested ?? false))
                 {
                     IsPlaying = false;
-                    _processContextCurr.Timer.Close();
-                    _processContextCurr.Cts?.Cancel();
+                    pc.Timer.Close();
+                    pc.Cts?.Cancel();
                     Exited?.Invoke(this, EventArgs.Empty);
-                    _processContextCurr = null;
+                    Interlocked.CompareExchange(ref _processContextCurr, null, pc);
                 }
             }
         }
