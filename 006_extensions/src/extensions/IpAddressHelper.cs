@@ -62,7 +62,8 @@ namespace PrireRa.Utilities
             var result = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             process.Close();
-            return result.Substring(0, result.IndexOf("\n", StringComparison.Ordinal));
+            var index = result.IndexOf("\n", StringComparison.Ordinal);
+            return index < 0 ? result : result.Substring(0, index);
         }
     }
 }
