@@ -31,7 +31,7 @@ namespace PrireRa.VersionControl.Client
 
             await getVsersionCollectionHttpClient.SendAsync(getVersionCollectionRequest, tokenSource.Token).ContinueWith(async task =>
             {
-                if (task.Result != null)
+                if (task.Status == TaskStatus.RanToCompletion && task.Result != null)
                 {
                     if (task.Result.IsSuccessStatusCode)
                     {
@@ -48,7 +48,7 @@ namespace PrireRa.VersionControl.Client
                 {
                     needUpdate = null;
                 }
-            }, tokenSource.Token).Unwrap();
+            }).Unwrap();
 
             return (needUpdate, newVersionInfo);
         }
