@@ -9,7 +9,9 @@ namespace PrireRa.VersionControl.Model
         // implement method "Compare(x, y)"
         public override int Compare(VersionInfo x, VersionInfo y)
         {
-            return x.NeedUpdate(y.Version) ? 1 : -1;
+            if (x.NeedUpdate(y.Version))
+                return 1;
+            return y.NeedUpdate(x.Version) ? -1 : 0;
         }
     }
 }
