@@ -125,13 +125,13 @@ namespace PrireRa.Geography
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckCrossing2D(double latA1, double lngA1, double latA2, double lngA2, double latB1, double lngB1, double latB2, double lngB2)
         {
-            double slopeA = (latA2 - latA1) / (lngA2 - lngA1);
-            double interceptA = latA1 - slopeA * lngA1;
+            double sideA1 = (lngB2 - lngB1) * (latA1 - latB1) - (latB2 - latB1) * (lngA1 - lngB1);
+            double sideA2 = (lngB2 - lngB1) * (latA2 - latB1) - (latB2 - latB1) * (lngA2 - lngB1);
 
-            double slopeB = (latB2 - latB1) / (lngB2 - lngB1);
-            double interceptB = latB1 - slopeB * lngB1;
+            double sideB1 = (lngA2 - lngA1) * (latB1 - latA1) - (latA2 - latA1) * (lngB1 - lngA1);
+            double sideB2 = (lngA2 - lngA1) * (latB2 - latA1) - (latA2 - latA1) * (lngB2 - lngA1);
 
-            return (((((slopeB * lngA1) - latA1) + interceptB) > 0.0) != (((slopeB * lngA2) - latA2) + interceptB) > 0.0) && ((((((slopeA * lngB1) - latB1) + interceptA) > 0.0) == (((slopeA * lngB2) - latB2) + interceptA) > 0.0) == false);
+            return ((sideA1 > 0.0) != (sideA2 > 0.0)) && ((sideB1 > 0.0) != (sideB2 > 0.0));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
