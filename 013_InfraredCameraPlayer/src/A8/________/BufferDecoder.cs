@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 using PrireRa.ImageControl;
 
 namespace InfraredCameraPlayer
@@ -48,8 +49,16 @@ namespace InfraredCameraPlayer
         [DllImport(HVTToolsDllName)]
         public static extern int HVT_DecoderResetBuffers(int dec);
 
-        [DllImport(HVTToolsDllName)]
-        public static extern int HVT_GetDecoderInfo(int dec, ref string info, int length);
+        public static int HVT_GetDecoderInfo(int dec, ref string info, int length)
+        {
+            StringBuilder buffer = new StringBuilder(length);
+            int ret = HVT_GetDecoderInfoNative(dec, buffer, length);
+            info = buffer.ToString();
+            return ret;
+        }
+
+        [DllImport(HVTToolsDllName, EntryPoint = "HVT_GetDecoderInfo")]
+        private static extern int HVT_GetDecoderInfoNative(int dec, StringBuilder info, int length);
 
     }
 	
