@@ -198,6 +198,7 @@ namespace InfraredCameraPlayer
                     request.Signal.Reset();
                     _udpClient.Send(request.RequestBuffer, request.RequestBuffer.Length);
                     var ret = request.Signal.Wait(3000); //等等锁信号(3秒超时)，否则视为超时
+                    _mapRequest.Remove(request.ReplyCmd.Value);
                     return ret;
                 }
                 _udpClient.Send(request.RequestBuffer, request.RequestBuffer.Length);
