@@ -79,6 +79,11 @@ namespace PrireRa.CommercialServices.Models
                     _FlightActions.Clear();
                 }
 
+                if (string.IsNullOrEmpty(FlightActionsStorage))
+                {
+                    return _FlightActions;
+                }
+
                 var array = JArray.Parse(FlightActionsStorage);
                 foreach (var item in array)
                 {
