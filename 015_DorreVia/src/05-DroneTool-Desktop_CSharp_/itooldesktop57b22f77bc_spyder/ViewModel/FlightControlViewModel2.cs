@@ -87,7 +87,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 return;
             var lgnMgr = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LoginManager>();
             var bAppliedControl = false;
-            var win = System.Windows.Window.GetWindow((s as UIElement));
+            var win = new System.Windows.Window
+            {
+                Owner = System.Windows.Window.GetWindow((s as UIElement)),
+                WindowStartupLocation = WindowStartupLocation.CenterOwner,
+                SizeToContent = SizeToContent.WidthAndHeight,
+                ShowInTaskbar = false
+            };
             win.Loaded += async (s, e) =>
             {
                 var loadedWin = System.Windows.Window.GetWindow(s as UIElement);
