@@ -41,7 +41,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                     {
                         foreach (var item in dashView2.DashMarkers)
                         {
-                            if (!item.IsPositived)
+                            if (item.IsPositived)
                             {
                                 item.PositiveBackground = e.NewValue as Brush;
                             }
@@ -61,7 +61,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                     {
                         foreach (var item in dashView2.DashMarkers)
                         {
-                            if (!item.IsPositived)
+                            if (item.IsPositived)
                             {
                                 item.PositiveReachedBackground = e.NewValue as Brush;
                             }
