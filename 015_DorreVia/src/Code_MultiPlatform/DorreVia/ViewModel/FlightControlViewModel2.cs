@@ -25,7 +25,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 return;
             }
             IsCanOperationTheFeet = false;
-            await copter.CloseLandGear(null);
+            await copter.OpenLandGear(null);
             await Task.Delay(1000);
             IsCanOperationTheFeet = true;
         }
@@ -216,7 +216,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     if (result == true)
                     {
                         string copterId = (!string.IsNullOrEmpty(copterModel.Copter.UniqueId) ? copterModel.Copter.UniqueId : Guid.NewGuid().ToString());
-                        copterModel.CopterId = (string.IsNullOrEmpty(copterModel.Copter.UniqueId) ? Guid.NewGuid().ToString() : copterModel.Copter.UniqueId);
+                        copterModel.CopterId = copterId;
                         if (copterModel.Copter is EHCopter && string.IsNullOrEmpty(copterModel.RequestCopterID))
                         {
                             string copterId2 = copterModel.CopterId;
@@ -242,8 +242,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHelper.MainLog.Error(ex);
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("Initial_copter_error"), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
             }
         }
     }
