@@ -92,6 +92,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                 {
                                     if(!isSilent)
                                         PrireRaMessageBox.Show(App.LangMgr.GetResource("航线中不允许添加自动起飞动作"),btnResult: PrireraMessageBoxButton.Close,image: PrireraMessageBoxImage.Error);
+                                    copterModel.IsShowImportWayLinePopup = false;
+                                    copterModel.IsEnabledWriteWpList = true;
                                     return ret;
                                 }
                             }
@@ -211,7 +213,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     else     //当设备处于暂停中，继续航线
                     {
                         var ret = PrireRaMessageBox.Show(App.LangMgr.GetResource("是否重新开始航线"), "", PrireraMessageBoxButton.YesNo, PrireraMessageBoxImage.Question);
-                        if (ret == MessageBoxResult.Yes)
+                        if (ret == MessageBoxResult.No)
                         {
                             var result = await TrySetFSParam(copterModel, "WP_RESTART", 0f);
                             if (result)
@@ -224,7 +226,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                 PrireRaMessageBox.Show(App.LangMgr.GetResource("起飞航线失败，请尝试重新连接后在试"), "", PrireraMessageBoxButton.Close, PrireraMessageBoxImage.Information);
                             }
                         }
-                        else if (ret == MessageBoxResult.No)
+                        else if (ret == MessageBoxResult.Yes)
                         {
                             var result = await TrySetFSParam(copterModel, "WP_RESTART", 1f);
                             if (result)
