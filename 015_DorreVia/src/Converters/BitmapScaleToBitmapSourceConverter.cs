@@ -38,7 +38,8 @@ namespace PrireRa.IndustryToolDesktop.Converters
         {
             System.Drawing.Bitmap bitmap = ResizeImage(img as System.Drawing.Bitmap, witdth, height);
             if (bitmap != null)
-                return BitmapToBitmapImage(bitmap.GetHbitmap());
+                using (bitmap)
+                    return BitmapToBitmapImage(bitmap.GetHbitmap());
             else
                 return null;
         }
