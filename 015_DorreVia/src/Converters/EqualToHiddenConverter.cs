@@ -9,7 +9,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (values.Length == 2 && values[0] == values[1])
+            if (values.Length == 2 && Equals(values[0], values[1]))
             {
                 return Visibility.Hidden;
             }
