@@ -107,7 +107,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 
             byte satCount = (gpsMode == 1) ? satCountOutdoor : satCountIndoor;
 
-            bool result = isConnected && isGpsConnected && !isRuning && isDisableExeButton && satCount >= SystemEnvir.MinSatCountToTakeOff;
+            bool result = isConnected && isGpsConnected && !isRuning && !isUpgrading && !isSelfChecking && isDisableExeButton && satCount >= SystemEnvir.MinSatCountToTakeOff;
             return result;
         }
     }
