@@ -33,6 +33,7 @@ namespace PrireRa.IndustryToolDesktop.Models
             {
                 this._textBlock = new TextBlock{ Foreground = brush, Width = size.Width, Height = size.Height, TextWrapping = TextWrapping.Wrap, FontSize = 14, Text = text };
                 this.child = _textBlock;
+                AddVisualChild(this.child);
             }
 
 
