@@ -15,6 +15,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private int _pageIndex;
         private int _totalItemCount;
         private readonly SynchronizationContext _uiContext;
+        private readonly SemaphoreSlim _loadLock = new SemaphoreSlim(1, 1);
         private string _SearchText;
         private bool _isFetchData;
         private readonly ObservableCollection<T> _collection;
@@ -122,19 +123,27 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private async Task GetData(bool refresh, int pageSizeDesired)
         {
-            if (refresh)
+            await this._loadLock.WaitAsync();
+            try
             {
-                this._pageIndex = 0;
-                this.TotalItemCount = -1;
-                this.Collection.Clear();
+                if (refresh)
+                {
+                    this._pageIndex = 0;
+                    this.TotalItemCount = -1;
+                    this.Collection.Clear();
+                }
+                this.IsFetchData = true;
+                if (this.TotalItemCount == -1 || pageSizeDesired * 50 < this.TotalItemCount)
+                {
+                    this._pageIndex = pageSizeDesired;
+                    await this.GetDataList(this._pageIndex, 50, this.SearchText);
+                }
+                this.IsFetchData = false;
             }
-            this.IsFetchData = true;
-            if (this.TotalItemCount == -1 || pageSizeDesired * 50 < this.TotalItemCount)
+            finally
             {
-                this._pageIndex = pageSizeDesired;
-                await this.GetDataList(this._pageIndex, 50, this.SearchText);
+                this._loadLock.Release();
             }
-            this.IsFetchData = false;
         }
     }
 }
