@@ -33,7 +33,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                     else if (info.MemberType == MemberTypes.Property)
                     {
                         PropertyInfo myProperty = (PropertyInfo)info;
-                        if (myProperty.GetSetMethod(false) == null)
+                        if (myProperty.GetSetMethod(false) == null || myProperty.GetIndexParameters().Length > 0)
                             continue;
                         object propertyValue = myProperty.GetValue(obj, null);
                         if (propertyValue is ICloneable)
