@@ -72,7 +72,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                                         USBDriveStateChanged?.Invoke(this,
                                             new USBDriveStateChangedEventArgs
                                             {
-                                                DeviceType = DeviceType.UsbStorage, Name = d + ":\\", ChangedType = DeviceChangedType.Arrival
+                                                DeviceType = DeviceType.UsbStorage, Name = d + "\\", ChangedType = DeviceChangedType.Arrival
                                             });
                                     }
                                 }
