@@ -75,6 +75,13 @@ namespace PrireRa.IndustryToolDesktop.Managers
                 catch (TaskCanceledException)
                 {
                 }
+                catch (Exception)
+                {
+                    if (!_ctsForDGPS.IsCancellationRequested)
+                    {
+                        LostDGPSData?.Invoke(this, EventArgs.Empty);
+                    }
+                }
             });
             return true;
         }
