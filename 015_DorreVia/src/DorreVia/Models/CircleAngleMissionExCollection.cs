@@ -194,9 +194,18 @@ namespace PrireRa.IndustryToolDesktop.Models
         public override void Dispose()
         {
             base.Dispose();
-            this.UnregisterEventForControlBar(this.CenterMarker);
-            this.UnregisterEventForStartMarker(this.StartMarker);
-            this.UnregisterEventForEndMarker(this.EndMarker);
+            if (this.CenterMarker != null)
+            {
+                this.UnregisterEventForControlBar(this.CenterMarker);
+            }
+            if (this.StartMarker != null)
+            {
+                this.UnregisterEventForStartMarker(this.StartMarker);
+            }
+            if (this.EndMarker != null)
+            {
+                this.UnregisterEventForEndMarker(this.EndMarker);
+            }
         }
 
         public override void AddAttachElementsToMap(GMapControl map, bool isSimpleToShow)
@@ -307,11 +316,14 @@ namespace PrireRa.IndustryToolDesktop.Models
         public override MissionExCollectionBase CopyAsNewInstance()
         {
             float altitude = base.Altitude;
-            return new CircleAngleMissionExCollection(this._Latitude, this._Longitude, altitude)
+            double lat = this._Latitude;
+            double lng = this._Longitude;
+            MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.WGS84, GpsDataType.GCJ02);
+            return new CircleAngleMissionExCollection(lat, lng, altitude)
             {
+                IsClockwise = this._IsClockwise,
                 Angle = this._Angle,
                 Raduis = this._Raduis,
-                IsClockwise = this._IsClockwise,
                 StartAngle = this._StartAngle,
                 Index = base.Index
             };
