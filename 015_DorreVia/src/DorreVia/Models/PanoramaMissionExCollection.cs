@@ -154,7 +154,7 @@ namespace PrireRa.IndustryToolDesktop.Models
                 Value = 50f,
                 MaxValue = 3500f
             };
-            Init(PointLatLng.Empty);
+            Init(new PointLatLng(lat, lng));
         }
 
         public override void Dispose()
