@@ -191,7 +191,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 var pl = await copter.GetParamAsync("GPS_FIX_LEVEL", 2000).ConfigureAwait(true);
                 copterModel.IsSupportedRTK = true;
             }
-            catch (TimeoutException)
+            catch (Exception ex) when (ex is TimeoutException || ex is ArgumentException)
             {
                 copterModel.IsSupportedRTK = false;
             }
