@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.Copters;
 using PrireRa.IndustryToolDesktop.ViewModel;
@@ -21,14 +22,37 @@ namespace DorreVia.Tests.Parameters
                 OnSensorOffsetsReceived();
             }
 
+            // mag2 null: a drone with one compass (no SCALED_IMU2)
             public void Sample(short[] acc, double[] mag, double[] mag2)
             {
                 AccX2 = AccX = acc[0]; AccY2 = AccY = acc[1]; AccZ2 = AccZ = acc[2];
-                MagX2 = (short)Math.Round(mag2[0]); MagY2 = (short)Math.Round(mag2[1]); MagZ2 = (short)Math.Round(mag2[2]);
-                OnScaleImu2Received();
+                if (mag2 != null)
+                {
+                    MagX2 = (short)Math.Round(mag2[0]); MagY2 = (short)Math.Round(mag2[1]); MagZ2 = (short)Math.Round(mag2[2]);
+                    OnScaleImu2Received();
+                }
                 MagX = (short)Math.Round(mag[0]); MagY = (short)Math.Round(mag[1]); MagZ = (short)Math.Round(mag[2]);
                 OnSensorDataReceived();
             }
+        }
+
+        // the calibration's samples: the compasses centred on c1 and c2 (c2 null: one compass) turned round until it has its result
+        private static void TurnAround(SensorCopter copter, CompassCalibrateViewModel vm, double[] c1, double[] c2)
+        {
+            const int n = 420;
+            for (int k = 0; k < n && vm.Step != CompassCalibrationStepState.Result; k++)
+            {
+                // points spread over a sphere of radius 400 (Fibonacci lattice, visited in a scattered order),
+                // turned level and nose-down in turn so both the horizontal and the vertical circle fill
+                int i = k * 97 % n;
+                double z = 1 - 2 * (i + 0.5) / n, r = Math.Sqrt(1 - z * z), a = i * Math.PI * (3 - Math.Sqrt(5));
+                double[] u = { r * Math.Cos(a), r * Math.Sin(a), z };
+                var acc = k % 2 == 0 ? new short[] { 0, 0, -1000 } : new short[] { -1000, 0, 0 };
+                copter.Sample(acc, new[] { c1[0] + 400 * u[0], c1[1] + 400 * u[1], c1[2] + 400 * u[2] },
+                    c2 == null ? null : new[] { c2[0] + 400 * u[0], c2[1] + 400 * u[1], c2[2] + 400 * u[2] });
+            }
+            Assert.Equal(CompassCalibrationStepState.Result, vm.Step);
+            WaitFor(() => !vm.IsCalculation, "fitted");
         }
 
         [Fact]
@@ -44,21 +68,7 @@ namespace DorreVia.Tests.Parameters
                 Assert.Equal(CompassCalibrationStepState.Step2, vm.Step);
 
                 copter.Offsets(10, 20, 30);
-                double[] c1 = { 100, -50, 30 }, c2 = { -40, 60, 80 };
-                const int n = 420;
-                for (int k = 0; k < n && vm.Step != CompassCalibrationStepState.Result; k++)
-                {
-                    // points spread over a sphere of radius 400 (Fibonacci lattice, visited in a scattered order),
-                    // turned level and nose-down in turn so both the horizontal and the vertical circle fill
-                    int i = k * 97 % n;
-                    double z = 1 - 2 * (i + 0.5) / n, r = Math.Sqrt(1 - z * z), a = i * Math.PI * (3 - Math.Sqrt(5));
-                    double[] u = { r * Math.Cos(a), r * Math.Sin(a), z };
-                    var acc = k % 2 == 0 ? new short[] { 0, 0, -1000 } : new short[] { -1000, 0, 0 };
-                    copter.Sample(acc, new[] { c1[0] + 400 * u[0], c1[1] + 400 * u[1], c1[2] + 400 * u[2] },
-                        new[] { c2[0] + 400 * u[0], c2[1] + 400 * u[1], c2[2] + 400 * u[2] });
-                }
-                Assert.Equal(CompassCalibrationStepState.Result, vm.Step);
-                WaitFor(() => !vm.IsCalculation, "fitted");
+                TurnAround(copter, vm, new double[] { 100, -50, 30 }, new double[] { -40, 60, 80 });
 
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_X"), 10 - 100 - 1, 10 - 100 + 1);
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS_Y"), 20 + 50 - 1, 20 + 50 + 1);
@@ -69,6 +79,22 @@ namespace DorreVia.Tests.Parameters
                 Assert.InRange(await copter.GetParamAsync("COMPASS_OFS2_Z"), -80 - 1, -80 + 1);
                 Assert.True(vm.IsPassed);
                 Assert.True(vm.DeviationBefore > 10);
+            }
+        }
+
+        [Fact]
+        public async Task Compass_calibration_of_a_one_compass_drone_that_sent_no_offsets_writes_none()
+        {
+            using (var copter = new SensorCopter())
+            {
+                await copter.ConnectAsync();
+                var vm = new CompassCalibrateViewModel { Copter = copter };
+                vm.ViewLoadedCommand.Execute(null);
+                vm.NextStepCommand.Execute(null);
+                TurnAround(copter, vm, new double[] { 100, -50, 30 }, null);
+                Thread.Sleep(1000);
+                Assert.Equal(0f, await copter.GetParamAsync("COMPASS_OFS_X"));
+                Assert.Equal(0f, await copter.GetParamAsync("COMPASS_OFS2_X"));
             }
         }
 

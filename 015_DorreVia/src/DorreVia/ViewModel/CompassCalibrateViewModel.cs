@@ -490,9 +490,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     maxY = t;
                 }
             }
-            _newOffsetX = (float)(_firstDataOfsX - k1);
-            _newOffsetY = (float)(_firstDataOfsY - k2);
-            _newOffsetZ = (float)(_firstDataOfsZ - k3);
+            _newOffsetX = _firstDataOfsX != -1000 ? (float)(_firstDataOfsX - k1) : -1000;
+            _newOffsetY = _firstDataOfsY != -1000 ? (float)(_firstDataOfsY - k2) : -1000;
+            _newOffsetZ = _firstDataOfsZ != -1000 ? (float)(_firstDataOfsZ - k3) : -1000;
             _tempmagmax1 = maxX;
             _tempmagmax2 = maxY;
             _tempmagmin1 = minX;
@@ -530,6 +530,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         _writeValueFlag = false;
                         break;
                     }
+                    await Task.Delay(100);
                 }
 
 
@@ -559,6 +560,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             double jz = 0;
 
             #region 计算基本参数
+            if (_datacompass2.Count == 0)
+            {
+                return;
+            }
             var data = _datacompass2.ToArray();
             int cnt = data.Length;
             minX = maxX = Math.Sqrt(Math.Pow((double)data[0].xmag, 2) + Math.Pow((double)data[0].ymag, 2) + Math.Pow((double)data[0].zmag, 2));
@@ -632,6 +637,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     _writeValueFlag2 = false;
                     break;
                 }
+                await Task.Delay(100);
             }
 
         }
