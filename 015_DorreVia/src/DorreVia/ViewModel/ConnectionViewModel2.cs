@@ -628,7 +628,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 _ctsPair.Cancel();
 
-                await SelectedCopter?.Copter?.StopPairingAsync();
+                var stopTask = SelectedCopter?.Copter?.StopPairingAsync();
+                if (stopTask != null)
+                    await stopTask;
                 _isPairing = false;
             }
         }
