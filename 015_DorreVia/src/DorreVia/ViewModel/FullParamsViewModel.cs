@@ -108,6 +108,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                 {
                                     item.ComparedValue = val;
                                 }
+                                else
+                                {
+                                    item.ComparedValue = null;
+                                }
                             }   
                             if (!IsEnabledComparedValue)
                             {
