@@ -71,6 +71,9 @@ namespace PrireRa.IndustryToolDesktop.Actions
                             var j = 6;
                             while (j > 0)
                             {
+                                signalForCameraGotCommand.Reset();
+                                signalForDoCommand.Reset();
+                                isCommandSucceed = false;
                                 await DoAfterCameraReady(copter);
                                 LogHelper.MainLog.Debug("镜头指令发送完毕");
                                 index = WaitHandle.WaitAny(new[] {signalForCameraGotCommand, cancelToken.Token.WaitHandle}, TimeSpan.FromSeconds(10.0));
