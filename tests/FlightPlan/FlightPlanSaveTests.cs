@@ -34,6 +34,7 @@ namespace DorreVia.Tests.FlightPlanTab
             // edited in the tab (the parameter view of the wait action, the altitude of the way-point), then saved
             ((WaitAction)wait.Action).Seconds = 12;
             goTo.Altitude = 55;
+            goTo.Param2 = 1;   // the way-point's flight mode
             wayLine.Name = "edited";
             Assert.True(await SystemEnvir.DataProvider.UpdateWayLine(null, wayLine));
 
@@ -44,7 +45,7 @@ namespace DorreVia.Tests.FlightPlanTab
             var actions = plan.FlightActions.ToList();
             Assert.Equal(new[] { "TakeOff", "GoTo", "Wait" }, actions.Select(a => a.Type.ToString()));
             var goToBack = Assert.IsType<GoToFlightAction>(actions[1]);
-            Assert.Equal((30.001, 114.002, 55f), (goToBack.Latitude, goToBack.Longitude, goToBack.Altitude));
+            Assert.Equal((30.001, 114.002, 55f, 1f), (goToBack.Latitude, goToBack.Longitude, goToBack.Altitude, goToBack.Param2));
             Assert.Equal(12f, Assert.IsType<WaitFlightAction>(actions[2]).Seconds);
 
             // deleted as the way-line list deletes it

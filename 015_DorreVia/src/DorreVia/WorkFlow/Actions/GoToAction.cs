@@ -53,6 +53,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                     goTo.Longitude = missionEx.Longitude;
                     goTo.Altitude = missionEx.Altitude;
                     goTo.Param1 = missionEx.Param1;
+                    goTo.Param2 = missionEx.Param2;
                     goTo.Param3 = missionEx.Param3;
                     goTo.IsSetYaw = missionEx.IsSetYaw;
                     goTo.IsSetCameraAngle = missionEx.IsSetCameraAngle;
