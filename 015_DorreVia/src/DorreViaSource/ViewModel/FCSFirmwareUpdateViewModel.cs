@@ -420,7 +420,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         /// 通过USB数据线安装固件
         /// </summary>
         /// <param name="filename">固件文件名</param>
-        private void UpdateFirmwareByUsbCable(string filename, string paramSettingFileName)
+        private async void UpdateFirmwareByUsbCable(string filename, string paramSettingFileName)
         {
             if (IsProcessing) return;
             if (string.IsNullOrEmpty(filename) || !File.Exists(filename))
@@ -449,7 +449,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     }
                 }
 
-                Task.Run(async () =>
+                await Task.Run(async () =>
                 {
                     // bat时六旋翼备份参数
                     ParamModel[] paramBackups = null;
