@@ -187,7 +187,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         if (overlay is TurkeyMapProvider)
                         {
                             pureImage = Singleton<GMaps>.Instance.GetImageFrom(overlay,
-                                new GPoint(p.X, _maxOfTiles.Height - p.Y),
+                                new GPoint(p.X, overlay.Projection.GetTileMatrixMaxXY(zoom).Height - p.Y),
                                 zoom, out e);
                         }
                         else
