@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Managers;
 using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.ViewModel;
 using Xunit;
@@ -28,13 +29,14 @@ namespace DorreVia.Tests.Payloads
         }
 
         // the speaker's panel playing a 2.5 s WAV file
-        private static void Playing(Action<LoudSpeakerControlViewModel> use)
+        private static void Playing(Action<LoudSpeakerControlViewModel> use, LCAudioConst.CommuncationMode mode = LCAudioConst.CommuncationMode.cUnicast)
         {
             var wav = WriteWav();
             // CopterModel maps the speaker's serial code to this view model (as PrireRaSpeakerControlViewModel)
             var vm = new LoudSpeakerControlViewModel(UiContext.Shared, new EHCopter.LoadDevice { SNCode = "90ea8d29" });
             try
             {
+                vm.SelectedPlayMode = mode;
                 vm.SelectedPlayItem = new PlayItem { Name = "test", Filename = wav };
                 vm.PlayCommand.Execute(null);
                 FlightControl.ConnectionTests.WaitFor(() => vm.SelectedPlayItem.IsPlaying, "playing");
@@ -55,6 +57,9 @@ namespace DorreVia.Tests.Payloads
             vm.StopCommand.Execute(null);
             Assert.True(vm.IsStopping);
         });
+
+        [Fact]
+        public void LoudspeakerPlaysMulticast() => Playing(vm => vm.StopCommand.Execute(null), LCAudioConst.CommuncationMode.cMulticast);
 
         // the stand-in SDK's unicast receivers (not an SDK call)
         [DllImport("LCAudioThrDll", EntryPoint = "lc_receivers")]

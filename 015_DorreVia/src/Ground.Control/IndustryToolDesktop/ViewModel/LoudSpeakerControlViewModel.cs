@@ -561,7 +561,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 case LCAudioConst.CommuncationMode.cMulticast:
                     this._IntptrPlayParam->CastMode = (int)this.SelectedPlayMode;
                     this._IntptrPlayParam->IP = this.GetIpAdress(this.MulticastIP);
-                    this._IntptrPlayParam->MultiGroup = System.Convert.ToInt32(this.IPAddr);
+                    this._IntptrPlayParam->MultiGroup = unchecked((int)this.GetIpAdress(this.IPAddr));
                     break;
                 case LCAudioConst.CommuncationMode.cBroadcast:
                     this._IntptrPlayParam->CastMode = (int)this.SelectedPlayMode;
