@@ -24,7 +24,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                     byte[] buffer = new byte[1024];
                     foreach (var item in filenamesSrc)
                     {
-                        using (FileStream sourceStream=new FileStream(item,FileMode.Open))
+                        using (FileStream sourceStream=new FileStream(item,FileMode.Open,FileAccess.Read))
                         {
                             int totalCount = 0;
                             int readCount;
@@ -36,7 +36,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                                     destination.Write(buffer, 0, readCount);
                                     totalCount += readCount;
                                 }
-                            } while (readCount>=buffer.Length);
+                            } while (readCount>0);
                         }
                     }
                 }
