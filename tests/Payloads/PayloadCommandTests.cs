@@ -124,6 +124,13 @@ namespace DorreVia.Tests.Payloads
             Assert.True(vm.Yaw.IsSmoothSoft);
             Assert.True(vm.IsInCalibration);
 
+            // board firmware 1.4: status request and calibration flag as from 1.3.450
+            var v14 = new CanCopter { Board = copter.Board };
+            var vm14 = Payload((c, d) => new SearchlightControlViewModel(c, d), v14, "0f259078", "1.4.10");
+            await vm14.TryInit(vm14.SelectedCopterModel, CancellationToken.None);
+            Assert.Equal(51, v14.Sent.Single().Cmd);
+            Assert.True(vm14.IsInCalibration);
+
             // older board firmware: no status request
             var old = new CanCopter();
             var vmOld = Payload((c, d) => new SearchlightControlViewModel(c, d), old, "0f259078", "1.3.400");

@@ -152,11 +152,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 IsWarningForNotMatchFirmware = ehCopter.FirmwareVersion >= 0x05_01_08_02
                                                && firmwareType != 01 && firmwareMajorVersion != 04;
-                if (firmwareType >= 1 && firmwareMajorVersion >= 3 && firmwareMinorVersion >= 414)
+                if (firmwareType >= 1 && (firmwareMajorVersion > 3 || (firmwareMajorVersion == 3 && firmwareMinorVersion >= 414)))
                 {
                     IsSupportedAllStatusReport = true;
                     IsEnabledGetSetAllStatus = false;
-                    await GetAllStatusAsync(ehCopter, firmwareMinorVersion >= 450);
+                    await GetAllStatusAsync(ehCopter, firmwareMajorVersion > 3 || firmwareMinorVersion >= 450);
                     IsEnabledGetSetAllStatus = true;
                 }
             }
