@@ -84,7 +84,7 @@ namespace DorreVia.Tests.WayLines
             Assert.Equal(20, WayLineHelper.CalVercitalTimespan(40, 10, 2.5, 1.5, 1), 6);
             // 1000 m at 10 m/s, 1 m/s² (trapezoid, +5 % margin); 50 m never reaches full speed (triangle)
             Assert.Equal((20 + 900 / 10.0) * 1.05, WayLineHelper.CalHorizontalTimespan(1000, 10, 1), 6);
-            Assert.Equal(Math.Sqrt(50) * 1.05, WayLineHelper.CalHorizontalTimespan(50, 10, 1), 6);
+            Assert.Equal(2 * Math.Sqrt(50) * 1.05, WayLineHelper.CalHorizontalTimespan(50, 10, 1), 6);
         }
 
         [Fact]

@@ -466,7 +466,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             else
             {
                 //三角公式
-                tinh = Math.Sqrt(distance / accel);
+                tinh = 2 * Math.Sqrt(distance / accel);
             }
 
             return tinh * 1.05;
