@@ -11,7 +11,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
         {
             if (values != null)
             {
-                return (values.All(x => x.Equals(true)) ? Visibility.Visible : Visibility.Hidden);
+                return (values.All(x => true.Equals(x)) ? Visibility.Visible : Visibility.Hidden);
             }
             return Visibility.Hidden;
         }
