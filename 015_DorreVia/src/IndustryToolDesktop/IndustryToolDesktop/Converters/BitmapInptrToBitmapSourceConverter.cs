@@ -25,7 +25,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 
         unsafe private BitmapSource UnsafeBitmapSource(IntPtr buffer, int width, int height)
         {
-            if (image == null)
+            if (image == null || image.PixelWidth != width || image.PixelHeight != height)
             {
                 image = new WriteableBitmap(width, height, 96, 96, PixelFormats.Bgra32, null);
             }
