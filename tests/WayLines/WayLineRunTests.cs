@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PrireRa.CommercialServices.Models;
@@ -24,6 +26,34 @@ namespace DorreVia.Tests.WayLines
             manager.SetMissions(waypoints);
             await copter.AutoAsync();
             return (manager, manager.StartMonitorAsync());
+        }
+
+        // a copter whose first way-line write times out
+        private class WriteFailsOnce : PrireRa.Copters.FakeCopter
+        {
+            private bool _failed;
+
+            public WriteFailsOnce() : base(10, 1) { }
+
+            public override Task<MissionReadWriteResult> WriteMissionListAsync(IList<IMission> missions, int? millisecondsTimeout = null)
+            {
+                if (_failed) return base.WriteMissionListAsync(missions, millisecondsTimeout);
+                _failed = true;
+                throw new TimeoutException();
+            }
+        }
+
+        [Fact]
+        public async Task A_way_line_write_that_failed_can_be_written_again()
+        {
+            using (var copter = new WriteFailsOnce())
+            {
+                await copter.ConnectAsync();
+                var manager = new MissionQueueManager { CopterModel = new CopterModel(UiContext.Shared) { Name = "fake", Copter = copter, WayLine = new WayLine() } };
+                var missions = new List<IMission> { new MissionEx { ActionType = FlightActionType.TakeOff, Altitude = 10 } };
+                await Assert.ThrowsAsync<TimeoutException>(() => manager.WriteMissions(missions));
+                Assert.Equal(WriteState.Succeed, (await manager.WriteMissions(missions)).IsSucceed);
+            }
         }
 
         [Fact]

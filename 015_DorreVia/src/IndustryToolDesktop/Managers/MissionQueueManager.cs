@@ -167,7 +167,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
             }
             catch (Exception)
             {
-
+                WorkResult = WorkResult.Failed;
+                MakeLastMissionStateToAbort(CurrMissionIndex);
             }
 
             IsExecutingWayline = false;
@@ -242,7 +243,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
             }
             catch (Exception)
             {
-
+                WorkResult = WorkResult.Failed;
+                MakeLastMissionStateToAbort(CurrMissionIndex);
             }
 
             IsExecutingWayline = false;
@@ -338,7 +340,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                 else if (findedArrivingIndex)
                 {
                     AllMissionDataSource[i].StateType = MissionExStateType.NotArrived;
-                    AllMissionDataSource[i].Action.Reset();
+                    AllMissionDataSource[i].Action?.Reset();
                 }
                 else
                 {
@@ -397,7 +399,15 @@ namespace PrireRa.IndustryToolDesktop.Managers
                 LogHelper.MainLog.Debug($"{CopterModel.Name}-{mission.Command}-{mission.Latitude}-{mission.Longitude}-{mission.Altitude}-{mission.Param1}");
             }
 
-            MissionReadWriteResult writeResult = await copter.WriteMissionListAsync(missions);
+            MissionReadWriteResult writeResult;
+            try
+            {
+                writeResult = await copter.WriteMissionListAsync(missions);
+            }
+            finally
+            {
+                IsBusyingInWriting = false;
+            }
             result.IsSucceed = writeResult.Type == MissionReadWriteResultType.Succeeded ? WriteState.Succeed : WriteState.Failed;
 
             LogHelper.MainLog.Debug($"{CopterModel.Name}-结束写航线中的航点动作");
@@ -451,7 +461,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
             for (int i = index; i < AllMissions.Count; ++i)
             {
                 AllMissions[i].StateType = MissionExStateType.NotArrived;
-                AllMissions[i].Action.Reset();
+                AllMissions[i].Action?.Reset();
             }
         }
 
