@@ -95,6 +95,12 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
             _associations[listBox] = new DragMgr(listBox);
 
+            var elementName = listBox.GetValue(RaiseDragUIElementNameProperty) as string;
+            if (!string.IsNullOrEmpty(elementName))
+            {
+                _raisedDragElementNames[listBox] = elementName;
+            }
+
             listBox.Loaded -= ListBox_Loaded;
             listBox.Unloaded -= ListBox_Unloaded;
             listBox.Unloaded += ListBox_Unloaded;
@@ -206,6 +212,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             //按下鼠标左键时
             private void ListBox_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
             {
+                _isAllowDrag = false;
                 if (e.Source == _listBox)
                 {
                     if (e.OriginalSource is FrameworkElement source)
