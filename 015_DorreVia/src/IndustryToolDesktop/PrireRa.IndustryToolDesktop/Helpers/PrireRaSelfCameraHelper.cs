@@ -76,7 +76,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
                     try
                     {
-                        await fileStream.CopyToAsync(outputStream, (int)item.Size, token);
+                        await fileStream.CopyToAsync(outputStream, 81920, token);
                     }
                     finally
                     {
@@ -117,7 +117,12 @@ namespace PrireRa.IndustryToolDesktop.Helpers
 
             using (var fileStream = await client.GetStreamAsync($"http://{ipAddress}/api/media/download?name={item.Name}&page={item.PageIndex}"))
             {
-                await fileStream.ReadAsync(buffer, 0, buffer.Length);
+                var total = 0;
+                int read;
+                while (total < buffer.Length && (read = await fileStream.ReadAsync(buffer, total, buffer.Length - total)) > 0)
+                {
+                    total += read;
+                }
             }
 
             var isExisted = GetThumbmailBuffer(ref buffer);
