@@ -181,7 +181,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         }
                         catch (TimeoutException)
                         {
+                            copterModel.IsModifingBatteryProtectParam = false;
                             IsEnabledView = true;
+                            Window.GetWindow(e)?.Close();
                             return;
                         }
 
