@@ -99,6 +99,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             var copter = et.Copter as CopterImplSharedPart;
             if (copter == null) return;
             et.DesireChannel3 = 1500;
+            copter.DesiredChannel3 = et.DesireChannel3;
             et.TimerForUpdateChannel.Stop(true);
         }
 
