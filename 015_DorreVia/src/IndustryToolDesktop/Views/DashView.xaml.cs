@@ -181,7 +181,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                 value = MaxValue;
             }
             AngleOfPointer = value / (MaxValue - MinValue) * (EndAngle - StartAngle) + StartAngle - EachAngle / 2;
-            if (value < WarningBeginValue)
+            if (WarningBeginValue == null || value < WarningBeginValue)
             {
                 FillOfPointer = PointerNormalFill;
             }
