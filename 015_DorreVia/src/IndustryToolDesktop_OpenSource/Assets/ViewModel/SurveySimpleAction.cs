@@ -260,7 +260,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		}
 		private void ClearAndResetInner(bool bResetStepIndex = true)
 		{
-			MyGMapControl mapView = CopterModel.CopterMapContext.MapView;
+			MyGMapControl mapView = CopterModel?.CopterMapContext.MapView;
 			if (mapView != null)
 			{
 				MissionExCollection.RemoveAttachElementsFromMap(mapView, false);
