@@ -27,7 +27,7 @@ namespace PrireRa.IndustryToolDesktop
             if (File.Exists(xaml))
             {
                 LoadLanguageXaml(xaml);
-                CurrentCultureName = cultureName;
+                CurrentCultureName = cultureName ?? CultureInfo.CurrentCulture.Name;
             }
             else if(File.Exists(xaml_default))
             {
