@@ -137,6 +137,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateStretchAndTimespanByVirtualTakeoff(WayLine wayline)
         {
+            if (wayline == null)
+                return;
             PointLatLng? takeoffLatLng = null;
             if (EnabledSelectedCopterChecked)
             {
