@@ -527,6 +527,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         public SurveyGridMissionExCollection(double lat, double lng, float alt) : base(lat, lng, alt)
         {
             Init();
+            Altitude.Value = alt;
             List<PointLatLng> areaPoints = new List<PointLatLng>
             {
                 new PointLatLng(lat - 0.00082499999552965164,lng - 0.00082499999552965164),
@@ -855,9 +856,13 @@ namespace PrireRa.IndustryToolDesktop.Models
                             || x.Tag == SurveyHelper.StateTakePhotoPoint
                             || x.Tag == SurveyHelper.StateTurnAroundPoint
                             || x.Tag == SurveyHelper.StateNoTakePhotoPoint);
-                        var e = new SubMissionCountChangingEventArgs { NewCount = aaCount + 1 };
+                        var e = new SubMissionCountChangingEventArgs { NewCount = missionCount + aaCount + 1 };
                         RaiseSubMissionCountChanging(e);
-                        if (e.Handled == true) return false;
+                        if (e.Handled == true)
+                        {
+                            if (missionCount > 0) RaiseChildrenChangedEvent(deletedItems, modifiedRange);
+                            return false;
+                        }
                     }
                     else
                     {
@@ -1329,11 +1334,11 @@ namespace PrireRa.IndustryToolDesktop.Models
             clickedPoint.X += element.Width / 2 - _deltaPoint.X;
             clickedPoint.Y += element.Height - _deltaPoint.Y;
             bool isSuccessful = true;
+            marker.Position = marker.Map.FromLocalToLatLng((int)clickedPoint.X, (int)clickedPoint.Y);
             if (bUpdateConverMaskAtSameTime)
             {
                 isSuccessful = OnCoverMaskAreaChanged();
             }
-            marker.Position = marker.Map.FromLocalToLatLng((int)clickedPoint.X, (int)clickedPoint.Y);
             UpdateAddAnchorAccordingToControlBar(marker);
             RefreshCoverMask(ControlBars.Select(x => x.Position));
             return isSuccessful;
