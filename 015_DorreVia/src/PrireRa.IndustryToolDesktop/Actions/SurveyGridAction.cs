@@ -5,6 +5,7 @@ using PrireRa.IndustryToolDesktop.Models;
 using GMap.NET;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -62,7 +63,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                 foreach (var markerInput in markersInput)
                 {
                     string[] posEach = markerInput.Split(',');
-                    InitBarsPositions.Add(new PointLatLng(double.Parse(posEach[0]), double.Parse(posEach[1])));
+                    InitBarsPositions.Add(new PointLatLng(double.Parse(posEach[0], CultureInfo.InvariantCulture), double.Parse(posEach[1], CultureInfo.InvariantCulture)));
                 }
 
                 realMission.RefreshControlBars(InitBarsPositions);
@@ -101,7 +102,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
                 for (int i = 0; i < realMission.ControlBars.Count; i++)
                 {
                     var marker = realMission.ControlBars[i];
-                    stringBuilder.Append(marker.Position.Lat.ToString("0.0000000") + "," + marker.Position.Lng.ToString("0.0000000"));
+                    stringBuilder.Append(marker.Position.Lat.ToString("0.0000000", CultureInfo.InvariantCulture) + "," + marker.Position.Lng.ToString("0.0000000", CultureInfo.InvariantCulture));
                     if (i < realMission.ControlBars.Count - 1)
                     {
                         stringBuilder.Append("|");
