@@ -63,6 +63,9 @@ namespace PrireRa.IndustryToolDesktop.Actions
                             var takepic_retry_count = 5;
                             do
                             {
+                                _signalForCameraGotCommand.Reset();
+                                _signalForCameraTookPic.Reset();
+                                takePhotoSuccess = false;
                                 await Copter.DoCameraAsync(GetSeq(), (PrireRa.Copters.CameraCommand)PrireRa.Copters.CameraCommand.PhotoShoot, 1, 2);
                                 LogHelper.MainLog.Debug("等待拍摄指令回复");
                                 if (_signalForCameraGotCommand.Wait(TimeSpan.FromSeconds(10), cancelToken.Token))
