@@ -99,7 +99,17 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
 			lock (_queue)
 			{
+				FailQueuedPackets();
 				_queue.Clear();
+			}
+		}
+
+		private void FailQueuedPackets()
+		{
+			foreach (var queuedPacket in _queue)
+			{
+				queuedPacket.IsSucceeded = false;
+				queuedPacket.ResetEvent?.Set();
 			}
 		}
 
@@ -108,6 +118,11 @@ namespace PrireRa.IndustryToolDesktop.Managers
 			_ctsClear?.Cancel();
 			_cts?.Cancel();
 			DisconnectInner();
+
+			lock (_queue)
+			{
+				FailQueuedPackets();
+			}
 		}
 
 		private bool ConnectInner(string ip, int port, int timeoutMillSec)
@@ -127,6 +142,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
 				}
 				catch
 				{
+					connected = false;
 				}
 			}
 		
@@ -191,7 +207,14 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
 					if (!string.IsNullOrEmpty(copterID))
 					{
-						SendHandSakePacket(copterID, lastByte);
+						try
+						{
+							SendHandSakePacket(copterID, lastByte);
+						}
+						catch (Exception)
+						{
+							bConnected = false;
+						}
 
 						try
 						{
@@ -224,6 +247,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
 								}
 								catch (ObjectDisposedException)
 								{
+									packet.IsSucceeded = false;
+									packet.ResetEvent?.Set();
 									break;
 								}
 								catch (Exception)
@@ -282,7 +307,15 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
 						if (!string.IsNullOrEmpty(copterID))
 						{
-							SendHandSakePacket(copterID, lastByte);
+							try
+							{
+								SendHandSakePacket(copterID, lastByte);
+							}
+							catch (Exception)
+							{
+								bConnected = false;
+								continue;
+							}
 
 							try
 							{
@@ -343,6 +376,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
 								if (length > 0)
 									ReceivedData?.Invoke(this, (buffer, length));
+								else
+									receiveException = new SocketException((int)SocketError.ConnectionReset);
 							}
 							catch (ObjectDisposedException)
 							{
