@@ -11,7 +11,9 @@ namespace ExifLib
 {
     public enum ExifTags : ushort
     {
+        GPSLatitudeRef = 0x0001,
         GPSLatitude = 0x0002,
+        GPSLongitudeRef = 0x0003,
         GPSLongitude = 0x0004,
         DateTimeOriginal = 0x9003,
     }

@@ -149,14 +149,16 @@ namespace DorreVia.Tests.Payloads
         }
 
         // a JPEG whose EXIF (APP1, little-endian TIFF) holds only a GPS IFD with latitude and longitude (deg, min, sec)
-        private static byte[] JpegWithGps(byte[] jpeg, uint[] lat, uint[] lng)
+        // and their hemispheres (N/S, E/W)
+        private static byte[] JpegWithGps(byte[] jpeg, uint[] lat, char latRef, uint[] lng, char lngRef)
         {
             var tiff = new List<byte>();
             void U16(int v) => tiff.AddRange(BitConverter.GetBytes((ushort)v));
             void U32(uint v) => tiff.AddRange(BitConverter.GetBytes(v));
             tiff.AddRange(new byte[] { 0x49, 0x49 }); U16(42); U32(8);
             U16(1); U16(0x8825); U16(4); U32(1); U32(26); U32(0);            // IFD0: GPS IFD at 26
-            U16(2); U16(2); U16(5); U32(3); U32(56); U16(4); U16(5); U32(3); U32(80); U32(0);
+            U16(4); U16(1); U16(2); U32(2); U32(latRef); U16(2); U16(5); U32(3); U32(80);
+            U16(3); U16(2); U32(2); U32(lngRef); U16(4); U16(5); U32(3); U32(104); U32(0);
             foreach (var v in lat.Concat(lng)) { U32(v); U32(1); }
             var app1 = new List<byte> { 0xFF, 0xE1, (byte)((tiff.Count + 8) >> 8), (byte)(tiff.Count + 8) };
             app1.AddRange(Encoding.ASCII.GetBytes("Exif\0\0"));
@@ -174,13 +176,21 @@ namespace DorreVia.Tests.Payloads
                 var file = Path.Combine(folder, "IMG_0001.jpg");
                 using (var bitmap = new System.Drawing.Bitmap(64, 48))
                     bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
-                File.WriteAllBytes(file, JpegWithGps(File.ReadAllBytes(file), new uint[] { 31, 13, 49 }, new uint[] { 121, 28, 25 }));
+                var jpeg = File.ReadAllBytes(file);
+                File.WriteAllBytes(file, JpegWithGps(jpeg, new uint[] { 31, 13, 49 }, 'N', new uint[] { 121, 28, 25 }, 'E'));
 
                 var photo = new Photo { FileInfo = new FileInfo(file) };
                 await photo.LoadPreviewDate();
                 Assert.True(photo.IsLoadedPreviewData);
                 Assert.Equal(31 + 13 / 60d + 49 / 3600d, photo.Lat, 6);
                 Assert.Equal(121 + 28 / 60d + 25 / 3600d, photo.Lng, 6);
+
+                // southern and western hemispheres: negative
+                File.WriteAllBytes(file, JpegWithGps(jpeg, new uint[] { 12, 2, 46 }, 'S', new uint[] { 77, 2, 35 }, 'W'));
+                var south = new Photo { FileInfo = new FileInfo(file) };
+                await south.LoadPreviewDate();
+                Assert.Equal(-(12 + 2 / 60d + 46 / 3600d), south.Lat, 6);
+                Assert.Equal(-(77 + 2 / 60d + 35 / 3600d), south.Lng, 6);
             }
             finally
             {

@@ -93,6 +93,16 @@ namespace PrireRa.IndustryToolDesktop.Models.CameraContents
             {
                 var lng = lb[0] + lb[1] / 60d + lb[2] / 3600d;
                 var lat = la[0] + la[1] / 60d + la[2] / 3600d;
+                if (exifReader.GetTagValue(ExifTags.GPSLongitudeRef, out string lngRef)
+                    && lngRef != null && lngRef.Trim().StartsWith("W", StringComparison.OrdinalIgnoreCase))
+                {
+                    lng = -lng;
+                }
+                if (exifReader.GetTagValue(ExifTags.GPSLatitudeRef, out string latRef)
+                    && latRef != null && latRef.Trim().StartsWith("S", StringComparison.OrdinalIgnoreCase))
+                {
+                    lat = -lat;
+                }
 
                 return new double[] { lat, lng };
             }
