@@ -124,6 +124,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         LogHelper.MainLog.Debug($"{item.Name}的读取超时，继续下个参数读取");
                     }
+                    catch (Exception ex)
+                    {
+                        LogHelper.MainLog.Debug($"{item.Name}的读取失败，停止读参任务:{ex.Message}");
+                        break;
+                    }
                     value_cout++;
                 }
 
@@ -142,7 +147,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             var copterModel = SelectedCopterEty;
             // 避免过程中切换飞行器
-            if (copterModel != null && copterModel.PIDParams == SelectedPIDParams)
+            if (copterModel != null && copterModel.Copter != null && copterModel.PIDParams == SelectedPIDParams)
             {
                 paramEty.IsEnabledWriting = false;
                 try
@@ -154,6 +159,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 catch (TimeoutException)
                 {
                     LogHelper.MainLog.Debug("超时，放弃本次参数写入任务");
+                    paramEty.IsSucceedWriting = null;
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.MainLog.Debug($"参数写入失败:{ex.Message}");
                     paramEty.IsSucceedWriting = null;
                 }
                 paramEty.IsEnabledWriting = true;
