@@ -64,7 +64,17 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
-        public ICommand TakeOffCmd => new RelayCommand<float>(x => this.TakeOff(x));
+        public ICommand TakeOffCmd => new RelayCommand<float>(async x =>
+        {
+            try
+            {
+                await this.TakeOff(x);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.MainLog.Error("TakeOff failed", ex);
+            }
+        });
 
         protected override async Task TakeOff(float alitude)
         {
@@ -80,8 +90,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 if (copterModel.IsEnabledTakeOffBtn)
                 {
                     copterModel.IsEnabledTakeOffBtn = false;
-                    await copter.TakeOffAsync(alitude);
-                    copterModel.IsEnabledTakeOffBtn = true;
+                    try
+                    {
+                        await copter.TakeOffAsync(alitude);
+                    }
+                    finally
+                    {
+                        copterModel.IsEnabledTakeOffBtn = true;
+                    }
                 }
             }
         }
