@@ -181,10 +181,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                         Offset = new Point(-marker.Width / 2, -marker.Height),
                                         Index = ++index
                                     };
-
+                                    Placemarkers.Add(gMarker);
+                                    Markers.Add(gMarker);
                                 }, false);
-                                Placemarkers.Add(gMarker);
-                                Markers.Add(gMarker);
                             }
                         }
                     }
@@ -1186,11 +1185,19 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         var oldLan = GMapProvider.Language;
                         GMapProvider.Language = _srcLanguage;
-                        GMaps.Instance.ImportFromGMDB(fileName);
+                        var ok = false;
+                        try
+                        {
+                            ok = GMaps.Instance.ImportFromGMDB(fileName);
+                        }
+                        catch (Exception ex) when (!(ex is ThreadAbortException))
+                        {
+                            LogHelper.MainLog.Debug(ex.Message);
+                        }
                         GMapProvider.Language = oldLan;
                         win.Dispatcher.Invoke(() =>
                         {
-                            win.DialogResult = true;
+                            win.DialogResult = ok;
                             win.Close();
                         });
                     }
