@@ -300,7 +300,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                 {
                     return newValue.ToTargetValue(paramView.ParamType, false);
                 }
-                return 0.0f;
+                return Binding.DoNothing;
             }
         }
     }
