@@ -216,6 +216,8 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     {
                         while (true)
                         {
+                            try
+                            {
                             ret = await _userManagerClient.GetCopterControlsAsync(new PrireRaRequest<EmptyData>());
                             if (ret.IsSucceeded)
                             {
@@ -228,6 +230,11 @@ namespace PrireRa.IndustryToolDesktop.Managers
                                         _mapIdAndOpLevels.AddOrUpdate(copterId, iOpLevel, (key, value) => iOpLevel);
                                     }
                                 }
+                            }
+                            }
+                            catch (Exception E)
+                            {
+                                LogHelper.MainLog.Error(E);
                             }
                             await Task.Delay(2000, cts.Token);
                         }
