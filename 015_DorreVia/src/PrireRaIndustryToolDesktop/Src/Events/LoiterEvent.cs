@@ -30,7 +30,7 @@ namespace PrireRa.IndustryToolDesktop.Actions
             int workCount = 3;
             while (workCount > 0)
             {
-                if (cancelToken.IsCancellationRequested)
+                if (cancelToken != null && cancelToken.IsCancellationRequested)
                 {
                     LogHelper.MainLog.Debug("LoiterEvent cancelled.");
                     return false;
