@@ -181,9 +181,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private void OnWritedWayLineDone(WritedWayLineDoneMvvmMsg e)
         {
-            if (e.RequestSender != this
-                || e.SrcCopterModel != CopterModel
-                || e.IsSucceeded != WriteState.Succeed)
+            if (e.RequestSender == this
+                && e.SrcCopterModel == CopterModel
+                && e.IsSucceeded != WriteState.Succeed)
             {
                 IsExecuteButtonEnabled = true;
             }
