@@ -195,7 +195,20 @@ namespace PrireRa.IndustryToolDesktop.Managers
 
                     byte[] responseBytes = new byte[1024 * 1000];
                     int len = 0;
-                    await Task.Run(() => { return len = stream.Read(responseBytes, 0, responseBytes.Length); });
+                    await Task.Run(() =>
+                    {
+                        len = stream.Read(responseBytes, 0, responseBytes.Length);
+                        while (len > 0 && len < responseBytes.Length && !IsResponseComplete(responseBytes, len))
+                        {
+                            int n = stream.Read(responseBytes, len, responseBytes.Length - len);
+                            if (n <= 0)
+                            {
+                                break;
+                            }
+                            len += n;
+                        }
+                        return len;
+                    });
                     string tmpString = Encoding.UTF8.GetString(responseBytes, 0, len);
                     int idx = tmpString.IndexOf("\r\n\r\n");
                     if (idx >= 0)
@@ -252,9 +265,40 @@ namespace PrireRa.IndustryToolDesktop.Managers
             {
                 Debug.WriteLine(e.Message);
             }
+            catch (SocketException e)
+            {
+                isConnected = false;
+                Debug.WriteLine(e.Message);
+            }
             #endregion
 
             return null;
+        }
+
+        private static bool IsResponseComplete(byte[] buffer, int len)
+        {
+            string text = Encoding.ASCII.GetString(buffer, 0, len);
+            int idx = text.IndexOf("\r\n\r\n");
+            if (idx < 0)
+            {
+                return false;
+            }
+            foreach (string line in text.Substring(0, idx).Split(new string[] { "\r\n" }, StringSplitOptions.None))
+            {
+                if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                {
+                    int contentLength;
+                    if (int.TryParse(line.Substring(15).Trim(), out contentLength))
+                    {
+                        return len >= idx + 4 + contentLength;
+                    }
+                }
+                else if (line.StartsWith("Transfer-Encoding:", StringComparison.OrdinalIgnoreCase) && line.IndexOf("chunked", StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    return text.EndsWith("0\r\n\r\n");
+                }
+            }
+            return true;
         }
     }
 
