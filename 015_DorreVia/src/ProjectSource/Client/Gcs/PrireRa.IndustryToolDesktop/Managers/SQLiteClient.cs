@@ -135,7 +135,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     temp = _dbContext.Copter.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
-            return new PagedList<Copter>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Copter.Count());
+            return new PagedList<Copter>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Copter.Count(c => string.IsNullOrEmpty(keywords) || c.Name.Contains(keywords)));
         }
 
         public async Task<IPagedList<DroneParm>> GetDroneParmSettingsAsync(int pageNumber = 1, int pageSize = 10, int? groupId = null, string keywords = null)
@@ -163,7 +163,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     temp = _dbContext.DroneParm.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
-            return new PagedList<DroneParm>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.DroneParm.Count());
+            return new PagedList<DroneParm>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.DroneParm.Count(c => string.IsNullOrEmpty(keywords) || c.Name.Contains(keywords)));
         }
 
         public async Task<IPagedList<FlightPlan>> GetFlightPlansAsync(int pageNumber = 1, int pageSize = 10, int? groupId = null, string keywords = null)
@@ -191,7 +191,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     temp = _dbContext.FlightPlan.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
-            return new PagedList<FlightPlan>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.FlightPlan.Count());
+            return new PagedList<FlightPlan>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.FlightPlan.Count(c => string.IsNullOrEmpty(keywords) || c.Name.Contains(keywords)));
         }
 
         public async Task<IPagedList<Record>> GetRecordsAsync(int pageNumber = 1, int pageSize = 10, FlightMode? mode = null, DateTimeOffset? beginDatetime = null, DateTimeOffset? endDatetime = null)
@@ -247,7 +247,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     }
                 }
             }
-            return new PagedList<Record>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Record.Count());
+            return new PagedList<Record>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Record.Count(c => (mode == null || (int)c.Mode == (int)mode) && (beginDatetime == null || c.RecordTime >= beginDatetime) && (endDatetime == null || c.RecordTime <= endDatetime)));
         }
 
         public async Task<IPagedList<Waypoint>> GetWaypointsAsync(int pageNumber = 1, int pageSize = 10, int? groupId = null, string keywords = null)
@@ -275,7 +275,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                     temp = _dbContext.Waypoint.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
             }
-            return new PagedList<Waypoint>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Waypoint.Count());
+            return new PagedList<Waypoint>(temp.ToList(), pageNumber, pageSize, 10, _dbContext.Waypoint.Count(c => string.IsNullOrEmpty(keywords) || c.Name.Contains(keywords)));
         }
 
         public void Init()
