@@ -199,7 +199,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 			{
 				var finished = (double)values[0];
 				var total = (double)values[1];
-				return string.Format("{0:#}%", finished / total);
+				return string.Format("{0:#}%", finished / total * 100);
 			}
 			return string.Format("{0:#}%", 0);
 		}
