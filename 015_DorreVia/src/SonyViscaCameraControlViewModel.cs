@@ -237,7 +237,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             if (data != null && data.Length >= 3 && data[0] == 144 && data[1] == 80 && length - 3 == 4)
             {
-                this.ZoomCurrent = (data[2] % 16 << 12) + (data[3] % 16 << 8) + (data[4] % 16 << 4) + data[5] % 16;
+                Set(ref _ZoomCurrent, (data[2] % 16 << 12) + (data[3] % 16 << 8) + (data[4] % 16 << 4) + data[5] % 16, nameof(ZoomCurrent));
             }
         }
         // 此相机不在这里播放图像(RefreshImageAsync 与 PlayerHost_NeededProcessFilename 均为空)
