@@ -337,7 +337,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     }
                 }
             }
-            if (sender is System.Windows.Threading.DispatcherTimer timer)
+            if (sender is System.Timers.Timer timer)
             {
                 timer.Stop();
             }
