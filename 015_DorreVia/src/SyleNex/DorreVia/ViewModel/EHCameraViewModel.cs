@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
@@ -370,7 +371,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     IsAllowedDownloadFileOrFiles = false;
 
-                    await DownloadFileAsync(FileCollection.Where(x => x.IsSelected).ToList());
+                    try
+                    {
+                        await DownloadFileAsync(FileCollection.Where(x => x.IsSelected).ToList());
+                    }
+                    catch { }
 
                     IsAllowedDownloadFileOrFiles = true;
                 }));
@@ -775,7 +780,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (result.Item1 == Result.Succeeded)
             {
                 _PhotoKbpsLevel = isHigh ? 0 : 1;
-                UpdateSelectedVideKbpsIndex(_VideoKbps.Value);
+                if (_VideoKbps.HasValue) UpdateSelectedVideKbpsIndex(_VideoKbps.Value);
             }
             else
             {
@@ -794,7 +799,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (result.Item1 == Result.Succeeded)
             {
                 _PhotoQualityLevel = level;
-                UpdateSelectedVideKbpsIndex(_VideoKbps.Value);
+                if (_VideoKbps.HasValue) UpdateSelectedVideKbpsIndex(_VideoKbps.Value);
             }
             else
             {
@@ -902,7 +907,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     FileCollection.Clear();
 
-                    var queueToPreDownload = new Queue<PrireRaCameraFileItem>();
+                    var queueToPreDownload = new ConcurrentQueue<PrireRaCameraFileItem>();
                     bool bAllFileGot = false;
                     Task.Run(async () =>
                     {
@@ -927,7 +932,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                 continue;
                             }
 
-                            var item = queueToPreDownload.Dequeue();
+                            if (!queueToPreDownload.TryDequeue(out var item)) continue;
                             var thumbnailCacheKey = item.Folder + "/" + item.Name;
                             if (_mapThumbnailCache.TryGetValue(thumbnailCacheKey, out byte[] cachedBuffer))
                             {
@@ -1053,7 +1058,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             {
                 nSelectedIndex = 0;
             }
-            else if (videoKpbs <= 1200)
+            else if (videoKpbs < 1200)
             {
                 nSelectedIndex = 1;
             }
