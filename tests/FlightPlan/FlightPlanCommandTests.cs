@@ -63,6 +63,18 @@ namespace DorreVia.Tests.FlightPlanTab
         }
 
         [Fact]
+        public void Take_off_from_the_copter_ticked_and_unticked_with_no_way_line_selected()
+        {
+            var vm = ViewModel(null);
+            var isChecked = typeof(FlightPlanViewModel2).GetField("_EnabledSelectedCopterChecked", Private);
+            isChecked.SetValue(vm, true);
+            vm.EnabledSelectedCopterChangedCommand.Execute(null);
+            isChecked.SetValue(vm, false);
+            vm.EnabledSelectedCopterChangedCommand.Execute(null);
+            Assert.Null(vm.SelectedCopter);
+        }
+
+        [Fact]
         public async Task Favourite_point_edit_is_undone_by_cancel_and_stored_by_save()
         {
             var point = new FavoritePoint { Name = "gate", Latitude = Lat0, Longitude = Lng0, Altitude = 35 };

@@ -79,6 +79,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             else
             {
                 SelectedCopter = null;
+                if (SelectedWayLine is null) return;
                 SelectedWayLine.Stretch = WayLineHelper.CalWayPointsStretch(SelectedWayLine,out TimeSpan timespan,null,PrireRaCopterType.Ghost);
                 SelectedWayLine.Timespan = timespan;
             }
@@ -246,6 +247,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             bool flag = await SystemEnvir.DataProvider.UpdateFavWayPoint(SystemEnvir.UserName, favPoint);
             if (flag)
             {
+                favPoint.IsAltitudeChanged = false;
+                favPoint.IsLocationChanged = false;
                 favPoint.IsModified = false;
             }
         }
@@ -315,7 +318,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     case MessageBoxResult.Yes:
                         SaveFavPoint(point);
-                        break;
+                        return;
                     case MessageBoxResult.No:
                         FavoritePointHelper.RecoverLocationByEfEty(point);
                         Markers.Remove(point.GMapMarker);
