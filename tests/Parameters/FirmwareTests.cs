@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -54,6 +55,15 @@ namespace DorreVia.Tests.Parameters
 
             File.Delete(Path.Combine(_cdnRoot, "Firmware/uav_1.px4")); // an equal version downloads no firmware
             Assert.Equal(FirmwareUpdateResult.AlreadyUpToDate, await updater.DownloadFirmwareAsync(new VersionedCopter(13000), CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task A_parameter_file_missing_on_the_server_fails_its_download_each_time()
+        {
+            File.Delete(Path.Combine(_cdnRoot, "Firmware/uav_1_param.csv"));
+            var updater = new CopterUpdater();
+            await Assert.ThrowsAsync<HttpRequestException>(() => updater.DownloadParamSettingsAsync(CancellationToken.None));
+            await Assert.ThrowsAsync<HttpRequestException>(() => updater.DownloadParamSettingsAsync(CancellationToken.None));
         }
 
         [Fact]

@@ -439,7 +439,12 @@ namespace PrireRa.UserToolkit.Lib
         private async Task DownloadFileAsync(string requestUri, string destPath, CancellationToken cancellationToken)
         {
             HttpClient httpClient = new HttpClient();
-            using (HttpResponseMessage responseMessage = await httpClient.GetAsync(requestUri, cancellationToken))
+            HttpResponseMessage response = await httpClient.GetAsync(requestUri, cancellationToken);
+            if (!response.IsSuccessStatusCode)
+            {
+                File.Delete(destPath); // 留下的空临时文件下次会被当作已下载的文件
+            }
+            using (HttpResponseMessage responseMessage = response.EnsureSuccessStatusCode())
             using (FileStream destStream = File.Create(destPath))
             {
                 await responseMessage.Content.CopyToAsync(destStream);
