@@ -215,7 +215,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         {
                             ucloud.DroneRegId = viewModel.DroneRegId;
                             ucloud.FlightId = viewModel.FlightDeviceId;
-                            await SystemEnvir.DataProvider.UpdateDrone(SystemEnvir.UserName, model);
+                            try
+                            {
+                                await SystemEnvir.DataProvider.UpdateDrone(SystemEnvir.UserName, model);
+                            }
+                            catch (Exception ex)
+                            {
+                                LogHelper.MainLog.Error(ex);
+                            }
                             // 如果上传器正在运行，那么先停止再重启动
                             if (ucloud.IsRunningProcess == true)
                             {
@@ -276,7 +283,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         {
                             ehangserver.UserID = viewModel.Account;
                             ehangserver.Pwd = viewModel.Password;
-                            await SystemEnvir.DataProvider.UpdateDrone(SystemEnvir.UserName, model);
+                            try
+                            {
+                                await SystemEnvir.DataProvider.UpdateDrone(SystemEnvir.UserName, model);
+                            }
+                            catch (Exception ex)
+                            {
+                                LogHelper.MainLog.Error(ex);
+                            }
                             // 如果上传器正在运行，那么先停止再重启动
                             if (ehangserver.IsRunningProcess == true)
                             {
