@@ -225,7 +225,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                     };
 
                                     var jt_cultureNames = jt["cultures"];//*有些节点有多语言名称
-                                    foreach (var jt_cultureName in jt_cultureNames)
+                                    foreach (var jt_cultureName in jt_cultureNames ?? new JArray())
                                     {
                                         config.CultureNames.Add(jt_cultureName["cultureName"].Value<string>(), jt_cultureName["cultureValue"].Value<string>());
                                     }
@@ -274,6 +274,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             catch (Exception)
             {
                 bResult = false;
+                if (!Configs.Contains(LocalConfig))
+                {
+                    Configs.Add(LocalConfig);
+                }
+                if (!Configs.Contains(SelectedConfig))
+                {
+                    SelectedConfig = LocalConfig;
+                }
             }
 
             IsGettingServiceList = false;
