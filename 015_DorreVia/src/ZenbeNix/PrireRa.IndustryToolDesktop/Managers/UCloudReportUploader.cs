@@ -60,7 +60,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                         result = await _uCloundApi.SendLandInfoAsync(DroneRegId);
                         break;
                     case UploadAction.Track:
-                        result = await _uCloundApi.SendTackInfoAsync(DroneRegId, Copter.Longitude, Copter.Latitude, Copter.Altitude,(int)Copter.Altitude,Copter.Heading,(int)Copter.Pitch,(int)Copter.Roll,(int)Copter.GroundSpeed*100);
+                        result = await _uCloundApi.SendTackInfoAsync(DroneRegId, Copter.Longitude, Copter.Latitude, Copter.Altitude,(int)Copter.Altitude,Copter.Heading,(int)Copter.Pitch,(int)Copter.Roll,(int)(Copter.GroundSpeed*100));
                         break;
                     case UploadAction.TakeOff:
                         result = await _uCloundApi.SendTakingOffInfoAsync(DroneRegId);
