@@ -24,7 +24,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetLocationName(double lat, double lng, int timeoutMillSec)
         {
-            HttpWebRequest httpWebRequest = WebRequest.Create(String.Format(RestApiUrl + "/v3/geocode/regeo?output=json&location={0},{1}&key={2}&radius=300&extensions=all", lng, lat, "YOUR_AMAP_API_KEY")) as HttpWebRequest;
+            HttpWebRequest httpWebRequest = WebRequest.Create(String.Format(System.Globalization.CultureInfo.InvariantCulture, RestApiUrl + "/v3/geocode/regeo?output=json&location={0},{1}&key={2}&radius=300&extensions=all", lng, lat, "YOUR_AMAP_API_KEY")) as HttpWebRequest;
             httpWebRequest.Method = "GET";
             httpWebRequest.UserAgent = "MyGcsApp";
             httpWebRequest.KeepAlive = false;
