@@ -26,6 +26,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 configuration.AppSettings.Settings.Add(key, value);
             }
             configuration.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
         }
 
         /// <summary>
