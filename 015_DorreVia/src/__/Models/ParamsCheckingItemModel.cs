@@ -45,7 +45,7 @@ namespace PrireRa.IndustryToolDesktop.Models
 
                 //至任务被取消
                 if (cts.IsCancellationRequested)
-                    return;
+                    break;
             }
 
             this.IsInitializating = false;
