@@ -51,6 +51,10 @@ namespace DorreVia.Tests.MapLogs
                 Assert.Equal(_fslog, Path.GetDirectoryName(context.Filename));
                 Assert.StartsWith("MavlinkDrone log 1 boot", File.ReadAllText(context.Filename));
                 Assert.Equal(context.Filename, Assert.Single(vm.DownloadedLogFileItems).Filename);
+                // its own local tab lists the downloaded log once
+                vm.TabControlSelectedIndex = 1;
+                vm.RefreshLocalListCommand.Execute(null);
+                Assert.Equal(context.Filename, Assert.Single(vm.DownloadedLogFileItems).Filename);
 
                 // the local tab lists FSLOG/ once, with the log's id, time and size read back from its file name
                 var local = new LogListViewModel { TabControlSelectedIndex = 1 };

@@ -115,7 +115,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                          try
                          {
                              
-                             DroneLogFileItems.Clear();
+                             lock (this)
+                             {
+                                 DroneLogFileItems.Clear();
+                             }
                              await copter.GetLogFileInfoList(
                                  _ctsGettingList,
                                  async r =>
@@ -124,13 +127,16 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                          r.Id, r.timeUtc, r.Size,
                                          FSLOG_SAVE_PATH,
                                          out string filename);
-                                     DroneLogFileItems.Add(new LogFileListItemContext
+                                     lock (this)
                                      {
-                                         LogFileListItem = r,
-                                         IsDownloaded = isDownloaded,
-                                         Filename = filename,
-                                         IsShowedCheckBox = !isDownloaded, //只有没下载过才显示下载按钮
-                                     });
+                                         DroneLogFileItems.Add(new LogFileListItemContext
+                                         {
+                                             LogFileListItem = r,
+                                             IsDownloaded = isDownloaded,
+                                             Filename = filename,
+                                             IsShowedCheckBox = !isDownloaded, //只有没下载过才显示下载按钮
+                                         });
+                                     }
                                      await Task.Delay(10);
                                  }
                                  );
@@ -173,15 +179,19 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 Directory.CreateDirectory(FSLOG_SAVE_PATH);
             }
             string[] filenames = Directory.GetFiles(FSLOG_SAVE_PATH, LogFileNameHelper.GetSearchFilter());
-            foreach (string filename in filenames)
+            lock (this)
             {
-                DownloadedLogFileItems.Add(new LogFileListItemContext
+                DownloadedLogFileItems.Clear();
+                foreach (string filename in filenames)
                 {
-                    Filename = filename,
-                    IsDownloaded = true,
-                    LogFileListItem = LogFileNameHelper.ConstructLogItemByFileName(filename),
-                    IsShowedCheckBox = true
-                });
+                    DownloadedLogFileItems.Add(new LogFileListItemContext
+                    {
+                        Filename = filename,
+                        IsDownloaded = true,
+                        LogFileListItem = LogFileNameHelper.ConstructLogItemByFileName(filename),
+                        IsShowedCheckBox = true
+                    });
+                }
             }
         }
 
@@ -237,16 +247,19 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                               context.IsChecked = false;
 
                               context.IsShowedCheckBox = false; //下载过的则不显示下载按钮
-                          }
-                          DownloadedLogFileItems.Add(
-                              new LogFileListItemContext
+                              lock (this)
                               {
-                                  LogFileListItem = context.LogFileListItem,
-                                  Filename = context.Filename,
-                                  IsDownloaded = context.IsDownloaded,
-                                  IsShowedCheckBox = true
+                                  DownloadedLogFileItems.Add(
+                                      new LogFileListItemContext
+                                      {
+                                          LogFileListItem = context.LogFileListItem,
+                                          Filename = context.Filename,
+                                          IsDownloaded = context.IsDownloaded,
+                                          IsShowedCheckBox = true
 
-                              });
+                                      });
+                              }
+                          }
 
                           i++;
                       }
