@@ -196,7 +196,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                     Point = pt2,
                     Size = new Size(innerR, innerR),
                     RotationAngle = 0,
-                    IsLargeArc = (endAngle - startAngle) > 180,
+                    IsLargeArc = (IsInverse ? startAngle - endAngle : endAngle - startAngle) > 180,
                     SweepDirection = IsInverse ? SweepDirection.Counterclockwise : SweepDirection.Clockwise,
                     IsStroked = false,
                 });
@@ -211,7 +211,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                     Point = pt4,
                     Size = new Size(r, r),
                     RotationAngle = 0,
-                    IsLargeArc = (endAngle - startAngle) > 180,
+                    IsLargeArc = (IsInverse ? startAngle - endAngle : endAngle - startAngle) > 180,
                     SweepDirection = IsInverse ? SweepDirection.Clockwise : SweepDirection.Counterclockwise,
                     IsStroked = false,
                 });
