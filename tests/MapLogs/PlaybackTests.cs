@@ -101,6 +101,18 @@ namespace DorreVia.Tests.MapLogs
         }
 
         [Fact]
+        public async Task ClosingWhilePausedEndsAPendingRead()
+        {
+            Record(3);
+            var connection = new PlaybackConnection { FileName = _file, AutoPlay = false };
+            await connection.OpenAsync();
+            var read = Task.Run(() => connection.ReadAsync(new byte[4096], 0, 4096, CancellationToken.None));
+            Thread.Sleep(200);
+            connection.Close();
+            Assert.Same(read, await Task.WhenAny(read, Task.Delay(30000)));
+        }
+
+        [Fact]
         public async Task ABrokenRecordIsReportedAndNothingReplays()
         {
             using (var w = new BinaryWriter(File.Create(_file)))

@@ -248,10 +248,11 @@ namespace PrireRa.IndustryToolDesktop.Managers
             int n = 0;
             while (_currentPosition < this.BufferList.Count)
             {
-                _pauseSignal.Wait();
+                _pauseSignal.Wait(_cts.Token);
                 if (State == PlaybackPlayState.Paused)
                 {
                     State = PlaybackPlayState.Playing;
+                    if (_currentPosition != this.Posision) CurrDataOffset = 0;
                     _currentPosition = this.Posision;
                     continue;
                 }
