@@ -151,7 +151,10 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 mapcontext.CopterMarker.Position = new PointLatLng(lat, lng);
             }
             // 放置Copter的Marker
-            Markers.Add(mapcontext.CopterMarker);
+            if (!Markers.Contains(mapcontext.CopterMarker))
+            {
+                Markers.Add(mapcontext.CopterMarker);
+            }
         }
 
         /// <summary>
@@ -551,9 +554,17 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             if (favPoint != null)
             {
-                if (await SystemEnvir.DataProvider.UpdateFavWayPoint(SystemEnvir.UserName, favPoint))
+                try
                 {
-                    favPoint.IsModified = false;
+                    if (await SystemEnvir.DataProvider.UpdateFavWayPoint(SystemEnvir.UserName, favPoint))
+                    {
+                        favPoint.IsModified = false;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.MainLog.Error(ex);
+                    PrireRaMessageBox.Show(App.LangMgr.GetResource("FavoritePointOperateNetWorkError"));
                 }
             }
         }
