@@ -133,7 +133,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                     {
                         relative.TargetWin.Top = relative.StretchLocation.Y;
                         relative.TargetWin.Left = relative.StretchLocation.X + relative.StretchSize.Width;
-                        if (relative.TargetWin.Width > 2)
+                        if (double.IsNaN(relative.TargetWin.Width) || relative.TargetWin.Width > 2)
                         {
                             relative.TargetWin.Width = 2;
                         }
@@ -161,10 +161,10 @@ namespace PrireRa.IndustryToolDesktop.Views
                     }
                     else
                     {
-                        relative.TargetWin.Top = relative.StretchLocation.Y- relative.TargetWin.Height;
+                        relative.TargetWin.Top = relative.StretchLocation.Y;
                         relative.TargetWin.Left = relative.StretchLocation.X;
                         relative.TargetWin.Width = relative.StretchSize.Width;
-                        if (relative.TargetWin.Height > 2)
+                        if (double.IsNaN(relative.TargetWin.Height) || relative.TargetWin.Height > 2)
                         {
                             relative.TargetWin.Height = 2;
                         }
