@@ -149,7 +149,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                 string all = sr.ReadToEnd(); //读取网站的数据
 
-                int start = all.IndexOf("ip:'") + 9;
+                int start = all.IndexOf("ip:'") + 4;
 
                 int end = all.IndexOf("',", start);
 
