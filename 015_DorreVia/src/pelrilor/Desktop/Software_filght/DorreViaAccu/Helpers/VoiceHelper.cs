@@ -398,6 +398,10 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 return;
             }
             var copter = copterModel.Copter as CopterImplSharedPart;
+            if (copter == null)
+            {
+                return;
+            }
             string msg = null;
             switch (copter.ArmState)
             {
