@@ -19,7 +19,9 @@ namespace PrireRa.IndustryToolDesktop.Views
                 var instance = s as LatLngFormtTextBox;
                 if (instance!=null&&!instance.block)
                 {
-                    var val = double.Parse(e.NewValue.ToString());
+                    double val;
+                    if (e.NewValue == null || !double.TryParse(e.NewValue.ToString(), out val)) return;
+                    instance.south = val < 0;
                     instance.Degree = (int)val;
                     var dis = Math.Abs((val - instance.Degree) * 60);
                     instance.Minute = (int)dis;
@@ -28,6 +30,7 @@ namespace PrireRa.IndustryToolDesktop.Views
             }));
 
         bool block = false;
+        bool south = false;
 
         public event PropertyChangedEventHandler PropertyChanged;
         int _Degree;
@@ -44,7 +47,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                     _Second = value;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Second)));
                     block = true;
-                    var isSouth = Degree < 0;
+                    var isSouth = Degree < 0 || (Degree == 0 && south);
                     SetValue(TextProperty, ((Math.Abs(Degree) + (Minute / 60d) + (Second / 3600d)) * (isSouth ? -1 : 1)).ToString());
                     block = false;
                 }
@@ -60,7 +63,7 @@ namespace PrireRa.IndustryToolDesktop.Views
                     _Minute = value;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Minute)));
                     block = true;
-                    var isSouth = Degree < 0;
+                    var isSouth = Degree < 0 || (Degree == 0 && south);
                     SetValue(TextProperty, ((Math.Abs(Degree) + (Minute / 60d) + (Second / 3600d)) * (isSouth ? -1 : 1)).ToString());
                     block = false;
                 }
@@ -74,9 +77,10 @@ namespace PrireRa.IndustryToolDesktop.Views
                 if (_Degree != value)
                 {
                     _Degree = value;
+                    if (_Degree != 0) south = _Degree < 0;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Degree)));
                     block = true;
-                    var isSouth = Degree < 0;
+                    var isSouth = Degree < 0 || (Degree == 0 && south);
                     SetValue(TextProperty, ((Math.Abs(Degree) + (Minute / 60d) + (Second / 3600d)) * (isSouth ? -1 : 1)).ToString());
                     block = false;
                 }
