@@ -139,6 +139,8 @@ namespace NetCommandLib
                     packet.UserContext = context.GetHashCode();
                     context.RequestPacket = packet;
                     _requestContextMap.TryAdd(packet.UserContext, context);
+                    try
+                    {
 
                     byte[] bufferSrc = ConverStructToBytes(packet);
                     byte[] bufferDes = new byte[Marshal.SizeOf(packet) + 1];
@@ -156,8 +158,12 @@ namespace NetCommandLib
                     {
                         responseContext = context;
                     }
-                    _requestContextMap.TryRemove(context.RequestPacket.UserContext, out _);
-                    context.Signal.Dispose();
+                    }
+                    finally
+                    {
+                        _requestContextMap.TryRemove(context.RequestPacket.UserContext, out _);
+                        context.Signal.Dispose();
+                    }
                 });
             }
             catch (OperationCanceledException)
