@@ -20,6 +20,16 @@ namespace RtmpRtspH265Player {
         [DllImport("user32.dll")]
         private static extern int GetWindowLong(IntPtr hWnd, int nIndex);
 
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongPtr")]
+        private static extern IntPtr SetWindowLongPtr64(IntPtr hWnd, int nIndex,
+            IntPtr dwNewLong);
+
+        private static IntPtr SetWindowProc(IntPtr hWnd, IntPtr newProc) {
+            return IntPtr.Size == 8
+                ? SetWindowLongPtr64(hWnd, GWL_WNDPROC, newProc)
+                : (IntPtr)SetWindowLong(hWnd, GWL_WNDPROC, newProc.ToInt32());
+        }
+
         [DllImport("user32.dll")]
         private static extern IntPtr CallWindowProc(IntPtr lpPrevWndFunc,
             IntPtr hWnd, uint uMsg, IntPtr wParam, IntPtr lParam);
@@ -31,14 +41,14 @@ namespace RtmpRtspH265Player {
         public bool OverrideWindowProc(IntPtr hWnd) {
             _newWinProcCallback = MessageReceived;
             _hWnd = hWnd;
-            int value = Marshal.GetFunctionPointerForDelegate(
-                _newWinProcCallback).ToInt32();
-            _oldWinProc = (IntPtr)SetWindowLong(_hWnd, GWL_WNDPROC, value);
+            IntPtr value = Marshal.GetFunctionPointerForDelegate(
+                _newWinProcCallback);
+            _oldWinProc = SetWindowProc(_hWnd, value);
             return _oldWinProc != IntPtr.Zero;
         }
 
         public bool RestoreWindowProc() {
-            return SetWindowLong(_hWnd, GWL_WNDPROC, ((IntPtr)_oldWinProc).ToInt32()) != 0;
+            return SetWindowProc(_hWnd, _oldWinProc) != IntPtr.Zero;
         }
 
         private IntPtr MessageReceived(IntPtr hwnd, uint uMsg,
