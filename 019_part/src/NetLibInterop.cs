@@ -113,7 +113,7 @@ namespace Z36NPlayer
         /// </summary>
         /// <param name="SadpInfo">设备信息</param>
         /// <param name="UserParam">用户参数</param>
-        public delegate bool NET_DEV_SearchDevCallback(ref NET_DEV_SADPINFO SadpInfo, IntPtr UserParam);
+        public delegate bool NET_DEV_SearchDevCallback(NET_DEV_SADPINFO SadpInfo, IntPtr UserParam);
 
         /// <summary>
         /// 设备搜索接口参数
