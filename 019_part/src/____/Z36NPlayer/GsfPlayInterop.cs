@@ -182,6 +182,7 @@ namespace Z36NPlayer
             //结构体转换为字节数组
             if (StructToBytes(gsfFrame, Marshal.SizeOf(typeof(GsfFrameHead)), out pbFrame))
             {
+                System.Text.Encoding.ASCII.GetBytes(gsfFrame.FrameTag, 0, 4, pbFrame, 0);
                 //添加帧头
                 Array.Copy(pbFrame, pOutGsfFrame, pbFrame.Length);
             }
