@@ -244,12 +244,20 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         private async void SaveFavPoint(FavoritePoint favPoint)
         {
             if (favPoint is null) return;
-            bool flag = await SystemEnvir.DataProvider.UpdateFavWayPoint(SystemEnvir.UserName, favPoint);
-            if (flag)
+            try
             {
-                favPoint.IsAltitudeChanged = false;
-                favPoint.IsLocationChanged = false;
-                favPoint.IsModified = false;
+                bool flag = await SystemEnvir.DataProvider.UpdateFavWayPoint(SystemEnvir.UserName, favPoint);
+                if (flag)
+                {
+                    favPoint.IsAltitudeChanged = false;
+                    favPoint.IsLocationChanged = false;
+                    favPoint.IsModified = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.MainLog.Error((ex));
+                PrireRaMessageBox.Show(App.LangMgr.GetResource("WebServerNotRecognized"));
             }
         }
         #endregion void SaveFavPoint(FavoritePoint favPoint)
