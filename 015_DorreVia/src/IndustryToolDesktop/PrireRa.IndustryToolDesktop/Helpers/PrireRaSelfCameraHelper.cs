@@ -135,7 +135,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
             if (File.Exists(filename))
             {
                 var buffer = new byte[6758];
-                using (var fileStream = new FileStream(filename,FileMode.Open))
+                using (var fileStream = new FileStream(filename,FileMode.Open,FileAccess.Read))
                 {
                     fileStream.Position = 1242;
                     await fileStream.ReadAsync(buffer, 0, buffer.Length);

@@ -152,7 +152,7 @@ namespace PrireRa.IndustryToolDesktop.Managers
                 int version = int.Parse(ss[2]);
 
                 bool succe = false;
-                using (var fs = new FileStream(FileName, FileMode.Open))
+                using (var fs = new FileStream(FileName, FileMode.Open, FileAccess.Read))
                 {
                     var bs = new byte[8];
                     await fs.ReadAsync(bs, 0, bs.Length);
