@@ -1,4 +1,5 @@
 using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Helpers;
 using PrireRa.IndustryToolDesktop.Models;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -183,7 +184,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     ParamList.RemoveAt(index);
                 }
-                await copter.GetParamListAsync(_addFullParamAction);
+                try
+                {
+                    await copter.GetParamListAsync(_addFullParamAction);
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.MainLog.Debug($"参数列表读取失败:{ex.Message}");
+                }
                 IsGettingOrSavingParams = false;
             }
         }
@@ -204,7 +212,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                 paramModel.Value = curValue;
             }
-            catch (TimeoutException)
+            catch (Exception)
             {
                 paramModel.Value = paramModel.OldValue;
             }
