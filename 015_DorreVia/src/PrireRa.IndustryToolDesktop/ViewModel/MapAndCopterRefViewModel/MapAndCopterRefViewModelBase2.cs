@@ -22,6 +22,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -312,8 +313,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 {
                     var itemNoflyZone = new NoflyZone();
                     var positions = item["position"].Value<string>().Split(',');
-                    itemNoflyZone.Lat = double.Parse(positions[0]);
-                    itemNoflyZone.Lng = double.Parse(positions[1]);
+                    itemNoflyZone.Lat = double.Parse(positions[0], CultureInfo.InvariantCulture);
+                    itemNoflyZone.Lng = double.Parse(positions[1], CultureInfo.InvariantCulture);
                     itemNoflyZone.Radius = item["radius"].Value<float>();
                     itemNoflyZone.IsAllow = item["allow_fly"].Value<int>() == 1;
                     DateTime.TryParse(item["datetime"].Value<string>(), out var dt);
@@ -842,8 +843,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     var parts = value.Split(',');
                     if (parts.Length == 3)
                     {
-                        MapView.Zoom = double.Parse(parts[2]);
-                        MapView.Position = new PointLatLng(double.Parse(parts[0]), double.Parse(parts[1]));
+                        MapView.Zoom = double.Parse(parts[2], CultureInfo.InvariantCulture);
+                        MapView.Position = new PointLatLng(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
                         return true;
                     }
                 }
@@ -856,7 +857,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         protected void WriteDefaultMapPositionToConfig(string key)
         {
-            string value = string.Format("{0},{1},{2}", MapView.Position.Lat, MapView.Position.Lng, MapView.Zoom);
+            string value = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", MapView.Position.Lat, MapView.Position.Lng, MapView.Zoom);
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             var setting = config.AppSettings.Settings[key];
             if (setting != null)
