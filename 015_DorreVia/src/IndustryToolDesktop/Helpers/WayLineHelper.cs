@@ -440,7 +440,7 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 }
                 else
                 {
-                    tin = Math.Sqrt(height / (2 * accel));
+                    tin = Math.Sqrt(2 * height / accel);
                 }
             }
             else
