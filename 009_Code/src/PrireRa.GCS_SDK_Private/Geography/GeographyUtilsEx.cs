@@ -5,7 +5,7 @@ namespace PrireRa.Geography
     public static class LocationExtensions
     {
         /// <summary>
-        /// LOCTP-2785 计算当前点与目标点之间的无人机机头应当的朝向
+        /// 计算当前点与目标点之间的无人机机头应当的朝向
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double CalcDirection2D(this ILocation2D l1, ILocation2D l2)
@@ -15,7 +15,7 @@ namespace PrireRa.Geography
 
 
         /// <summary>
-        /// LOCTP-2785 计算当前点与目标点之间的无人机机头应当的朝向
+        /// 计算当前点与目标点之间的无人机机头应当的朝向
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double CalcDirection2D(this ILocation2D l1, double lat2, double lng2)

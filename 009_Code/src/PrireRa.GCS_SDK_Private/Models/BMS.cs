@@ -20,7 +20,7 @@ namespace PrireRa.Models
             }
         }
 
-        // CZ-3016      H48增加新的电池系统
+        // H48增加新的电池系统
         public BMSVersionType BMSVersion
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -34,7 +34,7 @@ namespace PrireRa.Models
 
 
         /// <summary>
-        /// CZ-3022  增加电池详细错误信息
+        /// 增加电池详细错误信息
         /// </summary>
         public BMSErrorsInfo ErrorsInfo
         {

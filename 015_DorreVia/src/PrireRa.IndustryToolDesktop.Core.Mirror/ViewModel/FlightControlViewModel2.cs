@@ -145,7 +145,6 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
             if (null != selectedCopterOnlyEty)
             {
-                // fixed issue for EC-61699
                 var srcWindow = Window.GetWindow(e);
                 if (null == srcWindow)
                 {
