@@ -68,18 +68,8 @@ namespace PrireRa.ImageControl
         /// </summary>
         StopVideo = (int)WM.USER + 7,
 
-        // The names the players and hosts use for the values above.
-        WM_USER = (int)WM.USER,
-        CE_BACKUP = StartZoomIn,
-        CE_CLEARALL = StopZoomIn,
-        CE_CONNECT = StartZoomOut,
-        CE_CREATEACCOUNT = StopZoomOut,
-        CE_DELETEACCOUNT = PlayVideo,
-        CE_DEVICECREATEMENT = StopVideo,
-        CMD_RESET_AV_DESTINATION = PlayVideo,
-        CMD_REMOVE_AV_DESTINATION = StopVideo,
-        WM_ReplyPlayVideo = PlayVideo,
-        WM_ReplyStopVideo = StopVideo
+        // WM_USER itself, from which the players' own messages count.
+        WM_USER = (int)WM.USER
     }
 
     /// <summary>

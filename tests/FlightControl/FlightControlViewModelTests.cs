@@ -277,7 +277,7 @@ namespace DorreVia.Tests.FlightControl
             await copter.UnlockAsync();
             var vm = ViewModelSelecting(model, ui);
             // the constructor's list of stored way-lines
-            typeof(FlightControlViewModel2).GetField("crf", Private).SetValue(vm, new GetWayLinePagedListViewModel());
+            typeof(FlightControlViewModel2).GetField("_collectionViewModelOfFlightPlan", Private).SetValue(vm, new GetWayLinePagedListViewModel());
             try
             {
                 var saved = new WayLine { Name = "saved on tab 1" };

@@ -54,11 +54,11 @@ namespace RtmpRtspH265Player {
         protected override void WinForm_ReceivedWndMsg(object sender, WnProcEventArgs e) {
             if (e.Message.Msg <= _maxEnumValueOfWIN32_WndMessage) {
                 switch ((WIN32_WndMessage) e.Message.Msg) {
-                    case WIN32_WndMessage.WM_ReplyPlayVideo:
+                    case WIN32_WndMessage.PlayVideo:
                         Console.WriteLine("ReplyPlayVideo");
                         _decoder.Open(new Uri(_url),false);
                         break;
-                    case WIN32_WndMessage.WM_ReplyStopVideo:
+                    case WIN32_WndMessage.StopVideo:
                         Console.WriteLine("ReplyStopVideo");
                         _decoder.Close();
                         break;
@@ -82,10 +82,10 @@ namespace RtmpRtspH265Player {
         private void ProcHook_MessageRecived(object sender, WndProcEventArgs e) {
             if (e.Msg <= _maxEnumValueOfWIN32_WndMessage) {
                 switch ((WIN32_WndMessage) e.Msg) {
-                    case WIN32_WndMessage.WM_ReplyPlayVideo:
+                    case WIN32_WndMessage.PlayVideo:
                         Console.WriteLine($"ReplyPlayVideo {_decoder.Open(new Uri(_url),false)}");
                         break;
-                    case WIN32_WndMessage.WM_ReplyStopVideo:
+                    case WIN32_WndMessage.StopVideo:
                         Console.WriteLine("ReplyStopVideo");
                         _decoder.Close();
                         break;

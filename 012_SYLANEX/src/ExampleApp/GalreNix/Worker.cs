@@ -89,23 +89,23 @@ namespace GalreNix
             {
                 switch (((uint)e.Message.Msg))
                 {
-                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.CE_BACKUP):
+                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.StartZoomIn):
                         Camera.ZoomIn();
                         break;
-                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.CE_CLEARALL):
+                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.StopZoomIn):
                         Camera.StopZoomIn();
                         break;
-                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.CE_CONNECT):
+                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.StartZoomOut):
                         Camera.ZoomOut();
                         break;
-                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.CE_CREATEACCOUNT):
+                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.StopZoomOut):
                         Camera.StopZoomOut();
                         break;
-                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.CE_DELETEACCOUNT):                        
+                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.PlayVideo):                        
                         var ret2 = Camera.Open(_url, context.WinForm, "admin", "admin");
                         Console.WriteLine(string.Format("ReplayPlayVideo {0}", ret2));
                         break;
-                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.CE_DEVICECREATEMENT):                        
+                    case ((uint)PrireRa.ImageControl.ProtocolContact.WIN32_WndMessage.StopVideo):                        
                         Console.WriteLine("ReplayStopVideo...");
                         Camera.Close();
                         Console.WriteLine("ReplayStopVideo.");

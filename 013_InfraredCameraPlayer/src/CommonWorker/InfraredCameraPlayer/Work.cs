@@ -121,10 +121,10 @@ namespace InfraredCameraPlayer
             {
                 switch (e.Message.Msg)
                 {
-                    case (int)WIN32_WndMessage.CMD_RESET_AV_DESTINATION:
+                    case (int)WIN32_WndMessage.PlayVideo:
                         _camera.Open(_url, context.WinForm.Handle);
                         break;
-                    case (int)WIN32_WndMessage.CMD_REMOVE_AV_DESTINATION:
+                    case (int)WIN32_WndMessage.StopVideo:
                         _camera.Close();
                         break;
                 }

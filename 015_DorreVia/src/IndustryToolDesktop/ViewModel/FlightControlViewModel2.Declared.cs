@@ -32,9 +32,9 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private CopterModel _SelectedCopterEty;
         private IList _SelectedCopterEties;
-        private GetWayLinePagedListViewModel crf;
-        private GetCopterPagedListViewModel crb;
-        private LoginManager crd;
+        private GetWayLinePagedListViewModel _collectionViewModelOfFlightPlan;
+        private GetCopterPagedListViewModel _collectionViewModel;
+        private LoginManager _loginManager;
 
         private bool _IsOpenPopup;
         private UIElement _PopupPlacementTarget;

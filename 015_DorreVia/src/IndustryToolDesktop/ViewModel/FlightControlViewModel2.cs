@@ -107,7 +107,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             _IsCanOperationTheFeet = true;
             _IsAllowedLoginBtnEnabled = true;
 
-            crf = new GetWayLinePagedListViewModel();
+            _collectionViewModelOfFlightPlan = new GetWayLinePagedListViewModel();
             _timer = new System.Windows.Threading.DispatcherTimer();
             _timer.Interval = TimeSpan.FromMilliseconds(250);
             _timer.Tick += Timer_Tick;
@@ -215,7 +215,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
-        public GetWayLinePagedListViewModel CollectionViewModelOfFlightPlan { get => crf; }
+        public GetWayLinePagedListViewModel CollectionViewModelOfFlightPlan { get => _collectionViewModelOfFlightPlan; }
 
         public ICommand ShowFlightPlansToSelectCommand
         {

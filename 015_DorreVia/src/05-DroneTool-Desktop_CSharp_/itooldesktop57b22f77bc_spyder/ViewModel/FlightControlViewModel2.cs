@@ -78,7 +78,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             copterModel.MissionQueueManager?.StopMonitor();
         }
 
-        private async void LshowAlertChange(object s, RoutedEventArgs e)
+        private async void OnApplyControlLevelClick(object s, RoutedEventArgs e)
         {
             int opLevel = System.Convert.ToInt16((s as Button).Tag);
 

@@ -147,9 +147,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             else
             {
                 copter = this.SelectedCopterEty;
-                bool? flag1 = ShowWinToExecuteWithSlider(copter);
-                bool flag2 = true;
-                if (flag1.GetValueOrDefault() == flag2 && flag1.HasValue)
+                if (ShowWinToExecuteWithSlider(copter) == true)
                     await copter.Hover();
             }
         }
@@ -263,8 +261,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         public GetCopterPagedListViewModel CollectionViewModel
         {
-            get { return crb; }
-            protected set { crb = value; }
+            get { return _collectionViewModel; }
+            protected set { _collectionViewModel = value; }
         }
         
         /// <summary>
@@ -277,8 +275,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
         public LoginManager LoginManager
         {
-            get { return crd; }
-            protected set { crd = value; }
+            get { return _loginManager; }
+            protected set { _loginManager = value; }
         }
 
         public ICommand SelectionChangedCommand
