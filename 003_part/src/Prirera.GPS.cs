@@ -121,7 +121,7 @@ namespace PrireRa.GPS
 				BaudRate = baudRate,
 				DtrEnable = false,
 				RtsEnable = false,
-				ReadBufferSize = (int) 1024 * 40,
+				ReadBufferSize = 1024 * 40,
 				ReadTimeout = 2000
 			};
 		}

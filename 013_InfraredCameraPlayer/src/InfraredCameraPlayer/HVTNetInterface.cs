@@ -51,486 +51,486 @@ namespace InfraredCameraPlayer
 
 		private const string HVTNetDllName = "hivintek-netsdk.dll";
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern void HVT_GetLastErrorStr(int handle, ref string errStr);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_Init();
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_Login(string ipAddr, int port, string name, string passwd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_Logout(int handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_Exit();
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_AddUser(int handle, HVTNetInterface.HVT_USER_RIGHT_EN rights, [MarshalAs(UnmanagedType.LPStr)] string user, [MarshalAs(UnmanagedType.LPStr)] string passwd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetUsers(int handle, ref HVTNetInterface.HVT_USER_S users);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DelUser(int handle, [MarshalAs(UnmanagedType.LPStr)] string user);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ChgUserPasswd(int handle, [MarshalAs(UnmanagedType.LPStr)] string user, [MarshalAs(UnmanagedType.LPStr)] string old_passwd, [MarshalAs(UnmanagedType.LPStr)] string new_passwd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetDateTime(int handle, ref HVTNetInterface.HVT_DATE_TIME_S dt);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetDateTime(int handle, ref HVTNetInterface.HVT_DATE_TIME_S dt);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetTimeOfDay(int handle, ref uint sec, ref uint usec);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DebugMessage([MarshalAs(UnmanagedType.LPStr)] string msg);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_RebootTempCore(int handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_RebootSystem(int handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_Record(int handle, HVTNetInterface.HVT_INPUT_TYPE_EN type, HVTNetInterface.HVT_RECORD_TYPE_EN action);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_Snap(int handle, HVTNetInterface.HVT_INPUT_TYPE_EN type);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_AlarmOut(int handle, int port, int open);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_RestoreDefault(int handle, HVTNetInterface.HVT_RESTORE_TYPE_EN type);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetBrightness(int handle, int brightness);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetConstrast(int handle, int constrast);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetSaturation(int handle, int saturation);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetFocusSpeed(int handle, int speed);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetPalatteId(int handle, int id);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetPalattePolarity(int handle, HVTNetInterface.HVT_PALETTE_POLARITY_EN polarity);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetIsoThermal(int handle, int temp, int height);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetPaletteLowerLimit(int handle, int temp);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetPaletteUperLimit(int handle, int temp);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetImagePara(int handle, ref HVTNetInterface.HVT_IMAGE_PARA_S param);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetPallattePara(int handle, ref HVTNetInterface.HVT_PALLATTE_PARA_S pallete);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoDetectorZoom(int handle, ref HVTNetInterface.HVT_DETECTOR_ZOOM_S zoom);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoDetectorFreeze(int handle, int freeze);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoDetectorKey(int handle, HVTNetInterface.HVT_DETECTOR_KEY_EN key, HVTNetInterface.HVT_DETECTOR_KEY_STATE_EN state);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DetectorSave(int handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DetectorSetConf(int handle, HVTNetInterface.HVT_DETECTOR_CONF_EN conf, int value);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DetectorGetConf(int handle, ref HVTNetInterface.HVT_DETECTOR_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern int HVT_GetDetectorVersion(int handle, [MarshalAs(UnmanagedType.LPStr)] string ver);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoDetectorLensCtrl(int handle, HVTNetInterface.HVT_DETECTOR_LENS_CTRL_EN ctrl, HVTNetInterface.HVT_DETECTOR_LENS_CTRL_ACTION_EN action);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoDetectorLensPreset(int handle, HVTNetInterface.HVT_DETECTOR_LENS_PRESET_ACTION_EN action, int no);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetDetectorStatInfo(int handle, ref HVTNetInterface.HVT_DETECTOR_STAT_INFO_S stat);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoFocus(int handle, HVTNetInterface.HVT_FOCUS_DIR_EN dir);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoZoom(int handle, HVTNetInterface.HVT_ZOOM_SIZE_EN size);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoFCC(int handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_PTZOperate(int handle, HVTNetInterface.HVT_PTZ_ACTION_EN action, int para);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetSysConf(int handle, ref HVTNetInterface.HVT_SYS_CONF_S sys);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetSysConf(int handle, ref HVTNetInterface.HVT_SYS_CONF_S sys);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetNetworkConf(int handle, ref HVTNetInterface.HVT_NETWORK_CONF_S net);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetNetworkConf(int handle, ref HVTNetInterface.HVT_NETWORK_CONF_S net);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetPPPoEConf(int handle, int enable, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetPPPoEConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetFTPConf(int handle, int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, int port, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetFTPConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, ref int port, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetNTPConf(int handle, int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, [MarshalAs(UnmanagedType.LPStr)] string time_zone, int update_inter);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetNTPConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, [MarshalAs(UnmanagedType.LPStr)] string time_zone, ref int update_inter);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetDDNSConf(int handle, int enable, ref HVTNetInterface.HVT_DDNS_S ddns);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetDDNSConf(int handle, ref int enable, ref HVTNetInterface.HVT_DDNS_S ddns);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetSMTPConf(int handle, int enable, ref HVTNetInterface.HVT_SMTP_S smtp);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetSMTPConf(int handle, ref int enable, ref HVTNetInterface.HVT_SMTP_S smtp);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetAutoRecConf(int handle, ref HVTNetInterface.HVT_AUTO_REC_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetAutoRecConf(int handle, ref HVTNetInterface.HVT_AUTO_REC_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetEncConf(int handle, ref HVTNetInterface.HVT_ENC_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetEncConf(int handle, ref HVTNetInterface.HVT_ENC_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetSnapConf(int handle, ref HVTNetInterface.HVT_SNAP_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetSnapConf(int handle, ref HVTNetInterface.HVT_SNAP_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetAutoSnapConf(int handle, ref HVTNetInterface.HVT_AUTO_SNAP_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetAutoSnapConf(int handle, ref HVTNetInterface.HVT_AUTO_SNAP_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetGuardLine(int handle, int index, ref HVTNetInterface.HVT_GUARD_LINE_S line);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetGuardLine(int handle, int index, ref HVTNetInterface.HVT_GUARD_LINE_S line);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetRestrictedZone(int handle, int index, ref HVTNetInterface.HVT_RESTRICTED_ZONE_S rz);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetRestrictedZone(int handle, int index, ref HVTNetInterface.HVT_RESTRICTED_ZONE_S rz);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetTempSpot(int handle, int index, ref HVTNetInterface.HVT_TEMP_SPOT_S spot);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetTempSpot(int handle, int index, ref HVTNetInterface.HVT_TEMP_SPOT_S spot);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ClearTempSpot(int handle, int index);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetTempLine(int handle, int index, ref HVTNetInterface.HVT_TEMP_LINE_S line);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetTempLine(int handle, int index, ref HVTNetInterface.HVT_TEMP_LINE_S line);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ClearTempLine(int handle, int index);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetTempArea(int handle, int index, ref HVTNetInterface.HVT_TEMP_AREA_S area);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetTempArea(int handle, int index, ref HVTNetInterface.HVT_TEMP_AREA_S area);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ClearTempArea(int handle, int index);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetTempObjects(int handle, ref HVTNetInterface.HVT_TEMP_OBJECTS_S objects);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetTempObjects(int handle, ref HVTNetInterface.HVT_TEMP_OBJECTS_S objects);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetAlertRule(int handle, int rule_no, ref HVTNetInterface.HVT_ALERT_RULE_S rule);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetAlertRule(int handle, int rule_no, ref HVTNetInterface.HVT_ALERT_RULE_S rule);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetCorrectConf(int handle, ref HVTNetInterface.HVT_CORRECT_CONF_S correct);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetCorrectConf(int handle, ref HVTNetInterface.HVT_CORRECT_CONF_S correct);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetTempConf(int handle, ref HVTNetInterface.HVT_TEMP_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetTempConf(int handle, ref HVTNetInterface.HVT_TEMP_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetIRImageOSD(int handle, ref HVTNetInterface.HVT_IRIMAGE_OSD_S osd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetIRImageOSD(int handle, ref HVTNetInterface.HVT_IRIMAGE_OSD_S osd);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetPTZConf(int handle, ref HVTNetInterface.HVT_PTZ_CONF_S ptz);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetPTZConf(int handle, ref HVTNetInterface.HVT_PTZ_CONF_S ptz);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetMotionConf(int handle, ref HVTNetInterface.HVT_MOTION_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetMotionConf(int handle, ref HVTNetInterface.HVT_MOTION_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetGrayAlarmConf(int handle, ref HVTNetInterface.HVT_GRAY_ALARM_CONF_S grayAlarmConf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetGrayAlarmConf(int handle, ref HVTNetInterface.HVT_GRAY_ALARM_CONF_S grayAlarmConf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_QueryLog(int handle, ref HVTNetInterface.HVT_QUERY_LOG_S query);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetLog(int handle, int index, [MarshalAs(UnmanagedType.LPStr)] string log);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetRecStatus(int handle, int source);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetNetStatus(int handle, ref HVTNetInterface.HVT_NET_STATUS_S net);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetTransConf(int handle, ref HVTNetInterface.HVT_STREAM_TRANS_CONF_S conf);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_StreamConnect(int handle, HVT_VIDEO_SOURCE_EN source, int audio);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		[HandleProcessCorruptedStateExceptions]
 		public static extern int HVT_StreamDisconnect(int stream_handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetStreamFrame(int stream_handle, HVTNetInterface.HVT_CATCH_TYPE_EN opt, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		[HandleProcessCorruptedStateExceptions]
 		public static extern int HVT_FreeStreamFrame(int stream_handle, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetSingleFrame(int handle, HVT_VIDEO_SOURCE_EN source, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_FreeSingleFrame(ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetStreamBufferInfo(int stream_handle, [MarshalAs(UnmanagedType.LPStr)] string info);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetPointTemperature(ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, ref HVTNetInterface.HVT_POINT_S p, ref float temp, ref uint gray);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_OpenStreamFile([MarshalAs(UnmanagedType.LPStr)] string filename);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_OpenWriteStreamFile([MarshalAs(UnmanagedType.LPStr)] string filename);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_WriteFileStreamFrame(int handle, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ReadMeasureObjectsFromFile(int handle, ref HVTNetInterface.HVT_MEASURE_OBJECTS_S objects);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_WriteMeasureObjectsToFile(int handle, ref HVTNetInterface.HVT_MEASURE_OBJECTS_S objects);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetFileStreamFrame(int handle, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_FreeFileStreamFrame(ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_FrameToRGB24(byte[] rgb24, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, int colorbar_id);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_FrameToRGB24ByHist(byte[] rgb24, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, int colorbar_id);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_CloseFileStream(int handle);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern int HVT_GetExtremeGray(ref HVTNetInterface.HVT_EXTREME_GRAY_S ex, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern int HVT_GetRectExtremeGray(ref HVTNetInterface.HVT_EXTREME_GRAY_S ex, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, ref HVTNetInterface.HVT_RECT_S rect);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern int HVT_GetLineExtremeGray(ref HVTNetInterface.HVT_EXTREME_GRAY_S ex, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, ref HVTNetInterface.HVT_POINT_S point1, ref HVTNetInterface.HVT_POINT_S point2);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern int HVT_GetEllipseExtremeGray(ref HVTNetInterface.HVT_EXTREME_GRAY_S ex, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, ref HVTNetInterface.HVT_POINT_S point1, ref HVTNetInterface.HVT_POINT_S point2);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern bool HVT_GetTempParameter(ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, ref int offset, ref int ambient, ref int emiss);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern bool HVT_SetTempParameter(ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, int offset, int ambient, int emiss);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_StartTalk(int handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ReceiveTalkFrame(int talk_handle, HVTNetInterface.HVT_CATCH_TYPE_EN opt, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_FreeTalkFrame(int talk_handle, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SendTalkFrame(int talk_handle, ref HVTNetInterface.HVT_FRAME_HEADER_S header, IntPtr frame);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_StopTalk(int talk_handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ClientStartRecord(int handle, [MarshalAs(UnmanagedType.LPStr)] string file_name, HVT_VIDEO_SOURCE_EN type);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ClientStopRecord(int rec_handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_ClientSnap(int handle, [MarshalAs(UnmanagedType.LPStr)] string file_name, HVT_VIDEO_SOURCE_EN type);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_QueryStorage(int handle, ref HVTNetInterface.HVT_STORAGE_CONTAINER_S container);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_FormatStorage(int handle, [MarshalAs(UnmanagedType.LPStr)] string name);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetStorage(int handle, [MarshalAs(UnmanagedType.LPStr)] string name);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DelStorage(int handle, [MarshalAs(UnmanagedType.LPStr)] string name);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetOnlineUser(int handle, ref HVTNetInterface.HVT_ONLINE_USER_CONTAINER_S users);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_KillOnlineUser(int handle, int index);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_QueryFile(int handle, ref HVTNetInterface.HVT_QUERY_FILE_S query);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetQueryFile(int handle, int index, ref HVTNetInterface.HVT_FILE_DATA_INFO_S file);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_OpenPlayerFile(int handle, [MarshalAs(UnmanagedType.LPStr)] string file_name);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetPlayerFrame(int player_handle, HVTNetInterface.HVT_CATCH_TYPE_EN opt, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_FreePlayerFrame(int player_handle, ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SeekPlayer(int player_handle, int secs);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_StopPlayer(int player_handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetPlayerCachedSec(int player_handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetFileInfo([MarshalAs(UnmanagedType.LPStr)] string file_name, ref HVTNetInterface.HVT_FILE_INFO_S info);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_StartCatchAlertInfo(int handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_RegisterCatchMotionInfo(int alert_handle, HVTNetInterface.MOTION_CALLBACK cb);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_RegisterCatchHighestTempInfo(int alert_handle, HVTNetInterface.HIGHEST_TEMP_CALLBACK cb);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_RegisterCatchAlarmTargetsInfo(int alert_handle, HVTNetInterface.HVT_ALARM_TARGETS_CALLBACK cb);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_CatchAlertInfo(int alert_handle, HVTNetInterface.HVT_CATCH_TYPE_EN opt, ref HVTNetInterface.HVT_ALARM_INFO_S alarmInfo);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_StopCatchAlertInfo(int alert_handle);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_UpgradeFile(int handle, [MarshalAs(UnmanagedType.LPStr)] string fileName);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetUpgradeProcess(int handle);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern int HVT_GetSDKVersion([MarshalAs(UnmanagedType.LPStr)] string version);
 
-		[DllImport("hivintek-netsdk.dll", CharSet = CharSet.Ansi)]
+		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
 		public static extern int HVT_GetHWVersion(int handle, [MarshalAs(UnmanagedType.LPStr)] string version);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern bool HVT_GetTempStatFromCamera(int player_handle, ref HVTNetInterface.HVT_TEMP_STAT_S tempStat, int timeout);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern bool HVT_GetPointTempFromCamera(int player_handle, ref HVTNetInterface.HVT_POINT_S p, ref float temp, ref int gray, int timeout);
 
-		[DllImport("hivintek-netsdk.dll")]
+		[DllImport(HVTNetDllName)]
 		public static extern bool HVT_GetCameraResolution(int player_handle, ref int w, ref int h, int timeout);
 
 		[UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Ansi)]

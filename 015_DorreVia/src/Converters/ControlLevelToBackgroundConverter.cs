@@ -1,4 +1,5 @@
 using System;
+using PrireRa.Copter.ClientSdk.Model;
 using System.Globalization;
 using System.Windows.Media;
 
@@ -24,7 +25,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                 string propertyKey = values[3] as string;
 
                 int chaju = newValue - origin;
-                if (newValue == 65534)
+                if (newValue == (int)OperationLevel.Idle)
                 {
                     _allowControlBrGreen = _allowControlBrGreen ?? new SolidColorBrush(Color.FromRgb(0x41, 0xBC, 0x6A));
                     return _allowControlBrGreen;

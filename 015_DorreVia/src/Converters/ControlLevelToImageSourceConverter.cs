@@ -1,4 +1,5 @@
 using System;
+using PrireRa.Copter.ClientSdk.Model;
 using System.Globalization;
 using System.Windows.Media.Imaging;
 
@@ -25,7 +26,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
 
                 int chaju = newValue - origin;
 
-                if (newValue == 65534)
+                if (newValue == (int)OperationLevel.Idle)
                 {
                     _allowControlImgSrc2 = _allowControlImgSrc2 ?? new BitmapImage(new Uri("pack://application:,,,/Resources/Bitmap/StrongControl.png", UriKind.RelativeOrAbsolute));
                     return _allowControlImgSrc2;

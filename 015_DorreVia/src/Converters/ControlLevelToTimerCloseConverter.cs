@@ -1,4 +1,5 @@
 using System;
+using PrireRa.Copter.ClientSdk.Model;
 using System.Globalization;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
@@ -42,7 +43,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                         _popup = popup;
 
                         int chaju = newValue - origin;
-                        if (newValue == 65534)
+                        if (newValue == (int)OperationLevel.Idle)
                         {
                             _timer.IsEnabled = false;
                             popup.IsOpen = false;

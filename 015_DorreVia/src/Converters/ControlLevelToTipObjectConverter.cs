@@ -1,4 +1,5 @@
 using System;
+using PrireRa.Copter.ClientSdk.Model;
 using System.Globalization;
 using System.Windows.Controls.Primitives;
 
@@ -22,7 +23,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                 object downObject = values[5];
 
                 int chaju = newValue - origin;
-                if (newValue == 65534)
+                if (newValue == (int)OperationLevel.Idle)
                 {
                     return null;
                 }

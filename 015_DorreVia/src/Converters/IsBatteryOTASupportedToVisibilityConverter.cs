@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 
 using PrireRa.Copters;
+using PrireRa.IndustryToolDesktop.Models;
 using PrireRa.IndustryToolDesktop.Views;
 
 namespace PrireRa.IndustryToolDesktop.Converters
@@ -20,7 +21,7 @@ namespace PrireRa.IndustryToolDesktop.Converters
                 if (copterType == PrireRaCopterType.PRIRERA184 || copterType == PrireRaCopterType.EHANGNX ||
                     copterType == PrireRaCopterType.PRIRERA216)
                 {
-                    if (apVersion >= 84018452)
+                    if (apVersion >= CopterModel.FIRMWARE_VERSION_BAT_BATTERY_FLASH)
                     {
                         byte[] bytes = BitConverter.GetBytes(bmsVersion);
                         if (bytes != null && bytes[1] / 10f >= 2.6f && bytes[0] == 77)

@@ -184,7 +184,7 @@ namespace PrireRa.IndustryToolDesktop.Models
             double num = startMission.Latitude - centerMission.Latitude;
             double num2 = startMission.Longitude - centerMission.Longitude;
             double num3 = Math.Atan2(num, num2);
-            this._StartAngle = (float)(num3 / 3.1415926535897931 * 180.0 + 90.0);
+            this._StartAngle = (float)(num3 / Math.PI * 180.0 + 90.0);
             this._StartAngle = 180f - this._StartAngle;
             base.Altitude = startMission.Altitude;
             base.Add(startMission);
@@ -359,7 +359,7 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         public override void ReCalStetch(FlightParamInfo info, ref double stretch, ref double seconds)
         {
-            double num = 3.1415926535897931 * (double)this.Raduis * 2.0 * (double)this.Angle / 360.0;
+            double num = Math.PI * this.Raduis * 2.0 * this.Angle / 360.0;
             seconds += num / (double)info.Circle_rate;
             stretch += num;
         }
@@ -711,7 +711,7 @@ namespace PrireRa.IndustryToolDesktop.Models
             double lng = missionEx2.Longitude;
             MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.WGS84, GpsDataType.GCJ02);
             GPoint gpoint = marker.Map.FromLatLngToLocal(new PointLatLng(lat, lng));
-            float num = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / 3.1415926535897931 * 180.0 + 90.0);
+            float num = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / Math.PI * 180.0 + 90.0);
             double num2 = WayLineHelper.CalMapRaduis(Math.Abs(this.Raduis));
             PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(missionEx2.Latitude, missionEx2.Longitude), num2, num);
             this.StartAngle = num;
@@ -730,7 +730,7 @@ namespace PrireRa.IndustryToolDesktop.Models
             MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.WGS84, GpsDataType.GCJ02);
             PointLatLng point = new PointLatLng(lat, lng);
             GPoint gpoint = marker.Map.FromLatLngToLocal(point);
-            float num = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / 3.1415926535897931 * 180.0 + 90.0);
+            float num = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / Math.PI * 180.0 + 90.0);
             if (this.IsClockwise == 0)
             {
                 if (num < this.StartAngle)

@@ -131,7 +131,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Focus, 2);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
         }
         protected override async Task StartFocusNearAsync()
@@ -140,7 +140,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Focus, 1);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
         }
 
@@ -150,7 +150,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Focus, 3);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
         }
         protected override async Task StopFocusNearAsync()
@@ -159,7 +159,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Focus, 3);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
         }
 
@@ -176,7 +176,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Record, 1);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
 
             this.RequestingForRecording = false;
@@ -190,7 +190,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Record, 2);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
 
             this.RequestingForRecording = false;
@@ -202,7 +202,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Zoom, 5);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
         }
 
@@ -212,7 +212,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.Zoom, 6);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
         }
 
@@ -234,7 +234,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (null != ehCopter)
             {
                 byte[] data = this.ConstructBytes(CMDType.TakePhoto, 1);
-                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, (int)data.Length);
+                await ehCopter.GetCANDataAsync((byte)PrireRa.Copters.EHCopter.WifiMesgType.SendToCamera, data, data.Length);
             }
 
             this.RequestingForTakingPhoto = false;

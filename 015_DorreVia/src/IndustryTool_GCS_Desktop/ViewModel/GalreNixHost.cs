@@ -40,15 +40,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 			try
 			{
 				Uri uri = new Uri(url);
-				string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYLANEXPlayWhd.exe");
+				string playerPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYLANEXPlayWhd.exe");
 				if (uri.Scheme.ToLower() == "rtsp")
 				{
-					string num = "200";
-					string num2 = "150";
-					return string.Format("{0} {1} {2} {3} {4} {5} {6} {7}", new object[8]
-					{
-						"rtspuri", desiredWinName, num, num2, "--WindowLayoutFlavour=custom_windows_suffix", parenthWnd, url, text
-					});
+					return string.Format("{0} {1} {2} {3} {4} {5} {6} {7}",
+						"rtspuri", desiredWinName, "200", "150", "--WindowLayoutFlavour=custom_windows_suffix", parenthWnd, url, playerPath);
 				}
 			}
 			catch (Exception)

@@ -354,8 +354,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
 		private void OnDesireToShowLoginView(DesireToShowLoginViewMvvmMsg msg)
 		{
-			bool? flag = ShowLoginView(msg.Parent);
-			msg.IsCancelWindow = ((flag == false) ? true : false);
+			msg.IsCancelWindow = ShowLoginView(msg.Parent) == false;
 		}
 
 		private void OnWifiDisconnected(WifiDisconnectedMvvmMsg msg)

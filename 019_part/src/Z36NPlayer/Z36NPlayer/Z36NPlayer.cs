@@ -88,7 +88,7 @@ namespace Z36NPlayer
                     TimeOut = 5,
                     EventCallback = _eventCallBack,
                     hWnd = hWnd,   //窗口句柄，用于消息接收
-                    Message = 0x400 + 625, // WM_USER + 625
+                    Message = (uint)ProtocolContact.WIN32_WndMessage.WM_USER + 625,
                     StatusCallback = _connStatusCallback,
                     bIsP2PDevice = false,
                     UserParam = IntPtr.Zero,

@@ -21,7 +21,7 @@ namespace PrireRa.ImageControl
         {
             if (this._processContextCurr != null && this._processContextCurr.HWnd != IntPtr.Zero)
             {
-                PostMessage(this._processContextCurr.HWnd, 0x403, IntPtr.Zero, IntPtr.Zero);
+                PostMessage(this._processContextCurr.HWnd, (int)ProtocolContact.WIN32_WndMessage.StopZoomIn, IntPtr.Zero, IntPtr.Zero);
             }
         }
 
@@ -32,7 +32,7 @@ namespace PrireRa.ImageControl
         {
             if (this._processContextCurr != null && this._processContextCurr.HWnd != IntPtr.Zero)
             {
-                PostMessage(this._processContextCurr.HWnd, 0x405, IntPtr.Zero, IntPtr.Zero);
+                PostMessage(this._processContextCurr.HWnd, (int)ProtocolContact.WIN32_WndMessage.StopZoomOut, IntPtr.Zero, IntPtr.Zero);
             }
         }
 
@@ -43,7 +43,7 @@ namespace PrireRa.ImageControl
         {
             if (this._processContextCurr != null && this._processContextCurr.HWnd != IntPtr.Zero)
             {
-                PostMessage(this._processContextCurr.HWnd, 0x402, IntPtr.Zero, IntPtr.Zero);
+                PostMessage(this._processContextCurr.HWnd, (int)ProtocolContact.WIN32_WndMessage.StartZoomIn, IntPtr.Zero, IntPtr.Zero);
             }
         }
 
@@ -54,7 +54,7 @@ namespace PrireRa.ImageControl
         {
             if (this._processContextCurr != null && this._processContextCurr.HWnd != IntPtr.Zero)
             {
-                PostMessage(this._processContextCurr.HWnd, 0x404, IntPtr.Zero, IntPtr.Zero);
+                PostMessage(this._processContextCurr.HWnd, (int)ProtocolContact.WIN32_WndMessage.StartZoomOut, IntPtr.Zero, IntPtr.Zero);
             }
         }
 

@@ -68,7 +68,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
             var cps = copter as PrireRa.Copters.CopterImplSharedPart;
 
-            while (copter.FirmwareVersion == null || (copter.FirmwareVersion >= 12553 && cps != null && !cps.IsNewFCS && string.IsNullOrEmpty(copter.UniqueId)))
+            while (copter.FirmwareVersion == null || (copter.FirmwareVersion >= CopterModel.FIRMWARE_VERSION_3_1_9 && cps != null && !cps.IsNewFCS && string.IsNullOrEmpty(copter.UniqueId)))
             {
                 await Task.Delay(TimeSpan.FromMilliseconds(500), cts.Token);
             }
@@ -361,7 +361,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
                             InitParamsForCopter(copterModel);
 
-                            if (copter.FirmwareVersion != null && copter.FirmwareVersion >= 12553)
+                            if (copter.FirmwareVersion != null && copter.FirmwareVersion >= CopterModel.FIRMWARE_VERSION_3_1_9)
                             {
                                 if (!IsOnlyCheckFirmwareVersion)
                                 {

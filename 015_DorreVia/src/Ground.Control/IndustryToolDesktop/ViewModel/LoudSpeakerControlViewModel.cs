@@ -1188,7 +1188,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             switch (e.Msg.Msg)
             {
-                case 1125:
+                case LCAudioConst.WM_MSG_COMPLETED:
                     this._PlayTimer.Enabled = false;
                     this.PrgBarPlay = 0f;
                     this.IsBtnPlayEnabled = true;
@@ -1224,7 +1224,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     this.IsStopping = false;
                     e.Handled = true;
                     return;
-                case 1126:
+                case LCAudioConst.WM_MSG_PAUSE:
                     this._PlayTimer.Enabled = false;
                     this.IsBtnContinueEnabled = true;
                     this.IsBtnPauseEnabled = false;
@@ -1233,7 +1233,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     this.DisplayStatusInfo(string.Format("暂停播放，线程ID：{0}", this._PlayTreadId));
                     e.Handled = true;
                     return;
-                case 1127:
+                case LCAudioConst.WM_MSG_CONTINUE:
                     this._PlayTimer.Enabled = true;
                     this.IsBtnContinueEnabled = false;
                     this.IsBtnPauseEnabled = true;
@@ -1242,7 +1242,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     this.DisplayStatusInfo(string.Format("继续播放，线程ID：{0}", this._PlayTreadId));
                     e.Handled = true;
                     return;
-                case 1128:
+                case LCAudioConst.WM_MSG_AUDIOPOWER:
                     this.AudioSampleDB = (short)e.Msg.LParam.ToInt32();
                     e.Handled = true;
                     return;

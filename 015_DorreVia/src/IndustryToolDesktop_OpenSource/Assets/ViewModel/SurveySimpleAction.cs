@@ -101,112 +101,63 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		{
 			get
 			{
-				var obj = _UserControlLoadedCommand;
-				if (obj == null)
-				{
-					RelayCommand<FrameworkElement> obj2 = new RelayCommand<FrameworkElement>(OnUserControlLoaded, false);
-					_UserControlLoadedCommand = obj2;
-					obj = obj2;
-				}
-				return obj;
+				return _UserControlLoadedCommand ?? (_UserControlLoadedCommand = new RelayCommand<FrameworkElement>(OnUserControlLoaded, false));
 			}
 		}
 		public ICommand EnterCommand
 		{
 			get
 			{
-				var obj = _EnterCommand;
-				if (obj == null)
-				{
-					RelayCommand<UIElement> obj2 = new RelayCommand<UIElement>(OnEnter, false);
-					_EnterCommand = obj2;
-					obj = obj2;
-				}
-				return obj;
+				return _EnterCommand ?? (_EnterCommand = new RelayCommand<UIElement>(OnEnter, false));
 			}
 		}
 		public ICommand IncreaseParamValueCommand
 		{
 			get
 			{
-				var obj = _IncreaseParamValueCommand;
-				if (obj == null)
+				return _IncreaseParamValueCommand ?? (_IncreaseParamValueCommand = new RelayCommand<FrameworkElement>(delegate(FrameworkElement e)
 				{
-					RelayCommand<FrameworkElement> obj2 = new RelayCommand<FrameworkElement>(delegate(FrameworkElement e)
+					LogHelper.MainLog.Debug("Increase ParamValue");
+					if (e.DataContext is ParamModel paramModel2)
 					{
-						LogHelper.MainLog.Debug("Increase ParamValue");
-						if (e.DataContext is ParamModel paramModel2)
-						{
-							paramModel2.Value += 1f;
-						}
-					}, false);
-					_IncreaseParamValueCommand = obj2;
-					obj = obj2;
-				}
-				return obj;
+						paramModel2.Value += 1f;
+					}
+				}, false));
 			}
 		}
 		public ICommand DecreaseParamValueCommand
 		{
 			get
 			{
-				var obj = _DecreaseParamValueCommand;
-				if (obj == null)
+				return _DecreaseParamValueCommand ?? (_DecreaseParamValueCommand = new RelayCommand<FrameworkElement>(delegate(FrameworkElement e)
 				{
-					RelayCommand<FrameworkElement> obj2 = new RelayCommand<FrameworkElement>(delegate(FrameworkElement e)
+					LogHelper.MainLog.Debug("Decrease ParamValue");
+					if (e.DataContext is ParamModel paramModel2)
 					{
-						LogHelper.MainLog.Debug("Decrease ParamValue");
-						if (e.DataContext is ParamModel paramModel2)
-						{
-							paramModel2.Value -= 1f;
-						}
-					}, false);
-					_DecreaseParamValueCommand = obj2;
-					obj = obj2;
-				}
-				return obj;
+						paramModel2.Value -= 1f;
+					}
+				}, false));
 			}
 		}
 		public ICommand AddCommand
 		{
 			get
 			{
-				var obj = _AddCommand;
-				if (obj == null)
-				{
-					RelayCommand obj2 = new RelayCommand(AddMission, false);
-					_AddCommand = obj2;
-					obj = obj2;
-				}
-				return obj;
+				return _AddCommand ?? (_AddCommand = new RelayCommand(AddMission, false));
 			}
 		}
 		public ICommand ExecuteCommand
 		{
 			get
 			{
-				var obj = _ExecuteCommand;
-				if (obj == null)
-				{
-					RelayCommand obj2 = new RelayCommand(ExecuteMission, false);
-					_ExecuteCommand = obj2;
-					obj = obj2;
-				}
-				return obj;
+				return _ExecuteCommand ?? (_ExecuteCommand = new RelayCommand(ExecuteMission, false));
 			}
 		}
 		public ICommand CancelCommand
 		{
 			get
 			{
-				var obj = _CancelCommand;
-				if (obj == null)
-				{
-					RelayCommand obj2 = new RelayCommand(CancelMission, false);
-					_CancelCommand = obj2;
-					obj = obj2;
-				}
-				return obj;
+				return _CancelCommand ?? (_CancelCommand = new RelayCommand(CancelMission, false));
 			}
 		}
 		public SurveySimpleAction()
@@ -284,19 +235,19 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 		}
 		private IEnumerable<PointLatLng> CreateWpCircle(PointLatLng mouseDownEnd, int pointCount = 3, float radius = 2f, int direction = 1, int startangle = 0)
 		{
-			double num = startangle;
-			float num2 = 360f / (float)pointCount;
+			double angle = startangle;
+			float step = 360f / pointCount;
 			if (direction == -1)
 			{
-				num += 360.0;
-				num2 *= -1f;
+				angle += 360.0;
+				step *= -1f;
 			}
-			while (num < (double)((float)(startangle + 360)) && num >= 0.0)
+			while (angle < startangle + 360 && angle >= 0.0)
 			{
-				double num3 = Math.Asin(Math.Sin(mouseDownEnd.Lat * (Math.PI / 180.0)) * Math.Cos(radius / 6.371E+06f) + Math.Cos(mouseDownEnd.Lat * (Math.PI / 180.0)) * Math.Sin(radius / 6.371E+06f) * Math.Cos(num * (Math.PI / 180.0)));
-				double num4 = mouseDownEnd.Lng * (Math.PI / 180.0) + Math.Atan2(Math.Sin(num * (Math.PI / 180.0)) * Math.Sin(radius / 6.371E+06f) * Math.Cos(mouseDownEnd.Lat * (Math.PI / 180.0)), Math.Cos(radius / 6.371E+06f) - Math.Sin(mouseDownEnd.Lat * (Math.PI / 180.0)) * Math.Sin(num3));
-				yield return new PointLatLng(num3 * 57.29577951308232, num4 * 57.29577951308232);
-				num += (double)num2;
+				double latRad = Math.Asin(Math.Sin(mouseDownEnd.Lat * (Math.PI / 180.0)) * Math.Cos(radius / 6.371E+06f) + Math.Cos(mouseDownEnd.Lat * (Math.PI / 180.0)) * Math.Sin(radius / 6.371E+06f) * Math.Cos(angle * (Math.PI / 180.0)));
+				double lngRad = mouseDownEnd.Lng * (Math.PI / 180.0) + Math.Atan2(Math.Sin(angle * (Math.PI / 180.0)) * Math.Sin(radius / 6.371E+06f) * Math.Cos(mouseDownEnd.Lat * (Math.PI / 180.0)), Math.Cos(radius / 6.371E+06f) - Math.Sin(mouseDownEnd.Lat * (Math.PI / 180.0)) * Math.Sin(latRad));
+				yield return new PointLatLng(latRad * 57.29577951308232, lngRad * 57.29577951308232);
+				angle += step;
 			}
 		}
 		private void RegisterEventForCopter(ICopter copter)
