@@ -53,7 +53,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             _PidSettingCommand2, _UCloudSettingCommand, _ConnectPrireRaServerCommand;
 
         /// <summary>
-        /// Land/return/hover with several copters selected: one question for all, then the action on each (PC piece).
+        /// Land/return/hover with several copters selected: one question for all, then the action on each (CopterListCommands piece).
         /// </summary>
         private CopterModel MessageBoxForManyCopter(List<CopterModel> copters, Action<List<CopterModel>> action)
         {
@@ -66,7 +66,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         /// <summary>
-        /// The parameter +/- buttons (VV piece): the spin-speed commands of the vm2 piece make the step.
+        /// The parameter +/- buttons (PropertiesAndCommands piece): the spin-speed commands of the FrameAndPidCommands piece make the step.
         /// </summary>
         private void ChangeUpDown(FrameworkElement ele, bool isIncrease)
         {
@@ -74,7 +74,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         }
 
         /// <summary>
-        /// A way-line change made on the copter (Controls piece), kept in the log.
+        /// A way-line change made on the copter (WayLineWriting piece), kept in the log.
         /// </summary>
         private void History(CopterModel copterModel, string what, WayLine oldWayLine, WayLine newWayLine)
         {
@@ -83,7 +83,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         /// <summary>
         /// The listed copter a newly connected one stands for (same id; else a new list entry), which takes over its link,
-        /// as AddNewCopterModelAndMarkersInDABAsync does for a known drone (Code_MultiPlatform piece).
+        /// as AddNewCopterModelAndMarkersInDABAsync does for a known drone (CopterEditing piece).
         /// </summary>
         private Task<CopterModel> SelectEditingCopter(CopterModel copterModel)
         {
@@ -101,7 +101,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             return Task.FromResult(editing);
         }
 
-        // The targets of the vm2 piece's commands, declared nowhere; written from their names and the pieces beside them.
+        // The targets of the FrameAndPidCommands piece's commands, declared nowhere; written from their names and the pieces beside them.
 
         /// <summary>Connects a copter listed from the login (authorised) over its own link.</summary>
         private async void ConnectBookmark(CopterModel copterModel)
@@ -126,7 +126,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             LocateDroneCommand.Execute(null);
         }
 
-        /// <summary>The airframe (landing-gear) test loop of the vm2 piece.</summary>
+        /// <summary>The airframe (landing-gear) test loop of the FrameAndPidCommands piece.</summary>
         private void OpenFrameTest()
         {
             IsTestingLandGear = true;
@@ -194,7 +194,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             }
         }
 
-        /// <summary>Flight-data playback: the window of the vm2 piece's PlayDataCmd.</summary>
+        /// <summary>Flight-data playback: the window of the FrameAndPidCommands piece's PlayDataCmd.</summary>
         private void PlaybackAction(FrameworkElement element) => PlayDataCmd.Execute(element);
     }
 }

@@ -1595,8 +1595,8 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         #region Commands
 
-        // FlightControlViewModel2 (PC piece) calls these after its slider dialog; they do what its other pieces do
-        // with the copter (Land: .2.cs; Hover: Controls piece)
+        // FlightControlViewModel2 (CopterListCommands piece) calls these after its slider dialog; they do what its other pieces do
+        // with the copter (Land: the JoysticksAndFlightAssist piece; Hover: the WayLineWriting piece)
 
         public Task Land() => this.Copter?.LandAsync() ?? Task.FromResult(0);
 

@@ -46,7 +46,7 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             return SelectedWayLine != null && SelectedWayLine.SubItems.Count + countToAdd > MAX_WP_COUNT;
         }
 
-        #region commands of the handlers in the ToolDesktop, cymevia and ____.1.2.7 pieces
+        #region commands of the handlers in the CommandHandlers, Database and WayLineImport pieces
         private ICommand _GoHomeCommand, _InsertMissionExInParallelCommand, _DeleteMissionExInParallelCommand, _PointFocusCommand, _InsertSurveyCommand,
             _ExportCommand, _ImportWaylineCommand, _AddWaylineDBCommand, _DeleteWaylineDBCommand, _SaveWaylineCommand, _LostFocusCommand,
             _EnabledSelectedCopterChangedCommand, _SelectedWayLinesChangedCommand, _FavoriteCollectionSelectedChangedCommand, _RenameWayLineCommand;
