@@ -12,18 +12,15 @@ namespace PrireRa.IndustryToolDesktop.Converters
             float angle = 1500;
             if (value is ushort)
             {
-                ushort num = (ushort)value;
-                angle = num;
+                angle = (ushort)value;
             }
             else if (value is int)
             {
-                int num = (int)value;
-                angle = num;
+                angle = (int)value;
             }
             else if (value is float)
             {
-                float num = (float)value;
-                angle = num;
+                angle = (float)value;
             }
 
             return (1500 - angle) / 4.4444444444f;
@@ -35,13 +32,11 @@ namespace PrireRa.IndustryToolDesktop.Converters
             double angle = 0;
             if (value is float)
             {
-                float num = (float)value;
-                angle = num;
+                angle = (float)value;
             }
             else if (value is double)
             {
-                double num = (double)value;
-                angle = num;
+                angle = (double)value;
             }
 
             return 1500 - 4.44444465637207 * angle;

@@ -147,8 +147,8 @@ namespace PrireRa.IndustryToolDesktop.Models
             this._Longitude = lng;
             this._Angle = angle;
             this._Raduis = Math.Abs(radius);
-            double num = WayLineHelper.CalMapRaduis((int)Math.Abs(this.Raduis));
-            PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(lat, lng), num, 0f);
+            double mapRadius = WayLineHelper.CalMapRaduis((int)Math.Abs(this.Raduis));
+            PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(lat, lng), mapRadius, 0f);
             MissionEx missionEx = new MissionEx
             {
                 ActionType = FlightActionType.PlaceHolder,
@@ -181,10 +181,10 @@ namespace PrireRa.IndustryToolDesktop.Models
             this._Angle = centerMission.Param1 * 2f;
             this._Raduis = Math.Abs(centerMission.Param3);
             this._IsClockwise = ((!isClockwise) ? 1 : 0);
-            double num = startMission.Latitude - centerMission.Latitude;
-            double num2 = startMission.Longitude - centerMission.Longitude;
-            double num3 = Math.Atan2(num, num2);
-            this._StartAngle = (float)(num3 / Math.PI * 180.0 + 90.0);
+            double dLat = startMission.Latitude - centerMission.Latitude;
+            double dLng = startMission.Longitude - centerMission.Longitude;
+            double angleRad = Math.Atan2(dLat, dLng);
+            this._StartAngle = (float)(angleRad / Math.PI * 180.0 + 90.0);
             this._StartAngle = 180f - this._StartAngle;
             base.Altitude = startMission.Altitude;
             base.Add(startMission);
@@ -359,9 +359,9 @@ namespace PrireRa.IndustryToolDesktop.Models
 
         public override void ReCalStetch(FlightParamInfo info, ref double stretch, ref double seconds)
         {
-            double num = Math.PI * this.Raduis * 2.0 * this.Angle / 360.0;
-            seconds += num / (double)info.Circle_rate;
-            stretch += num;
+            double arcLength = Math.PI * this.Raduis * 2.0 * this.Angle / 360.0;
+            seconds += arcLength / (double)info.Circle_rate;
+            stretch += arcLength;
         }
 
         public override void ChangeAttachedUIElementVisibleState(bool isVisibled)
@@ -505,8 +505,8 @@ namespace PrireRa.IndustryToolDesktop.Models
             }
             if (missionEx != null)
             {
-                double num = WayLineHelper.CalMapRaduis((int)this.Raduis);
-                PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(missionEx2.Latitude, missionEx2.Longitude), num, this.StartAngle);
+                double mapRadius = WayLineHelper.CalMapRaduis((int)this.Raduis);
+                PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(missionEx2.Latitude, missionEx2.Longitude), mapRadius, this.StartAngle);
                 double lat2 = pointLatLng.Lat;
                 double lng2 = pointLatLng.Lng;
                 missionEx.Latitude = lat2;
@@ -522,7 +522,7 @@ namespace PrireRa.IndustryToolDesktop.Models
         private void CreateOrUpdateDashLine(GMapControl map)
         {
             MissionEx missionEx = this[1];
-            double num = WayLineHelper.CalMapRaduis(Math.Abs(this.Raduis));
+            double mapRadius = WayLineHelper.CalMapRaduis(Math.Abs(this.Raduis));
             double lat = missionEx.Latitude;
             double lng = missionEx.Longitude;
             MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.WGS84, GpsDataType.GCJ02);
@@ -546,7 +546,7 @@ namespace PrireRa.IndustryToolDesktop.Models
             }
             else
             {
-                point = WayLineHelper.CalCirclePoint(item, num, this.StartAngle);
+                point = WayLineHelper.CalCirclePoint(item, mapRadius, this.StartAngle);
             }
             if (this.DashLine1 == null)
             {
@@ -566,8 +566,8 @@ namespace PrireRa.IndustryToolDesktop.Models
             }
             else
             {
-                float num2 = (this.IsClockwise == 0) ? this.Angle : (360f - this.Angle);
-                point2 = WayLineHelper.CalCirclePoint(item, num, this.StartAngle + num2);
+                float sweepAngle = (this.IsClockwise == 0) ? this.Angle : (360f - this.Angle);
+                point2 = WayLineHelper.CalCirclePoint(item, mapRadius, this.StartAngle + sweepAngle);
             }
             if (this.DashLine2 == null)
             {
@@ -664,9 +664,9 @@ namespace PrireRa.IndustryToolDesktop.Models
                     this.StartMarker.Position = new PointLatLng(lat, lng);
                 }
             }
-            float num = (this.IsClockwise == 0) ? this.Angle : (360f - this.Angle);
-            double num2 = WayLineHelper.CalMapRaduis(Math.Abs(this.Raduis));
-            PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(missionEx2.Latitude, missionEx2.Longitude), num2, this.StartAngle + num);
+            float sweepAngle = (this.IsClockwise == 0) ? this.Angle : (360f - this.Angle);
+            double mapRadius = WayLineHelper.CalMapRaduis(Math.Abs(this.Raduis));
+            PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(missionEx2.Latitude, missionEx2.Longitude), mapRadius, this.StartAngle + sweepAngle);
             double lat2 = pointLatLng.Lat;
             double lng2 = pointLatLng.Lng;
             MyGMapControl.ConverterLatLng(ref lat2, ref lng2, GpsDataType.WGS84, GpsDataType.GCJ02);
@@ -711,10 +711,10 @@ namespace PrireRa.IndustryToolDesktop.Models
             double lng = missionEx2.Longitude;
             MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.WGS84, GpsDataType.GCJ02);
             GPoint gpoint = marker.Map.FromLatLngToLocal(new PointLatLng(lat, lng));
-            float num = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / Math.PI * 180.0 + 90.0);
-            double num2 = WayLineHelper.CalMapRaduis(Math.Abs(this.Raduis));
-            PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(missionEx2.Latitude, missionEx2.Longitude), num2, num);
-            this.StartAngle = num;
+            float clickedAngle = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / Math.PI * 180.0 + 90.0);
+            double mapRadius = WayLineHelper.CalMapRaduis(Math.Abs(this.Raduis));
+            PointLatLng pointLatLng = WayLineHelper.CalCirclePoint(new PointLatLng(missionEx2.Latitude, missionEx2.Longitude), mapRadius, clickedAngle);
+            this.StartAngle = clickedAngle;
             missionEx.Latitude = pointLatLng.Lat;
             missionEx.Longitude = pointLatLng.Lng;
             this.AddOrUpdateStartAndEndMarker(true);
@@ -730,21 +730,21 @@ namespace PrireRa.IndustryToolDesktop.Models
             MyGMapControl.ConverterLatLng(ref lat, ref lng, GpsDataType.WGS84, GpsDataType.GCJ02);
             PointLatLng point = new PointLatLng(lat, lng);
             GPoint gpoint = marker.Map.FromLatLngToLocal(point);
-            float num = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / Math.PI * 180.0 + 90.0);
+            float clickedAngle = (float)(Math.Atan2(clickedPoint.Y - gpoint.Y, clickedPoint.X - gpoint.X) / Math.PI * 180.0 + 90.0);
             if (this.IsClockwise == 0)
             {
-                if (num < this.StartAngle)
+                if (clickedAngle < this.StartAngle)
                 {
-                    num += 360f;
+                    clickedAngle += 360f;
                 }
-                this.Angle = num - this.StartAngle;
+                this.Angle = clickedAngle - this.StartAngle;
                 return;
             }
-            if (num > this.StartAngle)
+            if (clickedAngle > this.StartAngle)
             {
-                num -= 360f;
+                clickedAngle -= 360f;
             }
-            this.Angle = this.StartAngle - num;
+            this.Angle = this.StartAngle - clickedAngle;
         }
 
         private void ControlBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

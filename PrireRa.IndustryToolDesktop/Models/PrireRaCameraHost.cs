@@ -58,16 +58,16 @@ namespace PrireRa.IndustryToolDesktop.Models
 
             if (!string.IsNullOrEmpty(content))
             {
-                var textArray5 = content.Split('=');
-                if (textArray5.Length <= 3)
+                var parts = content.Split('=');
+                if (parts.Length <= 3)
                 {
                     return false;
                 }
 
-                if (textArray5[1].EndsWith(" kb/s"))
+                if (parts[1].EndsWith(" kb/s"))
                 {
-                    if (!int.TryParse(textArray5[1].Replace(" kb/s", string.Empty),
-                            out var num21))
+                    if (!int.TryParse(parts[1].Replace(" kb/s", string.Empty),
+                            out var kbps))
                     {
                         return false;
                     }
@@ -77,31 +77,31 @@ namespace PrireRa.IndustryToolDesktop.Models
                     return false;
                 }
 
-                if (textArray5[3].EndsWith("KB sq"))
+                if (parts[3].EndsWith("KB sq"))
                 {
                     if (!int.TryParse(
-                            textArray5[3].Replace("vq", string.Empty)
+                            parts[3].Replace("vq", string.Empty)
                                 .Replace("KB sq", string.Empty),
-                            out var num22))
+                            out var videoQueueKb))
                     {
                         return false;
                     }
 
-                    if (num22 > 0)
+                    if (videoQueueKb > 0)
                     {
                         bHasGotFrame = true;
                     }
                     else if (
                         long.TryParse(
-                            textArray5[1].Replace(" kb/s", string.Empty)
-                                .Trim(), out var num23))
+                            parts[1].Replace(" kb/s", string.Empty)
+                                .Trim(), out var kbpsNow))
                     {
-                        if (timeSpan.TotalSeconds <= 3.0 || _fd != num23)
+                        if (timeSpan.TotalSeconds <= 3.0 || _fd != kbpsNow)
                         {
                             bHasGotFrame = true;
-                            if (_fd != num23)
+                            if (_fd != kbpsNow)
                             {
-                                _fd = num23;
+                                _fd = kbpsNow;
                                 _prevCheckFdTime = DateTime.Now;
                             }
                         }

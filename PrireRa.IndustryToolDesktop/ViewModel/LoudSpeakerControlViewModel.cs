@@ -464,20 +464,20 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             if (System.IO.File.Exists(filename))
             {
                 LCAudioConst.AudioFileFormat audioFileFormat = LCAudioConst.AudioFileFormat.AFILE_FORMAT_ERR;
-                string text = System.IO.Path.GetExtension(filename).ToLower();
-                if (text == ".mp3")
+                string extension = System.IO.Path.GetExtension(filename).ToLower();
+                if (extension == ".mp3")
                 {
                     audioFileFormat = LCAudioConst.AudioFileFormat.AFILE_FORMAT_MP3;
                 }
-                else if (text == ".mp2")
+                else if (extension == ".mp2")
                 {
                     audioFileFormat = LCAudioConst.AudioFileFormat.AFILE_FORMAT_MP2;
                 }
-                else if (text == ".wav")
+                else if (extension == ".wav")
                 {
                     audioFileFormat = LCAudioConst.AudioFileFormat.AFILE_FORMAT_WAV;
                 }
-                else if (text == ".wma")
+                else if (extension == ".wma")
                 {
                     audioFileFormat = LCAudioConst.AudioFileFormat.AFILE_FORMAT_WMA;
                 }
@@ -504,13 +504,13 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
         {
             if (Regex.IsMatch(strIPadd, "^\\d+\\.\\d+\\.\\d+\\.\\d+$"))
             {
-                string[] array = strIPadd.Split(new char[]
+                string[] parts = strIPadd.Split(new char[]
                 {
                     '.'
                 });
-                if (array.Length == 4 || array.Length == 6)
+                if (parts.Length == 4 || parts.Length == 6)
                 {
-                    if (int.Parse(array[0]) < 256 && int.Parse(array[1]) < 256 & int.Parse(array[2]) < 256 & int.Parse(array[3]) < 256)
+                    if (int.Parse(parts[0]) < 256 && int.Parse(parts[1]) < 256 & int.Parse(parts[2]) < 256 & int.Parse(parts[3]) < 256)
                     {
                         return true;
                     }
@@ -590,14 +590,14 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                     {
                         if (fileStream.Length > 0L)
                         {
-                            byte[] array = new byte[fileStream.Length + 1L];
-                            fileStream.Read(array, 0, System.Convert.ToInt32(fileStream.Length));
+                            byte[] fileData = new byte[fileStream.Length + 1L];
+                            fileStream.Read(fileData, 0, System.Convert.ToInt32(fileStream.Length));
                             if (this._IsAllocatedMem)
                             {
                                 this._BufferHandle.Free();
                                 this._IsAllocatedMem = false;
                             }
-                            this._BufferHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
+                            this._BufferHandle = GCHandle.Alloc(fileData, GCHandleType.Pinned);
                             this._IsAllocatedMem = true;
                             this._IntptrPlayParam->AudioBuf = this._BufferHandle.AddrOfPinnedObject();
                             this._IntptrPlayParam->AudioBufferLength = System.Convert.ToInt32(fileStream.Length);
@@ -640,8 +640,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 this.DisplayStatusInfo("初始化参数成功");
                 return 0;
             }
-            int num = LCAudioThrDll.Lc_GetLastError(this._IntptrPlayParam);
-            this.DisplayStatusInfo("初始化参数失败，错误代码：" + num.ToString());
+            int error = LCAudioThrDll.Lc_GetLastError(this._IntptrPlayParam);
+            this.DisplayStatusInfo("初始化参数失败，错误代码：" + error.ToString());
             return -1;
         }
 
@@ -957,27 +957,27 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
 
         private byte[] GetFileData(int startpos, int totallen)
         {
-            int num = totallen - startpos;
-            if (num <= 0)
+            int remaining = totallen - startpos;
+            if (remaining <= 0)
             {
                 return null;
             }
-            int num2 = 0;
-            if (num > 65536)
+            int length = 0;
+            if (remaining > 65536)
             {
-                num2 = 65536;
+                length = 65536;
             }
-            else if (num > 0)
+            else if (remaining > 0)
             {
-                num2 = num;
+                length = remaining;
             }
-            if (num2 == 0)
+            if (length == 0)
             {
                 return null;
             }
-            byte[] array = new byte[num2];
-            System.Array.Copy(this._PlayStreamInfo.senddata, startpos, array, 0, num2);
-            return array;
+            byte[] data = new byte[length];
+            System.Array.Copy(this._PlayStreamInfo.senddata, startpos, data, 0, length);
+            return data;
         }
 
         private unsafe void Miccheck_CheckedChanged()
@@ -998,8 +998,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 }
                 else
                 {
-                    int num = LCAudioThrDll.Lc_GetLastError(this._IntptrPlayParam);
-                    this.DisplayStatusInfo("停止录音失败，错误代码：" + System.Convert.ToString(num));
+                    int error = LCAudioThrDll.Lc_GetLastError(this._IntptrPlayParam);
+                    this.DisplayStatusInfo("停止录音失败，错误代码：" + System.Convert.ToString(error));
                 }
             }
         }
@@ -1021,8 +1021,8 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                         }
                         else
                         {
-                            int num = LCAudioThrDll.Lc_GetLastError(this._IntptrPlayParam);
-                            this.DisplayStatusInfo("开始录音失败，错误代码：" + System.Convert.ToString(num));
+                            int error = LCAudioThrDll.Lc_GetLastError(this._IntptrPlayParam);
+                            this.DisplayStatusInfo("开始录音失败，错误代码：" + System.Convert.ToString(error));
                         }
                     }
                 }
@@ -1055,11 +1055,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                 if (this.SelectedAudioSource == LCAudioConst.AudioSource.SCR_TYPE_BUFFER)
                 {
                     this._OpenDlgFilter = "(mp3文件)|*.mp3";
-                    int num;
-                    if (this.GetFileFormat(this.SelectedPlayItem?.Filename.Trim(), out num) == LCAudioConst.AudioFileFormat.AFILE_FORMAT_MP3)
+                    int duration;
+                    if (this.GetFileFormat(this.SelectedPlayItem?.Filename.Trim(), out duration) == LCAudioConst.AudioFileFormat.AFILE_FORMAT_MP3)
                     {
-                        this.Duration = num;
-                        this.PrgBarPlayMax = num;
+                        this.Duration = duration;
+                        this.PrgBarPlayMax = duration;
                     }
                 }
                 else

@@ -58,10 +58,10 @@ namespace PrireRa.IndustryToolDesktop.Views
         public static readonly DependencyProperty ItemNormalBackgroundProperty =
             DependencyProperty.Register("ItemNormalBackground", typeof(Brush), typeof(DashView), new PropertyMetadata(Brushes.Blue, (s, e) =>
             {
-                var obj = s as DashView;
-                if (obj != null)
+                var view = s as DashView;
+                if (view != null)
                 {
-                    foreach (var item in obj.DashMarkers)
+                    foreach (var item in view.DashMarkers)
                     {
                         if (!item.IsWarning)
                         {
@@ -73,10 +73,10 @@ namespace PrireRa.IndustryToolDesktop.Views
         public static readonly DependencyProperty ItemNormalReachedBackgroundProperty =
             DependencyProperty.Register("ItemNormalReachedBackground", typeof(Brush), typeof(DashView), new PropertyMetadata(Brushes.White, (s, e) =>
             {
-                var obj = s as DashView;
-                if (obj != null)
+                var view = s as DashView;
+                if (view != null)
                 {
-                    foreach (var item in obj.DashMarkers)
+                    foreach (var item in view.DashMarkers)
                     {
                         if (!item.IsWarning)
                         {
@@ -88,10 +88,10 @@ namespace PrireRa.IndustryToolDesktop.Views
         public static readonly DependencyProperty ItemWarningBackgroundProperty =
             DependencyProperty.Register("ItemWarningBackground", typeof(Brush), typeof(DashView), new PropertyMetadata(Brushes.Orange, (s, e) =>
             {
-                var obj = s as DashView;
-                if (obj != null)
+                var view = s as DashView;
+                if (view != null)
                 {
-                    foreach (var item in obj.DashMarkers)
+                    foreach (var item in view.DashMarkers)
                     {
                         
                         if (item.IsWarning)
@@ -104,10 +104,10 @@ namespace PrireRa.IndustryToolDesktop.Views
         public static readonly DependencyProperty ItemWarningReachedBackgroundProperty =
             DependencyProperty.Register("ItemWarningReachedBackground", typeof(Brush), typeof(DashView), new PropertyMetadata(Brushes.Red, (s, e) =>
             {
-                var obj = s as DashView;
-                if (obj != null)
+                var view = s as DashView;
+                if (view != null)
                 {
-                    foreach (var item in obj.DashMarkers)
+                    foreach (var item in view.DashMarkers)
                     {
                         
                         if (item.IsWarning)
