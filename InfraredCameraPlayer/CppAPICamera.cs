@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Runtime;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
@@ -50,7 +51,7 @@ namespace InfraredCameraPlayer
                 _isInitHVT = (HVTNetInterface.HVT_Init() == 0);
             }
 
-            _devHandle = HVTNetInterface.HVT_Login(uri.Host, 80, "admin", "admin");
+            _devHandle = HVTNetInterface.HVT_Login(uri.Host, 80, ConfigurationManager.AppSettings["CameraUser"], ConfigurationManager.AppSettings["CameraPassword"]);
 
             if (_devHandle != 0)
             {

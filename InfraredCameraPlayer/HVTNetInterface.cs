@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
+using System.Text;
 
 
 namespace InfraredCameraPlayer
@@ -160,7 +161,7 @@ namespace InfraredCameraPlayer
 		public static extern int HVT_DetectorGetConf(int handle, ref HVTNetInterface.HVT_DETECTOR_CONF_S conf);
 
 		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
-		public static extern int HVT_GetDetectorVersion(int handle, [MarshalAs(UnmanagedType.LPStr)] string ver);
+		public static extern int HVT_GetDetectorVersion(int handle, [MarshalAs(UnmanagedType.LPStr)] StringBuilder ver);
 
 		[DllImport(HVTNetDllName)]
 		public static extern int HVT_DoDetectorLensCtrl(int handle, HVTNetInterface.HVT_DETECTOR_LENS_CTRL_EN ctrl, HVTNetInterface.HVT_DETECTOR_LENS_CTRL_ACTION_EN action);
@@ -199,19 +200,19 @@ namespace InfraredCameraPlayer
 		public static extern int HVT_SetPPPoEConf(int handle, int enable, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
 
 		[DllImport(HVTNetDllName)]
-		public static extern int HVT_GetPPPoEConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
+		public static extern int HVT_GetPPPoEConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] StringBuilder user_name, [MarshalAs(UnmanagedType.LPStr)] StringBuilder passwd);
 
 		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetFTPConf(int handle, int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, int port, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
 
 		[DllImport(HVTNetDllName)]
-		public static extern int HVT_GetFTPConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, ref int port, [MarshalAs(UnmanagedType.LPStr)] string user_name, [MarshalAs(UnmanagedType.LPStr)] string passwd);
+		public static extern int HVT_GetFTPConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] StringBuilder server_ip, ref int port, [MarshalAs(UnmanagedType.LPStr)] StringBuilder user_name, [MarshalAs(UnmanagedType.LPStr)] StringBuilder passwd);
 
 		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetNTPConf(int handle, int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, [MarshalAs(UnmanagedType.LPStr)] string time_zone, int update_inter);
 
 		[DllImport(HVTNetDllName)]
-		public static extern int HVT_GetNTPConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] string server_ip, [MarshalAs(UnmanagedType.LPStr)] string time_zone, ref int update_inter);
+		public static extern int HVT_GetNTPConf(int handle, ref int enable, [MarshalAs(UnmanagedType.LPStr)] StringBuilder server_ip, [MarshalAs(UnmanagedType.LPStr)] StringBuilder time_zone, ref int update_inter);
 
 		[DllImport(HVTNetDllName)]
 		public static extern int HVT_SetDDNSConf(int handle, int enable, ref HVTNetInterface.HVT_DDNS_S ddns);
@@ -340,7 +341,7 @@ namespace InfraredCameraPlayer
 		public static extern int HVT_QueryLog(int handle, ref HVTNetInterface.HVT_QUERY_LOG_S query);
 
 		[DllImport(HVTNetDllName)]
-		public static extern int HVT_GetLog(int handle, int index, [MarshalAs(UnmanagedType.LPStr)] string log);
+		public static extern int HVT_GetLog(int handle, int index, [MarshalAs(UnmanagedType.LPStr)] StringBuilder log);
 
 		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetRecStatus(int handle, int source);
@@ -372,7 +373,7 @@ namespace InfraredCameraPlayer
 		public static extern int HVT_FreeSingleFrame(ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo);
 
 		[DllImport(HVTNetDllName)]
-		public static extern int HVT_GetStreamBufferInfo(int stream_handle, [MarshalAs(UnmanagedType.LPStr)] string info);
+		public static extern int HVT_GetStreamBufferInfo(int stream_handle, [MarshalAs(UnmanagedType.LPStr)] StringBuilder info);
 
 		[DllImport(HVTNetDllName)]
 		public static extern int HVT_GetPointTemperature(ref HVTNetInterface.HVT_FRAME_INFO_S frameInfo, ref HVTNetInterface.HVT_POINT_S p, ref float temp, ref uint gray);
@@ -519,10 +520,10 @@ namespace InfraredCameraPlayer
 		public static extern int HVT_GetUpgradeProcess(int handle);
 
 		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
-		public static extern int HVT_GetSDKVersion([MarshalAs(UnmanagedType.LPStr)] string version);
+		public static extern int HVT_GetSDKVersion([MarshalAs(UnmanagedType.LPStr)] StringBuilder version);
 
 		[DllImport(HVTNetDllName, CharSet = CharSet.Ansi)]
-		public static extern int HVT_GetHWVersion(int handle, [MarshalAs(UnmanagedType.LPStr)] string version);
+		public static extern int HVT_GetHWVersion(int handle, [MarshalAs(UnmanagedType.LPStr)] StringBuilder version);
 
 		[DllImport(HVTNetDllName)]
 		public static extern bool HVT_GetTempStatFromCamera(int player_handle, ref HVTNetInterface.HVT_TEMP_STAT_S tempStat, int timeout);

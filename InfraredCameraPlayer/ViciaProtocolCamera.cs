@@ -126,7 +126,10 @@ namespace InfraredCameraPlayer
         public override bool GetPointTemperature(int x, int y, out float temp)
         {
             temp = 0;
-            var request = new GetMoreDataRequestContext(_dataQueque, CmdType.GetRealtimeParams, CmdType.ReplyRealtimeParams);
+            var request = new GetMoreDataRequestContext(_dataQueque, CmdType.GetRealtimeParams, CmdType.ReplyRealtimeParams)
+            {
+                RequestBuffer = ConstructCmdFrame((byte)CmdType.GetRealtimeParams, new byte[4])
+            };
             var ret = ExecuteCmd(request);
             if (ret) return true;
             return false;
@@ -134,7 +137,10 @@ namespace InfraredCameraPlayer
 
         public override bool GetTempState(ref HVTNetInterface.HVT_TEMP_STAT_S state)
         {
-            var request = new GetMoreDataRequestContext(_dataQueque, CmdType.GetRealtimeParams, CmdType.ReplyRealtimeParams);
+            var request = new GetMoreDataRequestContext(_dataQueque, CmdType.GetRealtimeParams, CmdType.ReplyRealtimeParams)
+            {
+                RequestBuffer = ConstructCmdFrame((byte)CmdType.GetRealtimeParams, new byte[4])
+            };
             var ret = ExecuteCmd(request);
             if (ret)
             {
