@@ -166,7 +166,8 @@ namespace PrireRa.IndustryToolDesktop.Helpers
                 (byte)(dtNow.Day),
                 (byte)(dtNow.Hour),
                 (byte)(dtNow.Minute),
-                (byte)(dtNow.Second)
+                (byte)(dtNow.Second),
+                0xFF
                 };
         }
         /// <summary>

@@ -78,11 +78,11 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
                                 await DoPEPCommand(ehCopter, 0, 50, 0, 0x00, false, false, _isInfrared);
                                 break;
                             case (int)PEPCommand.VideoSelectVisible:
-                                _isInfrared = true;
+                                _isInfrared = false;
                                 await DoPEPCommand(ehCopter, 0, 0, 0, 0x00, false, false, _isInfrared);
                                 break;
                             case (int)PEPCommand.VideoSelectInfrared:
-                                _isInfrared = false;
+                                _isInfrared = true;
                                 await DoPEPCommand(ehCopter, 0, 0, 0, 0x00, false, false, _isInfrared);
                                 break;
                             case (int)PEPCommand.VideoInfraredRotation:
@@ -180,16 +180,15 @@ namespace PrireRa.IndustryToolDesktop.ViewModel
             //Bit7->4：0：默认- 备用0；1：位置跟踪 状态- 备用0；2：位置稳定 状态- 备用0；3：保留；4：电量过低 状态；5：高温报警 状态；6：备用0；7：备用0；
             //第七个 res ：备用 0x00
             byte res = 0x00;
-            int cmd = res;
-            cmd += (byte)(bTakePhotoSwitch ? 1 : 0);
+            int cmd = trackState;
             cmd = cmd << 1;
-            cmd += (byte)(bVideoSourceSwitch ? 1 : 0);
+            cmd += (byte)(bTakePhotoSwitch ? 1 : 0);
             cmd = cmd << 1;
             cmd += (byte)(bInfraredSwitch ? 1 : 0);
             cmd = cmd << 1;
+            cmd += (byte)(bVideoSourceSwitch ? 1 : 0);
+            cmd = cmd << 1;
             cmd += (byte)(bRecordSwitch ? 1 : 0);
-            cmd = cmd << 4;
-            cmd += trackState;
             var data2 = new UCPACK_2()
             {
                 Syn = 0xAA,

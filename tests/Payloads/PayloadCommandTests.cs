@@ -137,5 +137,28 @@ namespace DorreVia.Tests.Payloads
             await vmOld.TryInit(vmOld.SelectedCopterModel, CancellationToken.None);
             Assert.Empty(old.Sent);
         }
+
+        [Fact]
+        public async Task PepVideoButtonsSelectTheSourceInBit1AndLeaveTheStateNibbleClear()
+        {
+            // EHCopter2, as the PEP panel takes only that copter: its CAN frames read off the drone's end of the link
+            using (var drone = new CopterEnd())
+            {
+                var copter = (EHCopter)Activator.CreateInstance(EHCopter2, drone.Link(), false, false);
+                await copter.ConnectAsync();
+                var vm = new PEPControlViewModel(Ui, new EHCopter.LoadDevice());
+                OnContext(Ui, () => vm.SelectedCopterModel = new CopterModel(Ui) { Copter = copter });
+                byte Cmd(string tag)
+                {
+                    vm.StartCommCommand.Execute(new System.Windows.FrameworkElement { Tag = tag });
+                    var receive = drone.Socket.ReceiveAsync();
+                    Assert.True(receive.Wait(30000), "no CAN frame");
+                    return receive.Result.Buffer[10 + 8 + 5];   // v2 CAN_FRAME: header, id/targets/bus/len, data[5] = cmd
+                }
+                Assert.Equal(0x00, Cmd("6"));   // Visible
+                Assert.Equal(0x02, Cmd("7"));   // Infrared
+                await copter.DisconnectAsync();
+            }
+        }
     }
 }
