@@ -57,7 +57,11 @@ namespace PrireRa.Communication
                 try
                 {
                     _receiving = _receiving ?? _client.ReceiveAsync();
-                    await Task.WhenAny(_receiving, Task.Delay(Timeout.Infinite, token)).ConfigureAwait(false);
+                    using (var waiting = CancellationTokenSource.CreateLinkedTokenSource(token))
+                    {
+                        await Task.WhenAny(_receiving, Task.Delay(Timeout.Infinite, waiting.Token)).ConfigureAwait(false);
+                        waiting.Cancel(); // 收到报文后结束这次的等待, 不在长期的 token 上留下登记
+                    }
                     token.ThrowIfCancellationRequested();
                     _pending = (await _receiving.ConfigureAwait(false)).Buffer;
                     _pendingOffset = 0;

@@ -102,7 +102,7 @@ namespace PrireRa.Copters
             {
                 if (t.Result != null)
                 {
-                    PowerBattery.BatteryVersion = BitConverter.ToInt32(t.Result.Payload, 16);
+                    PowerBattery.BatteryVersion = BitConverter.ToInt32(t.Result.Reader().ReadBytes(20), 16);
                 }
             }, TaskScheduler.Default);
         }
@@ -176,7 +176,7 @@ namespace PrireRa.Copters
             var waiting = InternalCopter.WaitAsync(p => p.MessageId == MSG.AUTOPILOT_VERSION && p.ComponentId == InternalCopter.TargetComponent, millisecondsTimeout);
             await InternalCopter.DoCommandAsync(MAV_CMD.REQUEST_MESSAGE, MSG.AUTOPILOT_VERSION).ConfigureAwait(false);
             var reply = await waiting.ConfigureAwait(false);
-            return reply == null ? (uint?)null : BitConverter.ToUInt32(reply.Payload, 20);
+            return reply == null ? (uint?)null : BitConverter.ToUInt32(reply.Reader().ReadBytes(24), 20);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace PrireRa.Copters
         }
 
         /// <summary>
-        /// RTK 差分数据(GPS_RTCM_DATA, 每包最多180字节, 分片时 flags 标记)
+        /// RTK 差分数据(GPS_RTCM_DATA, 每包最多180字节, 分片时 flags 标记; 一个序号最多4片, 更长的数据换下一个序号)
         /// </summary>
         public async Task SendDGPSDataAsync(byte[] data)
         {
@@ -240,8 +240,12 @@ namespace PrireRa.Copters
                 int len = Math.Min(180, data.Length - i * 180);
                 var chunk = new byte[180];
                 Buffer.BlockCopy(data, i * 180, chunk, 0, len);
-                byte flags = (byte)((fragments > 1 ? 1 : 0) | (i << 1) | ((_rtcmSeq & 0x1F) << 3));
+                byte flags = (byte)((fragments > 1 ? 1 : 0) | ((i & 3) << 1) | ((_rtcmSeq & 0x1F) << 3));
                 await InternalCopter.SendAsync(MSG.GPS_RTCM_DATA, MavlinkCodec.Payload(w => { w.Write(flags); w.Write((byte)len); w.Write(chunk); })).ConfigureAwait(false);
+                if ((i & 3) == 3)
+                {
+                    _rtcmSeq++;
+                }
             }
             _rtcmSeq++;
         }

@@ -684,7 +684,7 @@ namespace PrireRa.Copters
                     }
                     got[ofs / 90] = true;
                     gotCount++;
-                    Buffer.BlockCopy(p.Payload, 7, data, (int)ofs, Math.Min(count, (int)(item.Size - ofs)));
+                    Buffer.BlockCopy(r.ReadBytes(90), 0, data, (int)ofs, Math.Min(count, (int)(item.Size - ofs)));
                     item.Offset = Math.Max(item.Offset, ofs + count);
                     item.Bps = (uint)(gotCount * 90 / Math.Max(0.001, (DateTime.Now - started).TotalSeconds));
                     if (gotCount == got.Length)
@@ -716,11 +716,11 @@ namespace PrireRa.Copters
                         countToAsk = (uint)(last - first + 1) * 90;
                     }
                 }
-                await InternalCopter.SendAsync(MSG.LOG_REQUEST_END, Targets()).ConfigureAwait(false);
             }
             finally
             {
                 InternalCopter.PacketReceived -= handler;
+                await InternalCopter.SendAsync(MSG.LOG_REQUEST_END, Targets()).ConfigureAwait(false);
             }
             Directory.CreateDirectory(path);
             var fullName = Path.Combine(path, filename);

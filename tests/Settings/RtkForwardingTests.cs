@@ -99,6 +99,20 @@ namespace DorreVia.Tests.Settings
                 }
                 Assert.Equal(Rtcm1005, rtcm);
 
+                // more than 4 fragments of 180 bytes: the fifth is fragment 0 of the next sequence number
+                read(connector, new DGPSDataEventArgs { Data = new byte[900] });
+                var flags = new System.Collections.Generic.List<byte>();
+                while (flags.Count < 5)
+                {
+                    var receive = drone.Socket.ReceiveAsync();
+                    if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
+                    var frame = (await receive).Buffer;
+                    if (frame.Length > 8 && frame[5] == MSG.GPS_RTCM_DATA) flags.Add(frame[6]);
+                }
+                Assert.Equal(new[] { 0, 1, 2, 3, 0 }, flags.Select(f => (f >> 1) & 3));
+                Assert.Equal(4, flags.Take(4).Count(f => f >> 3 == flags[0] >> 3));
+                Assert.NotEqual(flags[0] >> 3, flags[4] >> 3);
+
                 rtk.Dispose();
                 model.Dispose();
                 await copter.DisconnectAsync();

@@ -7,7 +7,7 @@ namespace PrireRa.Protocols.MAVLink
 {
     /// <summary>
     /// MAVLink v1 帧: 0xFE, 长度, 序号, 系统Id, 组件Id, 消息Id, 负载, CRC(X.25, 含 CRC_EXTRA)
-    /// 消息Id 大于 255 时用 v2 帧: 0xFD, 长度, 不兼容标志, 兼容标志, 序号, 系统Id, 组件Id, 消息Id(3字节), 负载, CRC
+    /// 消息Id 大于 255 时用 v2 帧(收到的 v2 帧也按 v2 校验): 0xFD, 长度, 不兼容标志, 兼容标志, 序号, 系统Id, 组件Id, 消息Id(3字节), 负载, CRC
     /// </summary>
     public class MavlinkPacket
     {
@@ -69,18 +69,19 @@ namespace PrireRa.Protocols.MAVLink
 
         public static bool IsKnown(int msgId) => CrcExtra.ContainsKey(msgId);
 
-        public static byte[] Pack(byte seq, byte systemId, byte componentId, int msgId, byte[] payload)
+        public static byte[] Pack(byte seq, byte systemId, byte componentId, int msgId, byte[] payload, bool v2 = false)
         {
-            int header = msgId > 255 ? 10 : 6;
+            v2 = v2 || msgId > 255;
+            int header = v2 ? 10 : 6;
             var frame = new byte[payload.Length + header + 2];
-            frame[0] = msgId > 255 ? STX2 : STX;
+            frame[0] = v2 ? STX2 : STX;
             frame[1] = (byte)payload.Length;
-            int at = msgId > 255 ? 4 : 2;
+            int at = v2 ? 4 : 2;
             frame[at] = seq;
             frame[at + 1] = systemId;
             frame[at + 2] = componentId;
             frame[at + 3] = (byte)msgId;
-            if (msgId > 255)
+            if (v2)
             {
                 frame[8] = (byte)(msgId >> 8);
                 frame[9] = (byte)(msgId >> 16);
@@ -166,7 +167,7 @@ namespace PrireRa.Protocols.MAVLink
                 {
                     var payload = new byte[len];
                     Buffer.BlockCopy(frame, header, payload, 0, len);
-                    var check = MavlinkCodec.Pack(frame[at], frame[at + 1], frame[at + 2], msgId, payload);
+                    var check = MavlinkCodec.Pack(frame[at], frame[at + 1], frame[at + 2], msgId, payload, header == 10);
                     if (check.Length == frame.Length && check[len + header] == frame[len + header] && check[len + header + 1] == frame[len + header + 1])
                     {
                         packets.Add(new MavlinkPacket { Seq = frame[at], SystemId = frame[at + 1], ComponentId = frame[at + 2], MessageId = msgId, Payload = payload });

@@ -81,18 +81,25 @@ namespace PrireRa.Protocols.MAVLink
 
                 foreach (var packet in _parser.Parse(buffer, 0, n))
                 {
-                    if (packet.MessageId == MSG.COMMAND_ACK)
+                    try
                     {
-                        var reader = packet.Reader();
-                        ReceivedCommandAck?.Invoke(this, new CommandAckEventArgs((MAV_CMD)reader.ReadUInt16(), (MAV_RESULT)reader.ReadByte()));
+                        if (packet.MessageId == MSG.COMMAND_ACK)
+                        {
+                            var reader = packet.Reader();
+                            ReceivedCommandAck?.Invoke(this, new CommandAckEventArgs((MAV_CMD)reader.ReadUInt16(), (MAV_RESULT)reader.ReadByte()));
+                        }
+                        if (packet.MessageId == MSG.STATUSTEXT && GetLogDataEvent != null)
+                        {
+                            var reader = packet.Reader();
+                            reader.ReadByte();
+                            GetLogDataEvent(MavlinkCodec.ReadChars(reader, 50));
+                        }
+                        PacketReceived?.Invoke(this, packet);
                     }
-                    if (packet.MessageId == MSG.STATUSTEXT && GetLogDataEvent != null)
+                    catch (Exception)
                     {
-                        var reader = packet.Reader();
-                        reader.ReadByte();
-                        GetLogDataEvent(MavlinkCodec.ReadChars(reader, 50));
+                        // 订阅者抛出的异常不结束读循环
                     }
-                    PacketReceived?.Invoke(this, packet);
                 }
             }
         }
