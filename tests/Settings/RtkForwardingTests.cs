@@ -85,29 +85,30 @@ namespace DorreVia.Tests.Settings
                 rtk.IsEnabledDPGS = true;
                 read(connector, new DGPSDataEventArgs { Data = gps.GetRTCMMessages() });
 
-                byte[] rtcm = null;
-                var end = DateTime.Now.AddSeconds(30);
-                while (rtcm == null && DateTime.Now < end)
+                // the next GPS_RTCM_DATA frame the copter's end gets (payload: flags, len, data[180]); null after 30 s
+                async Task<byte[]> NextRtcmFrame()
                 {
-                    var receive = drone.Socket.ReceiveAsync();
-                    if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
-                    var frame = (await receive).Buffer;
-                    if (frame.Length > 8 && frame[5] == MSG.GPS_RTCM_DATA)
+                    var end = DateTime.Now.AddSeconds(30);
+                    while (DateTime.Now < end)
                     {
-                        rtcm = frame.Skip(8).Take(frame[7]).ToArray(); // payload: flags, len, data[180]
+                        var receive = drone.Socket.ReceiveAsync();
+                        if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
+                        var frame = (await receive).Buffer;
+                        if (frame.Length > 8 && frame[5] == MSG.GPS_RTCM_DATA) return frame;
                     }
+                    return null;
                 }
-                Assert.Equal(Rtcm1005, rtcm);
+                var first = await NextRtcmFrame();
+                Assert.Equal(Rtcm1005, first?.Skip(8).Take(first[7]).ToArray());
 
                 // more than 4 fragments of 180 bytes: the fifth is fragment 0 of the next sequence number
                 read(connector, new DGPSDataEventArgs { Data = new byte[900] });
                 var flags = new System.Collections.Generic.List<byte>();
-                while (flags.Count < 5)
+                for (int i = 0; i < 5; i++)
                 {
-                    var receive = drone.Socket.ReceiveAsync();
-                    if (await Task.WhenAny(receive, Task.Delay(30000)) != receive) break;
-                    var frame = (await receive).Buffer;
-                    if (frame.Length > 8 && frame[5] == MSG.GPS_RTCM_DATA) flags.Add(frame[6]);
+                    var frame = await NextRtcmFrame();
+                    if (frame == null) break;
+                    flags.Add(frame[6]);
                 }
                 Assert.Equal(new[] { 0, 1, 2, 3, 0 }, flags.Select(f => (f >> 1) & 3));
                 Assert.Equal(4, flags.Take(4).Count(f => f >> 3 == flags[0] >> 3));
